@@ -1,0 +1,9 @@
+namespace PlcAccess
+{
+    internal sealed class DefaultOperand : PlcSessionContext
+    {
+        public DefaultOperand(IHasPlcType owner, PlcStatus status) : base(owner, status)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * Lets an object report, through Type, the PLC type it carries.
+ */
+namespace PlcAccess
+{
+    internal interface IHasPlcType
+    {
+        WelveTia.Advanced.PlcType Type { get; }
+    }
+}

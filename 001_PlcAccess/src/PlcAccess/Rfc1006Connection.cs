@@ -1,0 +1,577 @@
+/*
+ * Accepts one incoming connection: a read receives and checks the peer's CR TPDU, stores its
+ * source reference, proposed size and selectors in _cr, and a later write sends the matching CC
+ * TPDU and fixes the negotiated TPDU size. The order read-then-write is enforced under syncRoot
+ * through the shared fields isClosing, _cr, tpduSize, pendingClose and isWriting, and each step is
+ * allowed once. The synchronous and asynchronous members share PerformReadAsync and
+ * PerformWriteAsync and differ only in the adapter struct they pass and in waiting through
+ * ResponseConverter.GetResult. A failed read closes the connection and blocks further reads.
+ */
+namespace PlcAccess
+{
+    using System;
+    using System.Buffers;
+    using System.Buffers.Binary;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Lorvirix.Link.IsoOnTcp;
+
+    /// <summary>
+    /// RFC 1006 connection that receives a CR TPDU and answers with a CC TPDU.
+    /// </summary>
+    internal sealed class Rfc1006Connection : Rfc1006Transport
+    {
+        /// <summary>
+        /// This field holds the values of a received CR TPDU.
+        /// </summary>
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private (int SourceReference, int MaxTpduSize, ReadOnlyMemory<byte>? CalledTSelector, ReadOnlyMemory<byte>? CallingTSelector)? _cr;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="Rfc1006Connection" /> class.
+        /// </summary>
+        /// <param name="stream">Underlying <see cref="Stream" /> for TPDUs to be written.</param>
+        /// <param name="minTpduSize">Local transfer unit size.</param>
+        /// <param name="crOptEnabled">Flag passed to the base transport.</param>
+        public Rfc1006Connection(Stream stream, int minTpduSize = 8192, bool crOptEnabled = false)
+            : base(stream, minTpduSize, crOptEnabled)
+        {
+        }
+
+        #region Protocol Data Unit
+
+        /// <summary>
+        /// Validates the values for a CC TPDU and computes its measurements.
+        /// </summary>
+        /// <param name="localTpduSize">Indicates the local TPDU size.</param>
+        /// <param name="maxTpduSize">Indicates the max-TPDU size.</param>
+        /// <param name="callingTSelector">Indicates the calling TSAP Selector.</param>
+        /// <param name="calledTSelector">Indicates the called TSAP Selector.</param>
+        /// <param name="sourceReference">Indicates the source reference.</param>
+        /// <param name="encodingLength">The length of the encoded TPDU.</param>
+        /// <param name="tpduLength">The negotiated TPDU size.</param>
+        /// <param name="isProposeMaxTpduSizeOpt">Whether the TPDU size option is to be written.</param>
+        /// <exception cref="ArgumentException"><paramref name="calledTSelector" /> or <paramref name="callingTSelector" /> is too long.</exception>
+        /// <exception cref="ArgumentOutOfRangeException"><paramref name="sourceReference" /> is out of allowed range.</exception>
+        internal static void ValidateRequest(int localTpduSize, int maxTpduSize, ReadOnlyMemory<byte>? callingTSelector, ReadOnlyMemory<byte>? calledTSelector, int sourceReference, out int encodingLength, out int tpduLength, out bool isProposeMaxTpduSizeOpt)
+        {
+            // Both sizes go through BlockSizeValidator first, ahead of the selector and source
+            // reference checks.
+            BlockSizeValidator.ValidateBlockSize(localTpduSize, StringResources.GetString(-1445228979));
+            BlockSizeValidator.ValidateBlockSize(maxTpduSize, StringResources.GetString(-1445228961));
+
+            // Each selector alone is capped at 248 bytes; an absent selector passes because
+            // comparing a null length is false. The cap alone does not make the whole TPDU fit,
+            // which the check after CreateTpduLength covers.
+            if ((callingTSelector?.Length > 0xF8) || (calledTSelector?.Length > 0xF8))
+            {
+                throw new ArgumentException(StringResources.GetString(-1445231856));
+            }
+
+            // The reference is later written as an unsigned 16-bit big-endian field, so only 0 to
+            // 65535 are accepted, which keeps the ushort cast in PerformWriteAsync lossless.
+            if ((sourceReference < 0) || (sourceReference > 0xFFFF))
+            {
+                throw new ArgumentOutOfRangeException(StringResources.GetString(-1445228921));
+            }
+
+            encodingLength = CreateTpduLength(localTpduSize, maxTpduSize, callingTSelector, calledTSelector, out tpduLength, out isProposeMaxTpduSizeOpt);
+
+            // The TPDU length must fit one byte; for example two 248-byte selectors give 7 + 250 +
+            // 250 = 507 and are rejected here although each passed the per-selector cap.
+            if (encodingLength > 255)
+            {
+                throw new ArgumentException(StringResources.GetString(-1445228920));
+            }
+        }
+
+        /// <summary>
+        /// Computes the length of a CC TPDU.
+        /// </summary>
+        /// <param name="localTpduSize">Indicates the local TPDU size.</param>
+        /// <param name="maxTpduSize">Indicates the max-TPDU size.</param>
+        /// <param name="callingTSelector">Indicates the calling TSAP Selector.</param>
+        /// <param name="calledTSelector">Indicates the called TSAP Selector.</param>
+        /// <param name="tpduLength">The negotiated TPDU size.</param>
+        /// <param name="isProposeMaxTpduSizeOpt">Whether the TPDU size option is to be written.</param>
+        /// <returns>The CC tpdu length.</returns>
+        private static int CreateTpduLength(int localTpduSize, int maxTpduSize, ReadOnlyMemory<byte>? callingTSelector, ReadOnlyMemory<byte>? calledTSelector, out int tpduLength, out bool isProposeMaxTpduSizeOpt)
+        {
+            // Seven bytes are the fixed part PerformWriteAsync writes after the frame header:
+            // length indicator, 0xD0 code, two 2-byte references and a zero byte; each parameter
+            // then adds a code byte, a length byte and its value.
+            var encodingLength = 7;
+
+            if (callingTSelector != null)
+            {
+                encodingLength += 2 + callingTSelector.Value.Length;
+            }
+
+            if (calledTSelector != null)
+            {
+                encodingLength += 2 + calledTSelector.Value.Length;
+            }
+
+            // The negotiated size is the smaller of the two; a local size of 8192 and a peer size
+            // of 1024 give 1024.
+            tpduLength = Math.Min(localTpduSize, maxTpduSize);
+            isProposeMaxTpduSizeOpt = false;
+
+            // Only a negotiated size of 65531, the value PerformReadAsync uses when the CR had no
+            // size option, leaves out the three-byte size parameter. Example: no selectors and
+            // size 1024 give 7 + 3 = 10, while size 65531 stays at 7.
+            if (tpduLength != 65531)
+            {
+                encodingLength += 3;
+
+                // "ProposeMaximumTpduSizeOption" will be used.
+                isProposeMaxTpduSizeOpt = true;
+            }
+
+            return encodingLength;
+        }
+
+        /// <summary>
+        /// Reads a CR tpdu based on ISO 8073 in asynchronous manner.
+        /// </summary>
+        /// <param name="cancellationToken"><see cref="CancellationToken" /> to cancel the asynchronous operation.</param>
+        /// <returns>A <see cref="ValueTask{TResult}" /> that represents the asynchronous operation, wrapping the received request.</returns>
+        /// <exception cref="Rfc1006Exception">The connection was closed unexpectedly or the TPDU is invalid.</exception>
+        public new ValueTask<ClientMessage> ReadFrameAsync(CancellationToken cancellationToken)
+        {
+            // The state check and marking the read as running happen under the lock before any
+            // byte is received, so a concurrent or repeated read is refused instead of consuming
+            // the stream.
+            this.EnsureNoRead();
+
+            return this.PerformReadAsync(default(AsyncStreamExtensions), cancellationToken);
+        }
+
+        /// <summary>
+        /// Reads a CR tpdu based on ISO 8073 in synchronous manner.
+        /// </summary>
+        /// <returns>The received request.</returns>
+        /// <exception cref="Rfc1006Exception">The connection was closed unexpectedly or the TPDU is invalid.</exception>
+        public new ClientMessage Enabled()
+        {
+            this.EnsureNoRead();
+
+            // Same body as ReadFrameAsync, but with the ResponseConverter adapter and no
+            // cancellation token.
+            return ResponseConverter.GetResult(this.PerformReadAsync(default(ResponseConverter), CancellationToken.None));
+        }
+
+        /// <summary>
+        /// Writes a CC tpdu based on ISO 8073 in asynchronous manner.
+        /// </summary>
+        /// <param name="sourceReference">The source reference; 1 if <c>null</c>.</param>
+        /// <param name="cancellationToken"><see cref="CancellationToken" /> to cancel the asynchronous operation.</param>
+        /// <returns>A <see cref="ValueTask" /> that represents the asynchronous operation.</returns>
+        /// <exception cref="InvalidOperationException">The connection is not in a state to send the CC TPDU.</exception>
+        public ValueTask ReceiveFrameAsync(BoundedValue sourceReference, CancellationToken cancellationToken)
+        {
+            Guard.Ignore(this);
+
+            // A null argument falls back to source reference 1; the value is range-checked only
+            // later, in ValidateRequest called from EnsureNoWrite.
+            var sourceReferenceValue = sourceReference?.GetValue() ?? 1;
+
+            // All checks, validation and the change to Connected happen under the lock before any
+            // byte is written; if validation throws, tpduSize and the state are left unchanged.
+            this.EnsureNoWrite(sourceReferenceValue, out var _callingTSelector, out var _calledTSelector, out var destinationReference, out var _encLength, out var _isProposeMaxTpduSizeOpt);
+
+            // The destination reference passed here is the source reference the peer sent in its
+            // CR.
+            return this.PerformWriteAsync(
+                        default(AsyncStreamExtensions),
+                        _callingTSelector,
+                        _calledTSelector,
+                        destinationReference,
+                        sourceReferenceValue,
+                        _encLength,
+                        _isProposeMaxTpduSizeOpt,
+                        cancellationToken);
+        }
+
+        /// <summary>
+        /// Writes a CC tpdu based on ISO 8073 in synchronous manner.
+        /// </summary>
+        /// <param name="sourceReference">The source reference; 1 if <c>null</c>.</param>
+        /// <exception cref="InvalidOperationException">The connection is not in a state to send the CC TPDU.</exception>
+        public void Send(BoundedValue sourceReference)
+        {
+            Guard.Ignore(this);
+
+            var sourceReferenceValue = sourceReference?.GetValue() ?? 1;
+
+            this.EnsureNoWrite(sourceReferenceValue, out var _callingTSelector, out var _calledTSelector, out var destinationReference, out var _encLength, out var _isProposeMaxTpduSizeOpt);
+
+            ResponseConverter.GetResult(this.PerformWriteAsync(
+                        default(ResponseConverter),
+                        _callingTSelector,
+                        _calledTSelector,
+                        destinationReference,
+                        sourceReferenceValue,
+                        _encLength,
+                        _isProposeMaxTpduSizeOpt,
+                        CancellationToken.None));
+        }
+
+        /// <summary>
+        /// Ensures that the CR TPDU may be read and marks the read as started.
+        /// </summary>
+        private void EnsureNoRead()
+        {
+            // Every check and flag change here shares syncRoot with EnsureNoWrite and the finally
+            // blocks of the perform methods, so checking and setting the flags is atomic.
+            lock (this.syncRoot)
+            {
+                this.ThrowIfDisposed();
+
+                // isClosing is true only while a read runs (set below, cleared in
+                // PerformReadAsync's finally), so this refuses a concurrent read.
+                if (this.isClosing)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445231739));
+                }
+
+                // tpduSize is set once a CC write has been prepared, so reading after the
+                // confirmation is refused.
+                if (this.tpduSize.HasValue)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445231711));
+                }
+
+                var _cr = this._cr;
+                // A stored CR means a read already succeeded; a connection accepts only one CR.
+                if (_cr.HasValue)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445228860));
+                }
+
+                // pendingClose is set by a failed read, so after a missing or malformed CR the
+                // connection cannot be read again.
+                if (this.pendingClose)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445228809));
+                }
+
+                this.isClosing = true;
+
+                this.TransitionState(ConnectionState2.Connecting);
+            }
+        }
+
+        /// <summary>
+        /// Ensures that the CC TPDU may be written and provides its values.
+        /// </summary>
+        /// <param name="sourceReference">Source reference.</param>
+        /// <param name="callingTSelector">Calling T-Selector.</param>
+        /// <param name="calledTSelector">Called T-Selector.</param>
+        /// <param name="destinationReference">Destination reference.</param>
+        /// <param name="encodingLength">Length of the encoded TPDU.</param>
+        /// <param name="isProposeMaxTpduSizeOpt">Whether the TPDU size option is to be written.</param>
+        private void EnsureNoWrite(int sourceReference, out ReadOnlyMemory<byte>? callingTSelector, out ReadOnlyMemory<byte>? calledTSelector, out int destinationReference, out int encodingLength, out bool isProposeMaxTpduSizeOpt)
+        {
+            lock (this.syncRoot)
+            {
+                this.ThrowIfDisposed();
+
+                // Writing is refused while the CR is still being read.
+                if (this.isClosing)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445228746));
+                }
+
+                if (this.tpduSize.HasValue)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445231711));
+                }
+
+                var _cr = this._cr;
+                // Without a stored CR there is nothing to confirm, so writing before a successful
+                // read throws.
+                if (!_cr.HasValue)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445228720));
+                }
+
+                callingTSelector = this._cr.Value.CallingTSelector;
+                calledTSelector = this._cr.Value.CalledTSelector;
+
+                // bufferSize is the local size; selector limits and the 255-byte total were
+                // already checked with the same values during the read, but the block sizes and
+                // the source reference are checked only here.
+                ValidateRequest(this.bufferSize, this._cr.Value.MaxTpduSize, callingTSelector, calledTSelector, sourceReference, out encodingLength, out var tpduLength, out isProposeMaxTpduSizeOpt);
+
+                destinationReference = this._cr.Value.SourceReference;
+                // The negotiated size is stored before the CC is actually sent; it blocks later
+                // reads and writes and is the value PerformWriteAsync encodes as the size
+                // exponent.
+                this.tpduSize = tpduLength;
+
+                this.TransitionState(ConnectionState2.Connected);
+                // isWriting stays true until the finally block of PerformWriteAsync clears it.
+                this.isWriting = true;
+            }
+        }
+
+        /// <summary>
+        /// Receives and decodes a CR TPDU.
+        /// </summary>
+        /// <param name="adapter">The adapter used to receive the data.</param>
+        /// <param name="cancellationToken"><see cref="CancellationToken" /> to cancel the asynchronous operation.</param>
+        /// <returns>A <see cref="ValueTask{TResult}" /> that represents the asynchronous operation.</returns>
+        /// <exception cref="Rfc1006Exception">The connection was closed unexpectedly or the TPDU is invalid.</exception>
+        private async ValueTask<ClientMessage> PerformReadAsync<TAdapter>(TAdapter adapter, CancellationToken cancellationToken)
+            where TAdapter : struct, IExchangeAdapter
+        {
+            // Tells the outer finally whether the read must close the connection.
+            var succeeded = false;
+
+            try
+            {
+                var (header, tpdubuffer) = await base.ReceiveFrameAsync(adapter, cancellationToken).ConfigureAwait(false);
+
+                try
+                {
+                    // No header means the stream ended before a complete TPDU arrived.
+                    if (!header.HasValue)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ConnectionClosedPrematurely, StringResources.GetString(-1445229246), null);
+                    }
+
+                    if (!header.Value.IsConnectionRequest())
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445229167), null);
+                    }
+
+                    var tpdu = header.Value;
+                    var offset = 4;
+
+                    // The two bytes at offset 4 are read big-endian as the peer's source
+                    // reference, so the value is always 0 to 65535 and fits the CC's destination
+                    // field later.
+                    int sourceReference = BinaryPrimitives.ReadUInt16BigEndian(tpdu.GetData().Span.Slice(offset));
+                    offset += 2;
+
+                    // The byte at offset 6 must be zero; any other value rejects the CR.
+                    if (tpdu.GetData().Span[offset++] != 0)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445231921), null);
+                    }
+
+                    // 65531 stands when no 0xC0 parameter is present; it is also the size for
+                    // which CreateTpduLength omits the size parameter.
+                    var maxTpduSize = 65531;
+                    var calledTSelector = default(ReadOnlyMemory<byte>?);
+                    var callingTSelector = default(ReadOnlyMemory<byte>?);
+
+                    // The lambda receives each parameter's code and value; codes other than 0xC0,
+                    // 0xC1 and 0xC2 fall through the switch and are ignored, and a repeated code
+                    // overwrites the earlier value.
+                    ReadParameters(tpdu.GetData(), ref offset, (type, data) =>
+                    {
+                        switch (type)
+                        {
+                            case 0xC1:
+                                // ToArray copies the bytes, which is required because the receive
+                                // buffer is cleared and returned to the pool in the finally below
+                                // while the selectors live on in _cr and the returned message.
+                                calledTSelector = data.ToArray();
+                                break;
+                            case 0xC2:
+                                callingTSelector = data.ToArray();
+                                break;
+                            case 0xC0:
+                                // The size parameter must carry exactly one byte.
+                                if (data.Length != 1)
+                                {
+                                    throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232561), null);
+                                }
+
+                                var tmpTpsi = data.Span[0];
+                                // Exponents up to 30 keep 1 << value a positive int; for example
+                                // 10 gives 1024.
+                                if (tmpTpsi >= 31)
+                                {
+                                    throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232505), null);
+                                }
+
+                                maxTpduSize = 1 << tmpTpsi;
+                                break;
+                        }
+                    });
+
+                    // This range check also covers the default; exponent 16 gives 65536 and
+                    // exponent 1 gives 2, both rejected, while exponent 7 gives 128 and passes.
+                    if (maxTpduSize < 4 || maxTpduSize > 65531)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232505), null);
+                    }
+
+                    // The CC answer is sized with the same bufferSize the write will use, so a CR
+                    // whose confirmation could not fit in 255 bytes is rejected already at read
+                    // time.
+                    if (CreateTpduLength(this.bufferSize, maxTpduSize, callingTSelector, calledTSelector, out _, out _) > 255)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445229081), null);
+                    }
+
+                    // The tuple order SourceReference, MaxTpduSize, CalledTSelector,
+                    // CallingTSelector matches the field's declaration.
+                    this._cr = (sourceReference, maxTpduSize, calledTSelector, callingTSelector);
+                    succeeded = true;
+
+                    return new ClientMessage(sourceReference, maxTpduSize, calledTSelector, callingTSelector);
+                }
+                finally
+                {
+                    // The receive buffer may be null; when present it is cleared as it goes back
+                    // to the shared pool.
+                    if (tpdubuffer != null)
+                    {
+                        ArrayPool<byte>.Shared.Return(tpdubuffer, true);
+                    }
+                }
+            }
+            catch (Exception exception) when (ExceptionExtensions.FailFastOnOutOfMemory(exception) && false)
+            {
+                throw;
+            }
+            finally
+            {
+                // Runs on success, failure and cancellation: the read flag is always cleared, and
+                // any failure sets pendingClose and the Closed state so every later read throws.
+                lock (this.syncRoot)
+                {
+                    this.isClosing = false;
+
+                    if (!succeeded)
+                    {
+                        this.pendingClose = true;
+                        this.TransitionState(ConnectionState2.Closed);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Encodes and sends a CC TPDU.
+        /// </summary>
+        /// <param name="adapter">The adapter used to send the data.</param>
+        /// <param name="callingTSelector">Indicates the calling TSAP Selector.</param>
+        /// <param name="calledTSelector">Indicates the called TSAP Selector.</param>
+        /// <param name="destinationReference">Indicates the destination reference.</param>
+        /// <param name="sourceReference">Indicates the source reference.</param>
+        /// <param name="encLength">Indicates the length of the encoded TPDU.</param>
+        /// <param name="isProposeMaxTpduSizeOpt">Whether the TPDU size option is to be written.</param>
+        /// <param name="cancellationToken"><see cref="CancellationToken" /> to cancel the asynchronous operation.</param>
+        /// <returns>A <see cref="ValueTask" /> that represents the asynchronous encode operation.</returns>
+        private async ValueTask PerformWriteAsync<TAdapter>(TAdapter adapter, ReadOnlyMemory<byte>? callingTSelector, ReadOnlyMemory<byte>? calledTSelector, int destinationReference, int sourceReference, int encLength, bool isProposeMaxTpduSizeOpt, CancellationToken cancellationToken)
+            where TAdapter : struct, IExchangeAdapter
+        {
+            try
+            {
+                // Four bytes precede the TPDU for FrameHeader.WriteHeader; encLength 10 gives a
+                // 14-byte frame. The rented array may be larger, so only the first length bytes
+                // are used and sent.
+                var length = 4 + encLength;
+                var storage = ArrayPool<byte>.Shared.Rent(length);
+
+                try
+                {
+                    var data = storage.AsMemory(0, length);
+
+                    // The length indicator excludes itself, so encLength 10 is written as 9.
+                    var offset = FrameHeader.WriteHeader(data.Span, encLength);
+                    data.Span[offset++] = (byte)(encLength - 1);
+                    data.Span[offset++] = 0xD0;
+                    // Both casts are lossless: the destination came from a 16-bit read and the
+                    // source reference was range-checked in ValidateRequest.
+                    BinaryPrimitives.WriteUInt16BigEndian(data.Span.Slice(offset), (ushort)destinationReference);
+                    offset += 2;
+                    BinaryPrimitives.WriteUInt16BigEndian(data.Span.Slice(offset), (ushort)sourceReference);
+                    offset += 2;
+                    // This zero byte completes the seven fixed bytes counted in CreateTpduLength.
+                    data.Span[offset++] = 0;
+
+                    if (isProposeMaxTpduSizeOpt)
+                    {
+                        // Determine the highest supported transfer TPDU Size.
+                        byte transferTpduSize = 0;
+                        // The highest set bit among bits 15 to 0 of tpduSize becomes the exponent:
+                        // 1024 gives 10 and 8192 gives 13, while a non-power such as 1000 rounds
+                        // down to 9, that is 512.
+                        for (var i = 15; i >= 0; --i)
+                        {
+                            if ((this.tpduSize & (1 << i)) != 0)
+                            {
+                                transferTpduSize = (byte)i;
+                                break;
+                            }
+                        }
+
+                        data.Span[offset++] = 0xC0;
+                        data.Span[offset++] = 1;
+                        data.Span[offset++] = transferTpduSize;
+                    }
+
+                    // Called T-Selector
+                    if (calledTSelector.HasValue)
+                    {
+                        data.Span[offset++] = 0xC1;
+                        // The checked cast cannot overflow because selectors were capped at 248
+                        // bytes; the selectors are always written in this order, whatever their
+                        // order in the CR.
+                        data.Span[offset++] = checked((byte)calledTSelector.Value.Length);
+                        calledTSelector.Value.CopyTo(data.Slice(offset));
+                        offset += calledTSelector.Value.Length;
+                    }
+
+                    // Calling T-Selector
+                    if (callingTSelector.HasValue)
+                    {
+                        data.Span[offset++] = 0xC2;
+                        data.Span[offset++] = checked((byte)callingTSelector.Value.Length);
+                        callingTSelector.Value.CopyTo(data.Slice(offset));
+                        offset += callingTSelector.Value.Length;
+                    }
+
+                    // data.Length is passed rather than the array length, because the rented array
+                    // may be longer than the frame.
+                    await this.SendBufferAsync(adapter, storage, data.Length, cancellationToken).ConfigureAwait(false);
+                }
+                finally
+                {
+                    // The buffer is cleared and returned even when the send throws.
+                    ArrayPool<byte>.Shared.Return(storage, true);
+                }
+
+                // If the base's Enabled reports true, PumpAsync is awaited with the same adapter
+                // and token, so this write completes only after it.
+                if (base.Enabled())
+                {
+                    await this.PumpAsync(adapter, cancellationToken).ConfigureAwait(false);
+                }
+            }
+            catch (Exception exception) when (ExceptionExtensions.FailFastOnOutOfMemory(exception) && false)
+            {
+                throw;
+            }
+            finally
+            {
+                // isWriting is cleared even on failure, while tpduSize and the Connected state set
+                // in EnsureNoWrite remain.
+                lock (this.syncRoot)
+                {
+                    this.isWriting = false;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,47 @@
+/*
+ * Describes fixed-length boolean arrays. Each Of factory checks the requested length, then asks
+ * the shared PlcType.Of factory for a Bool-coded type with element type bool and casts the result.
+ * The resulting type supplies an all-false default and binds new PlcBooleanArray entities to
+ * itself.
+ */
+using PlcAccess;
+
+namespace WelveTia.Advanced
+{
+    internal class PlcBooleanArrayType : PlcArrayType
+    {
+        internal PlcBooleanArrayType(TagDefinition metadata) : base(metadata)
+        {
+        }
+
+        public override object DefaultValue
+        {
+            // A new array is built on every call, so filling one default leaves the others
+            // untouched; Length 3 gives { false, false, false } and Length 0 gives an empty array.
+            get { return new bool[Length]; }
+        }
+
+        public static PlcBooleanArrayType Of(int length)
+        {
+            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), length);
+        }
+
+        public static PlcBooleanArrayType Of(PlcTarget identity, int length)
+        {
+            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, length);
+        }
+
+        public static PlcBooleanArrayType Of(PlcTarget identity, PlcIdentifier name, int length)
+        {
+            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, name, length);
+        }
+
+        public override IHasPlcType CreateEntity()
+        {
+            return new PlcBooleanArray(this);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+/*
+ * Describes a fixed-length uint array tag. The factories check that the length lies in 0..65535
+ * and downcast the tag that PlcTag.Create builds for PlcDataType.DWord. CreateInstance allocates a
+ * zeroed uint[], and GetTypeInfo wraps the description in a UInt32ArrayVariable.
+ */
+using System.Runtime.CompilerServices;
+
+sealed class DWordArray : VariableBase
+{
+	internal DWordArray(TagDescriptor e)
+		: base(e)
+	{
+	}
+
+	[SpecialName]
+	public override object CreateInstance()
+	{
+		return new uint[GetArrayLength()];
+	}
+
+	public static DWordArray Create(int e)
+	{
+		ArgumentGuard.RequireInRange(e, StringTable.Get(1156722560), 0, 65535);
+		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e);
+	}
+
+	public static DWordArray Create25(PlcValue2 e, int @as)
+	{
+		ArgumentGuard.RequireInRange(@as, StringTable.Get(1156722560), 0, 65535);
+		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e, @as);
+	}
+
+	public static DWordArray Create24(PlcValue2 e, TrimmedName @as, int by)
+	{
+		ArgumentGuard.RequireInRange(by, StringTable.Get(1156722560), 0, 65535);
+		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e, @as, by);
+	}
+
+	public override ITyped GetTypeInfo()
+	{
+		return new UInt32ArrayVariable(this);
+	}
+}

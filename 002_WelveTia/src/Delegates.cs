@@ -1,0 +1,32 @@
+/*
+ * Declares internal callback shapes. The asynchronous handlers return ValueTask, take a
+ * CancellationToken, and cover errors, received data, plain events, connected clients and
+ * sessions. The synchronous handlers cover licence exception creation, data and value changes, and
+ * error events.
+ */
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+/// <summary>
+/// The contravariant TSender lets a handler written for MessageSender be used wherever a handler
+/// for a more derived sender type is expected.
+/// </summary>
+internal delegate ValueTask AsyncErrorHandler<in TSender>(TSender sender, Exception exception, CancellationToken cancellationToken) where TSender : MessageSender;
+
+internal delegate ValueTask AsyncMessageHandler(ClientConnectedEventArgs e, CancellationToken cancellationToken);
+
+internal delegate ValueTask AsyncDataHandler<in TSender>(TSender sender, ReadOnlyMemory<byte> data, CancellationToken cancellationToken) where TSender : MessageSender;
+
+internal delegate ValueTask AsyncEventHandler<in TSender>(TSender sender, CancellationToken cancellationToken) where TSender : MessageSender;
+
+internal delegate ValueTask AsyncSessionHandler(ConnectionEventArgs e, CancellationToken cancellationToken);
+
+[Preserve]
+internal delegate Exception ExceptionFactory(LicenseManager manager, CheckResult result);
+
+internal delegate void DataChangedHandler(object sender, ItemChangedEventArgs e);
+
+internal delegate void ValueChangedHandler<T>(object sender, ValueChangedArgs<T> e);
+
+internal delegate void ErrorEventHandler(object sender, ObjectPair e);

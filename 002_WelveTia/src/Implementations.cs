@@ -1,0 +1,1739 @@
+/*
+ * Provides the pieces a controller-access layer builds on. A host context takes its name, label,
+ * version and process path from the start-up assembly's build details. Attribute helpers treat a
+ * TypeLoadException as "no attribute". There are static settings, a compiled regex assembled from
+ * string-table fragments, and typed variables. The short, double and float variables end their
+ * constructor chains in the base with a data type, name and initial value, and build copies
+ * rebound to a new parent or type that keep location, tag and display text. DateTimeVariable
+ * range-checks every value it stores and converts to and from a 12-byte layout, and
+ * ConfigurationSettings derives its boolean queries from which trimmed strings are present.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welrator.Advanced;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Diagnostics;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Net;
+
+/// <summary>
+/// Answers name, label, version and process path from the build details of the start-up assembly,
+/// and falls back to the ApplicationHost base value whenever those details or the looked-up value
+/// are null.
+/// </summary>
+internal abstract class HostContext : ApplicationHost
+{
+    /// <summary>
+    /// 一度初期化されたら使い回される前提の情報
+    /// </summary>
+    readonly BuildInfo buildInfo;
+
+    readonly LicenseManager licenseManager;
+
+    protected HostContext()
+    {
+        // The entry assembly is tried first so the build details describe the program that started
+        // the process; GetEntryAssembly returns null when the process was not started from a
+        // managed executable, which is why a fallback follows.
+        Assembly curAssembly = Assembly.GetEntryAssembly();
+        if (curAssembly == null)
+            curAssembly = Assembly.GetCallingAssembly();
+
+        // If both lookups give null, buildInfo stays null and the overrides that use ?. fall
+        // through to the base values.
+        if (curAssembly != null)
+            buildInfo = new BuildInfo(curAssembly);
+    }
+
+    /// <summary>
+    /// Uses the base's per-thread instance, while GetCurrentScope uses the base's current instance;
+    /// the two lookups need not give the same host.
+    /// </summary>
+    public static HostContext GetCurrent2()
+    {
+        // The as-cast gives null both when there is no thread instance and when it is an
+        // ApplicationHost of another kind, so callers must check for null.
+        return ApplicationHost.GetThreadInstance() as HostContext;
+    }
+
+    public static LicenseManager GetCurrentScope()
+    {
+        // The ?. chain makes this return null instead of throwing when the current host is missing
+        // or is not a HostContext; otherwise it goes through the virtual GetScope, so an override
+        // takes effect here too.
+        return (ApplicationHost.GetCurrent() as HostContext)?.GetScope();
+    }
+
+    [SpecialName]
+    public override string GetProcessFileName()
+    {
+        // The base value goes through TrimOrNull, and only a null result there triggers the
+        // fallback to the build assembly's location.
+        string filePath = StringExtensions.TrimOrNull(base.GetProcessFileName());
+        if (filePath == null)
+        {
+            // With no build details the null is returned unchanged, so callers of this override
+            // must handle a null path.
+            if (buildInfo != null)
+                filePath = Path.GetFullPath(buildInfo.GetAssembly().CodeBase);
+        }
+        return filePath;
+    }
+
+    [SpecialName]
+    public override string GetName()
+    {
+        // Build details win; a missing buildInfo or a null name from it falls back to the base
+        // name.
+        return buildInfo?.GetName() ?? base.GetName();
+    }
+
+    /// <summary>
+    /// Virtual so a derived host can supply its own scope; the static GetCurrentScope calls this
+    /// method rather than reading the field.
+    /// </summary>
+    public virtual LicenseManager GetScope()
+    {
+        return licenseManager;
+    }
+
+    [SpecialName]
+    public override string GetLabel()
+    {
+        // A null label from the build details falls back to the base label.
+        return buildInfo.GetLabel() ?? base.GetLabel();
+    }
+
+    [SpecialName]
+    public override Version GetAppVersion()
+    {
+        // Same order as GetName: the build version first, then the base version when buildInfo or
+        // its version is null.
+        return buildInfo?.GetVersion() ?? base.GetAppVersion();
+    }
+}
+/// <summary>
+/// Reflection helpers that return the first matching attribute or all of them. A TypeLoadException
+/// raised while attributes are built is turned into "not found" instead of being passed on, and
+/// every overload without an inherit argument passes false.
+/// </summary>
+internal static class AttributeExtensions
+{
+    public static Attribute GetAttribute(this ICustomAttributeProvider provider)
+    {
+        // inherit false means attributes that only come from base members or base types are not
+        // seen.
+        return provider.GetAttribute(false);
+    }
+
+    public static Attribute GetAttribute(this ICustomAttributeProvider provider, Type attributeType)
+    {
+        return provider.GetAttribute(attributeType, false);
+    }
+
+    public static Attribute GetAttribute(this ICustomAttributeProvider provider, bool inherit)
+    {
+        // A null provider is rejected here, before any reflection call is made.
+        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+
+        object[] atts = Array.Empty<object>();
+        try
+        {
+            // Requesting all attributes builds every one on the member, so a single unloadable
+            // attribute type makes the whole lookup return null even when the others would load.
+            atts = provider.GetCustomAttributes(inherit);
+        }
+        // 存在しない属性を生成しようとすると TypeLoadxp しちゃうので。
+        catch (TypeLoadException)
+        {
+            return null;
+        }
+
+        // With several attributes only the first, in the order reflection returns them, is given;
+        // an empty result gives null.
+        if (atts.Length == 0) return null;
+        return (Attribute)atts[0];
+    }
+
+    public static Attribute GetAttribute(this ICustomAttributeProvider provider, Type attributeType, bool inherit)
+    {
+        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+
+        object[] atts = Array.Empty<object>();
+        try
+        {
+            // Same rules as the overload above, limited to attributeType and types derived from
+            // it.
+            atts = provider.GetCustomAttributes(attributeType, inherit);
+        }
+        // 存在しない属性を生成しようとすると TypeLoadxp しちゃうので。
+        catch (TypeLoadException)
+        {
+            return null;
+        }
+
+        if (atts.Length == 0) return null;
+        return (Attribute)atts[0];
+    }
+
+    /// <summary>
+    /// Typed single lookup: both the failure path (default of a reference type) and the not-found
+    /// path give null.
+    /// </summary>
+    public static T GetAttribute2<T>(this ICustomAttributeProvider provider, bool inherit) where T : Attribute
+    {
+        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+
+        object[] atts = Array.Empty<object>();
+        try
+        {
+            atts = provider.GetCustomAttributes(typeof(T), inherit);
+        }
+        // 存在しない属性を生成しようとすると TypeLoadxp しちゃうので。
+        catch (TypeLoadException)
+        {
+            return default(T);
+        }
+
+        if (atts.Length == 0) return null;
+        // The array holds only T or derived attributes, so as T never turns a found attribute into
+        // null here.
+        return atts[0] as T;
+    }
+    
+    public static IEnumerable<Attribute> GetAttributes(this ICustomAttributeProvider provider)
+    {
+        // GetAttribute2<T>(bool) cannot be chosen because T cannot be inferred from the arguments,
+        // so this binds to the non-generic overload that returns every attribute.
+        return provider.GetAttribute2(false);
+    }
+
+    /// <summary>
+    /// Never returns null: a load failure gives an empty sequence, so callers can enumerate the
+    /// result directly.
+    /// </summary>
+    public static IEnumerable<Attribute> GetAttribute2(this ICustomAttributeProvider provider, bool inherit)
+    {
+        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+
+        object[] atts = Array.Empty<object>();
+        try
+        {
+            atts = provider.GetCustomAttributes(inherit);
+        }
+        // 存在しない属性を生成しようとすると TypeLoadxp しちゃうので。
+        catch (TypeLoadException)
+        {
+            return Array.Empty<Attribute>();
+        }
+
+        // Cast is deferred and converts elements as they are enumerated; every element is an
+        // Attribute, so enumeration does not throw.
+        return atts.Cast<Attribute>();
+    }
+
+    public static IEnumerable<T> GetAttributes<T>(this ICustomAttributeProvider provider, bool inherit) where T : Attribute
+    {
+        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+
+        object[] atts = Array.Empty<object>();
+        try
+        {
+            atts = provider.GetCustomAttributes(typeof(T), inherit);
+        }
+        // 存在しない属性を生成しようとすると TypeLoadxp しちゃうので。
+        catch (TypeLoadException)
+        {
+            return Array.Empty<T>();
+        }
+
+        // The elements already are T, so Cast<T> only changes the static type of the sequence.
+        return atts.Cast<T>();
+    }
+
+    public static bool HasAttribute<T>(this ICustomAttributeProvider provider)
+    {
+        // Passes inherit as false, like the other short overloads.
+        return provider.HasAttributeInherited<T>(false);
+    }
+
+    public static bool HasAttributeInherited<T>(this ICustomAttributeProvider provider, bool inherit)
+    {
+        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+
+        try
+        {
+            // IsDefined answers without returning attribute instances; a load failure still makes
+            // the answer false.
+            return provider.IsDefined(typeof(T), inherit);
+            
+        }
+        // 存在しない属性を生成しようとすると TypeLoadxp しちゃうので。
+        catch (TypeLoadException)
+        {
+        }
+
+        // Reached only after a TypeLoadException was caught.
+        return false;
+    }
+}
+/// <summary>
+/// Process-wide static values, exposed for reading only. The private constructor prevents instances
+/// and the setters are private, so only code inside this class can change them.
+/// </summary>
+internal sealed class SharedState
+{
+    /// <summary>
+    /// Every value starts unset, null for the nullable ones and false for isEnabled, and callers
+    /// see these until a private setter runs.
+    /// </summary>
+    static DateTime? lastUpdated = null;
+    static int? retryCount = null;
+    static string? label = null;
+    static bool isEnabled = false;
+
+    private SharedState()
+    {
+    }
+
+    public static DateTime? GetLastUpdated()
+    {
+        return lastUpdated;
+    }
+
+
+    private static void SetLastUpdated(DateTime? v)
+    {
+        lastUpdated = v;
+    }
+
+
+    public static int? GetRetryCount()
+    {
+        return retryCount;
+    }
+
+
+    private static void SetRetryCount(int? v)
+    {
+        retryCount = v;
+    }
+
+    public static string? GetLabel()
+    {
+        return label;
+    }
+
+
+    private static void SetLabel(string? v)
+    {
+        label = v;
+    }
+
+
+    public static bool GetIsEnabled()
+    {
+        return isEnabled;
+    }
+
+    private static void SetIsEnabled(bool v)
+    {
+        isEnabled = v;
+    }
+}
+/// <summary>
+/// Regex whose pattern depends only on the NativeStandard value given; that value is kept so
+/// GetSource can report which variant was built.
+/// </summary>
+[Serializable]
+internal sealed class PatternRegex : Regex
+{
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private NativeStandard options;
+
+    /// <summary>
+    /// BuildPattern and GetOptions are static because they run as base-constructor arguments before
+    /// this instance exists. The static fragment fields they read are set by the type initializer
+    /// before any instance constructor runs, even though they are declared below.
+    /// </summary>
+    public PatternRegex(NativeStandard options) : base(BuildPattern(options), GetOptions())
+    {
+        this.options = options;
+    }
+
+    /// <summary>
+    /// Shared fragments loaded once from the string table; both BuildPattern branches embed all
+    /// three.
+    /// </summary>
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static readonly string PrefixPattern = StringTable.Get(1156721202);
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static readonly string BodyPattern = StringTable.Get(1156721190);
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static readonly string SuffixPattern = StringTable.Get(1156724093);
+
+    /// <summary>
+    /// Deserialization constructor for Regex's serialization support; it passes the serialized
+    /// state to the base.
+    /// </summary>
+    private PatternRegex(global::System.Runtime.Serialization.SerializationInfo info, global::System.Runtime.Serialization.StreamingContext context) : base(info, context)
+    {
+    }
+
+    public NativeStandard GetSource()
+    {
+        return options;
+    }
+
+    private static RegexOptions GetOptions()
+    {
+        // IgnoreCase and Singleline change matching (case-insensitive, and . also matches
+        // newlines). IgnorePatternWhitespace makes unescaped spaces in the assembled pattern
+        // ignored and # start a comment, so literal spaces in the fragments must be escaped.
+        // Compiled trades slower construction for faster matching.
+        return RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace;
+    }
+
+    private static string BuildPattern(NativeStandard options)
+    {
+        // Both branches build the same outline from the same suffix, prefix, body and first joined
+        // list. In the second joined list they keep the second, fourth and eighth items and differ
+        // in the other five, and which set is used depends only on whether options is None.
+        if (options == NativeStandard.None)
+        {
+            return StringTable.Get(1156723993) + SuffixPattern + StringTable.Get(1156720925) + string.Join(StringTable.Get(1156720900), StringTable.Get(1156720948), StringTable.Get(1156723982)) + StringTable.Get(1156724020) + PrefixPattern + StringTable.Get(1156724010) + BodyPattern + StringTable.Get(1156720925) + string.Join(StringTable.Get(1156720900), StringTable.Get(1156720908), StringTable.Get(1156720931), StringTable.Get(1156720939), StringTable.Get(1156720851), StringTable.Get(1156720859), StringTable.Get(1156720835), StringTable.Get(1156720842), StringTable.Get(1156720881)) + StringTable.Get(1156723935);
+        }
+        return StringTable.Get(1156723993) + SuffixPattern + StringTable.Get(1156720925) + string.Join(StringTable.Get(1156720900), StringTable.Get(1156720948), StringTable.Get(1156723982)) + StringTable.Get(1156724020) + PrefixPattern + StringTable.Get(1156724010) + BodyPattern + StringTable.Get(1156720925) + string.Join(StringTable.Get(1156720900), StringTable.Get(1156720753), StringTable.Get(1156720931), StringTable.Get(1156720761), StringTable.Get(1156720851), StringTable.Get(1156720737), StringTable.Get(1156720745), StringTable.Get(1156720656), StringTable.Get(1156720881)) + StringTable.Get(1156723935);
+    }
+}
+/// <summary>
+/// Int (short) 型のデータアイテム
+/// </summary>
+internal sealed class ShortVariable : TaggedConnection<short>
+{
+    /// <summary>
+    /// 初期値 0 
+    /// </summary>
+    /// <param name="name"><see cref="ShortVariable"/> の Value Item の名前</param>
+    public ShortVariable(TrimmedName name) : this(name, (short)0)
+    {
+    }
+
+    /// <summary>
+    /// Int (short) を初期化する
+    /// </summary>
+    /// <param name="name"><see cref="ShortVariable"/> の Value Item の名前</param>
+    /// <param name="initialValue"><see cref="ShortVariable"/> の初期値</param>
+    public ShortVariable(TrimmedName name, short initialValue) : this(Int16DataType.GetInstance(), name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// Int (short) を初期化する
+    /// </summary>
+    /// <param name="parent"><see cref="ShortVariable"/> の親ノード</param>
+    /// <param name="name"><see cref="ShortVariable"/> の Value Item の名前</param>
+    public ShortVariable(PlcValue2 parent, TrimmedName name) : this(Int16DataType.Create43(parent), name)
+    {
+    }
+
+    /// <summary>
+    /// Int (short) を初期化する
+    /// </summary>
+    /// <param name="parent"><see cref="ShortVariable"/> の親ノード</param>
+    /// <param name="name"><see cref="ShortVariable"/> の Value Item の名前</param>
+    /// <param name="initialValue"><see cref="ShortVariable"/> の初期値</param>
+    public ShortVariable(PlcValue2 parent, TrimmedName name, short initialValue) : this(Int16DataType.Create43(parent), name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// Int (short) を初期化する
+    /// </summary>
+    /// <param name="type">Int (short) の型</param>
+    /// <param name="name"><see cref="ShortVariable"/> の Value Item の名前</param>
+    public ShortVariable(Int16DataType type, TrimmedName name) : this(type, name, (short)0)
+    {
+    }
+
+    /// <summary>
+    /// Int (short) を初期化する
+    /// </summary>
+    /// <param name="type">Int (short) の型</param>
+    /// <param name="name"><see cref="ShortVariable"/> の Value Item の名前</param>
+    /// <param name="initialValue"><see cref="ShortVariable"/> の初期値</param>
+    public ShortVariable(Int16DataType type, TrimmedName name, short initialValue) : base(type, name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// このオブジェクトの複製
+    /// </summary>
+    /// <param name="parent">複製先の親ノード</param>
+    /// <returns>複製されたオブジェクト</returns>
+    public override IPlcNode WithLocation(PlcValue2 parent)
+    {
+        // parent is checked even when the instance is returned unchanged below.
+        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156722583), false);
+
+        // A directly addressable data type needs no rebinding, so the same instance is returned
+        // rather than a copy.
+        if (GetDataType().IsDirectlyAddressable())
+            return this;
+
+        // The copy gets the data type rebound to parent and keeps location and Tag(). The cast
+        // assumes WithSource keeps the Int16DataType kind and throws InvalidCastException
+        // otherwise.
+        ShortVariable cloned = new((Int16DataType)GetDataType().WithSource(parent), GetLocation(), Tag());
+        // The constructor takes no label, so the display text is copied separately to keep it
+        // visible on the copy.
+        cloned.SetLabel(GetDisplayText());
+
+        return cloned;
+    }
+
+    protected override TypeBinding CreateWithType(PlcTag type)
+    {
+        // Builds a copy with a replacement type; the cast requires that type to be an
+        // Int16DataType.
+        ShortVariable cloned = new((Int16DataType)type, GetLocation(), Tag());
+        cloned.SetLabel(GetDisplayText());
+
+        return cloned;
+    }
+}
+/// <summary>
+/// double 配列型を表すクラス
+/// </summary>
+internal sealed class DoubleArrayVariable : VariableBase
+{
+    /// <summary>
+    /// Instances are expected from the Create factories below, which go through PlcTag.Create.
+    /// </summary>
+    internal DoubleArrayVariable(TagDescriptor owner) : base(owner)
+    {
+    }
+
+    [SpecialName]
+    public override object? CreateInstance()
+    {
+        // A new zero-filled array sized by the type's array length; for example, length 4 gives
+        // four 0.0 entries.
+        return new double[GetArrayLength()];
+    }
+
+    /// <summary>
+    /// double 配列型を生成する
+    /// </summary>
+    /// <param name="length">配列の長さ</param>
+    /// <returns>生成したオブジェクト</returns>
+    public static DoubleArrayVariable Create(int length)
+    {
+        // Length must be 0 to 65535 inclusive: 0 is accepted and later yields an empty array,
+        // while 65536 throws.
+        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
+        // The factory is asked for LReal over double with this length, and the result is cast, so
+        // it must come back as a DoubleArrayVariable.
+        return (DoubleArrayVariable)PlcTag.Create(PlcDataType.LReal, typeof(double), length);
+    }
+
+    /// <summary>
+    /// double 配列型を生成する
+    /// </summary>
+    /// <param name="owner">親アイテム</param>
+    /// <param name="length">配列の長さ</param>
+    /// <returns>生成したオブジェクト</returns>
+    public static DoubleArrayVariable Create3(PlcValue2 owner, int length)
+    {
+        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
+        // Same range rule as Create, with owner also passed to the factory.
+        return (DoubleArrayVariable)PlcTag.Create(PlcDataType.LReal, typeof(double), owner, length);
+    }
+
+    /// <summary>
+    /// double 配列型を生成する
+    /// </summary>
+    /// <param name="owner">親アイテム</param>
+    /// <param name="name">要素名</param>
+    /// <param name="length">配列の長さ</param>
+    /// <returns>生成したオブジェクト</returns>
+    public static DoubleArrayVariable Create2(PlcValue2 owner, TrimmedName name, int length)
+    {
+        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
+        // Same range rule, with owner and name passed to the factory.
+        return (DoubleArrayVariable)PlcTag.Create(PlcDataType.LReal, typeof(double), owner, name, length);
+    }
+
+    public override ITyped GetTypeInfo()
+    {
+        // Returns a new LRealArray wrapper on every call.
+        return new LRealArray(this);
+    }
+}
+/// <summary>
+/// プロパティを介して値を読み書きするデータアイテム
+/// </summary>
+internal sealed partial class PropertyAccessor : DataItemBase
+{
+    private PropertyInfo? property;
+
+    public PropertyInfo GetProperty()
+    {
+        return property;
+    }
+
+
+    /// <summary>
+    /// A directly addressable type returns this same accessor. Otherwise a new accessor over the
+    /// same PropertyInfo is built with the type rebound to newParent, and this one is left
+    /// unchanged.
+    /// </summary>
+    public override IPlcNode WithLocation(PlcValue2 newParent)
+    {
+        ArgumentGuard.RequireNonNull(newParent, StringTable.Get(1156722583), false);
+
+        if (GetDataType().IsDirectlyAddressable())
+            return this;
+
+        return new PropertyAccessor(GetLocation(), GetDataType().WithSource(newParent), property);
+    }
+
+    public override string ToString()
+    {
+        // Delegates to PropertyInfo's text, which shows the property type and name.
+        return property.ToString();
+    }
+
+    protected override object? ReadRaw(DynamicRecord owner)
+    {
+        // Invokes the getter on owner; the null index arguments mean a non-indexed property, so an
+        // indexer property would throw here.
+        return property.GetValue(owner, null);
+    }
+
+    protected override bool CheckAccess(DynamicRecord owner)
+    {
+        // Access is granted only to accessors found in the owner's Members collection by Contains.
+        return owner.Members.Contains(this);
+    }
+
+    protected override DataItemBase Wrap(PlcAddress2 type)
+    {
+        // Like WithLocation, but the new type comes from GetChild(type) on the current data type,
+        // still sharing the same PropertyInfo.
+        return new PropertyAccessor(GetLocation(), GetDataType().GetChild(type), property);
+    }
+
+    protected override void WriteRaw(DynamicRecord owner, object? value)
+    {
+        // The value is stored before the notification is raised, so listeners that read the
+        // property see the new value. If the setter throws, reflection passes the exception on and
+        // no notification is raised.
+        property.SetValue(owner, value, null);
+        owner.RaisePropertyChanged(property.Name);
+    }
+}
+/// <summary>
+/// 値を持たない架空のデータアイテム
+/// </summary>
+[EditorBrowsable(EditorBrowsableState.Never)]
+internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, IPlcIndexable2<IPlcVariable>, IPlcIndexable, ISupportInitialize
+{
+    /// <summary>
+    /// Backing fields for the members below: description, value and status are only held in memory,
+    /// and name and type are set once by the public constructor.
+    /// </summary>
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private string? description;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private TrimmedName name;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private OperationStatus status;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private object? value;
+
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    private PlcTag type;
+
+    /// <summary>
+    /// 初期化
+    /// </summary>
+    /// <param name="parent"></param>
+    public ArrayElement(PlcAddress2 parent) : this(parent, 1)
+    {
+    }
+
+    /// <summary>
+    /// 初期化
+    /// </summary>
+    /// <param name="parent"></param>
+    /// <param name="count">配列の要素数</param>
+    public ArrayElement(PlcAddress2 parent, int count) : this()
+    {
+        // parent must be non-null and count at least 1; count 0 throws, and the single-argument
+        // constructor passes 1.
+        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156720086), false);
+        ArgumentGuard.RequireInRange<int>(count, StringTable.Get(1156722560), 1, int.MaxValue);
+
+        // 配列の名前は常にこれ
+        name = (TrimmedName)StringTable.Get(1156724276);
+        // The element type is Empty over void, so it describes an address and a size but no
+        // readable data; the cast requires parent to be a PlcValue2 at run time.
+        type = PlcTag.Create(PlcDataType.Empty, typeof(void), (PlcValue2)parent, count);
+    }
+
+    /// <summary>
+    /// Chained first by the public constructor, so status already holds a fresh object before name
+    /// and type are set.
+    /// </summary>
+    private ArrayElement()
+    {
+        status = new();
+    }
+    /// <summary>
+    /// The change and connection hooks accept a handler and drop it, so this element never calls
+    /// subscribers.
+    /// </summary>
+    void IPlcVariable.AddChangedHandler(ErrorEventHandler value)
+    {
+    }
+
+    void IPlcVariable.AttachConnection(ErrorEventHandler value)
+    {
+    }
+
+    /// <summary>
+    /// 説明の取得、設定
+    /// </summary>
+    public string? Description 
+    {
+        get
+        {
+            return description;
+        }
+
+        set
+        {
+            description = value;
+        }
+    }
+    /// <summary>
+    /// 名前の取得
+    /// </summary>
+    public TrimmedName Name
+    {
+        get
+        {
+            return name;
+        }
+    }
+
+    /// <summary>
+    /// Explicit implementation: the status is only reachable through an IHasStatus reference.
+    /// </summary>
+    OperationStatus IHasStatus.Status
+    {
+        get
+        {
+            return status;
+        }
+    }
+    /// <summary>
+    /// 直接登録された、任意の目的に使えるオブジェクト
+    /// </summary>
+    [SpecialName]
+    public object? GetValue()
+    {
+        // A plain slot kept in memory; nothing here checks it or sends it anywhere.
+        return value;
+    }
+
+    /// <summary>
+    /// 直接登録された、任意の目的に使えるオブジェクト
+    /// </summary>
+    [SpecialName]
+    public void SetValue(object? value)
+    {
+        this.value = value;
+    }
+    /// <summary>
+    /// 型の取得
+    /// </summary>
+    public PlcTag Type 
+    {
+        get
+        {
+            return type;
+        }
+    }
+
+    /// <summary>
+    /// A placeholder has no initial value, so null is reported.
+    /// </summary>
+    object? IPlcVariable.GetInitialValue()
+    {
+        return null;
+    }
+
+    void IPlcVariable.AttachConnection(object? value)
+    {
+    }
+
+    void ISupportInitialize.BeginInit()
+    {
+        // 何もしない
+    }
+
+    void ISupportInitialize.EndInit()
+    {
+        // 何もしない
+    }
+
+    /// <summary>
+    /// 指定のプラグインインスタンスによって直接登録された、任意の目的に使えるオブジェクトを取得する
+    /// </summary>
+    /// <param name="plugin">呼び出し元のプラグイン</param>
+    /// <returns>登録されたオブジェクト</returns>
+    object? IPlcVariable.GetValue(IPlcDevice2 plugin)
+    {
+        // The argument is still checked for null, but nothing is stored per plugin, so the result
+        // is always null.
+        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+
+        return null;
+    }
+
+    /// <summary>
+    /// 指定の PlcDeviceConnection インスタンスによって直接登録された、任意の目的に使えるオブジェクトを取得する
+    /// </summary>
+    /// <param name="dc">呼び出し元の PlcDeviceConnection</param>
+    /// <returns>登録されたオブジェクト</returns>
+    object? IPlcVariable.GetValue(PlcDeviceConnection dc)
+    {
+        // Same pattern per connection: check the argument, then return null.
+        ArgumentGuard.RequireNonNull(dc, StringTable.Get(1156722088), false);
+
+        return null;
+    }
+
+    /// <summary>
+    /// 値が null かどうかを返します。
+    /// </summary>
+    /// <param name="e"></param>
+    /// <returns>true:nullである false:nullではない</returns>
+    public bool IsValidValue(object? e)
+    {
+        // Only null counts as acceptable, which fits an element that holds no data; for example,
+        // IsValidValue(0) is false.
+        return e == null;
+    }
+    /// <summary>
+    /// 値が null かどうかを返します。
+    /// </summary>
+    /// <param name="e"></param>
+    /// <returns>true:nullである false:nullではない</returns>
+    public bool IsValidType(object? e)
+    {
+        // The same rule applies to types: only null passes.
+        return e == null;
+    }
+    /// <summary>
+    /// 1つの <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="index">インデックス</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    public IPlcVariable GetChild(int index)
+    {
+        // Missing indexes are filled with 0 through the chain, so GetChild(3) ends as GetChild(3,
+        // 0, 0).
+        return GetChild(index, 0);
+    }
+    /// <summary>
+    /// 1つの <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="index">インデックス</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    IPlcIndexable IPlcIndexable.GetChild(int index)
+    {
+        // The explicit interface forms forward to the public overloads, so both views return the
+        // same kind of child.
+        return GetChild(index);
+    }
+    /// <summary>
+    /// 2つの <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="index1">インデックス1</param>
+    /// <param name="index2">インデックス2</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    public IPlcVariable GetChild(int index1, int index2)
+    {
+        return GetChild(index1, index2, 0);
+    }
+    /// <summary>
+    /// 2つの <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="index1">インデックス1</param>
+    /// <param name="index2">インデックス2</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    IPlcIndexable IPlcIndexable.GetChild(int index1, int index2)
+    {
+        return GetChild(index1, index2);
+    }
+    /// <summary>
+    /// 3つの <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="index1">インデックス1</param>
+    /// <param name="index2">インデックス2</param>
+    /// <param name="index3">インデックス3</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    public IPlcVariable GetChild(int index1, int index2, int index3)
+    {
+        // Each child is a new placeholder at the address that Offset gives on a fresh address from
+        // type.Create(), with the same array length, so indexing never reaches controller data.
+        return new ArrayElement(type.Create().Offset(index1, index2, index3), type.GetArrayLength());
+    }
+    /// <summary>
+    /// 3つの <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="index1">インデックス1</param>
+    /// <param name="index2">インデックス2</param>
+    /// <param name="index3">インデックス3</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    IPlcIndexable IPlcIndexable.GetChild(int index1, int index2, int index3)
+    {
+        return GetChild(index1, index2, index3);
+    }
+    /// <summary>
+    /// <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="type">インスタンスのアドレス</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    public IPlcVariable GetChild(PlcAddress2 type)
+    {
+        // The parameter named type is an address; the placeholder is built directly at it and
+        // keeps this element's array length.
+        ArgumentGuard.RequireNonNull(type, StringTable.Get(1156720086), false);
+        return new ArrayElement(type, this.type.GetArrayLength());
+    }
+    /// <summary>
+    /// <see cref="IPlcVariable"/> を表す新しいインスタンスを生成します。
+    /// </summary>
+    /// <param name="type">インスタンスのアドレス</param>
+    /// <returns><see cref="IPlcVariable"/> インスタンス</returns>
+    IPlcIndexable IPlcIndexable.GetChild(PlcAddress2 type)
+    {
+        return GetChild(type);
+    }
+    /// <summary>
+    /// The connection and write methods only check their argument; no value is stored or sent.
+    /// </summary>
+    void IPlcVariable.AttachConnection(IPlcDevice2 plugin)
+    {
+        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+    }
+
+    void IPlcVariable.SetValueOn(IPlcDevice2 plugin, object? value)
+    {
+        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+    }
+
+    void IPlcVariable.AttachConnection(PlcDeviceConnection dc)
+    {
+        ArgumentGuard.RequireNonNull(dc, StringTable.Get(1156722088), false);
+    }
+
+    void IPlcVariable.SetValueOnConnection(PlcDeviceConnection dc, object? value)
+    {
+        ArgumentGuard.RequireNonNull(dc, StringTable.Get(1156722088), false);
+    }
+
+    /// <summary>
+    /// 文字列化
+    /// </summary>
+    /// <returns>文字列</returns>
+    public override string ToString()
+    {
+        // The same string-table text is returned whatever the element's address.
+        return StringTable.Get(1156722512);
+    }
+
+    /// <summary>
+    /// Accepts any value without checks, in line with the element holding no data.
+    /// </summary>
+    public void ValidateValue(object value)
+    {
+    }
+}
+/// <summary>
+/// フィールドを介して値を読み書きするデータアイテム
+/// </summary>
+internal sealed partial class FieldAccessor : DataItemBase
+{
+    private FieldInfo? field;
+
+    public FieldInfo GetField()
+    {
+        return field;
+    }
+
+
+    public override IPlcNode WithLocation(PlcValue2 newParent)
+    {
+        ArgumentGuard.RequireNonNull(newParent, StringTable.Get(1156722583), false);
+
+        if (GetDataType().IsDirectlyAddressable())
+            return this;
+
+        // Same rebinding rule as PropertyAccessor.WithLocation, sharing the same FieldInfo.
+        return new FieldAccessor(GetLocation(), GetDataType().WithSource(newParent), field);
+    }
+
+    public override string ToString()
+    {
+        // Delegates to FieldInfo's text, which shows the field type and name.
+        return field.ToString();
+    }
+
+    protected override object? ReadRaw(DynamicRecord owner)
+    {
+        // Reads the field directly from owner, with no getter code in between.
+        return field.GetValue(owner);
+    }
+
+    protected override bool CheckAccess(DynamicRecord owner)
+    {
+        // Access is granted only to accessors found in the owner's Members collection.
+        return owner.Members.Contains(this);
+    }
+
+    protected override DataItemBase Wrap(PlcAddress2 type)
+    {
+        // The child accessor shares this FieldInfo and takes its type from GetChild on the current
+        // data type.
+        return new FieldAccessor(GetLocation(), GetDataType().GetChild(type), field);
+    }
+
+    protected override void WriteRaw(DynamicRecord owner, object? value)
+    {
+        // Writes the field directly, and unlike PropertyAccessor.WriteRaw no property-changed
+        // notification follows, so listeners on owner are not told of this change.
+        field.SetValue(owner, value);
+    }
+}
+/// <summary>
+/// double 型のデータアイテム
+/// </summary>
+internal sealed class DoubleVariable : TaggedConnection<double>
+{
+    /// <summary>
+    /// 初期値 0 
+    /// </summary>
+    /// <param name="name"><see cref="DoubleVariable"/> の Value Item の名前</param>
+    public DoubleVariable(TrimmedName name) : this(name, 0.0)
+    {
+    }
+
+    /// <summary>
+    /// double を初期化する
+    /// </summary>
+    /// <param name="name"><see cref="DoubleVariable"/> の Value Item の名前</param>
+    /// <param name="initialValue"><see cref="DoubleVariable"/> の初期値</param>
+    public DoubleVariable(TrimmedName name, double initialValue) : this(RealValue.GetInstance(), name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// double を初期化する
+    /// </summary>
+    /// <param name="parent"><see cref="DoubleVariable"/> の親ノード</param>
+    /// <param name="name"><see cref="DoubleVariable"/> の Value Item の名前</param>
+    public DoubleVariable(PlcValue2 parent, TrimmedName name) : this(RealValue.Create47(parent), name)
+    {
+    }
+
+    /// <summary>
+    /// double を初期化する
+    /// </summary>
+    /// <param name="parent"><see cref="DoubleVariable"/> の親ノード</param>
+    /// <param name="name"><see cref="DoubleVariable"/> の Value Item の名前</param>
+    /// <param name="initialValue"><see cref="DoubleVariable"/> の初期値</param>
+    public DoubleVariable(PlcValue2 parent, TrimmedName name, double initialValue) : this(RealValue.Create47(parent), name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// double を初期化する
+    /// </summary>
+    /// <param name="type">double の型</param>
+    /// <param name="name"><see cref="DoubleVariable"/> の Value Item の名前</param>
+    public DoubleVariable(RealValue type, TrimmedName name) : this(type, name, 0.0)
+    {
+    }
+
+    /// <summary>
+    /// double を初期化する
+    /// </summary>
+    /// <param name="type">double の型</param>
+    /// <param name="name"><see cref="DoubleVariable"/> の Value Item の名前</param>
+    /// <param name="initialValue"><see cref="DoubleVariable"/> の初期値</param>
+    public DoubleVariable(RealValue type, TrimmedName name, double initialValue) : base(type, name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// このオブジェクトの複製
+    /// </summary>
+    /// <param name="parent">複製先の親ノード</param>
+    /// <returns>複製されたオブジェクト</returns>
+    public override IPlcNode WithLocation(PlcValue2 parent)
+    {
+        // Same cloning rule as ShortVariable.WithLocation, with the rebound type cast to
+        // RealValue.
+        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156722583), false);
+
+        if (GetDataType().IsDirectlyAddressable())
+            return this;
+
+        DoubleVariable cloned = new((RealValue)GetDataType().WithSource(parent), GetLocation(), Tag());
+        cloned.SetLabel(GetDisplayText());
+
+        return cloned;
+    }
+
+    protected override TypeBinding CreateWithType(PlcTag type)
+    {
+        // The replacement type must be a RealValue, or the cast throws.
+        DoubleVariable cloned = new((RealValue)type, GetLocation(), Tag());
+        cloned.SetLabel(GetDisplayText());
+
+        return cloned;
+    }
+}
+/// <summary>
+/// Int型を表すクラス
+/// </summary>
+internal sealed class IntVariable : PlcValueType
+{
+    /// <summary>
+    /// Shared instance created on the first GetInstance call and reused afterwards.
+    /// </summary>
+    private static IntVariable? instance = null;
+    internal IntVariable(TagDescriptor owner) : base(owner)
+    {
+    }
+
+    /// <summary>
+    /// Guards the lazy creation so two threads cannot each create and store an instance.
+    /// </summary>
+    private static object syncRoot = new object();
+    public static IntVariable GetInstance()
+    {
+        lock (syncRoot)
+        {
+            if (instance == null)
+            {
+                // Created through the PlcTag factory for DInt over int and cast, so the factory
+                // must return an IntVariable.
+                instance = (IntVariable)PlcTag.Create(PlcDataType.DInt, typeof(int));
+            }
+        }
+
+        // Read after the lock is released; instance is never reset once set, so callers always get
+        // the stored one.
+        return instance;
+    }
+
+    [SpecialName]
+    public override object? CreateInstance()
+    {
+        // The default is a boxed int 0, matching the int type handed to the factory.
+        return 0;
+    }
+
+    /// <summary>
+    /// Int型を生成する
+    /// </summary>
+    /// <param name="owner">親アイテム</param>
+    /// <returns>生成したオブジェクト</returns>
+    public static IntVariable Create5(PlcValue2 owner)
+    {
+        // Unlike GetInstance, each call goes through the factory with the owner and the result is
+        // not cached.
+        return (IntVariable)PlcTag.Create(PlcDataType.DInt, typeof(int), owner);
+    }
+
+    /// <summary>
+    /// Int型を生成する
+    /// </summary>
+    /// <param name="owner">親アイテム</param>
+    /// <param name="name">要素名</param>
+    /// <returns>生成したオブジェクト</returns>
+    public static IntVariable Create4(PlcValue2 owner, TrimmedName name)
+    {
+        return (IntVariable)PlcTag.Create(PlcDataType.DInt, typeof(int), owner, name);
+    }
+
+    public override ITyped GetTypeInfo()
+    {
+        // Wraps this type in a new Int32Variable on every call.
+        return new Int32Variable(this);
+    }
+}
+/// <summary>
+/// Date and time long (日付と時刻) 型のデータアイテム
+/// </summary>
+internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
+{
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期値 <see cref="MinDate"/> で初期化する
+    /// </summary>
+    /// <param name="parent">親ノード</param>
+    public DateTimeVariable(PlcValue2 parent) : this(parent, MinDate)
+    {
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期値 <see cref="MinDate"/> で初期化する
+    /// </summary>
+    /// <param name="type"><see cref="DateTimeVariable"/> の型</param>
+    public DateTimeVariable(DateTimeLongValue type) : this(type, MinDate)
+    {
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期化する
+    /// </summary>
+    /// <param name="parent">親ノード</param>
+    /// <param name="initialValue">初期値</param>
+    public DateTimeVariable(PlcValue2 parent, DateTime initialValue) : this(DateTimeLongValue.Create49(parent), initialValue)
+    {
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期化する
+    /// </summary>
+    /// <param name="type"><see cref="DateTimeVariable"/> の型</param>
+    /// <param name="initialValue">初期値</param>
+    public DateTimeVariable(DateTimeLongValue type, DateTime initialValue) : base(type, initialValue)
+    {
+        // The check runs after the base constructor has already taken initialValue, so an
+        // out-of-range value throws only after the base has run. Both ends are inclusive, so
+        // MinDate itself is accepted.
+        if (initialValue < MinDate || initialValue > MaxDate)
+            throw new ArgumentOutOfRangeException(StringTable.Get(1156722292));
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期化する
+    /// </summary>
+    /// <param name="parent">親ノード</param>
+    /// <param name="name">名前</param>
+    public DateTimeVariable(PlcValue2 parent, TrimmedName name) : this(parent, name, MinDate)
+    {
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期化する
+    /// </summary>
+    /// <param name="type"><see cref="DateTimeVariable"/> の型</param>
+    /// <param name="name">名前</param>
+    public DateTimeVariable(DateTimeLongValue type, TrimmedName name) : this(type, name, MinDate)
+    {
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期化する
+    /// </summary>
+    /// <param name="parent">親ノード</param>
+    /// <param name="name">名前</param>
+    /// <param name="initialValue">初期値</param>
+    public DateTimeVariable(PlcValue2 parent, TrimmedName name, DateTime initialValue) : this(DateTimeLongValue.Create49(parent), name, initialValue)
+    {
+    }
+
+    /// <summary>
+    /// Date and time long (日付と時刻) を初期化する
+    /// </summary>
+    /// <param name="type"><see cref="DateTimeVariable"/> の型</param>
+    /// <param name="name">名前</param>
+    /// <param name="initialValue">初期値</param>
+    public DateTimeVariable(DateTimeLongValue type, TrimmedName name, DateTime initialValue) : base(type, name, initialValue)
+    {
+        // Same inclusive check as in the constructor without a name.
+        if (initialValue < MinDate || initialValue > MaxDate)
+            throw new ArgumentOutOfRangeException(StringTable.Get(1156722273));
+    }
+
+    /// <summary>
+    /// These bounds are shared by every range check in this class and taken from DateTimeLongValue
+    /// when the type is initialized; MinDate is also the default initial value for constructors
+    /// without one.
+    /// </summary>
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static readonly System.DateTime MaxDate = DateTimeLongValue.maxDateTime;
+    [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+    public static readonly System.DateTime MinDate = DateTimeLongValue.unixEpoch;
+
+    [SpecialName]
+    public override System.DateTime GetInitialValue()
+    {
+        // Returns the base value unchanged.
+        return base.GetInitialValue();
+    }
+
+    [SpecialName]
+    public override void AttachConnection(System.DateTime value)
+    {
+        ArgumentGuard.RequireNonNull(value, StringTable.Get(1156718909), false);
+
+        // Every stored value passes this inclusive check before reaching the base, including
+        // values read from the device.
+        if (value < MinDate || value > MaxDate)
+            throw new ArgumentOutOfRangeException(StringTable.Get(1156722286));
+
+        base.AttachConnection(value);
+    }
+
+    public static byte[] EncodeBytes(DateTime date)
+    {
+        // The 12 bytes are laid out as: 0–1 year, 2 month, 3 day, 4 weekday, 5 hour, 6 minute, 7
+        // second, and 8–11 nanoseconds within the second.
+        byte[] ret = new byte[12];
+
+        // HostToNetworkOrder followed by GetBytes puts the high byte first on any host; for
+        // example, 2024 (0x07E8) is stored as 0x07, 0xE8.
+        byte[] year = BitConverter.GetBytes(IPAddress.HostToNetworkOrder((short)date.Year));
+        Array.Copy(year, 0, ret, 0, 2);
+        ret[2] = (byte)date.Month;
+        ret[3] = (byte)date.Day;
+        // DayOfWeek counts Sunday as 0, so adding 1 stores Sunday as 1 and Saturday as 7.
+        ret[4] = (byte)((int)date.DayOfWeek + 1);
+        ret[5] = (byte)date.Hour;
+        ret[6] = (byte)date.Minute;
+        ret[7] = (byte)date.Second;
+        // Ticks within the second (0 to 9,999,999) times 100 gives nanoseconds. For example, half
+        // a second is 5,000,000 ticks, stored as 500,000,000 with the high byte first. The largest
+        // result, 999,999,900, fits in an int.
+        byte[] nanoSecond = BitConverter.GetBytes(IPAddress.HostToNetworkOrder((int)(date.TimeOfDay.Ticks % TimeSpan.TicksPerSecond * (1000000000 / TimeSpan.TicksPerSecond))));
+        Array.Copy(nanoSecond, 0, ret, 8, 4);
+        return ret;
+    }
+
+    public static DateTime DecodeBytes(byte[] value)
+    {
+        // 型は byte[12]
+        ArgumentGuard.RequireInRange<int>(value.Length, StringTable.Get(1156720227), 12, int.MaxValue);
+
+        // The guard above rejects shorter input, while longer arrays are accepted and bytes after
+        // the twelfth are ignored. Byte 4, the weekday, is never read, so a wrong weekday goes
+        // unnoticed.
+        ushort year = ByteConverter.ReadUInt16(value, 0);
+        byte month = value[2];
+        byte day = value[3];
+        byte hour = value[5];
+        byte minute = value[6];
+        byte second = value[7];
+        // The nanosecond count must stay within one second: 1,000,000,000 or more throws
+        // FormatException before any DateTime is built.
+        uint nanosecond = ByteConverter.ReadUInt32(value, 8);
+        if (nanosecond > 999999999u)
+            throw new FormatException(StringTable.Get(1156722203));
+
+        // 年・月・日が 0 の場合は 1 にする
+        if (year == 0)
+            year++;
+        if (month == 0)
+            month++;
+        if (day == 0)
+            day++;
+
+        // The DateTime constructor still throws ArgumentOutOfRangeException for other impossible
+        // fields, for example month 13 or hour 24. The result is not checked against MinDate and
+        // MaxDate here.
+        DateTime dt = new DateTime(year, month, day, hour, minute, second);
+        // A tick is 100 ns, so the division drops anything under 100 ns: 500,000,050 ns becomes
+        // 5,000,000 ticks, exactly 0.5 s.
+        return dt.AddTicks(nanosecond / 100);
+    }
+
+    public override bool IsValidType(object? value)
+    {
+        // The cast below relies on the base having accepted value as a DateTime, and the range
+        // test runs only then. The result is true only for a DateTime between MinDate and MaxDate
+        // inclusive.
+        bool ok = base.IsValidType(value);
+
+        if (ok)
+        {
+            DateTime t = (DateTime)value!;
+            ok = t >= MinDate && t <= MaxDate;
+        }
+
+        return ok;
+    }
+
+    protected override System.DateTime ReadFromDevice(PlcDeviceConnection dc)
+    {
+        // The value read from the device goes through AttachConnection, so an out-of-range read
+        // throws instead of being stored; the method then returns what GetInitialValue reports.
+        AttachConnection(dc.ReadDateTimeLong((DateTimeLongValue)Type));
+        return GetInitialValue();
+    }
+
+    protected override IPlcVariable CreateView(PlcAddress2 type)
+    {
+        // The view is a new variable whose parent is the given address cast to PlcValue2, with
+        // this name and the current value, and its constructor applies the range check again.
+        return new DateTimeVariable((PlcValue2)type, Name, GetInitialValue());
+    }
+
+    protected override void WriteToDevice(PlcDeviceConnection dc, DateTime value)
+    {
+        // The device write happens before the local store, so a failed write leaves the local
+        // value unchanged.
+        dc.WriteDateTimeLong((DateTimeLongValue)Type, value);
+        AttachConnection(value);
+    }
+}
+/// <summary>
+/// タグの情報を保持するクラス
+/// </summary>
+internal sealed class ConfigurationSettings : IPlcInfo
+{
+    /// <summary>
+    /// 名前
+    /// </summary>
+    private string? name;
+
+    /// <summary>
+    /// 作成者
+    /// </summary>
+    private IPlcDevice2 device;
+
+    /// <summary>
+    /// Each string field is set by a setter with a different name: SetGroup sets comment,
+    /// SetComment sets format, SetAlias sets unit, SetSource sets description, SetFormat sets
+    /// typeName, SetLabel sets symbol and SetTooltip sets tooltip.
+    /// </summary>
+    private string? comment;
+
+    private string? format;
+
+    private string? unit;
+
+    private string? description;
+
+    private string? typeName;
+
+    private string? symbol;
+
+    private string? tooltip;
+
+    /// <summary>
+    /// タイムスタンプ
+    /// </summary>
+    private DateTime? timestamp;
+
+    /// <summary>
+    /// The device is required and fixed for the object's lifetime; every other value starts null,
+    /// so all the Is and Has queries start false.
+    /// </summary>
+    public ConfigurationSettings(IPlcDevice2 plugin)
+    {
+        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+        device = plugin;
+    }
+
+    [SpecialName]
+    public string? GetName()
+    {
+        return name;
+    }
+
+    public void SetUnit(string? value)
+    {
+        // SetUnit fills name, which GetName returns and IsReadOnly tests; what is stored is
+        // whatever TrimOrNull returns for the input.
+        name = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public IPlcDevice2 GetDevice()
+    {
+        return device;
+    }
+
+    [SpecialName]
+    public bool IsReadOnly()
+    {
+        // Each flag is true exactly when its backing value is non-null: IsReadOnly tests name,
+        // IsForced comment, IsOnline format, HasUnit unit, IsArray description, IsStatic typeName,
+        // IsWritable symbol, IsVisible tooltip and IsEnabled timestamp.
+        return name != null;
+    }
+
+    [SpecialName]
+    public bool IsForced()
+    {
+        return comment != null;
+    }
+
+    [SpecialName]
+    public bool IsOnline()
+    {
+        return format != null;
+    }
+
+    [SpecialName]
+    public bool HasUnit()
+    {
+        return unit != null;
+    }
+
+    [SpecialName]
+    public bool IsArray()
+    {
+        return description != null;
+    }
+
+    [SpecialName]
+    public bool IsStatic()
+    {
+        return typeName != null;
+    }
+
+    [SpecialName]
+    public bool IsWritable()
+    {
+        return symbol != null;
+    }
+
+    [SpecialName]
+    public bool IsVisible()
+    {
+        return tooltip != null;
+    }
+
+    [SpecialName]
+    public bool IsEnabled()
+    {
+        return timestamp.HasValue;
+    }
+
+    [SpecialName]
+    public string? GetComment()
+    {
+        return comment;
+    }
+
+    public void SetGroup(string? value)
+    {
+        // Stores into comment, which GetComment returns and IsForced tests.
+        comment = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public string? GetFormat()
+    {
+        return format;
+    }
+
+    public void SetComment(string? value)
+    {
+        // Stores into format, which GetFormat returns and IsOnline tests.
+        format = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public string? GetUnit()
+    {
+        return unit;
+    }
+
+    public void SetAlias(string? value)
+    {
+        // Stores into unit, which GetUnit returns and HasUnit tests.
+        unit = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public string? GetDescription()
+    {
+        return description;
+    }
+
+    public void SetSource(string? value)
+    {
+        // Stores into description, which GetDescription returns and IsArray tests.
+        description = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public string? GetTypeName()
+    {
+        return typeName;
+    }
+
+    public void SetFormat(string? value)
+    {
+        // Stores into typeName, which GetTypeName returns and IsStatic tests.
+        typeName = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public string? GetSymbol()
+    {
+        return symbol;
+    }
+
+    public void SetLabel(string? value)
+    {
+        // Stores into symbol, which GetSymbol returns, IsWritable tests and ToString shows.
+        symbol = StringExtensions.TrimOrNull(value);
+    }
+
+    [SpecialName]
+    public string? GetTooltip()
+    {
+        return tooltip;
+    }
+
+    public void SetTooltip(string? value)
+    {
+        // Stores into tooltip, which GetTooltip returns and IsVisible tests.
+        tooltip = StringExtensions.TrimOrNull(value);
+    }
+
+    /// <summary>
+    /// タイムスタンプの取得
+    /// </summary>
+    [SpecialName]
+    public DateTime? GetTimestamp()
+    {
+        return timestamp;
+    }
+
+    /// <summary>
+    /// タイムスタンプの設定
+    /// </summary>
+    public void SetExpiresAt(DateTime? value)
+    {
+        // DateTime.MinValue acts as a clear marker: SetExpiresAt(DateTime.MinValue) stores null
+        // and IsEnabled turns false. Null also clears, and any other value is kept as given; the
+        // comparison ignores Kind.
+        if (value == DateTime.MinValue)
+            timestamp = null;
+        else
+            timestamp = value;
+    }
+
+    public override string? ToString()
+    {
+        // Shows the symbol when one is set; otherwise it falls back to object's default text, the
+        // type's full name.
+        if (IsWritable())
+            return symbol;
+        return base.ToString();
+    }
+}
+/// <summary>
+/// real 型のデータアイテム
+/// </summary>
+internal sealed class FloatVariable : TaggedConnection<float>
+{
+    /// <summary>
+    /// 初期値 0
+    /// </summary>
+    /// <param name="name"><see cref="FloatVariable"/> の Value Item の名前</param>
+    public FloatVariable(TrimmedName name) : this(name, 0.0f)
+    {
+    }
+
+    /// <summary>
+    /// Real を初期化する
+    /// </summary>
+    /// <param name="name"><see cref="FloatVariable"/> の Value Item の名前</param>
+    /// <param name="setting"><see cref="FloatVariable"/> の初期値</param>
+    public FloatVariable(TrimmedName name, float setting) : this(RealValueType.GetInstance(), name, setting)
+    {
+    }
+
+    /// <summary>
+    /// Real を初期化する
+    /// </summary>
+    /// <param name="parent"><see cref="FloatVariable"/> の親ノード</param>
+    /// <param name="name"><see cref="FloatVariable"/> の Value Item の名前</param>
+    public FloatVariable(PlcValue2 parent, TrimmedName name) : this(RealValueType.Create51(parent), name)
+    {
+    }
+
+    /// <summary>
+    /// Real を初期化する
+    /// </summary>
+    /// <param name="parent"><see cref="FloatVariable"/> の親ノード</param>
+    /// <param name="name"><see cref="FloatVariable"/> の Value Item の名前</param>
+    /// <param name="setting"><see cref="FloatVariable"/> の初期値</param>
+    public FloatVariable(PlcValue2 parent, TrimmedName name, float setting) : this(RealValueType.Create51(parent), name, setting)
+    {
+    }
+
+    /// <summary>
+    /// Real を初期化する
+    /// </summary>
+    /// <param name="type">Real の型</param>
+    /// <param name="name"><see cref="FloatVariable"/> の Value Item の名前</param>
+    public FloatVariable(RealValueType type, TrimmedName name) : this(type, name, 0.0f)
+    {
+    }
+
+    /// <summary>
+    /// Real を初期化する
+    /// </summary>
+    /// <param name="type">Real の型</param>
+    /// <param name="name"><see cref="FloatVariable"/> の Value Item の名前</param>
+    /// <param name="setting"><see cref="FloatVariable"/> の初期値</param>
+    public FloatVariable(RealValueType type, TrimmedName name, float setting) : base(type, name, setting)
+    {
+    }
+
+    /// <summary>
+    /// このオブジェクトの複製
+    /// </summary>
+    /// <param name="parent">複製先の親ノード</param>
+    /// <returns>複製されたオブジェクト</returns>
+    public override IPlcNode WithLocation(PlcValue2 parent)
+    {
+        // parent is checked even when the instance is returned unchanged below.
+        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156722583), false);
+
+        // A directly addressable type returns this same variable rather than a copy.
+        if (GetDataType().IsDirectlyAddressable())
+            return this;
+
+        // The copy gets the type rebound to parent, cast to RealValueType, and keeps location and
+        // Tag(); the cast throws if WithSource returns another kind.
+        FloatVariable cloned = new((RealValueType)GetDataType().WithSource(parent), GetLocation(), Tag());
+        // The display text is copied because the constructor takes no label.
+        cloned.SetLabel(GetDisplayText());
+
+        return cloned;
+    }
+
+    protected override TypeBinding CreateWithType(PlcTag type)
+    {
+        // The replacement type must be a RealValueType, or the cast throws; location, tag and
+        // display text carry over as in WithLocation.
+        FloatVariable cloned = new((RealValueType)type, GetLocation(), Tag());
+        cloned.SetLabel(GetDisplayText());
+
+
+        return cloned;
+    }
+}

@@ -1,0 +1,2142 @@
+/*
+ * Wraps a list of license state providers behind one manager. The constructor subscribes to every
+ * provider, and Refresh and the provider events pick a current provider again under one lock.
+ * Nearly every query method simply forwards to that current provider. Change and refresh
+ * notifications go to handlers kept in two delegate fields, which are updated without locks, and
+ * are marshalled through an optional ISynchronizeInvoke. Validate runs a sequence of checks
+ * against the manager and turns the first failure into an exception. The rest of the file holds
+ * standalone helpers: user32 window wrappers, lazily created PLC value types, string, hash and BCD
+ * conversions, block symbol mapping, raw type lookups and a small holder for application info.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Welrator.Advanced;
+
+// ReSharper disable RedundantAssignment
+// ReSharper disable RedundantNameQualifier
+// ReSharper disable RedundantOverflowCheckingContext
+// ReSharper disable UnusedVariable
+// ReSharper disable UselessBinaryOperation
+// ReSharper disable InconsistentNaming
+// ReSharper disable JoinDeclarationAndInitializer
+// ReSharper disable JoinDeclarationAndInitializer
+// ReSharper disable JoinDeclarationAndInitializer
+// ReSharper disable UseObjectOrCollectionInitializer
+// ReSharper disable ConvertToConstant.Local
+// ReSharper disable ReplaceAutoPropertyWithComputedProperty
+// ReSharper disable ConvertIfStatementToReturnStatement
+// ReSharper disable PartialTypeWithSinglePart
+// ReSharper disable UnusedAutoPropertyAccessor.Local
+// ReSharper disable ImplicitlyCapturedClosure
+// ReSharper disable UseNullPropagation
+// ReSharper disable ConvertConditionalTernaryToNullCoalescing
+// ReSharper disable SuggestUseAnyDotCount
+// ReSharper disable RedundantJumpStatement
+// ReSharper disable LoopCanBeReplacedWithLinqQuery
+// ReSharper disable PossibleMultipleEnumeration
+// ReSharper disable StringCompareToIsCultureSpecific
+// ReSharper disable RedundantAssignment
+// ReSharper disable CoVariantArrayConversion
+
+#pragma warning disable 1591 // Ignora il commento mancante per i tipi o i membri visibili pubblicamente
+
+[Preserve]
+internal sealed partial class LicenseManager
+{
+	/// <summary>
+	/// Every provider given to the constructor, in order. It is filled once from the constructor's
+	/// array and after that only read, inside _lock in Refresh and Aggregate.
+	/// </summary>
+	private readonly List<StateProviderBase> _connections;
+
+	/// <summary>
+	/// Set only when an assembly is passed to the constructor. While it is null, IsTrialExpired
+	/// always returns false and LicensedAssembly returns null.
+	/// </summary>
+	private readonly BuildInfo _domain;
+
+	/// <summary>
+	/// Guards the choice of _connection and every walk over _connections. The two event handlers
+	/// also raise their notifications while holding it, so subscriber code runs inside this lock.
+	/// </summary>
+	private readonly object _lock;
+
+	/// <summary>
+	/// Fixed at construction. GetScope returns it when it is not null and otherwise falls back to
+	/// the current provider's GetInfo.
+	/// </summary>
+	private readonly LicenseEntry _mode;
+
+	/// <summary>
+	/// The provider that all forwarding query methods read. Only the result of SelectCurrent
+	/// replaces it, in Refresh and in the two event handlers.
+	/// </summary>
+	private StateProviderBase _connection;
+
+	/// <summary>
+	/// Optional marshalling target. When it is null, Stabilize calls handlers on whatever thread
+	/// raised the notification.
+	/// </summary>
+	private ISynchronizeInvoke _synchronizingObject;
+
+	/// <summary>
+	/// Handler chain for the change notification. AddChangedHandler and RemoveChangedHandler edit
+	/// it, and OnLicenseChanged invokes it.
+	/// </summary>
+	private EventHandler _connected;
+
+	/// <summary>
+	/// Handler chain for the refresh notification. AddRefreshedHandler and RemoveRefreshedHandler
+	/// edit it, and OnLicenseRefreshed invokes it.
+	/// </summary>
+	private EventHandler _disconnected;
+
+	/// <summary>
+	/// Built over the same _connections list and handed out unchanged by Collection.
+	/// </summary>
+	private readonly ReadOnlyCollectionWrapper _metrics;
+
+	/// <summary>
+	/// Created with a callback that returns this manager. Its Refresh runs every time _connection
+	/// is chosen again.
+	/// </summary>
+	private readonly LicenseInfo _orderedAreas;
+
+	/// <summary>
+	/// Builds a manager with no assembly, so trial expiry is never reported for instances made this
+	/// way.
+	/// </summary>
+	public LicenseManager(params StateProviderBase[] connections)
+		: this(LicenseEntry.Unlicensed, connections)
+	{
+	}
+
+	/// <summary>
+	/// Passes LicenseEntry.Unlicensed as the fixed entry, together with the assembly whose build
+	/// info drives the trial expiry check.
+	/// </summary>
+	public LicenseManager(Assembly domain, params StateProviderBase[] connections)
+		: this(LicenseEntry.Unlicensed, domain, connections)
+	{
+	}
+
+	internal LicenseManager(LicenseEntry mode, params StateProviderBase[] connections)
+		: this(mode, null, connections)
+	{
+	}
+
+	/// <summary>
+	/// Sets the fixed entry, the optional build info and the provider list, then subscribes to
+	/// every provider and runs the first Refresh. _lock and _orderedAreas must be assigned before
+	/// that Refresh, because it locks on one and refreshes the other.
+	/// </summary>
+	internal LicenseManager(LicenseEntry mode, Assembly domain, params StateProviderBase[] connections)
+	{
+		// Rejects a null provider array. Empty is built from zero providers, so an empty array
+		// gets through this guard.
+		ArgumentGuard.RequireNonNull(connections, StringTable.Get(1156713315), true);
+		this._mode = mode;
+		if (domain != null)
+		{
+			// BuildInfo supplies both the timestamp that IsTrialExpired compares with the server
+			// date and the assembly returned by LicensedAssembly.
+			this._domain = new BuildInfo(domain);
+		}
+
+		// Copies the array, so later changes to the caller's array do not change the provider set.
+		this._connections = new List<StateProviderBase>(connections);
+		this._metrics = new ReadOnlyCollectionWrapper(this._connections);
+		for (int i = 0; i < this._connections.Count; i++)
+		{
+			StateProviderBase conn = this._connections[i];
+			// A provider's state-changed or refreshed event makes this manager choose its current
+			// provider again and raise the matching notification of its own.
+			conn.AddStateChanged(HandleStateChanged);
+			conn.AddRefreshed(HandleRefreshed);
+		}
+
+		_lock = new object();
+		// Passes a callback that returns this manager, not the manager itself.
+		_orderedAreas = new LicenseInfo(() => this);
+		// Runs the first reset and selection, so _connection is set before any query method can be
+		// called.
+		Refresh();
+	}
+
+	/// <summary>
+	/// Shared instance built from no providers through the parameterless constructor, so it has no
+	/// build info and the Unlicensed entry.
+	/// </summary>
+	public static readonly LicenseManager Empty = new LicenseManager();
+
+	/// <summary>
+	/// Registra un metodo che verrà richiamato al cambiamento dello stato.
+	/// </summary>
+	/// <param name="handler">Il metodo da registrare.</param>
+	public void AddChangedHandler(EventHandler handler)
+	{
+		// Adds a handler without a lock: read the chain, combine it with the handler, and publish
+		// the result only if no other thread changed the field in between; otherwise try again.
+		EventHandler received, original;
+		received = _connected;
+		do
+		{
+			original = received;
+			EventHandler value = (EventHandler)Delegate.Combine(original, handler);
+			// If another thread added a handler between the read and this call, CompareExchange
+			// returns that newer chain. It differs from original, so the loop combines onto it
+			// again and neither handler is lost.
+			received = Interlocked.CompareExchange(ref _connected, value, original);
+		}
+		while (received != original);
+	}
+
+	/// <summary>
+	/// Annulla la registrazione di un metodo in precedenza registrato per la notifica del cambiamento dello stato.
+	/// </summary>
+	/// <param name="handler">Il metodo da annullare.</param>
+	public void RemoveChangedHandler(EventHandler handler)
+	{
+		// Same retry loop as AddChangedHandler. Removing a handler that was never added leaves the
+		// chain as it is, and the loop ends after one pass.
+		EventHandler received, original;
+		received = _connected;
+		do
+		{
+			original = received;
+			EventHandler value = (EventHandler)Delegate.Remove(original, handler);
+			received = Interlocked.CompareExchange(ref _connected, value, original);
+		}
+		while (received != original);
+	}
+
+	/// <summary>
+	/// Registra un metodo che verrà richiamato all'aggiornamento dello stato.
+	/// </summary>
+	/// <param name="handler">Il metodo da registrare.</param>
+	public void AddRefreshedHandler(EventHandler handler)
+	{
+		// Same compare-and-swap loop, but on _disconnected, the chain that OnLicenseRefreshed
+		// invokes.
+		EventHandler received, original;
+		received = _disconnected;
+		do
+		{
+			original = received;
+			EventHandler value = (EventHandler)Delegate.Combine(original, handler);
+			received = Interlocked.CompareExchange(ref _disconnected, value, original);
+		}
+		while (received != original);
+	}
+
+	/// <summary>
+	/// Annulla la registrazione di un metodo in precedenza registrato per la notifica dell'aggiornamento dello stato.
+	/// </summary>
+	/// <param name="handler">Il metodo da annullare.</param>
+	public void RemoveRefreshedHandler(EventHandler handler)
+	{
+		// Removes a handler from the refresh chain with the same retry loop.
+		EventHandler received, original;
+		received = _disconnected;
+		do
+		{
+			original = received;
+			EventHandler value = (EventHandler)Delegate.Remove(original, handler);
+			received = Interlocked.CompareExchange(ref _disconnected, value, original);
+		}
+		while (received != original);
+	}
+
+	/// <summary>
+	/// Returns the provider from the latest selection. The methods below forward to it and assume
+	/// that Refresh or a provider event has already set it.
+	/// </summary>
+	public StateProviderBase Current()
+	{
+		return this._connection;
+	}
+
+	/// <summary>
+	/// Like the other one-line queries, this forwards to the current provider without taking _lock,
+	/// so during a concurrent selection it can answer from either the old or the new provider.
+	/// </summary>
+	public short MajorVersion()
+	{
+		return this._connection.GetUsedBudget();
+	}
+
+	public short MinorVersion()
+	{
+		return this._connection.GetPrimaryUsed();
+	}
+
+	public short BuildNumber()
+	{
+		return this._connection.GetSecondaryUsed();
+	}
+
+	public ReadOnlyCollectionWrapper Collection()
+	{
+		return this._metrics;
+	}
+
+	public DateTime IssueDate()
+	{
+		return this._connection.GetIssueDate();
+	}
+
+	public DateTime LastCheckDate()
+	{
+		return this._connection.GetLastCheckDate();
+	}
+
+	public DateTime ExpiryDate()
+	{
+		return this._connection.GetCreated();
+	}
+
+	public string Key()
+	{
+		// The text form of the provider's GetInfo result. GetScope falls back to the same object
+		// when no fixed entry was given.
+		return this._connection.GetInfo().ToString();
+	}
+
+	public bool IsActivated()
+	{
+		return this._connection.HasDeadline();
+	}
+
+	public bool IsPerpetual()
+	{
+		return this._connection.IsPerpetual();
+	}
+
+	public bool IsFloating()
+	{
+		return this._connection.IsWritableNow();
+	}
+
+	public bool IsDemo()
+	{
+		return this._connection.HasRemainingBudget();
+	}
+
+	public bool IsNetworked()
+	{
+		return this._connection.IsOverBudget();
+	}
+
+	public bool IsOffline()
+	{
+		return this._connection.HasPrimaryCapacity();
+	}
+
+	public bool IsHardwareBound()
+	{
+		return this._connection.HasSecondaryCapacity();
+	}
+
+	public bool IsTrial()
+	{
+		return this._connection.HasExpiry();
+	}
+
+	public long RemainingTicks()
+	{
+		return this._connection.GetLength();
+	}
+
+	public bool IsRevoked()
+	{
+		return this._connection.IsReadable();
+	}
+
+	public bool IsExpired()
+	{
+		return this._connection.IsSecondaryAvailable();
+	}
+
+	public bool IsValid()
+	{
+		// True only when the provider reports IsUnflagged, IsExpired is false and no trial expiry
+		// applies. A licensed, unexpired provider whose trial has run out still gives false.
+		return this.IsLicensed() && !this.IsExpired() && !this.IsTrialExpired();
+	}
+
+	public bool IsActive()
+	{
+		return this._connection.IsActive();
+	}
+
+	public bool IsTrialExpired()
+	{
+		// Without build info, or for a provider that does not report IsTrial, trial expiry is
+		// never reported.
+		if (this._domain is null || !this.IsTrial())
+		{
+			return false;
+		}
+
+		DateTime? date = this._domain.GetTimestamp();
+
+		// A trial whose build info carries no timestamp counts as expired.
+		if (date is null)
+		{
+			return true;
+		}
+
+		// Compares calendar dates only. If the server date falls the day before the timestamp's
+		// date the result is true; on the same day or later it is false, whatever the time of day.
+		return this.ServerDate().Date < date.Value.Date;
+	}
+
+	public bool IsLicensed()
+	{
+		return this._connection.IsUnflagged();
+	}
+
+	public LicenseKind Plan()
+	{
+		return this._connection.GetEndpointType();
+	}
+
+	public short MaxUsers()
+	{
+		return this._connection.GetRemainingBudget();
+	}
+
+	public short Priority()
+	{
+		return this._connection.GetPrimaryCapacity();
+	}
+
+	public short Level()
+	{
+		return this._connection.GetSecondaryCapacity();
+	}
+
+	public IReadOnlyDictionary<string, object> Properties()
+	{
+		return this._connection.GetAttributes();
+	}
+
+	public string Owner()
+	{
+		return this._connection.GetDescription();
+	}
+
+	public IReadOnlyDictionary<string, object> Metadata()
+	{
+		return this._connection.GetAttributeMap();
+	}
+
+	public Assembly LicensedAssembly()
+	{
+		// Instances created without an assembly have no build info, so there is nothing to return.
+		if (this._domain is null)
+		{
+			return null;
+		}
+
+		return this._domain.GetAssembly();
+	}
+
+	public short TrialDays()
+	{
+		return this._connection.GetRemainingBudgetOrMax();
+	}
+
+	public short GraceDays()
+	{
+		return this._connection.GetPrimaryRemaining();
+	}
+
+	public short WarningDays()
+	{
+		return this._connection.GetSecondaryRemaining();
+	}
+
+	public string Serial()
+	{
+		return this._connection.GetName();
+	}
+
+	public LicenseStatus Status()
+	{
+		// Starts from the provider's own flags.
+		LicenseStatus result = this._connection.GetStatusFlags();
+		if (this.IsTrialExpired())
+		{
+			// Adds TrialExpired whenever the manager's own trial check holds, even if the provider
+			// did not set that flag.
+			result |= LicenseStatus.TrialExpired;
+		}
+
+		return result;
+	}
+
+	public DateTime ServerDate()
+	{
+		// IsTrialExpired relies on this provider-supplied date, not on the local clock.
+		return this._connection.GetServerDate();
+	}
+
+	/// <summary>
+	/// Ottiene o imposta l'oggetto utilizzato per il marshalling delle notifiche.
+	/// </summary>
+	[Browsable(true)]
+	[DefaultValue(null)]
+	public ISynchronizeInvoke SynchronizingObject
+	{
+		get => _synchronizingObject;
+		set => _synchronizingObject = value;
+	}
+
+	public bool IsStored()
+	{
+		return this._connection.IsPersistent();
+	}
+
+	public ProductInfo Origin()
+	{
+		return this._connection.GetConfigValues();
+	}
+
+	public int UsageCount()
+	{
+		return this._connection.GetWeight();
+	}
+
+	internal LicenseInfo GetLazy()
+	{
+		// Returns the same LicenseInfo instance every time; its Refresh runs after each selection.
+		return this._orderedAreas;
+	}
+
+	internal LicenseEdition GetEdition()
+	{
+		return this._connection.GetMode();
+	}
+
+	internal LicenseEntry GetScope()
+	{
+		// A non-null fixed entry from the constructor always takes precedence over the provider's
+		// own.
+		return this._mode ?? this._connection.GetInfo();
+	}
+
+	public bool IsFeatureEnabled(int feature)
+	{
+		// Whether a feature is enabled depends entirely on the current provider's CanHandle.
+		return this._connection.CanHandle(feature);
+	}
+
+	/// <summary>
+	/// Forces a full re-evaluation: resets every provider, chooses the current one again and
+	/// refreshes LicenseInfo. Unlike the event handlers, it raises no notification.
+	/// </summary>
+	public void Refresh()
+	{
+		lock (_lock)
+		{
+			for (int i = 0; i < _connections.Count; i++)
+			{
+				// Every provider is reset before the selection below, so the choice is made on
+				// freshly reset state.
+				_connections[i].Reset();
+			}
+
+			// LicenseInfo is refreshed right after the selection so it reflects the new current
+			// provider.
+			_connection = SelectCurrent();
+			GetLazy().Refresh();
+		}
+	}
+
+	public Exception Validate()
+	{
+		// Uses only the default check and the default exception factory.
+		return this.Validate(
+			new[] { ArgumentTag.CreateDefault() });
+	}
+
+	public Exception Validate(ArgumentTag[] restorators)
+	{
+		// Uses the given checks with CreateDefaultException as the factory.
+		return this.Validate(CreateDefaultException, restorators);
+	}
+
+	public Exception Validate(ExceptionFactory faulting)
+	{
+		// The empty check array makes the full overload fall back to the default check.
+		return this.Validate(faulting, Array.Empty<ArgumentTag>());
+	}
+
+	/// <summary>
+	/// Returns null when every check passes, otherwise an exception for the first failing check. It
+	/// returns the exception and never throws it.
+	/// </summary>
+	public Exception Validate(ExceptionFactory faulting, ArgumentTag[] restorators)
+	{
+		// Se non sono specificati controlli si utilizza quello predefinito.
+		if (restorators is null || restorators.Length == 0)
+		{
+			restorators = new[] { ArgumentTag.CreateDefault() };
+		}
+
+		// I controlli vengono valutati in sequenza sino al primo esito negativo.
+		CheckResult f = 0;
+		// Keeps the check that failed, so its CreateException can serve as the fallback below.
+		ArgumentTag fix = null;
+		for (int i = 0; i < restorators.Length; i++)
+		{
+			fix = restorators[i];
+
+			if (fix is null)
+			{
+				// Null entries are skipped. An array holding only nulls leaves f at zero, and
+				// Validate returns null.
+				continue;
+			}
+
+			f = fix.Check(this);
+
+			// Zero means the check passed. The first non-zero result stops the loop, so later
+			// checks never run.
+			if (f != 0)
+			{
+				break;
+			}
+		}
+
+		if (f == 0)
+		{
+			return null;
+		}
+
+		// The caller's factory gets the first chance. If it is absent or returns null, the failing
+		// check builds the exception.
+		Exception exception = faulting != null ? faulting(this, f) : null;
+		if (exception is null)
+		{
+			exception = fix.CreateException(this, f);
+		}
+
+		return exception;
+	}
+
+	protected void OnLicenseChanged(EventArgs e)
+	{
+		// The chain is copied into a local, so a concurrent removal cannot change it between the
+		// null test and the call.
+		EventHandler handler = _connected;
+		if (handler != null)
+		{
+			// Handlers may be marshalled to the synchronizing object's thread. Invoke is
+			// synchronous, so this returns only after they have run.
+			Stabilize(() => handler(this, e));
+		}
+	}
+
+	protected void OnLicenseRefreshed(EventArgs e)
+	{
+		EventHandler handler = _disconnected;
+		if (handler != null)
+		{
+			// Same marshalling as the change notification, applied to the refresh chain.
+			Stabilize(() => handler(this, e));
+		}
+	}
+
+	/// <summary>
+	/// Folds expression over the providers that pass three filters, in list order, and returns the
+	/// seed when none pass. Each flag switches off one filter: forEcsaped keeps providers reporting
+	/// IsSecondaryAvailable, forWriteable keeps providers not reporting IsUnflagged, and
+	/// forLuckiness turns on an ordering filter on last check dates.
+	/// </summary>
+	private T Aggregate<T>(Func<StateProviderBase, T, T> expression, T result, bool forLuckiness,
+		bool forEcsaped, bool forWriteable)
+	{
+		T value = result;
+		DateTime lastUpdate = DateTime.MinValue;
+		lock (_lock)
+		{
+			for (int i = 0; i < _connections.Count; i++)
+			{
+				StateProviderBase connection = _connections[i];
+				// Providers that report IsSecondaryAvailable are left out unless forEcsaped is
+				// true.
+				bool connected = !connection.IsSecondaryAvailable() || forEcsaped;
+				if (connected)
+				{
+					// With forLuckiness set, a provider counts only if its last check date is
+					// later than the latest one accepted so far. For check dates on days 3, 5 and
+					// 4 in list order, the first two are folded and the third is skipped.
+					connected = lastUpdate < connection.GetLastCheckDate() || !forLuckiness;
+				}
+
+				if (connected)
+				{
+					// Providers that do not report IsUnflagged are left out unless forWriteable is
+					// true. The non-short-circuit | calls IsUnflagged either way.
+					connected = connection.IsUnflagged() | forWriteable;
+				}
+
+				if (connected)
+				{
+					if (forLuckiness)
+					{
+						// Raises the bar, so only providers with a later check date are folded
+						// after this one.
+						lastUpdate = connection.GetLastCheckDate();
+					}
+
+					value = expression(connection, value);
+				}
+			}
+
+			return value;
+		}
+	}
+
+	/// <summary>
+	/// Runs when any provider's state changes. It chooses the current provider again before
+	/// notifying, so handlers see the updated state.
+	/// </summary>
+	private void HandleStateChanged(object sender, EventArgs e)
+	{
+		lock (_lock)
+		{
+			_connection = SelectCurrent();
+			GetLazy().Refresh();
+			// Raised while _lock is still held, so handlers run inside the lock and a marshalled
+			// handler makes this thread wait.
+			OnLicenseChanged(e);
+		}
+	}
+
+	/// <summary>
+	/// Does the same selection as HandleStateChanged, but notifies the refresh chain.
+	/// </summary>
+	private void HandleRefreshed(object sender, EventArgs e)
+	{
+		lock (_lock)
+		{
+			_connection = SelectCurrent();
+			GetLazy().Refresh();
+			OnLicenseRefreshed(e);
+		}
+	}
+
+	/// <summary>
+	/// Runs the action on the synchronizing object's thread when that object says marshalling is
+	/// needed, and directly otherwise.
+	/// </summary>
+	private void Stabilize(Action action)
+	{
+		// When there is no synchronizing object, or it reports that no marshalling is needed, the
+		// action runs on the calling thread.
+		if (_synchronizingObject?.InvokeRequired ?? false)
+		{
+			// Invoke blocks until the action has run on the object's thread.
+			_synchronizingObject.Invoke(action, null);
+		}
+		else
+		{
+			action();
+		}
+	}
+}
+
+
+/// <summary>
+/// Rappresenta i metodi nativi per la gestione delle finestre.
+/// </summary>
+[SuppressUnmanagedCodeSecurity]
+internal static class NativeMethods
+{
+	#region Metodi esterni
+
+	/// <summary>
+	/// Raw user32 entry points. Every import sets SetLastError, so after a failed call the Win32
+	/// error code can be read with Marshal.GetLastWin32Error.
+	/// </summary>
+	internal static class User32Imports
+	{
+		/// <summary>
+		/// The CallNextHookEx function passes the hook information to the next hook procedure in the current hook chain.
+		/// </summary>
+		[DllImport("user32.dll", EntryPoint = "CallNextHookEx", SetLastError = true)]
+		public static extern IntPtr CallNextHookEx(IntPtr __hook, int __code, IntPtr wParam, IntPtr lParam);
+		/// <summary>
+		/// Retrieves the dimensions of the bounding rectangle of the specified window. The dimensions are given in screen coordinates that are relative to the upper-left corner of the screen.
+		/// </summary>
+		[DllImport("user32.dll", EntryPoint = "GetWindowRect", SetLastError = true)]
+		public static extern bool GetWindowRect(IntPtr __hWnd, ref Rectangle __lpRect);
+		/// <summary>
+		/// Changes the position and dimensions of the specified window. For a top-level window, the position and dimensions are relative to the upper-left corner of the screen. For a child window, they are relative to the upper-left corner of the parent window's client area.
+		/// </summary>
+		[DllImport("user32.dll", EntryPoint = "MoveWindow", SetLastError = true)]
+		public static extern bool MoveWindow(IntPtr hWnd, int X, int Y, int nWidth, int nHeight,
+			bool bRepaint);
+		/// <summary>
+		/// Sends the specified message to a window or windows. The SendMessage function calls the window procedure for the specified window and does not return until the window procedure has processed the message.
+		/// </summary>
+		[DllImport("user32.dll", EntryPoint = "SendMessage", SetLastError = true)]
+		public static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam,
+			IntPtr lParam);
+		/// <summary>
+		/// Installs an application-defined hook procedure into a hook chain. You would install a hook procedure to monitor the system for certain types of events. These events are associated either with a specific thread or with all threads in the same desktop as the calling thread.
+		/// </summary>
+		[DllImport("user32.dll", EntryPoint = "SetWindowsHookEx", SetLastError = true)]
+		public static extern IntPtr SetWindowsHookEx(HookType idHook,
+			NativeFunction lpfn, IntPtr hMod, uint dwThreadId);
+		/// <summary>
+		/// Removes a hook procedure installed in a hook chain by the SetWindowsHookEx function.
+		/// </summary>
+		[DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx", SetLastError = true)]
+		public static extern bool UnhookWindowsHookEx(IntPtr __hook);
+	}
+	#endregion
+
+	#region Metodi statici pubblici
+
+	/// <summary>
+	/// Retrieves the dimensions of the bounding rectangle of the specified window. The dimensions are given in screen coordinates that are relative to the upper-left corner of the screen.
+	/// </summary>
+	/// <param name="handle"></param>
+	/// <param name="outsideArea"></param>
+	/// <returns></returns>
+	public static bool GetWindowRect(IntPtr handle, ref Rectangle outsideArea)
+	{
+		// Fills outsideArea in place through the ref parameter. It returns false when the native
+		// call fails.
+		return User32Imports.GetWindowRect(handle, ref outsideArea);
+	}
+
+	/// <summary>
+	/// Changes the position and dimensions of the specified window. For a top-level window, the position and dimensions are relative to the upper-left corner of the screen. For a child window, they are relative to the upper-left corner of the parent window's client area.
+	/// </summary>
+	/// <param name="handle"></param>
+	/// <param name="putTo"></param>
+	/// <param name="needRepaint"></param>
+	/// <returns></returns>
+	public static bool MoveWindow(IntPtr handle, Rectangle putTo, bool needRepaint)
+	{
+		// Unpacks the rectangle into the separate position and size arguments that the native
+		// MoveWindow expects.
+		return User32Imports.MoveWindow(handle, putTo.X, putTo.Y, putTo.Width, putTo.Height, needRepaint);
+	}
+
+	/// <summary>
+	/// Sends the specified message to a window.
+	/// </summary>
+	/// <param name="handle"></param>
+	/// <param name="nCode"></param>
+	/// <param name="wParam"></param>
+	/// <param name="lParam"></param>
+	/// <returns></returns>
+	public static IntPtr SendMessage(IntPtr handle, int nCode, IntPtr wParam, IntPtr lParam)
+	{
+		// The message id is passed on as uint. The call returns only after the target window
+		// procedure has handled the message.
+		return User32Imports.SendMessage(handle, (uint)nCode, wParam, lParam);
+	}
+
+	#endregion
+}
+
+/// <summary>
+/// Rappresenta i valori char.
+/// </summary>
+internal sealed class CharDataType : PlcValueType
+{
+	/// <summary>
+	/// Shared preconfigured instance, created on the first GetInstance call.
+	/// </summary>
+	private static CharDataType _instance;
+
+	internal CharDataType(TagDescriptor rc)
+		: base(rc)
+	{
+
+	}
+
+	/// <summary>
+	/// Lock object for the lazy creation in GetInstance.
+	/// </summary>
+	private static object syncroot = new object();
+
+	/// <summary>
+	/// Ottiene un'istanza preconfigurata con il tipo CHAR.
+	/// </summary>
+	/// <returns>Un tipo definito.</returns>
+	public static CharDataType GetInstance()
+	{
+		// The null test and the creation both happen inside the lock, so concurrent first calls
+		// create only one instance.
+		lock (syncroot)
+		{
+			if (_instance is null)
+			{
+				// The cast relies on PlcTag.Create returning a CharDataType for PlcDataType.Char;
+				// any other type would make it throw InvalidCastException.
+				_instance = (CharDataType)PlcTag.Create(PlcDataType.Char, typeof(char));
+			}
+		}
+
+		return _instance;
+	}
+
+	/// <summary>
+	/// Restituisce il valore predefinito nel formato <see cref="T:System.Char" />.
+	/// </summary>
+	/// <returns>Il valore predefinito nel formato <see cref="T:System.Char" />.</returns>
+	[SpecialName]
+	public override object CreateInstance()
+	{
+		// Returns the boxed default char, U+0000.
+		return default(char);
+	}
+
+	/// <summary>
+	/// Ottiene una istanza configurata con il parametro specificato.
+	/// </summary>
+	/// <param name="rc">Il valore utilizzato per la configurazione.</param>
+	/// <returns>Il tipo definito con il parametro specificato.</returns>
+	public static CharDataType Create41(PlcValue2 rc)
+	{
+		// Unlike GetInstance, each call asks the factory for a new instance.
+		return (CharDataType)PlcTag.Create(PlcDataType.Char, typeof(char), rc);
+	}
+
+	/// <summary>
+	/// Ottiene una istanza configurata con i parametri specificati.
+	/// </summary>
+	/// <param name="rc">Il valore utilizzato per la configurazione.</param>
+	/// <param name="wc">Il nome utilizzato per la configurazione.</param>
+	/// <returns>Il tipo definito con i parametri specificati.</returns>
+	public static CharDataType Create40(PlcValue2 rc, TrimmedName wc)
+	{
+		return (CharDataType)PlcTag.Create(PlcDataType.Char, typeof(char), rc, wc);
+	}
+
+	/// <summary>
+	/// Ottiene il descrittore del tipo.
+	/// </summary>
+	/// <returns>Il descrittore del tipo.</returns>
+	public override ITyped GetTypeInfo()
+	{
+		// Each call builds a new CharTag around this type.
+		return new CharTag(this);
+	}
+}
+
+
+/// <summary>
+/// Tipo base per i valori del PLC.
+/// </summary>
+internal abstract class PlcValueType : PlcTag
+{
+	/// <summary>
+	/// Ottiene il descrittore del tipo.
+	/// </summary>
+	/// <returns>Il descrittore del tipo.</returns>
+	public abstract override ITyped GetTypeInfo();
+
+	/// <summary>
+	/// Inizializza una nuova istanza della classe <see cref="PlcValueType"/>
+	/// </summary>
+	internal PlcValueType(TagDescriptor rc)
+		: base(rc)
+	{
+	}
+}
+
+/// <summary>
+/// Contiene metodi di estensione per gli oggetti string.
+/// </summary>
+internal static class StringExtensions
+{
+	/// <summary>
+	/// Indica se una stringa contiene una specifica stringa utilizzando il metodo di comparazione ordinale.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <param name="value">Stringa da confrontare con la stringa di destinazione.</param>
+	/// <returns>
+	/// <see langword="true"/> se la stringa contiene il valore specificato; <see langword="false"/> in caso contrario.
+	/// </returns>
+	public static bool ContainsOrdinal(this string @string, string value)
+	{
+		// Only the source string is checked here. A null value reaches IndexOf, which throws
+		// ArgumentNullException. An empty value is found at index 0, so the result is true.
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156724471), false);
+
+		return @string.IndexOf(value, StringComparison.Ordinal) != -1;
+	}
+
+	/// <summary>
+	/// Indica se una sequenza contiene una specifica stringa utilizzando il metodo di comparazione ordinale.
+	/// </summary>
+	/// <param name="items"></param>
+	/// <param name="value">Stringa da confrontare con la stringa di destinazione.</param>
+	/// <returns>
+	/// <see langword="true"/> se la sequenza contiene il valore specificato; <see langword="false"/> in caso contrario.
+	/// </returns>
+	public static bool ContainsOrdinal(this IEnumerable<string> items, string value)
+	{
+		ArgumentGuard.RequireNonNull(items, StringTable.Get(1156724471), false);
+		// Each element is compared whole rather than searched for a substring, and a null value
+		// matches a null element.
+		foreach (string @string in items)
+		{
+			if (string.Equals(@string, value, StringComparison.Ordinal))
+			{
+				return true;
+			}
+		}
+
+		return false;
+	}
+
+	/// <summary>
+	/// Indica se una stringa contiene una specifica stringa senza distinzione tra maiuscole e minuscole.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <param name="value">Stringa da confrontare con la stringa di destinazione.</param>
+	/// <returns>
+	/// <see langword="true"/> se la stringa contiene il valore specificato; <see langword="false"/> in caso contrario.
+	/// </returns>
+	public static bool ContainsIgnoreCase(this string @string, string value)
+	{
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156724471), false);
+
+		// OrdinalIgnoreCase compares with simple case folding, independent of the current culture.
+		return @string.IndexOf(value, StringComparison.OrdinalIgnoreCase) != -1;
+	}
+
+	/// <summary>
+	/// Indica se una sequenza contiene una specifica stringa senza distinzione tra maiuscole e minuscole.
+	/// </summary>
+	/// <param name="items"></param>
+	/// <param name="value">Stringa da confrontare con la stringa di destinazione.</param>
+	/// <returns>
+	/// <see langword="true"/> se la sequenza contiene il valore specificato; <see langword="false"/> in caso contrario.
+	/// </returns>
+	public static bool ContainsIgnoreCase(
+		this IEnumerable<string> items, string value)
+	{
+		ArgumentGuard.RequireNonNull(items, StringTable.Get(1156724471), false);
+		foreach (string @string in items)
+		{
+			// The elements are matched whole and without regard to case, so "ab" does not match
+			// "xAB" but does match "AB".
+			if (string.Equals(@string, value, StringComparison.OrdinalIgnoreCase))
+			{
+				return true;
+			}
+		}
+
+		return false;
+	}
+
+	/// <summary>
+	/// Compares two specified String objects using the comparison rule and indicates whether the first is equal to the second.
+	/// </summary>
+	/// <param name="string">Il valore da valutare.</param>
+	/// <param name="value">String da confrontare.</param>
+	/// <returns><c>true</c> se la stringa corrisponde con il valore specificato, altrimenti <c>false</c>.</returns>
+	[DebuggerStepThrough]
+	public static bool EqualsOrdinal(this string @string, string value)
+	{
+		// Two nulls compare equal; null and an empty string do not.
+		return string.Equals(@string, value, StringComparison.Ordinal);
+	}
+
+	/// <summary>
+	/// Compares two specified String objects using the comparison rule and indicates whether the first is equal to the second.
+	/// </summary>
+	/// <param name="string">Il valore da valutare.</param>
+	/// <param name="value">String da confrontare.</param>
+	/// <returns><c>true</c> se la stringa corrisponde con il valore specificato, altrimenti <c>false</c>.</returns>
+	[DebuggerStepThrough]
+	public static bool EqualsIgnoreCase(this string @string, string value)
+	{
+		return string.Equals(@string, value, StringComparison.OrdinalIgnoreCase);
+	}
+
+	/// <summary>
+	/// Formatta la stringa con gli argomenti specificati utilizzando la cultura invariante.
+	/// </summary>
+	/// <param name="string">Il formato da utilizzare.</param>
+	/// <param name="args">Argomenti dell'espressione.</param>
+	/// <returns>La stringa formattata.</returns>
+	[DebuggerStepThrough]
+	public static string FormatInvariant(this string @string, object[] args)
+	{
+		// The invariant culture keeps number and date formatting the same on every machine.
+		return string.Format(CultureInfo.InvariantCulture, @string, args);
+	}
+
+	/// <summary>
+	/// Indica se la stringa specificata è nulla o ha lunghezza nulla.
+	/// </summary>
+	/// <param name="value">Il valore da valutare.</param>
+	/// <returns><c>true</c> se la stringa è nulla o vuota; altrimenti <c>false</c>.</returns>
+	[DebuggerStepThrough]
+	public static bool IsNullOrEmpty(this string value)
+	{
+		// Because this is an extension method, it can be called on a null reference without
+		// throwing.
+		return string.IsNullOrEmpty(value);
+	}
+
+	/// <summary>
+	/// Esegue un pad della stringa corrente con i caratteri iniziali a gruppi di 4.
+	/// </summary>
+	/// <param name="string">Il valore da elaborare.</param>
+	/// <returns>Un valore per il gruppo di caratteri definito.</returns>
+	public static string FormatGroupsOfFour(this string @string)
+	{
+		// Shorthand for groups of four padded with spaces, which suits key-style strings.
+		return FormatGroups(@string, 4);
+	}
+
+	/// <summary>
+	/// Esegue un pad della stringa corrente con i caratteri iniziali raggruppati per la dimensione specificata.
+	/// </summary>
+	/// <param name="string">Il valore da elaborare.</param>
+	/// <param name="groups">Numero di caratteri da aggiungere al raggruppamento.</param>
+	/// <returns>Un valore per il gruppo di caratteri definito.</returns>
+	public static string FormatGroups(this string @string, int groups)
+	{
+		// Pads the short leading group with spaces.
+		return FormatGroups(@string, groups, ' ');
+	}
+
+	/// <summary>
+	/// Esegue un pad della stringa corrente con i caratteri iniziali raggruppati per la dimensione specificata.
+	/// </summary>
+	/// <param name="string">Il valore da elaborare.</param>
+	/// <param name="groups">Numero di caratteri da aggiungere al raggruppamento.</param>
+	/// <param name="c">Il carattere da utilizzare per il padding del gruppo di caratteri.</param>
+	/// <returns>Un valore per il gruppo di caratteri definito.</returns>
+	public static string FormatGroups(this string @string, int groups, char c)
+	{
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156718909), false);
+		ArgumentGuard.RequireStrictlyInRange<int>(groups, StringTable.Get(1156736582), 0, int.MaxValue);
+
+		// Number of groups, rounded up so a partial group counts: six characters in groups of four
+		// give two. An empty string gives zero, the loop is skipped and the result is empty.
+		int gcount = (int)Math.Ceiling(@string.Length / (double)groups);
+		// The capacity covers each group plus one separator.
+		StringBuilder builder = new StringBuilder(gcount * (groups + 1));
+		for (int i = 0; gcount > 0; gcount--)
+		{
+			// End index of the current group, counted from the right so that only the first group
+			// can be short. For "123456" with groups of 4, the first pass gives x = 6 - 8 + 4 = 2
+			// and the second gives x = 6 - 4 + 4 = 6.
+			int x = (@string.Length - gcount * groups) + groups;
+			if (builder.Length != 0)
+			{
+				// Groups are always separated by a space; c is used only for padding.
+				_ = builder.Append(' ');
+			}
+
+			string gselection = @string.Substring(i, x - i);
+			// Only the short first group gets padding. "12" becomes two pad characters followed by
+			// 12, so "123456" turns into "  12 3456" when c is a space.
+			_ = builder.Append(gselection.PadLeft(groups, c));
+			i = x;
+		}
+
+		return builder.ToString();
+	}
+
+	/// <summary>
+	/// Converte la stringa in una sequenza di byte con la codifica predefinita.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <returns></returns>
+	public static byte[] ToBytes(this string @string)
+	{
+		// On .NET Framework, Encoding.Default is the system ANSI code page, so the bytes, and
+		// every hash built on them, can differ between machines.
+		return ToBytes(@string, Encoding.Default);
+	}
+
+	/// <summary>
+	/// Converte la stringa in una sequenza di byte con la codifica specificata.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <param name="encoding"></param>
+	/// <returns></returns>
+	public static byte[] ToBytes(this string @string, Encoding encoding)
+	{
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156718909), false);
+		ArgumentGuard.RequireNonNull(encoding, StringTable.Get(1156736634), false);
+		return encoding.GetBytes(@string);
+	}
+
+	/// <summary>
+	/// Calculate the MD5 hash for the specified string.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <returns></returns>
+	public static string Md5Hash(this string @string)
+	{
+		// Uses Encoding.Default, so the same text can hash differently on machines with another
+		// code page.
+		return Md5Hash(@string, Encoding.Default);
+	}
+
+	/// <summary>
+	/// Calculate the MD5 hash for the specified string.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <param name="encoding"></param>
+	/// <returns></returns>
+	public static string Md5Hash(this string @string, Encoding encoding)
+	{
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156718909), false);
+		ArgumentGuard.RequireNonNull(encoding, StringTable.Get(1156736634), false);
+		byte[] tmpSource = null;
+		// The hasher is disposed as soon as the digest has been computed.
+		using (MD5 md5 = MD5.Create())
+		{
+			tmpSource = md5.ComputeHash(ToBytes(@string, encoding));
+		}
+
+		CultureInfo invariant = CultureInfo.InvariantCulture;
+		string[] selection = new string[tmpSource.Length];
+		for (int i = 0; i < tmpSource.Length; i++)
+		{
+			// Each digest byte is turned into text with a format string from StringTable and the
+			// invariant culture, and the pieces are joined with no separator.
+			selection[i] = tmpSource[i].ToString(StringTable.Get(1156736619), invariant);
+		}
+
+		return string.Concat(selection);
+	}
+
+	/// <summary>
+	/// Calculate the SHA-1 hash for the specified string.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <returns></returns>
+	public static string Sha1Hash(this string @string)
+	{
+		// Depends on the machine code page in the same way as Md5Hash.
+		return Sha1Hash(@string, Encoding.Default);
+	}
+
+	/// <summary>
+	/// Calculate the SHA-1 hash for the specified string.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <param name="encoding"></param>
+	/// <returns></returns>
+	public static string Sha1Hash(this string @string, Encoding encoding)
+	{
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156718909), false);
+		ArgumentGuard.RequireNonNull(encoding, StringTable.Get(1156736634), false);
+		byte[] tmpSource = null;
+		using (SHA1 sha1 = SHA1.Create())
+		{
+			tmpSource = sha1.ComputeHash(ToBytes(@string, encoding));
+		}
+
+		CultureInfo invariant = CultureInfo.InvariantCulture;
+		string[] selection = new string[tmpSource.Length];
+		for (int i = 0; i < tmpSource.Length; i++)
+		{
+			// Formatted the same way as in Md5Hash, so the three hash methods differ only in the
+			// algorithm and the digest length.
+			selection[i] = tmpSource[i].ToString(StringTable.Get(1156736619), invariant);
+		}
+
+		return string.Concat(selection);
+	}
+
+	/// <summary>
+	/// Calculate the SHA-256 hash for the specified string.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <returns></returns>
+	public static string Sha256Hash(this string @string)
+	{
+		// Depends on the machine code page in the same way as the other hash overloads.
+		return Sha256Hash(@string, Encoding.Default);
+	}
+
+	/// <summary>
+	/// Calculate the SHA-256 hash for the specified string.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <param name="encoding"></param>
+	/// <returns></returns>
+	public static string Sha256Hash(this string @string, Encoding encoding)
+	{
+		ArgumentGuard.RequireNonNull(@string, StringTable.Get(1156718909), false);
+		ArgumentGuard.RequireNonNull(encoding, StringTable.Get(1156736634), false);
+		byte[] tmpSource = null;
+		using (SHA256 sha256 = SHA256.Create())
+		{
+			tmpSource = sha256.ComputeHash(ToBytes(@string, encoding));
+		}
+
+		CultureInfo invariant = CultureInfo.InvariantCulture;
+		string[] selection = new string[tmpSource.Length];
+		for (int i = 0; i < tmpSource.Length; i++)
+		{
+			// Formats each byte with the same format string as the other hash methods.
+			selection[i] = tmpSource[i].ToString(StringTable.Get(1156736619), invariant);
+		}
+
+		return string.Concat(selection);
+	}
+
+	/// <summary>
+	/// Restituisce una copia della stringa originale senza i caratteri di spazio iniziali o finali.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <returns>La stringa corrente con la rimozione dei caratteri di spazio eventualmente predisposti.</returns>
+	[DebuggerStepThrough]
+	public static string TrimOrEmpty(this string @string)
+	{
+		if (@string is null)
+		{
+			// A null input becomes an empty string, never null.
+			return string.Empty;
+		}
+
+		return @string.Trim();
+	}
+
+	/// <summary>
+	/// Restituisce una copia della stringa originale senza i caratteri di spazio iniziali o finali.
+	/// </summary>
+	/// <param name="string"></param>
+	/// <returns>La stringa corrente con la rimozione dei caratteri di spazio, o <see langword="null"/> se vuota.</returns>
+	[DebuggerStepThrough]
+	public static string TrimOrNull(this string @string)
+	{
+		if (@string is null || @string.Length == 0)
+		{
+			// Null and empty inputs return null without trimming.
+			return null;
+		}
+
+		@string = @string.Trim();
+		if (@string.Length == 0)
+		{
+			// Input made only of whitespace also becomes null once trimmed.
+			return null;
+		}
+
+		return @string;
+	}
+}
+
+
+/// <summary>
+/// Restituisce le informazioni relativa all'applicazione corrente.
+/// </summary>
+internal sealed class AppInfo
+{
+	/// <summary>
+	/// Every value below is exposed through a pair of overloaded methods, one that reads it and one
+	/// that writes it, and none of them is validated.
+	/// </summary>
+	private object _tag;
+	private LicenseManager _connection;
+	private string _product;
+	/// <summary>
+	/// Read and written by the Title methods.
+	/// </summary>
+	private string _company;
+	/// <summary>
+	/// Read and written by the Edition methods.
+	/// </summary>
+	private LicenseEdition _protocol;
+
+	/// <summary>
+	/// Read and written by the HomePage methods.
+	/// </summary>
+	private Uri _endpoint;
+	/// <summary>
+	/// Read and written by the SupportUrl methods.
+	/// </summary>
+	private Uri _calibratorAssembly;
+	private Version _productVersion;
+
+	/// <summary>
+	/// Inizializza la nuova configurazione.
+	/// </summary>
+	public AppInfo()
+	{
+	}
+
+	/// <summary>
+	/// Ottiene l'oggetto utilizzato per il contenimento delle informazioni relative all'applicazione.
+	/// </summary>
+	public object Tag()
+	{
+		return _tag;
+	}
+
+	/// <summary>
+	/// Imposta l'oggetto utilizzato per il contenimento delle informazioni relative all'applicazione.
+	/// </summary>
+	public void Tag(object value)
+	{
+		_tag = value;
+	}
+
+	/// <summary>
+	/// Ottiene la gestione della licenza per l'applicazione corrente.
+	/// </summary>
+	public LicenseManager License()
+	{
+		return _connection;
+	}
+
+	/// <summary>
+	/// Configura la gestione della licenza per l'applicazione corrente.
+	/// </summary>
+	public void License(LicenseManager value)
+	{
+		_connection = value;
+	}
+
+	/// <summary>
+	/// Ottiene il nome dell'applicazione.
+	/// </summary>
+	public string Product()
+	{
+		return _product;
+	}
+
+	/// <summary>
+	/// Configura il nome dell'applicazione.
+	/// </summary>
+	public void Product(string value)
+	{
+		_product = value;
+	}
+
+	/// <summary>
+	/// Ottiene il titolo dell'applicazione.
+	/// </summary>
+	public string Title()
+	{
+		return _company;
+	}
+
+	/// <summary>
+	/// Configura il titolo dell'applicazione.
+	/// </summary>
+	public void Title(string value)
+	{
+		_company = value;
+	}
+
+	/// <summary>
+	/// Ottiene l'edizione della licenza.
+	/// </summary>
+	public LicenseEdition Edition()
+	{
+		return _protocol;
+	}
+
+	/// <summary>
+	/// Configura l'edizione della licenza.
+	/// </summary>
+	public void Edition(LicenseEdition value)
+	{
+		_protocol = value;
+	}
+
+	/// <summary>
+	/// Ottiene l'indirizzo della pagina principale.
+	/// </summary>
+	public Uri HomePage()
+	{
+		return _endpoint;
+	}
+
+	/// <summary>
+	/// Configura l'indirizzo della pagina principale.
+	/// </summary>
+	public void HomePage(Uri value)
+	{
+		_endpoint = value;
+	}
+
+	/// <summary>
+	/// Ottiene l'indirizzo del supporto.
+	/// </summary>
+	public Uri SupportUrl()
+	{
+		return _calibratorAssembly;
+	}
+
+	/// <summary>
+	/// Configura l'indirizzo del supporto.
+	/// </summary>
+	public void SupportUrl(Uri value)
+	{
+		_calibratorAssembly = value;
+	}
+
+	/// <summary>
+	/// Ottiene la versione dell'applicazione.
+	/// </summary>
+	/// <returns>Versione dell'applicazione.</returns>
+	public Version Version()
+	{
+		return _productVersion;
+	}
+
+	/// <summary>
+	/// Configura la versione dell'applicazione.
+	/// </summary>
+	/// <param name="value"></param>
+	public void Version(Version value)
+	{
+		_productVersion = value;
+	}
+
+	/// <summary>
+	/// Istanzia un oggetto che utilizza le informazioni relative all'assembly di esecuzione.
+	/// </summary>
+	/// <returns>Oggetto con le proprietà ricavate dall'assembly di esecuzione.</returns>
+	public static AppInfo CreateFromAssembly()
+	{
+		AppInfo info = new AppInfo();
+		// GetEntryAssembly can return null, for example when the code is called from an unmanaged
+		// host; in that case the assembly that holds AppInfo is used.
+		Assembly assembly = Assembly.GetEntryAssembly() ?? typeof(AppInfo).Assembly;
+		AssemblyProductAttribute prod = assembly.GetCustomAttribute<AssemblyProductAttribute>();
+		// Without an AssemblyProductAttribute, the product keeps its current value, which is null
+		// on a fresh instance.
+		info.Product(prod?.Product ?? info.Product());
+		AssemblyFileVersionAttribute version = assembly.GetCustomAttribute<AssemblyFileVersionAttribute>();
+		// A missing or empty file version leaves Version null. A non-empty string that Version
+		// cannot parse throws.
+		if (version != null && !string.IsNullOrEmpty(version.Version))
+		{
+			info.Version(new Version(version.Version));
+		}
+
+		return info;
+	}
+}
+
+/// <summary>
+/// Rappresenta i metodi di analisi dei parametri di un delegato.
+/// </summary>
+internal static class DelegateParameters
+{
+	/// <summary>
+	/// Finds the method whose name comes from StringTable on the delegate type, pairs each
+	/// parameter with its type and keeps only the types, in declaration order. The reflection
+	/// lookup runs when this method is called; the projection runs only as the result is
+	/// enumerated.
+	/// </summary>
+	private static IEnumerable<Type> GetParameterTypes<TDelegate>()
+		where TDelegate : Delegate =>
+		from tmp in (from p in typeof(TDelegate).GetMethod(
+					StringTable.Get(1156735154)).GetParameters()
+					 select new Pair5<ParameterInfo, Type>(p, p.ParameterType))
+		select tmp.GetSecond();
+}
+
+/// <summary>
+/// Fornisce una collezione di metodi statici per la conversione dei valori in formato BCD.
+/// </summary>
+internal static class BcdConverter
+{
+	#region Metodi statici pubblici
+
+	/// <summary>
+	/// Converte il valore intero specificato nel formato BCD.
+	/// </summary>
+	/// <param name="x">Valore da convertire.</param>
+	/// <returns>Il valore convertito.</returns>
+	public static byte ToBcd(short x)
+	{
+		// Widens the value and reuses the int overload, so the same range guard applies.
+		return ToBcd((int)x);
+	}
+
+	/// <summary>
+	/// Converte il valore intero specificato nel formato BCD.
+	/// </summary>
+	/// <param name="x">Valore da convertire.</param>
+	/// <returns>Il valore convertito.</returns>
+	public static byte ToBcd(int x)
+	{
+		// Two BCD digits in one byte can hold only 0 to 99, the bounds given to the guard.
+		ArgumentGuard.RequireInRange<int>(x, StringTable.Get(1156718909), 0, 99);
+
+		// Division binds tighter than the shift, so the tens digit moves into the high nibble: 42
+		// gives 4 << 4 = 0x40.
+		int d = x / 10 << 4; // Decine
+		int u = x % 10; // Unità
+		// Combining 0x40 with the units digit 2 gives 0x42, the BCD form of 42.
+		return (byte)((d) | (u));
+	}
+
+	/// <summary>
+	/// Converte il valore byte specificato in formato BCD in un intero.
+	/// </summary>
+	/// <param name="x">Valore da convertire.</param>
+	/// <returns>Il valore convertito.</returns>
+	public static short FromBcd(byte x)
+	{
+		// The narrowing to short loses nothing, because the result is at most 165.
+		return (short)BcdByteToInt(x);
+	}
+
+	/// <summary>
+	/// Converte il valore byte specificato in formato BCD in un intero.
+	/// </summary>
+	/// <param name="x">Valore da convertire.</param>
+	/// <returns>Il valore convertito.</returns>
+	public static int BcdByteToInt(byte x)
+	{
+		// 0x42 gives tens 4 and units 2, so 42. Nibbles above 9 are not rejected: 0x1A gives 1 *
+		// 10 + 10 = 20.
+		int d = (x & 0xf0) >> 4; // Decine
+		int u = (x & 0xf); // Unità
+		return (d * 10) + u;
+	}
+
+	#endregion
+}
+
+/// <summary>
+/// Rappresenta i valori predefiniti.
+/// </summary>
+internal sealed class Defaults
+{
+	public Defaults()
+	{
+	}
+
+	/// <summary>
+	/// Declared static readonly rather than const, so code in other assemblies reads the value at
+	/// run time instead of copying it at build time.
+	/// </summary>
+	public static readonly int BaseIndex = 1;
+}
+
+/// <summary>
+/// Fornisce una collezione di metodi statici per la conversione dei tipi di blocco nei rispettivi simboli.
+/// </summary>
+internal static class DataTypeMapper
+{
+	/// <summary>
+	/// Converte un simbolo testuale nel tipo di blocco corrispondente.
+	/// </summary>
+	/// <param name="symbol">Simbolo da convertire.</param>
+	/// <returns>Il tipo di blocco.</returns>
+	[DebuggerStepThrough]
+	public static BlockKind Parse(string symbol)
+	{
+		// Defaults to NativeStandard.Secondary, the same default that ToName and ToChar use.
+		return Parse(symbol, NativeStandard.Secondary);
+	}
+
+	/// <summary>
+	/// Converte un simbolo testuale nel tipo di blocco corrispondente.
+	/// </summary>
+	/// <param name="symbol">Simbolo da convertire.</param>
+	/// <param name="culture">Lo standard dei simboli da utilizzare.</param>
+	/// <returns>Il tipo di blocco.</returns>
+	[DebuggerStepThrough]
+	public static BlockKind Parse(string symbol, NativeStandard culture)
+	{
+		// Null or empty symbols are rejected before any lookup.
+		ArgumentGuard.RequireNonEmpty(symbol, StringTable.Get(1156718909));
+		// Uppercasing with the invariant culture makes the match ignore case without depending on
+		// the machine culture. A symbol matches only when the table entry equals the uppercased
+		// input.
+		symbol = symbol.ToUpperInvariant();
+		if (culture == NativeStandard.Primary)
+		{
+			// The two standards share the same table entries for Timer, Flag, DataBlock and Local;
+			// the other kinds use different entries.
+			if ((symbol) == (StringTable.Get(1156720908)))
+			{
+				return BlockKind.Counter;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720948)))
+			{
+				return BlockKind.Timer;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720931)))
+			{
+				return BlockKind.Flag;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720939)))
+			{
+				return BlockKind.Input;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720859)))
+			{
+				return BlockKind.PeripheralInput;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720835)))
+			{
+				return BlockKind.Output;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720842)))
+			{
+				return BlockKind.PeripheralOutput;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720881)))
+			{
+				return BlockKind.DataBlock;
+			}
+
+			if ((symbol) == (StringTable.Get(1156723982)))
+			{
+				return BlockKind.Local;
+			}
+		}
+		else if (culture == NativeStandard.Secondary)
+		{
+			if ((symbol) == (StringTable.Get(1156720753)))
+			{
+				return BlockKind.Counter;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720948)))
+			{
+				return BlockKind.Timer;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720931)))
+			{
+				return BlockKind.Flag;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720761)))
+			{
+				return BlockKind.Input;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720737)))
+			{
+				return BlockKind.PeripheralInput;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720745)))
+			{
+				return BlockKind.Output;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720656)))
+			{
+				return BlockKind.PeripheralOutput;
+			}
+
+			if ((symbol) == (StringTable.Get(1156720881)))
+			{
+				return BlockKind.DataBlock;
+			}
+
+			if ((symbol) == (StringTable.Get(1156723982)))
+			{
+				return BlockKind.Local;
+			}
+		}
+
+		// Reached for a symbol with no match, or for a standard other than the two handled. The
+		// exception carries no message.
+		throw new ArgumentException();
+	}
+
+	/// <summary>
+	/// Converte un tipo di blocco nel primo carattere del suo simbolo.
+	/// </summary>
+	/// <param name="symbol">Il tipo di blocco da convertire.</param>
+	/// <returns>Il carattere del simbolo.</returns>
+	public static char ToChar(BlockKind symbol)
+	{
+		return ToChar(symbol, NativeStandard.Secondary);
+	}
+
+	/// <summary>
+	/// Converte un tipo di blocco nel primo carattere del suo simbolo.
+	/// </summary>
+	/// <param name="symbol">Il tipo di blocco da convertire.</param>
+	/// <param name="culture">Lo standard dei simboli da utilizzare.</param>
+	/// <returns>Il carattere del simbolo.</returns>
+	public static char ToChar(BlockKind symbol, NativeStandard culture)
+	{
+		// The first character of the full symbol, looked up under the same standard.
+		return ToName(symbol, culture)[0];
+	}
+
+	/// <summary>
+	/// Converte un tipo di blocco nel suo simbolo testuale.
+	/// </summary>
+	/// <param name="symbol">Il tipo di blocco da convertire.</param>
+	/// <returns>Il simbolo testuale.</returns>
+	public static string ToName(BlockKind symbol)
+	{
+		return ToName(symbol, NativeStandard.Secondary);
+	}
+
+	/// <summary>
+	/// Converte un tipo di blocco nel suo simbolo testuale.
+	/// </summary>
+	/// <param name="symbol">Il tipo di blocco da convertire.</param>
+	/// <param name="culture">Lo standard dei simboli da utilizzare.</param>
+	/// <returns>Il simbolo testuale.</returns>
+	public static string ToName(BlockKind symbol, NativeStandard culture)
+	{
+		// Mirrors Parse: under each standard, every kind maps to the same table entry that Parse
+		// matches for it.
+		if (culture == NativeStandard.Primary)
+		{
+			if (symbol == BlockKind.Counter)
+			{
+				return StringTable.Get(1156720908);
+			}
+
+			if (symbol == BlockKind.Timer)
+			{
+				return StringTable.Get(1156720948);
+			}
+
+			if (symbol == BlockKind.Flag)
+			{
+				return StringTable.Get(1156720931);
+			}
+
+			if (symbol == BlockKind.Input)
+			{
+				return StringTable.Get(1156720939);
+			}
+
+			if (symbol == BlockKind.PeripheralInput)
+			{
+				return StringTable.Get(1156720859);
+			}
+
+			if (symbol == BlockKind.Output)
+			{
+				return StringTable.Get(1156720835);
+			}
+
+			if (symbol == BlockKind.PeripheralOutput)
+			{
+				return StringTable.Get(1156720842);
+			}
+
+			if (symbol == BlockKind.DataBlock)
+			{
+				return StringTable.Get(1156720881);
+			}
+
+			if (symbol == BlockKind.Local)
+			{
+				return StringTable.Get(1156723982);
+			}
+		}
+		else if (culture == NativeStandard.Secondary)
+		{
+			if (symbol == BlockKind.Counter)
+			{
+				return StringTable.Get(1156720753);
+			}
+
+			if (symbol == BlockKind.Timer)
+			{
+				return StringTable.Get(1156720948);
+			}
+
+			if (symbol == BlockKind.Flag)
+			{
+				return StringTable.Get(1156720931);
+			}
+
+			if (symbol == BlockKind.Input)
+			{
+				return StringTable.Get(1156720761);
+			}
+
+			if (symbol == BlockKind.PeripheralInput)
+			{
+				return StringTable.Get(1156720737);
+			}
+
+			if (symbol == BlockKind.Output)
+			{
+				return StringTable.Get(1156720745);
+			}
+
+			if (symbol == BlockKind.PeripheralOutput)
+			{
+				return StringTable.Get(1156720656);
+			}
+
+			if (symbol == BlockKind.DataBlock)
+			{
+				return StringTable.Get(1156720881);
+			}
+
+			if (symbol == BlockKind.Local)
+			{
+				return StringTable.Get(1156723982);
+			}
+		}
+
+		// Reached for a kind or a standard that has no mapping here.
+		throw new ArgumentException();
+	}
+}
+
+/// <summary>
+/// Rappresenta i valori int16.
+/// </summary>
+internal sealed class Int16DataType : PlcValueType
+{
+	/// <summary>
+	/// Shared preconfigured instance, created on the first GetInstance call.
+	/// </summary>
+	private static Int16DataType _instance;
+
+	internal Int16DataType(TagDescriptor rc)
+		: base(rc)
+	{
+
+	}
+
+	private static object syncroot = new object();
+
+	/// <summary>
+	/// Ottiene un'istanza preconfigurata con il tipo Int16.
+	/// </summary>
+	/// <returns>Un tipo definito.</returns>
+	public static Int16DataType GetInstance()
+	{
+		// The null test and the creation both happen inside the lock, so concurrent first calls
+		// create only one instance.
+		lock (syncroot)
+		{
+			if (_instance is null)
+			{
+				// The cast relies on the factory returning an Int16DataType for PlcDataType.Int;
+				// otherwise it throws InvalidCastException.
+				_instance = (Int16DataType)PlcTag.Create(PlcDataType.Int, typeof(short));
+			}
+		}
+
+		return _instance;
+	}
+
+	/// <summary>
+	/// Restituisce il valore predefinito nel formato <see cref="T:System.Int16" />.
+	/// </summary>
+	/// <returns>Il valore predefinito nel formato <see cref="T:System.Int16" />.</returns>
+	[SpecialName]
+	public override object CreateInstance()
+	{
+		// Boxed as a short, not an int, so unboxing it as short succeeds.
+		return (short)0;
+	}
+
+	/// <summary>
+	/// Ottiene una istanza configurata con il parametro specificato.
+	/// </summary>
+	/// <param name="rc">Il valore utilizzato per la configurazione.</param>
+	/// <returns>Il tipo definito con il parametro specificato.</returns>
+	public static Int16DataType Create43(PlcValue2 rc)
+	{
+		// Unlike GetInstance, each call asks the factory for a new instance.
+		return (Int16DataType)PlcTag.Create(PlcDataType.Int, typeof(short), rc);
+	}
+
+	/// <summary>
+	/// Ottiene una istanza configurata con i parametri specificati.
+	/// </summary>
+	/// <param name="rc">Il valore utilizzato per la configurazione.</param>
+	/// <param name="wc">Il nome utilizzato per la configurazione.</param>
+	/// <returns>Il tipo definito con i parametri specificati.</returns>
+	public static Int16DataType Create42(PlcValue2 rc, TrimmedName wc)
+	{
+		return (Int16DataType)PlcTag.Create(PlcDataType.Int, typeof(short), rc, wc);
+	}
+
+	/// <summary>
+	/// Ottiene il descrittore del tipo.
+	/// </summary>
+	/// <returns>Il descrittore del tipo.</returns>
+	public override ITyped GetTypeInfo()
+	{
+		// Each call builds a new Int16Tag around this type.
+		return new Int16Tag(this);
+	}
+}
+
+
+/// <summary>
+/// Rappresenta i valori double (LREAL).
+/// </summary>
+internal sealed class RealDataType : PlcValueType
+{
+	private static RealDataType _instance;
+
+	internal RealDataType(TagDescriptor rc)
+		: base(rc)
+	{
+
+	}
+
+	private static object syncroot = new object();
+
+	/// <summary>
+	/// Ottiene un'istanza preconfigurata con il tipo LREAL.
+	/// </summary>
+	/// <returns>Un tipo definito.</returns>
+	public static RealDataType GetInstance()
+	{
+		// The null test and the creation both happen inside the lock, so concurrent first calls
+		// create only one instance.
+		lock (syncroot)
+		{
+			if (_instance is null)
+			{
+				// The cast relies on the factory returning a RealDataType for PlcDataType.LReal;
+				// otherwise it throws InvalidCastException.
+				_instance = (RealDataType)PlcTag.Create(
+					PlcDataType.LReal, typeof(double));
+			}
+		}
+
+		return _instance;
+	}
+
+	/// <summary>
+	/// Restituisce il valore predefinito nel formato <see cref="T:System.Double" />.
+	/// </summary>
+	/// <returns>Il valore predefinito nel formato <see cref="T:System.Double" />.</returns>
+	[SpecialName]
+	public override object CreateInstance()
+	{
+		// Boxed as a double, so unboxing it as double succeeds.
+		return (double)0;
+	}
+
+	/// <summary>
+	/// Ottiene una istanza configurata con il parametro specificato.
+	/// </summary>
+	/// <param name="rc">Il valore utilizzato per la configurazione.</param>
+	/// <returns>Il tipo definito con il parametro specificato.</returns>
+	public static RealDataType Create45(PlcValue2 rc)
+	{
+		// Unlike GetInstance, each call asks the factory for a new instance.
+		return (RealDataType)PlcTag.Create(PlcDataType.LReal,
+			typeof(double), rc);
+	}
+
+	/// <summary>
+	/// Ottiene una istanza configurata con i parametri specificati.
+	/// </summary>
+	/// <param name="rc">Il valore utilizzato per la configurazione.</param>
+	/// <param name="wc">Il nome utilizzato per la configurazione.</param>
+	/// <returns>Il tipo definito con i parametri specificati.</returns>
+	public static RealDataType Create44(PlcValue2 rc, TrimmedName wc)
+	{
+		return (RealDataType)PlcTag.Create(PlcDataType.LReal,
+			typeof(double), rc, wc);
+	}
+
+	/// <summary>
+	/// Ottiene il descrittore del tipo.
+	/// </summary>
+	/// <returns>Il descrittore del tipo.</returns>
+	public override ITyped GetTypeInfo()
+	{
+		// Each call builds a new LRealVariable around this type.
+		return new LRealVariable(this);
+	}
+}
+
+
+/// <summary>
+/// Fornisce una collezione di metodi statici per l'analisi dei tipi <see cref="PlcRawType"/>.
+/// </summary>
+internal static class PlcRawTypeConverter
+{
+	/// <summary>
+	/// Restituisce il codice del tipo.
+	/// </summary>
+	/// <param name="type">Il tipo.</param>
+	/// <returns>Il codice del tipo.</returns>
+	public static char ToChar(PlcRawType type)
+	{
+		// The code comes entirely from RawTypeConverter.ToCode.
+		return RawTypeConverter.ToCode(type);
+	}
+
+	/// <summary>
+	/// Restituisce la dimensione del tipo.
+	/// </summary>
+	/// <param name="type">Il tipo.</param>
+	/// <returns>La dimensione del tipo.</returns>
+	public static int ToInt(PlcRawType type)
+	{
+		// Uses true for withCheckSum when the caller does not choose.
+		return ToInt(type, true);
+	}
+
+	/// <summary>
+	/// Restituisce la dimensione del tipo.
+	/// </summary>
+	/// <param name="type">Il tipo.</param>
+	/// <param name="withCheckSum">Il valore passato al calcolo della dimensione.</param>
+	/// <returns>La dimensione del tipo.</returns>
+	public static int ToInt(PlcRawType type, bool withCheckSum)
+	{
+		// The size comes entirely from RawTypeConverter.GetSize, with withCheckSum passed on
+		// unchanged.
+		return RawTypeConverter.GetSize(type, withCheckSum);
+	}
+
+	/// <summary>
+	/// Restituisce una stringa che rappresenta il nome del tipo.
+	/// </summary>
+	/// <param name="type">Il tipo.</param>
+	/// <returns>Il valore testuale del tipo.</returns>
+	public static string ToText(PlcRawType type)
+	{
+		// The name comes entirely from RawTypeConverter.GetName.
+		return RawTypeConverter.GetName(type);
+	}
+}

@@ -1,0 +1,212 @@
+/// <summary>
+/// Supplies typed random helpers over System.Random, builds the one licence manager shared by the
+/// whole assembly, and defines a tag reference that binds a name to an array type. The licence
+/// manager is built once in a static initializer, and every static member of LicenseManager2
+/// forwards to LicenseExtensions or to that manager. The tag reference returns itself when its data
+/// type is directly addressable. Otherwise it builds a copy bound to the new location and carries
+/// its label across.
+/// </summary>
+internal static class RandomExtensions {
+	public static byte NextByte(this System.Random random) {
+		// Random.Next treats 255 as an exclusive bound, so this overload returns 0 to 254 and
+		// never 255.
+		return NextByte(random, (byte)255);
+	}
+	public static byte NextByte(this System.Random random, byte maxValue) {
+		// maxValue is exclusive, so NextByte(r, 10) yields 0 to 9, and a maxValue of 0 always
+		// yields 0.
+		return (byte)random.Next((int)maxValue);
+	}
+
+	public static byte NextByte(this System.Random random, byte minValue, byte maxValue) {
+		// minValue is inclusive and maxValue exclusive. Random.Next throws
+		// ArgumentOutOfRangeException when minValue exceeds maxValue, and equal bounds return
+		// minValue.
+		return (byte)random.Next((int)minValue, (int)maxValue);
+	}
+
+	public static short NextShort(this System.Random random) {
+		// 32767 is exclusive, so results run from 0 to 32766.
+		return NextShort(random, (short)32767);
+	}
+
+	public static short NextShort(this System.Random random, short maxValue) {
+		// A negative maxValue makes Random.Next throw ArgumentOutOfRangeException.
+		return (short)random.Next((int)maxValue);
+	}
+
+	public static short NextShort(this System.Random random, short minValue, short maxValue) {
+		// Negative bounds work here, so NextShort(r, -5, 5) gives -5 to 4.
+		return (short)random.Next((int)minValue, (int)maxValue);
+	}
+
+	public static int NextInt32(this System.Random random) {
+		return random.Next();
+	}
+
+	public static int NextInt32(this System.Random random, int maxValue) {
+		return random.Next(maxValue);
+	}
+
+	public static int NextInt32(this System.Random random, int minValue, int maxValue) {
+		return random.Next(minValue, maxValue);
+	}
+
+	public static long NextInt64(this System.Random random) {
+		byte[] buffer = new byte[4];
+		random.NextBytes(buffer);
+		// The cast to UInt32 stops sign extension, so the 32 random bits land in bits 31 to 62
+		// after the shift. Random.Next fills bits 0 to 30 without overlap, so the result is never
+		// negative. For example, bytes reading as 1 and Next returning 5 give 2147483648 + 5 =
+		// 2147483653.
+		return (long)((System.UInt32)System.BitConverter.ToInt32(buffer, 0)) << 31 | random.Next();
+	}
+
+	public static float NextSingle(this System.Random random) {
+		return (float)random.NextDouble();
+	}
+}
+internal static class LicenseManager2 {
+	/// <summary>
+	/// Created once, when the class is first used, and shared by every static member below.
+	/// </summary>
+	internal static readonly LicenseManager Instance = CreateLicenseManager();
+	public static WelveTia.ILicenseInfo GetLicenseInfo() {
+		return Instance.GetLazy();
+	}
+
+	public static string GetLicenseString() {
+		return LicenseExtensions.GetFirstProductName(Instance);
+	}
+
+	public static void SetLicenseKey(string key) {
+		LicenseExtensions.RemoveFeature(Instance, key);
+	}
+
+	/// <summary>
+	/// Conditional removes calls to this method and the next three from any caller compiled without
+	/// the DEBUG symbol, so in such builds they never run.
+	/// </summary>
+	[System.Diagnostics.Conditional("DEBUG")]
+	public static void Activate() {
+		LicenseExtensions.NotifyEvaluation(Instance);
+	}
+	[System.Diagnostics.Conditional("DEBUG")]
+	public static void Release() {
+		LicenseExtensions.NotifyExpiry(Instance);
+	}
+	[System.Diagnostics.Conditional("DEBUG")]
+	public static void Reset() {
+		LicenseExtensions.NotifySupportExpiry(Instance);
+	}
+	[System.Diagnostics.Conditional("DEBUG")]
+	public static void Refresh() {
+		LicenseExtensions.NotifyAll(Instance);
+	}
+	/// <summary>
+	/// Unlike the DEBUG-only notify methods above, these four message methods run in every build.
+	/// </summary>
+	public static void Verify() {
+		LicenseExtensions.ShowEvaluationMessage(Instance);
+	}
+
+	public static void Validate() {
+		LicenseExtensions.ShowExpiryMessage(Instance);
+	}
+
+	public static void Check() {
+		LicenseExtensions.ShowSupportMessage(Instance);
+	}
+
+	public static void Unlock() {
+		LicenseExtensions.ShowAllMessages(Instance);
+	}
+
+	/// <summary>
+	/// Captures the target and failures in a builder whose CreateException is handed to
+	/// ThrowIfUnlicensed as the way to build the exception.
+	/// </summary>
+	internal static void RegisterWithException<T>(T target, ArgumentTag[] failures) {
+		LicenseManager2.LicenseExceptionBuilder<T> builder = new LicenseManager2.LicenseExceptionBuilder<T>();
+		builder.Target = target;
+		builder.Failures = failures;
+		// Puts one more failure tag ahead of the caller's tags by building a new array, so the
+		// caller's array is left as it was. A null failures array makes Concat throw
+		// ArgumentNullException.
+		builder.Failures = System.Linq.Enumerable.ToArray<ArgumentTag>(System.Linq.Enumerable.Concat<ArgumentTag>((System.Collections.Generic.IEnumerable<ArgumentTag>)(new ArgumentTag[] {
+			LicenseFailureProvider.bsr()
+		}), (System.Collections.Generic.IEnumerable<ArgumentTag>)builder.Failures));
+		LicenseExtensions.ThrowIfUnlicensed(Instance, new System.Func<LicenseManager, System.Exception>(builder.CreateException));
+	}
+
+	/// <summary>
+	/// Runs once, for the static field. The descriptor takes its licence info from the assembly
+	/// that holds PlcAddressFactory, after the runtime limit of 30 set below has been applied to
+	/// that info.
+	/// </summary>
+	private static LicenseManager CreateLicenseManager() {
+		LicenseInfo2 info = LicenseInfo2.CreateDefault();
+		info.SetMaxRuntime(new System.Nullable<short>((short)30));
+		LicenseEntry entry = new LicenseEntry(0, StringTable.aqh(1156718889), StringTable.aqh(1156718788));
+		LicenseDescriptor descriptor = new LicenseDescriptor(System.Guid.Parse(StringTable.aqh(1156718729)), StringTable.aqh(1156718678), (string)null, new System.Nullable<LicenseInfo3>(LicenseInfo3.FromAssembly<WelveTia.Advanced.Com.PlcAddressFactory>(info)), (IStringFilter)null, StringTable.aqh(1156718988), (LicenseKind)1, false);
+		return new LicenseManager(entry, typeof(LicenseManager2).Assembly, new StateProviderBase[] {
+			descriptor
+		});
+	}
+
+	/// <summary>
+	/// Holds the target and failures so that CreateException can be passed as a Func delegate. T0
+	/// is the type named in the LicenseException that results.
+	/// </summary>
+	private sealed class LicenseExceptionBuilder<T0> {
+		public T0 Target;
+		public ArgumentTag[] Failures;
+		public ExceptionFactory cachedCallback;
+		public LicenseExceptionBuilder() {
+		}
+		internal System.Exception CreateException(LicenseManager manager) {
+			// The ExceptionFactory delegate is made on first use and then reused through the
+			// null-coalescing assignment.
+			return LicenseManager2.Instance.Validate(cachedCallback ?? (cachedCallback = new ExceptionFactory(BuildException)), Failures);
+		}
+
+		internal System.Exception BuildException(LicenseManager manager, CheckResult result) {
+			string message = ArgumentTag.dud(manager, result);
+			return new System.ComponentModel.LicenseException(typeof(T0), (object)Target, message);
+		}
+	}
+}
+internal sealed class TagReference : TypeBinding {
+	public TagReference(TrimmedName name, ObjectArray type) : base(type, name) {
+	}
+
+	public TagReference(TrimmedName name, ArrayLayout layout, System.Collections.Generic.IEnumerable<IPlcNode> nodes) : this(name, ObjectArray.Create17(layout, nodes)) {
+	}
+
+	public TagReference(TrimmedName name, ArrayLayout layout, params IPlcNode[] nodes) : this(name, layout, (System.Collections.Generic.IEnumerable<IPlcNode>)nodes) {
+	}
+
+	public override IPlcNode WithLocation(PlcValue2 location) {
+		ArgumentGuard.RequireNonNull((object)location, StringTable.aqh(1156722583), false);
+		// A directly addressable type needs no rebinding, so the same instance comes back
+		// unchanged.
+		if (GetDataType().IsDirectlyAddressable()) {
+			return this;
+		}
+		// Builds a new reference instead of changing this one, and copies the label so the display
+		// text survives the move.
+		TagReference reference = new TagReference(GetLocation(), (ObjectArray)(object)GetDataType().WithSource(location));
+		reference.SetLabel(GetDisplayText());
+		return reference;
+	}
+
+	/// <summary>
+	/// Rebinds to another type while keeping the location and label, in the same way as
+	/// WithLocation.
+	/// </summary>
+	protected override TypeBinding __nd8332bdeffe620964cf26429(PlcTag type) {
+		TagReference reference = new TagReference(GetLocation(), (ObjectArray)(object)type);
+		reference.SetLabel(GetDisplayText());
+		return reference;
+	}
+}

@@ -1,0 +1,43 @@
+/*
+ * Groups tags under a record source. It shows the record's member tags as accessors or filter
+ * items and writes them back through ResultWriter. New child instances pair a record with a data
+ * item.
+ */
+using Welrator.Advanced;
+using Welrator.Advanced.WelratorS7;
+
+internal sealed class RecordGroupNode : SourceTag, IPlcTagContainer, IHasStatus, global::System.ComponentModel.ISupportInitialize
+{
+	public RecordGroupNode(DynamicRecord record) : base(record)
+	{
+	}
+
+	public void SetChildren(System.Collections.Generic.IEnumerable<TagAccessor2> items)
+	{
+		ResultWriter.WriteStatus((IPlcTagContainer)this, items);
+	}
+
+	public void SetChildren(System.Collections.Generic.IEnumerable<FilterItem> items)
+	{
+		ResultWriter.WriteStatus((IPlcTagContainer)this, items);
+	}
+
+	public System.Collections.Generic.IEnumerable<TagAccessor2> GetItems()
+	{
+		return TagAccessor2.Create(this.GetDataType());
+	}
+
+	public System.Collections.Generic.IEnumerable<FilterItem> GetChildren()
+	{
+		return FilterItem.Create(this.GetDataType(), this.GetValue());
+	}
+
+	protected override ScopeNode CreateInstance(DynamicRecord record, DataItemBase item)
+	{
+		// Both the record and the item must be non-null; the instance returned is an ItemGroup
+		// built from them.
+		ArgumentGuard.RequireNonNull(record, StringTable.Get(1156721951), false);
+		ArgumentGuard.RequireNonNull(item, StringTable.Get(1156724440), false);
+		return new ItemGroup(record, item);
+	}
+}

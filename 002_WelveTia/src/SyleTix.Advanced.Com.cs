@@ -1,0 +1,1196 @@
+/*
+ * Supplies support types for controller access. A timer-driven worker runs an async job, channel
+ * buffers convert to and from text, and a batch scope holds a connection's lock while its tags are
+ * grouped. The rest are typed tags, block addresses and raw-size codes. PeriodicWorker is driven
+ * as Start, any number of Trigger calls, then Stop or Dispose; Start again after a stop begins a
+ * new run. DeviceBatch takes the connection monitor in its constructor and keeps it until Dispose,
+ * so both must run on the same thread.
+ */
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Linq;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
+using System.Security.Permissions;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Welrator.Advanced;
+
+/// <summary>
+/// Runs an async job repeatedly on its own task: each pass waits up to the interval, and the job
+/// runs only when that wait times out.
+/// </summary>
+internal sealed class PeriodicWorker : IDisposable
+{
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly object syncRoot;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly Func<Task> work;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private volatile bool stopRequested;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private Task runTask;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private SemaphoreSlim wakeSignal;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private Task stopTask;
+
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private int interval;
+
+	public PeriodicWorker(Func<Task> work)
+	{
+		syncRoot = new object();
+		// A completed task here makes StopAsync before any Start return at once instead of
+		// touching the null runTask and wakeSignal.
+		stopTask = Task.CompletedTask;
+		// Milliseconds, as passed to SemaphoreSlim.WaitAsync; 60000 is one minute between runs.
+		SetInterval(60000);
+		this.work = work;
+	}
+
+	public int GetInterval()
+	{
+		return interval;
+	}
+
+	public void SetInterval(int value)
+	{
+		// Read anew for every wait, so a change takes effect from the next wait and does not cut
+		// short the one in progress.
+		interval = value;
+	}
+
+	public bool IsRunning()
+	{
+		lock (syncRoot)
+		{
+			return runTask != null;
+		}
+	}
+
+	public void Start()
+	{
+		lock (syncRoot)
+		{
+			if (runTask != null)
+			{
+				throw new InvalidOperationException(StringTable.GetString(1156736530));
+			}
+			// The semaphore is also passed to the loop as a local, so the loop keeps its own
+			// instance after StopCoreAsync nulls the field.
+			SemaphoreSlim signal = (wakeSignal = new SemaphoreSlim(0));
+			runTask = Task.Run(() => RunLoopAsync(signal));
+			// Clearing stopTask lets the next StopAsync start a real stop for this run.
+			stopTask = null;
+		}
+	}
+
+	public void Stop()
+	{
+		// Blocks the caller until the loop task has finished.
+		StopAsync().GetAwaiter().GetResult();
+	}
+
+	public Task StopAsync()
+	{
+		lock (syncRoot)
+		{
+			if (stopTask != null)
+			{
+				return stopTask;
+			}
+			return stopTask = StopCoreAsync();
+		}
+	}
+
+	public void Trigger()
+	{
+		lock (syncRoot)
+		{
+			if (runTask == null)
+			{
+				throw new InvalidOperationException(StringTable.GetString(1156736567));
+			}
+			// Releasing only when the count is 0 keeps the semaphore from counting more than one
+			// pending wake-up.
+			if (wakeSignal.CurrentCount == 0)
+			{
+				wakeSignal.Release();
+			}
+		}
+	}
+
+	public void Dispose()
+	{
+		// Stops the loop synchronously; there is no finalizer, so an undisposed worker is stopped
+		// only by an explicit call.
+		DisposeCore(disposing: true);
+		GC.SuppressFinalize(this);
+	}
+
+	protected void DisposeCore(bool disposing)
+	{
+		if (disposing)
+		{
+			Stop();
+		}
+	}
+
+	private async Task RunLoopAsync(SemaphoreSlim waitSignal)
+	{
+		while (true)
+		{
+			// True means the semaphore was released before the interval ran out; false means the
+			// interval elapsed.
+			if (await waitSignal.WaitAsync(GetInterval()).ConfigureAwait(false))
+			{
+				// A release returns from the loop only after a stop request; any other release
+				// starts a new wait without running the job.
+				if (stopRequested)
+				{
+					return;
+				}
+				continue;
+			}
+			try
+			{
+				// Exceptions the filter lets through are dropped here, so one failing pass does
+				// not end the loop.
+				await work().ConfigureAwait(false);
+			}
+			catch (Exception ex) when (ExceptionFilters.FailFastIfOutOfMemory(ex))
+			{
+			}
+		}
+	}
+
+	private async Task StopCoreAsync()
+	{
+		// Must be set before the release so the loop sees the stop request when its wait returns
+		// true.
+		stopRequested = true;
+		if (wakeSignal.CurrentCount == 0)
+		{
+			wakeSignal.Release();
+		}
+		try
+		{
+			// Waits for the loop to return; its tasks were started with ConfigureAwait(false), so
+			// this does not need the caller's context.
+			await runTask.ConfigureAwait(false);
+		}
+		finally
+		{
+			// Runs even if the loop faulted, so a new Start is always possible once this task
+			// completes.
+			wakeSignal.Dispose();
+			lock (syncRoot)
+			{
+				wakeSignal = null;
+				runTask = null;
+				stopRequested = false;
+			}
+		}
+	}
+}
+internal static class StringResources
+{
+	public static string GetFirstText()
+	{
+		return StringTable.GetString(1156718988);
+	}
+
+	public static string GetSecondText()
+	{
+		return StringTable.GetString(1156735453);
+	}
+}
+internal static class Accessors
+{
+	/// <summary>
+	/// Wraps an optional getter and setter for a value; default instances hold neither.
+	/// </summary>
+	public struct Accessor<T0>
+	{
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private readonly Func<T0> getter;
+
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private readonly Action<T0> setter;
+
+		internal Accessor(Func<T0> getter, Action<T0> setter)
+		{
+			this.getter = getter;
+			this.setter = setter;
+		}
+
+		public readonly Func<T0> GetGetter()
+		{
+			return getter;
+		}
+
+		public bool IsGetOnly()
+		{
+			// True only when a getter exists and there is no setter; with both delegates null it
+			// is false.
+			return GetGetter() != null && GetSetter() == null;
+		}
+
+		public readonly Action<T0> GetSetter()
+		{
+			return setter;
+		}
+
+		public T0 Read()
+		{
+			// Calls the getter directly; on an accessor without a getter this throws
+			// NullReferenceException.
+			return GetGetter()();
+		}
+
+		public void Write(T0 value)
+		{
+			GetSetter()(value);
+		}
+	}
+
+	/// <summary>
+	/// Same as Accessor, but each call gets the target object to read from or write to.
+	/// </summary>
+	public struct Accessor2<T0, T1>
+	{
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private readonly Func<T0, T1> getter;
+
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private readonly Action<T0, T1> setter;
+
+		internal Accessor2(Func<T0, T1> getter, Action<T0, T1> setter)
+		{
+			this.getter = getter;
+			this.setter = setter;
+		}
+
+		public readonly Func<T0, T1> GetGetter()
+		{
+			return getter;
+		}
+
+		public bool IsGetOnly()
+		{
+			return GetGetter() != null && GetSetter() == null;
+		}
+
+		public readonly Action<T0, T1> GetSetter()
+		{
+			return setter;
+		}
+
+		public T1 Read(T0 target)
+		{
+			return GetGetter()(target);
+		}
+
+		public void Write(T0 target, T1 value)
+		{
+			GetSetter()(target, value);
+		}
+	}
+}
+/// <summary>
+/// Holds input and output byte buffers for a channel and shows them as text through one shared
+/// encoding.
+/// </summary>
+internal abstract class NetworkChannelBase
+{
+	public static readonly Encoding TextEncoding = Encoding.GetEncoding(StringTable.GetString(1156722874));
+
+	private byte[] inputBuffer;
+
+	private byte[] outputBuffer;
+
+	private EventHandler stateChanged;
+
+	public abstract AddressFamily AddressFamily { get; }
+
+	/// <summary>
+	/// Lock-free subscribe: the combined delegate is stored only if the field still holds the value
+	/// read, and otherwise the loop retries with the newer value.
+	/// </summary>
+	internal void AddStateChanged(EventHandler handler)
+	{
+		EventHandler eventHandler = stateChanged;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			eventHandler = Interlocked.CompareExchange(ref stateChanged, (EventHandler)Delegate.Combine(eventHandler2, handler), eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	/// <summary>
+	/// Same compare-and-retry loop as AddStateChanged, but removing the handler.
+	/// </summary>
+	internal void RemoveStateChanged(EventHandler handler)
+	{
+		EventHandler eventHandler = stateChanged;
+		EventHandler eventHandler2;
+		do
+		{
+			eventHandler2 = eventHandler;
+			eventHandler = Interlocked.CompareExchange(ref stateChanged, (EventHandler)Delegate.Remove(eventHandler2, handler), eventHandler2);
+		}
+		while (eventHandler != eventHandler2);
+	}
+
+	public byte[] GetInputBuffer()
+	{
+		return inputBuffer;
+	}
+
+	public void SetInputBuffer(byte[] value)
+	{
+		inputBuffer = value;
+	}
+
+	/// <summary>
+	/// Decodes the whole buffer; a null buffer gives null, not an empty string.
+	/// </summary>
+	public string GetInputText()
+	{
+		if (inputBuffer == null)
+		{
+			return null;
+		}
+		return TextEncoding.GetString(inputBuffer);
+	}
+
+	/// <summary>
+	/// Null clears the buffer; any other text replaces it with a newly encoded array.
+	/// </summary>
+	public void SetInputText(string value)
+	{
+		if (value == null)
+		{
+			inputBuffer = null;
+		}
+		else
+		{
+			inputBuffer = TextEncoding.GetBytes(value);
+		}
+	}
+
+	public byte[] GetOutputBuffer()
+	{
+		return outputBuffer;
+	}
+
+	public void SetOutputBuffer(byte[] value)
+	{
+		outputBuffer = value;
+	}
+
+	public string GetOutputText()
+	{
+		if (outputBuffer == null)
+		{
+			return null;
+		}
+		return TextEncoding.GetString(outputBuffer);
+	}
+
+	public void SetOutputText(string value)
+	{
+		if (value == null)
+		{
+			outputBuffer = null;
+		}
+		else
+		{
+			outputBuffer = TextEncoding.GetBytes(value);
+		}
+	}
+
+	protected void OnStateChanged(EventArgs e)
+	{
+		// The field is read once, so a handler removed during the call can still be invoked this
+		// time.
+		stateChanged?.Invoke(this, e);
+	}
+
+	protected void OnStateChanged()
+	{
+		OnStateChanged(EventArgs.Empty);
+	}
+}
+internal sealed class ServiceLocator
+{
+	/// <summary>
+	/// Created once when the type initializes and then shared by all callers.
+	/// </summary>
+	private static readonly ArgumentTag defaultService = new ServiceImplementation();
+
+	public static ArgumentTag GetDefaultService()
+	{
+		return defaultService;
+	}
+}
+/// <summary>
+/// Groups initialization of a set of tags and holds the connection monitor from construction until
+/// Dispose.
+/// </summary>
+internal sealed class DeviceBatch : IDisposable
+{
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private TagSet tagSet;
+
+	public DeviceBatch(PlcDeviceConnection connection)
+		: this(new TagSet(connection))
+	{
+	}
+
+	public DeviceBatch(PlcDeviceConnection connection, IEnumerable<ScopeNode> scopes)
+		: this(new TagSet(connection, scopes))
+	{
+	}
+
+	public DeviceBatch(PlcDeviceConnection connection, params ScopeNode[] scopes)
+		: this(new TagSet(connection, scopes))
+	{
+	}
+
+	public DeviceBatch(PlcDeviceConnection connection, IEnumerable<PlcTag> tags)
+		: this(new TagSet(connection, tags))
+	{
+	}
+
+	public DeviceBatch(PlcDeviceConnection connection, params PlcTag[] tags)
+		: this(new TagSet(connection, tags))
+	{
+	}
+
+	public DeviceBatch(PlcDeviceConnection connection, IEnumerable<IPlcVariable> variables)
+		: this(new TagSet(connection, variables))
+	{
+	}
+
+	public DeviceBatch(PlcDeviceConnection connection, params IPlcVariable[] variables)
+		: this(new TagSet(connection, variables))
+	{
+	}
+
+	private DeviceBatch(TagSet tagSet)
+	{
+		ArgumentGuard.RequireNonNull(tagSet, StringTable.GetString(1156723915), false);
+		this.tagSet = tagSet;
+		// The monitor is taken before BeginBatch and kept after the constructor returns; Dispose
+		// releases it.
+		Monitor.Enter(this.tagSet.GetConnection().SyncRoot);
+		try
+		{
+			BeginBatch();
+		}
+		catch
+		{
+			// If any BeginInit throws, the lock is released here, and the null tagSet turns a
+			// later Dispose or finalizer run into a no-op.
+			Monitor.Exit(this.tagSet.GetConnection().SyncRoot);
+			this.tagSet = null;
+			throw;
+		}
+	}
+
+	~DeviceBatch()
+	{
+		DisposeCore(disposing: false);
+	}
+
+	public void Dispose()
+	{
+		DisposeCore(disposing: true);
+		GC.SuppressFinalize(this);
+	}
+
+	protected void DisposeCore(bool disposing)
+	{
+		// The finalizer passes false and does nothing, since a monitor cannot be released from the
+		// finalizer thread.
+		if (!disposing || tagSet == null)
+		{
+			return;
+		}
+		try
+		{
+			EndBatch();
+		}
+		finally
+		{
+			// In finally, so the lock is released even when EndBatch throws on a failed status.
+			Monitor.Exit(tagSet.GetConnection().SyncRoot);
+			// The elements are copied before tagSet is cleared; clearing it makes a second Dispose
+			// return early.
+			IPlcVariable[] array = tagSet.GetElements().ToArray();
+			tagSet = null;
+			ActionHelper.InvokeAll(array);
+		}
+	}
+
+	private void BeginBatch()
+	{
+		foreach (ISupportInitialize item in tagSet.GetStatusIterator())
+		{
+			item.BeginInit();
+		}
+	}
+
+	/// <summary>
+	/// Ends initialization first, then checks statuses in this order: scope descendants, each tag's
+	/// status on the connection, the variables, and the connection itself. The first failure throws
+	/// and stops the rest.
+	/// </summary>
+	private void EndBatch()
+	{
+		foreach (ISupportInitialize item in tagSet.GetStatusIterator())
+		{
+			item.EndInit();
+		}
+		foreach (ScopeNode scope in tagSet.GetItems())
+		{
+			foreach (ScopeNode descendant in scope.EnumerateDescendants())
+			{
+				PlcConnectionEvents.ThrowIfFailed((IHasStatus)descendant);
+			}
+		}
+		Welrator.Advanced.PlcDeviceConnection plcDeviceConnection = tagSet.GetConnection();
+		foreach (PlcTag tag in tagSet.GetAddresses())
+		{
+			PlcConnectionEvents.ThrowIfFailed((IHasStatus)plcDeviceConnection.GetStatus(tag));
+		}
+		foreach (IPlcVariable variable in tagSet.GetElements())
+		{
+			PlcConnectionEvents.ThrowIfFailed((IHasStatus)variable);
+		}
+		PlcConnectionEvents.ThrowIfFailed((IHasStatus)plcDeviceConnection);
+	}
+}
+/// <summary>
+/// A 32-bit integer variable; every constructor ends in the base with an IntVariable type, an
+/// optional name and an initial value of 0 unless given.
+/// </summary>
+internal sealed class Int32Variable : TypedVariable2<int>
+{
+	public Int32Variable(PlcValue2 value)
+		: this(value, 0)
+	{
+	}
+
+	public Int32Variable(IntVariable type)
+		: this(type, 0)
+	{
+	}
+
+	public Int32Variable(PlcValue2 value, int initialValue)
+		: this(IntVariable.Create5(value), initialValue)
+	{
+	}
+
+	public Int32Variable(IntVariable type, int initialValue)
+		: base(type, initialValue)
+	{
+	}
+
+	public Int32Variable(PlcValue2 value, TrimmedName name)
+		: this(value, name, 0)
+	{
+	}
+
+	public Int32Variable(IntVariable type, TrimmedName name)
+		: this(type, name, 0)
+	{
+	}
+
+	public Int32Variable(PlcValue2 value, TrimmedName name, int initialValue)
+		: this(IntVariable.Create5(value), name, initialValue)
+	{
+	}
+
+	public Int32Variable(IntVariable type, TrimmedName name, int initialValue)
+		: base(type, name, initialValue)
+	{
+	}
+
+	protected override int ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
+	{
+		// The value read is handed to AttachConnection, and the method returns the value
+		// GetInitialValue gives afterwards.
+		AttachConnection(connection.ReadInt32((IntVariable)Type));
+		return GetInitialValue();
+	}
+
+	protected override IPlcVariable CreateView(PlcAddress2 address)
+	{
+		// Builds a variable of the same kind at another address, keeping this one's name and
+		// current value.
+		return new Int32Variable((PlcValue2)address, Name, GetInitialValue());
+	}
+
+	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, int value)
+	{
+		// The device write comes first, so AttachConnection is reached only if WriteInt32 does not
+		// throw.
+		connection.WriteInt32((IntVariable)Type, value);
+		AttachConnection(value);
+	}
+}
+/// <summary>
+/// An address of LWord raw type; ordering, equality and hash come from the base comparison.
+/// </summary>
+[Serializable]
+internal sealed class LWordTag : PlcAddress2, IEquatable<LWordTag>, IComparable<LWordTag>
+{
+	[DebuggerStepThrough]
+	public LWordTag(BlockAddress block, int offset)
+		: base(block, PlcRawType.LWord, offset)
+	{
+	}
+
+	[DebuggerStepThrough]
+	public LWordTag(BlockKind kind, int number, int offset)
+		: base(kind, number, PlcRawType.LWord, offset)
+	{
+	}
+
+	[DebuggerStepThrough]
+	public LWordTag(BlockKind kind, int offset)
+		: base(kind, PlcRawType.LWord, offset)
+	{
+	}
+
+	protected LWordTag(SerializationInfo info, StreamingContext context)
+		: base(info, context)
+	{
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator <(LWordTag left, LWordTag right)
+	{
+		// Only left is checked for null; the > and >= operators swap their operands, so for them
+		// it is the right operand that must not be null.
+		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		return left.CompareTo(right) < 0;
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator <=(LWordTag left, LWordTag right)
+	{
+		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		return left.CompareTo(right) <= 0;
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator !=(LWordTag left, LWordTag right)
+	{
+		return !(left == right);
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator ==(LWordTag left, LWordTag right)
+	{
+		// Two nulls are equal and null never equals an instance, so == can be used on null
+		// references.
+		if (left is null)
+		{
+			return right is null;
+		}
+		return left.Equals(right);
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator >(LWordTag left, LWordTag right)
+	{
+		return right < left;
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator >=(LWordTag left, LWordTag right)
+	{
+		return right <= left;
+	}
+
+	[DebuggerStepThrough]
+	public static implicit operator LWordTag(string text)
+	{
+		PlcAddress2 address = PlcAddress2.Parse(text);
+		// Text that parses to any other raw type is rejected with FormatException, not returned as
+		// a different tag kind.
+		if (address.GetDataType() != PlcRawType.LWord)
+		{
+			throw new FormatException(StringTable.GetString(1156724561));
+		}
+		return (LWordTag)address;
+	}
+
+	public override int CompareTo(object obj)
+	{
+		return CompareTo(obj as LWordTag);
+	}
+
+	public int CompareTo(LWordTag other)
+	{
+		return base.CompareTo(other);
+	}
+
+	public override bool Equals(object obj)
+	{
+		return Equals(obj as LWordTag);
+	}
+
+	/// <summary>
+	/// Equality is a base comparison of 0, so it always agrees with the ordering operators.
+	/// </summary>
+	public bool Equals(LWordTag other)
+	{
+		return CompareTo(other) == 0;
+	}
+
+	public override int GetHashCode()
+	{
+		return base.GetHashCode();
+	}
+}
+/// <summary>
+/// Maps raw data types to one-character codes and sizes; ToCode and FromCode use the same table
+/// entries, so a code round-trips.
+/// </summary>
+internal static class RawTypeConverter
+{
+	[DebuggerStepThrough]
+	public static char ToCode(PlcRawType type)
+	{
+		if (type == PlcRawType.Bit)
+		{
+			return StringTable.GetString(1156720878)[0];
+		}
+		if (type == PlcRawType.Byte)
+		{
+			return StringTable.GetString(1156720790)[0];
+		}
+		if (type == PlcRawType.Word)
+		{
+			return StringTable.GetString(1156720798)[0];
+		}
+		if (type == PlcRawType.DWord)
+		{
+			return StringTable.GetString(1156720774)[0];
+		}
+		if (type == PlcRawType.LWord)
+		{
+			return StringTable.GetString(1156720851)[0];
+		}
+		throw new ArgumentException();
+	}
+
+	[DebuggerStepThrough]
+	public static PlcRawType FromCode(char code)
+	{
+		// Upper-casing first makes the match ignore case, provided the stored codes are upper
+		// case.
+		code = char.ToUpperInvariant(code);
+		if (code == StringTable.GetString(1156720878)[0])
+		{
+			return PlcRawType.Bit;
+		}
+		if (code == StringTable.GetString(1156720790)[0])
+		{
+			return PlcRawType.Byte;
+		}
+		if (code == StringTable.GetString(1156720798)[0])
+		{
+			return PlcRawType.Word;
+		}
+		if (code == StringTable.GetString(1156720774)[0])
+		{
+			return PlcRawType.DWord;
+		}
+		if (code == StringTable.GetString(1156720851)[0])
+		{
+			return PlcRawType.LWord;
+		}
+		throw new ArgumentException();
+	}
+
+	[DebuggerStepThrough]
+	public static PlcRawType FromText(string text)
+	{
+		// Empty or null text is rejected; after that only the first character counts, and the rest
+		// of the string is ignored.
+		ArgumentGuard.RequireNonEmpty(text, StringTable.GetString(1156718909));
+		return FromCode(text[0]);
+	}
+
+	[DebuggerStepThrough]
+	public static int GetByteSize(PlcRawType type)
+	{
+		return GetSize(type, inBytes: true);
+	}
+
+	[DebuggerStepThrough]
+	public static int GetSize(PlcRawType type, bool inBytes)
+	{
+		if (type == PlcRawType.Bit)
+		{
+			return 1;
+		}
+		if (type == PlcRawType.Byte)
+		{
+			if (!inBytes)
+			{
+				return 8;
+			}
+			return 1;
+		}
+		if (type == PlcRawType.Word)
+		{
+			if (!inBytes)
+			{
+				return 16;
+			}
+			return 2;
+		}
+		if (type == PlcRawType.DWord)
+		{
+			if (!inBytes)
+			{
+				return 32;
+			}
+			return 4;
+		}
+		if (type == PlcRawType.LWord)
+		{
+			if (!inBytes)
+			{
+				return 64;
+			}
+			return 8;
+		}
+		throw new ArgumentException();
+	}
+
+	[DebuggerStepThrough]
+	public static string GetName(PlcRawType type)
+	{
+		return ToCode(type).ToString();
+	}
+}
+/// <summary>
+/// Keyed by each record's Name; KeyedCollection rejects a second item with a key already present.
+/// </summary>
+internal sealed class NamedItemCollection : KeyedCollection<TrimmedName, DynamicRecord>
+{
+	public NamedItemCollection()
+	{
+	}
+
+	protected override TrimmedName GetKeyForItem(DynamicRecord item)
+	{
+		ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156722680), false);
+		return item.Name;
+	}
+}
+/// <summary>
+/// A block address of the default BlockKind, with helpers that build tags of each width at an
+/// offset in it.
+/// </summary>
+[Serializable]
+internal sealed class BitAddress : BlockAddress, IEquatable<BitAddress>, IComparable<BitAddress>
+{
+	[DebuggerStepThrough]
+	internal BitAddress()
+		: base(default(BlockKind))
+	{
+	}
+
+	[DebuggerStepThrough]
+	protected BitAddress(SerializationInfo info, StreamingContext context)
+		: base(info, context)
+	{
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator <(BitAddress left, BitAddress right)
+	{
+		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		return left.CompareTo(right) < 0;
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator <=(BitAddress left, BitAddress right)
+	{
+		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		return left.CompareTo(right) <= 0;
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator !=(BitAddress left, BitAddress right)
+	{
+		return !(left == right);
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator ==(BitAddress left, BitAddress right)
+	{
+		if (left is null)
+		{
+			return right is null;
+		}
+		return left.Equals(right);
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator >(BitAddress left, BitAddress right)
+	{
+		return right < left;
+	}
+
+	[DebuggerStepThrough]
+	public static bool operator >=(BitAddress left, BitAddress right)
+	{
+		return right <= left;
+	}
+
+	[DebuggerStepThrough]
+	public static implicit operator BitAddress(string text)
+	{
+		BlockAddress address = BlockAddress.Parse(text);
+		// Only addresses whose kind is 0, the same default the internal constructor uses, convert
+		// to BitAddress; others throw FormatException.
+		if (address.GetKind() != 0)
+		{
+			throw new FormatException(StringTable.GetString(1156724621));
+		}
+		return (BitAddress)address;
+	}
+
+	public override int CompareTo(object obj)
+	{
+		return CompareTo(obj as BitAddress);
+	}
+
+	public int CompareTo(BitAddress other)
+	{
+		return base.CompareTo(other);
+	}
+
+	public override bool Equals(object obj)
+	{
+		return Equals(obj as BitAddress);
+	}
+
+	public bool Equals(BitAddress other)
+	{
+		return CompareTo(other) == 0;
+	}
+
+	public override int GetHashCode()
+	{
+		return base.GetHashCode();
+	}
+
+	[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
+	public override void GetObjectData(SerializationInfo info, StreamingContext context)
+	{
+		base.GetObjectData(info, context);
+	}
+
+	public PlcByte2 GetByteAt(int offset)
+	{
+		// Creates a new tag each call; the offset is passed on unchecked.
+		return new PlcByte2(this, offset);
+	}
+
+	public WordTag GetWordAt(int offset)
+	{
+		return new WordTag(this, offset);
+	}
+
+	public DWordValue GetDWordAt(int offset)
+	{
+		return new DWordValue(this, offset);
+	}
+
+	public LWordTag GetLWordAt(int offset)
+	{
+		return new LWordTag(this, offset);
+	}
+}
+/// <summary>
+/// Pairs a typed owner with a status descriptor; both are required and are set only in the
+/// constructor.
+/// </summary>
+internal abstract class MemberBinding
+{
+	private ITyped owner;
+
+	private OperationStatus descriptor;
+
+	protected MemberBinding(ITyped owner, OperationStatus descriptor)
+	{
+		ArgumentGuard.RequireNonNull(owner, StringTable.GetString(1156722857), false);
+		ArgumentGuard.RequireNonNull(descriptor, StringTable.GetString(1156722772), false);
+		this.owner = owner;
+		this.descriptor = descriptor;
+	}
+
+	public ITyped GetOwner()
+	{
+		return owner;
+	}
+
+	public OperationStatus GetDescriptor()
+	{
+		return descriptor;
+	}
+}
+/// <summary>
+/// An array of 64-bit integers whose length comes from the type, from length, or from the number of
+/// values given.
+/// </summary>
+internal sealed class Int64Array : PlcArrayTag<long, Int64Value>
+{
+	public Int64Array(Int64ArrayTag type)
+		: base(type)
+	{
+	}
+
+	public Int64Array(PlcValue2 value, int length)
+		: this(Int64ArrayTag.Create57(value, length))
+	{
+	}
+
+	public Int64Array(PlcValue2 value, params long[] values)
+		: this(Int64ArrayTag.Create57(value, values.Length), values)
+	{
+	}
+
+	public Int64Array(Int64ArrayTag type, params long[] values)
+		: base(type, values)
+	{
+	}
+
+	public Int64Array(PlcValue2 value, TrimmedName name, int length)
+		: base(Int64ArrayTag.Create57(value, length), name)
+	{
+	}
+
+	public Int64Array(PlcValue2 value, TrimmedName name, params long[] values)
+		: base(Int64ArrayTag.Create57(value, values.Length), name, values)
+	{
+	}
+
+	public Int64Array(Int64ArrayTag type, TrimmedName name, params long[] values)
+		: base(type, name, values)
+	{
+	}
+
+	protected override Int64Value CreateItem(int index)
+	{
+		DeviceVariable type = (DeviceVariable)Type.GetElement(index);
+		// Each element is named by formatting the array's Name and the index with the table
+		// string, and starts with the array's current value at that index.
+		string name = string.Format(StringTable.GetString(1156722661), Name, index);
+		long value = this[index];
+		return new Int64Value(type, (TrimmedName)name, value);
+	}
+
+	protected override long[] ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
+	{
+		long[] array = connection.ReadInt64((Int64ArrayTag)Type);
+		long[] array2 = GetInitialValue();
+		// Copies only the shorter length: if the device returns 5 values into a 4-element array,
+		// the first 4 are kept; with 3 values the last element stays as it was.
+		Array.Copy(array, array2, Math.Min(array.Length, array2.Length));
+		return GetInitialValue();
+	}
+
+	protected override IPlcVariable CreateView(PlcAddress2 address)
+	{
+		// The view has the same name and element count, but no values are copied into it.
+		return new Int64Array((PlcValue2)address, Name, GetCount());
+	}
+
+	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, long[] values)
+	{
+		// The local copy is updated only after WriteInt64 returns, so a failed write leaves it
+		// unchanged.
+		connection.WriteInt64((Int64ArrayTag)Type, values);
+		long[] array = GetInitialValue();
+		Array.Copy(values, array, Math.Min(values.Length, array.Length));
+	}
+}
+/// <summary>
+/// A date-time tag type with one lazily created shared instance and a fixed default value.
+/// </summary>
+internal sealed class DateTimeTag2 : PlcValueType
+{
+	public static readonly DateTime MaxDateTime = new DateTime(2089, 12, 31, 23, 59, 59, 999);
+
+	public static readonly DateTime Epoch = new DateTime(1990, 1, 1, 0, 0, 0, 0);
+
+	private static DateTimeTag2 instance;
+
+	private static object syncRoot = new object();
+
+	internal DateTimeTag2(TagDescriptor descriptor)
+		: base(descriptor)
+	{
+	}
+
+	public static DateTimeTag2 GetInstance()
+	{
+		// The lock makes concurrent first calls create one instance; it is never replaced after
+		// that.
+		lock (syncRoot)
+		{
+			if (instance is null)
+			{
+				instance = (DateTimeTag2)PlcTag.Create(PlcDataType.DateTime, typeof(DateTime));
+			}
+		}
+		return instance;
+	}
+
+	[SpecialName]
+	public override object CreateInstance()
+	{
+		// A new value of this type starts at Epoch.
+		return Epoch;
+	}
+
+	public static DateTimeTag2 Create30(PlcValue2 value)
+	{
+		return (DateTimeTag2)PlcTag.Create(PlcDataType.DateTime, typeof(DateTime), value);
+	}
+
+	public static DateTimeTag2 Create29(PlcValue2 value, TrimmedName name)
+	{
+		return (DateTimeTag2)PlcTag.Create(PlcDataType.DateTime, typeof(DateTime), value, name);
+	}
+
+	public override ITyped GetTypeInfo()
+	{
+		// Returns a new wrapper on each call, bound to this tag type.
+		return new DateTimeVariable2(this);
+	}
+}

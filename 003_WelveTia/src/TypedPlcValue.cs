@@ -1,0 +1,16 @@
+/// <summary>
+/// Base for values whose stored object is a TRaw; the typed accessors cast to and from the object
+/// slot held by PlcValue2.
+/// </summary>
+internal abstract class TypedPlcValue<TValue, TRaw> : PlcValue2 {
+    protected TypedPlcValue(WelveTia.Advanced.PlcType type, TRaw value) : base(type, (object)value) {
+    }
+    public virtual TRaw GetValue2() {
+        return (TRaw)GetValue();
+    }
+    public virtual void SetValue(TRaw value) {
+        // Boxes the value and hands it to the object overload, so any override of SetValue(object)
+        // also runs here.
+        SetValue((object)value);
+    }
+}

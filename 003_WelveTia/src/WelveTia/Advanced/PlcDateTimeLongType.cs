@@ -1,0 +1,49 @@
+using System.Diagnostics.CodeAnalysis;
+using System;
+using System.Diagnostics;
+
+namespace WelveTia.Advanced
+{
+    public class PlcDateTimeLongType : PlcValueType
+    {
+        internal PlcDateTimeLongType(ConstructionToken typeInfoOrType) : base(typeInfoOrType) { }
+        
+        /// <summary>
+        /// The upper bound is the last tick within 2^63-1 nanoseconds after the 1970 lower bound.
+        /// </summary>
+        public static readonly DateTime MaxValue = new DateTime(2262, 4, 11, 23, 47, 16, 854).AddTicks(7758);
+        public static readonly DateTime MinValue = new DateTime(1970, 1, 1, 0, 0, 0, 0, DateTimeKind.Unspecified);
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private static volatile PlcDateTimeLongType relative;
+        public static PlcDateTimeLongType Relative
+        {
+            get
+            {
+                // There is no lock here. Two threads may both call PlcType.Of, and the last write
+                // wins. Volatile makes the stored reference visible to other threads.
+                if (relative == null)
+                {
+                    relative = (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime));
+                }
+                return relative;
+            }
+        }
+
+        /// <summary>
+        /// A new entity from CreateEntity starts at 1970-01-01 00:00.
+        /// </summary>
+        public override object DefaultValue => MinValue;
+
+        public static PlcDateTimeLongType Of(PlcIdentity identity)
+        {
+            return (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime), identity);
+        }
+        public static PlcDateTimeLongType Of(PlcIdentity identity, PlcName name)
+        {
+            return (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime), identity, name);
+        }
+
+        public override IPlcEntity CreateEntity() => new PlcDateTimeLong(this);
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+namespace WelveTia.Advanced
+{
+  /// <summary>
+  /// Stellt ein Array Typ des Datentyps ganze Zahlen ohne Vorzeichen 32-Bit dar.
+  /// </summary>
+  [CLSCompliant(false)]
+  public class PlcUInt32ArrayType : PlcArrayType
+  {
+    /// <summary>
+    /// Instances are created only inside the assembly. Callers obtain them through the Of methods.
+    /// </summary>
+    internal PlcUInt32ArrayType(ConstructionToken identity):base(identity)
+    {}
+
+    /// <summary>
+    /// <see cref="PlcType.DefaultValue"/>
+    /// </summary>
+    public override object DefaultValue
+    {
+      // Returns a new zeroed array of Length elements on each call, so no two callers share one.
+      get { return new uint[this.Length]; }
+    }
+
+    /// <summary>
+    /// <see cref="PlcType.Of(PlcTypeCode, Type, int)"/>
+    /// </summary>
+    public static PlcUInt32ArrayType Of(int length)
+    {
+      // The cast assumes PlcType.Of returns this class for DWord with uint. Any other result
+      // throws InvalidCastException.
+      return (PlcUInt32ArrayType)PlcType.Of(PlcTypeCode.DWord, typeof(uint), length);
+    }
+
+    /// <summary>
+    /// <see cref="PlcType.Of(PlcTypeCode, Type, PlcIdentity, int)"/>
+    /// </summary>
+    public static PlcUInt32ArrayType Of(PlcIdentity identity, int length)
+    {
+      return (PlcUInt32ArrayType)PlcType.Of(PlcTypeCode.DWord, typeof(uint), identity, length);
+    }
+
+    /// <summary>
+    /// <see cref="PlcType.Of(PlcTypeCode, Type, PlcIdentity, PlcName, int)"/>
+    /// </summary>
+    public static PlcUInt32ArrayType Of(PlcIdentity identity, PlcName name, int length)
+    {
+      return (PlcUInt32ArrayType)PlcType.Of(PlcTypeCode.DWord, typeof(uint), identity, name, length);
+    }
+    /// <summary>
+    /// <see cref="PlcType.CreateEntity()"/>
+    /// </summary>
+    public override IPlcEntity CreateEntity()
+    {
+      // The new array entity is bound to this type instance.
+      return new PlcUInt32Array(this);
+    }
+
+  }
+}

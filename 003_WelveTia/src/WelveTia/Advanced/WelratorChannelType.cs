@@ -1,0 +1,16 @@
+namespace WelveTia.Advanced
+{
+    /// <summary>
+    /// Connection role announced to the controller.
+    /// </summary>
+    public enum WelratorChannelType
+    {
+        Default,
+
+        OperationPanel,
+
+        ProgrammerDevice,
+
+        Other
+    }
+}
