@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using WelveTia.Advanced;
+using Xunit;
+
+namespace WelveTia.Advanced.Tests
+{
+    public class PlcTraceTests
+    {
+        [Fact]
+        public void WritesOnlyTheEntriesWhoseLevelIsSet()
+        {
+            var entries = new List<string>();
+            PlcTrace.WriteEntry = (level, message) => entries.Add(level + ": " + message);
+            PlcTrace.Level = PlcTraceLevel.Error | PlcTraceLevel.Warning;
+            PlcTrace.IsEnabled = true;
+            try
+            {
+                PlcTrace.LogVerbose("dropped");
+                PlcTrace.LogErrorFormat("code {0}", new object[] { 7 });
+            }
+            finally
+            {
+                PlcTrace.IsEnabled = false;
+                PlcTrace.WriteEntry = null;
+            }
+
+            Assert.Equal(new[] { "Error: code 7" }, entries);
+        }
+    }
+}
