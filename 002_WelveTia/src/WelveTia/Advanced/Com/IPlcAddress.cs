@@ -53,7 +53,7 @@ namespace WelveTia.Advanced.Com {
         /// <param name="byteNumber">The number of bytes to offset by. If -1, no offset is applied.</param>
         /// <param name="bitNumber">The number of bits to offset by. If -1, no offset is applied.</param>
         /// <returns>A new <see cref="PlcAddress"/> offset by the specified amounts.</returns>
-        PlcAddress Offset(int operandNumber, int byteNumber = -1, int bitNumber = -1);
+        PlcAddress Offset(int operandNumber, int byteNumber = 0, int bitNumber = 0);
 
         /// <summary>
         /// Returns a System.String that represents the current System.Object.

@@ -33,7 +33,7 @@ namespace WelveTia.Advanced.Com {
         /// <summary>
         /// Gets or sets the value.
         /// </summary>
-        object[] Value { get; set; }
+        object Value { get; set; }
 
         /// <summary>
         /// Returns a <see cref="PlcValue"/> that represents this array and index.
@@ -83,10 +83,10 @@ namespace WelveTia.Advanced.Com {
         /// Relocates this <see cref="IPlcValue"/> to a new location and returns the result.
         /// </summary>
         /// <param name="operandNumber">The number to relocate this value by.</param>
-        /// <param name="boolNumber">The index of the bool value in the memory cell. Used when value is a boolean.</param>
+        /// <param name="byteNumber">The number of the byte to relocate this value by.</param>
         /// <param name="bitNumber">The index of the bit in the memory cell. Used when value is a boolean.</param>
         /// <returns>An <see cref="IPlcValue"/> in a new location.</returns>
-        IPlcValue Relocate(int operandNumber, int boolNumber = 0, int bitNumber = 0);
+        IPlcValue Relocate(int operandNumber, int byteNumber = 0, int bitNumber = 0);
 
         /// <summary>
         /// Sets a value in the array at the specified index to the specified value.
@@ -100,7 +100,7 @@ namespace WelveTia.Advanced.Com {
         /// </summary>
         /// <param name="connection">The <see cref="PlcDeviceConnection"/>.</param>
         /// <param name="value">The value to set.</param>
-        void SetValueUsingConnection(PlcDeviceConnection connection, object[] value);
+        void SetValueUsingConnection(PlcDeviceConnection connection, object value = null);
 
         /// <summary>
         /// Sets the value of this array using the provided device.
@@ -108,7 +108,7 @@ namespace WelveTia.Advanced.Com {
         /// <remarks>This method temporarily creates a new <see cref="PlcDeviceConnection"/> and sets the value.</remarks>
         /// <param name="device">The <see cref="PlcDevice"/>.</param>
         /// <param name="value">The value to set.</param>
-        void SetValueUsingDevice(PlcDevice device, object[] value);
+        void SetValueUsingDevice(PlcDevice device, object value = null);
 
         /// <summary>
         /// Returns a <see cref="string"/> that represents this instance.

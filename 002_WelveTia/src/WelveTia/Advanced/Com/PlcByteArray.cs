@@ -1,7 +1,7 @@
 /*
  * Wraps a ByteArrayValue2 so COM clients can handle a byte array at a controller address. The
  * array can be handled whole through a connection or device, or element by element in the held
- * array. The base PlcArray builds element wrappers through z_createPlcArrayElement, which yields
+ * array. The base PlcArray builds element wrappers through CreateElement, which yields
  * PlcByte objects over ByteTag elements.
  */
 using Welrator.Advanced;
@@ -59,7 +59,7 @@ public class PlcByteArray : PlcArray, IPlcByteArray
 	#endregion
 
 	#region Private Methods
-	internal override PlcValue z_createPlcArrayElement(IPlcVariable defaultArrayElement) => new PlcByte((ByteTag)defaultArrayElement);
+	internal override PlcValue CreateElement(IPlcVariable defaultArrayElement) => new PlcByte((ByteTag)defaultArrayElement);
 	internal override PlcValue WrapRawValue(IPlcVariable defaultStatementBlockValue) => new PlcByteArray((ByteArrayValue2)defaultStatementBlockValue);
 	#endregion
 }

@@ -63,13 +63,13 @@ public class PlcCharArray : PlcArray, IPlcCharArray
 	/// Maps null and single strings to one char through FirstChar, the same way PlcChar.ToRawValue
 	/// does. Other values go to the base method.
 	/// </summary>
-	internal override object? z_marshalValueFromStatementBlockArray(object? value) => value switch
+	internal override object ToElementValue(object value) => value switch
 	{
 		null => ValueConverter.FirstChar(null),
 		string stringValue => ValueConverter.FirstChar(stringValue),
-		_ => base.z_marshalValueFromStatementBlockArray(value)
+		_ => base.ToElementValue(value)
 	};
-	internal override PlcValue z_createPlcArrayElement(IPlcVariable defaultArrayElement) => new PlcChar((CharTag)defaultArrayElement);
+	internal override PlcValue CreateElement(IPlcVariable defaultArrayElement) => new PlcChar((CharTag)defaultArrayElement);
 	internal override PlcValue WrapRawValue(IPlcVariable defaultStatementBlockValue) => new PlcCharArray((CharArrayValueHandle)defaultStatementBlockValue);
 	#endregion
 }

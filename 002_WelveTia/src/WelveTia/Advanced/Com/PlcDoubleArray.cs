@@ -3,7 +3,7 @@
  * or single elements of its stored value. Value is typed as object for COM and passes through
  * ToRawValue before being cast to double[]. GetValue and SetValue index into the array returned by
  * GetInitialValue. The UsingConnection and UsingDevice members hand the whole array to the wrapped
- * view. Elements are PlcDouble wrappers built by WrapElement.
+ * view. Elements are PlcDouble wrappers built by CreateElement.
  */
 using System.ComponentModel;
 using System.Diagnostics;
@@ -61,7 +61,7 @@ namespace WelveTia.Advanced.Com
         public new PlcDouble GetElement(int index)
         {
             // Hides the base GetElement only to return the typed wrapper; the cast holds when the
-            // base builds the element through WrapElement below.
+            // base builds the element through CreateElement below.
             return (PlcDouble)base.GetElement(index);
         }
 
@@ -108,7 +108,7 @@ namespace WelveTia.Advanced.Com
         /// Each element wraps its LRealTag in a PlcDouble through the scalar class's internal
         /// constructor.
         /// </summary>
-        internal override PlcValue WrapElement(IPlcVariable value)
+        internal override PlcValue CreateElement(IPlcVariable value)
         {
             return new PlcDouble((LRealTag)value);
         }

@@ -61,7 +61,7 @@ namespace WelveTia.Advanced.Com
         public new PlcInt16 GetElement(int index)
         {
             // Hides the base GetElement only to return a typed wrapper; the cast holds when the
-            // base builds elements through WrapElement.
+            // base builds elements through CreateElement.
             return (PlcInt16)base.GetElement(index);
         }
 
@@ -104,7 +104,7 @@ namespace WelveTia.Advanced.Com
             wrapped.SetValueOn((IPlcDevice2)device.GetWelratorDevice(), value);
         }
 
-        internal override PlcValue WrapElement(IPlcVariable value)
+        internal override PlcValue CreateElement(IPlcVariable value)
         {
             // Elements are Int16Tag variables, wrapped through the internal PlcInt16 constructor.
             return new PlcInt16((Int16Tag)value);

@@ -61,7 +61,7 @@ namespace WelveTia.Advanced.Com
         public new PlcInt32 GetElement(int index)
         {
             // Hides the base GetElement to return a typed wrapper; the cast holds when the base
-            // builds elements through WrapElement.
+            // builds elements through CreateElement.
             return (PlcInt32)base.GetElement(index);
         }
 
@@ -104,7 +104,7 @@ namespace WelveTia.Advanced.Com
             wrapped.SetValueOn((IPlcDevice2)device.GetWelratorDevice(), value);
         }
 
-        internal override PlcValue WrapElement(IPlcVariable value)
+        internal override PlcValue CreateElement(IPlcVariable value)
         {
             // Each element is an Int32Variable wrapped through the internal PlcInt32 constructor.
             return new PlcInt32((Int32Variable)value);

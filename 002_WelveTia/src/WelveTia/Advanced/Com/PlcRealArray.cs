@@ -61,7 +61,7 @@ namespace WelveTia.Advanced.Com
         public new PlcReal GetElement(int index)
         {
             // Hides the base GetElement only to return the typed wrapper; the cast holds when the
-            // base builds elements through WrapElement.
+            // base builds elements through CreateElement.
             return (PlcReal)base.GetElement(index);
         }
 
@@ -104,7 +104,7 @@ namespace WelveTia.Advanced.Com
             wrapped.SetValueOn((IPlcDevice2)device.GetWelratorDevice(), value);
         }
 
-        internal override PlcValue WrapElement(IPlcVariable value)
+        internal override PlcValue CreateElement(IPlcVariable value)
         {
             // Elements are RealTag variables wrapped through the internal PlcReal constructor.
             return new PlcReal((RealTag)value);
