@@ -1,5 +1,6 @@
 /*
- * Declares the COM-facing contract of the SDK: an address-family enumeration, two event delegates,
+ * Declares the COM-facing contract of the SDK (its address-family enumeration now stands in
+ * AddressFamily.cs): two event delegates,
  * and dual interfaces for licensing, a cyclic timer, device endpoints, PLC addresses and PLC
  * arrays, together with the factories that create them. A client gets an endpoint from
  * IIPDeviceEndPointFactory and addresses or arrays from IPlcAddressHelper, IPlcAddressFactory or
