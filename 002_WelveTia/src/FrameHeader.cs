@@ -60,4 +60,22 @@ internal readonly partial struct FrameHeader
 	{
 		return dcu().Span[1] == 240;
 	}
+
+	/// <summary>
+	/// The length byte counts the bytes after itself, so the header is one byte longer.
+	/// </summary>
+	public int ddb()
+	{
+		return data.Span[0] + 1;
+	}
+
+	public ReadOnlyMemory<byte> dcu()
+	{
+		return data.Slice(0, ddb());
+	}
+
+	public ReadOnlyMemory<byte> dcv()
+	{
+		return data.Slice(ddb());
+	}
 }

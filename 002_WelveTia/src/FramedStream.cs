@@ -1026,4 +1026,26 @@ internal abstract partial class FramedStream : IDisposable {
 		this.SyncRoot = new object();
 		this.flushAfterWrite = true;
 	}
+
+	/// <summary>
+	/// Blocking twin of ReadChunkAsync: the same core, run with StreamAdapter.
+	/// </summary>
+	private (FrameHeader?, byte[]) bjh()
+	{
+		return StreamAdapter.Wait(ReadChunkAsync(default(StreamAdapter), CancellationToken.None));
+	}
+
+	private sealed partial class PayloadHolder
+	{
+		/// <summary>
+		/// Keeps the value of the additional-information element (224) of a disconnect header.
+		/// </summary>
+		public void bmj(int type, ReadOnlyMemory<byte> value)
+		{
+			if (type == 224)
+			{
+				Payload = value.ToArray();
+			}
+		}
+	}
 }

@@ -136,17 +136,6 @@ internal interface IPlcIndexable2<T> : IPlcIndexable where T : IPlcIndexable2<T>
 	new T GetChild(PlcAddress2 address);
 }
 
-internal interface IAsyncStreamIO
-{
-	ValueTask<int> ReadAsync(System.IO.Stream stream, byte[] buffer, int offset, int count, CancellationToken cancellationToken);
-
-	ValueTask ReadAsync(System.IO.Stream stream, CancellationToken cancellationToken);
-
-	ValueTask WriteAsync(System.IO.Stream stream, byte[] buffer, int offset, int count, CancellationToken cancellationToken);
-
-	ValueTask WriteAsync(System.IO.Stream stream, CancellationToken cancellationToken);
-}
-
 internal interface IEventSource : IDisposable
 {
 	void AddStateChanged(EventHandler handler);
