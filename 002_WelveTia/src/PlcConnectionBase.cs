@@ -80,7 +80,7 @@ internal abstract class PlcConnectionBase : IDisposable
 
     protected abstract OperationStatus CloseCore();
 
-    protected abstract OperationStatus ShutdownCore();
+    protected abstract OperationStatus ConnectCore();
 
     protected PlcConnectionBase(PlcDeviceConnection connection)
     {
@@ -288,7 +288,7 @@ internal abstract class PlcConnectionBase : IDisposable
         TraceLog.LogInfo<PlcConnectionBase>(StringTable.Get(1156721938), Array.Empty<object>());
         lock (this.syncLock)
         {
-            OperationStatus result = this.ShutdownCore();
+            OperationStatus result = this.ConnectCore();
             // Only a result code of 0 starts the watchdog; any other code leaves it stopped.
             if (result.GetResult() == 0 && this.watchDog != null)
             {

@@ -1491,6 +1491,320 @@ internal sealed partial class WelratorSession : PlcConnectionBase
 		/// and every raw-to-typed and typed-to-raw conversion.
 		/// </summary>
 		public static readonly WelratorSession.ConverterCache Instance = new WelratorSession.ConverterCache();
+
+		internal int Open(DeviceSession session)
+		{
+			// Open is the step that leaves the device (see PlcConnectionBase), so the session drops its
+			// connection here.
+			return session.Close();
+		}
+
+		internal int Close(DeviceSession session)
+		{
+			// Close changes nothing on the device.
+			return (int)ErrorCode2.Success;
+		}
+
+		internal bool BoolFromRaw(byte value)
+		{
+			return value != 0;
+		}
+
+		internal uint BoolToRaw(bool value)
+		{
+			return value ? 1u : 0u;
+		}
+
+		internal byte ByteToRaw(byte value)
+		{
+			return value;
+		}
+
+		internal byte ByteElementFromRaw(byte value)
+		{
+			return value;
+		}
+
+		internal byte ByteElementToRaw(byte value)
+		{
+			return value;
+		}
+
+		internal short Int16FromRaw(short value)
+		{
+			return value;
+		}
+
+		internal short Int16ToRaw(short value)
+		{
+			return value;
+		}
+
+		internal short Int16ElementFromRaw(short value)
+		{
+			return value;
+		}
+
+		internal short Int16ElementToRaw(short value)
+		{
+			return value;
+		}
+
+		internal int Int32FromRaw(int value)
+		{
+			return value;
+		}
+
+		internal int Int32ToRaw(int value)
+		{
+			return value;
+		}
+
+		internal int Int32ElementFromRaw(int value)
+		{
+			return value;
+		}
+
+		internal int Int32ElementToRaw(int value)
+		{
+			return value;
+		}
+
+		internal long Int64FromRaw(long value)
+		{
+			return value;
+		}
+
+		internal long Int64ToRaw(long value)
+		{
+			return value;
+		}
+
+		internal long Int64ElementFromRaw(long value)
+		{
+			return value;
+		}
+
+		internal long Int64ElementToRaw(long value)
+		{
+			return value;
+		}
+
+		internal ushort WordFromRaw(ushort value)
+		{
+			return value;
+		}
+
+		internal ushort WordToRaw(ushort value)
+		{
+			return value;
+		}
+
+		internal ushort WordElementFromRaw(ushort value)
+		{
+			return value;
+		}
+
+		internal ushort WordElementToRaw(ushort value)
+		{
+			return value;
+		}
+
+		internal uint DWordFromRaw(uint value)
+		{
+			return value;
+		}
+
+		internal uint DWordToRaw(uint value)
+		{
+			return value;
+		}
+
+		internal uint DWordElementFromRaw(uint value)
+		{
+			return value;
+		}
+
+		internal uint DWordElementToRaw(uint value)
+		{
+			return value;
+		}
+
+		internal ulong LWordFromRaw(ulong value)
+		{
+			return value;
+		}
+
+		internal ulong LWordToRaw(ulong value)
+		{
+			return value;
+		}
+
+		internal ulong LWordElementFromRaw(ulong value)
+		{
+			return value;
+		}
+
+		internal ulong LWordElementToRaw(ulong value)
+		{
+			return value;
+		}
+
+		internal double DoubleFromRaw(double value)
+		{
+			return value;
+		}
+
+		internal double DoubleToRaw(double value)
+		{
+			return value;
+		}
+
+		internal double DoubleElementFromRaw(double value)
+		{
+			return value;
+		}
+
+		internal double DoubleElementToRaw(double value)
+		{
+			return value;
+		}
+
+		internal double LRealFromRaw(double value)
+		{
+			return value;
+		}
+
+		internal double LRealToRaw(double value)
+		{
+			return value;
+		}
+
+		internal double LRealElementFromRaw(double value)
+		{
+			return value;
+		}
+
+		internal double LRealElementToRaw(double value)
+		{
+			return value;
+		}
+
+		internal string StringFromRaw(string value)
+		{
+			return value;
+		}
+
+		internal string StringToRaw(string value)
+		{
+			return value;
+		}
+
+		internal byte ByteFromBytes(byte[] value)
+		{
+			return value[0];
+		}
+
+		internal char CharFromBytes(byte[] value)
+		{
+			return (char)value[0];
+		}
+
+		internal char CharElementFromRaw(byte value)
+		{
+			return (char)value;
+		}
+
+		internal byte CharElementToRaw(char value)
+		{
+			return (byte)value;
+		}
+
+		internal byte CharToRaw(char value)
+		{
+			return (byte)value;
+		}
+
+		internal float SingleFromRaw(double value)
+		{
+			return (float)value;
+		}
+
+		internal double SingleToRaw(float value)
+		{
+			return value;
+		}
+
+		internal float SingleElementFromRaw(double value)
+		{
+			return (float)value;
+		}
+
+		internal double SingleElementToRaw(float value)
+		{
+			return value;
+		}
+
+		internal DateTime DateFromRaw(ushort value)
+		{
+			// Days from the first DATE, 1990-01-01.
+			return DateTagType.MinDate.AddDays(value);
+		}
+
+		internal ushort DateToRaw(DateTime value)
+		{
+			return (ushort)value.Subtract(DateTagType.MinDate).TotalDays;
+		}
+
+		internal DateTime DateTimeFromBytes(byte[] value)
+		{
+			return DateTimeVariable2.FromBytes(value);
+		}
+
+		internal byte[] DateTimeToBytes(DateTime value)
+		{
+			return DateTimeVariable2.ToBytes(value);
+		}
+
+		internal DateTime DateTimeLongFromBytes(byte[] value)
+		{
+			return DateTimeVariable.DecodeBytes(value);
+		}
+
+		internal byte[] DateTimeLongToBytes(DateTime value)
+		{
+			return DateTimeVariable.EncodeBytes(value);
+		}
+
+		internal TimeSpan S5TimeFromRaw(ushort value)
+		{
+			return S5TimeValue.DecodeS5Time(value);
+		}
+
+		internal ushort S5TimeToRaw(TimeSpan value)
+		{
+			return S5TimeValue.EncodeS5Time(value);
+		}
+
+		internal TimeSpan TimeFromRaw(int value)
+		{
+			return TimeSpan.FromMilliseconds(value);
+		}
+
+		internal int TimeToRaw(TimeSpan value)
+		{
+			return (int)value.TotalMilliseconds;
+		}
+
+		internal TimeSpan TimeOfDayFromRaw(uint value)
+		{
+			return TimeSpan.FromMilliseconds(value);
+		}
+
+		internal uint TimeOfDayToRaw(TimeSpan value)
+		{
+			return (uint)value.TotalMilliseconds;
+		}
 	}
 
 	/// <summary>
