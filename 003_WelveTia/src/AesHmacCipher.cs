@@ -24,8 +24,8 @@ internal sealed class AesHmacCipher
 
     public AesHmacCipher(byte[] encryptionKey, byte[] integrityKey, bool allowFraming = true, bool enableLengthPrefixOnIV = false)
     {
-        ArgumentGuard.NotNull(encryptionKey, nameof(encryptionKey), false);
-        ArgumentGuard.NotNull(integrityKey, nameof(integrityKey), false);
+        ArgumentGuard.ValidateNotNull(encryptionKey, nameof(encryptionKey), false);
+        ArgumentGuard.ValidateNotNull(integrityKey, nameof(integrityKey), false);
         this.encryptionKey = encryptionKey;
         this.integrityKey = integrityKey;
         this.allowFraming = allowFraming;
@@ -64,7 +64,7 @@ internal sealed class AesHmacCipher
 
     public byte[] Encrypt(ArraySegment<byte> packet, ArraySegment<byte>? frame)
     {
-        ArgumentGuard.NotNull(packet, nameof(packet), false);
+        ArgumentGuard.ValidateNotNull(packet, nameof(packet), false);
         if (frame != null && !allowFraming) throw new InvalidOperationException("Framing is not allowed, but a frame is provided.");
         byte[] buffer;
         ArraySegment<byte> msb;

@@ -60,7 +60,7 @@ internal static class ArgumentGuard
 
         if (value.Length == 0)
         {
-            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Lorvirix.GuardResources.StringIsEmpty, name), name);
+            throw new ArgumentException(null, name);
         }
     }
 

@@ -10,8 +10,8 @@ internal static partial class DelegateFactory {
     /// exception, so callers must check the result.
     /// </summary>
     public static TDelegate CreateStaticDelegate<TDelegate>(Type type, string methodName) where TDelegate : Delegate {
-        ArgumentGuard.ThrowIfNull(type, StringResolver.GetString(1596900363), false);
-        ArgumentGuard.ThrowIfNullOrEmpty(methodName, StringResolver.GetString(1596900379));
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596900363), false);
+        ArgumentGuard.ValidateNotEmpty(methodName, StringResolver.GetString(1596900379));
         BindingFlags bindingFlags = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
         IEnumerable<Type> parameterTypes = GetParameterTypes<TDelegate>();
 
@@ -22,8 +22,8 @@ internal static partial class DelegateFactory {
     }
 
     public static TDelegate CreateInstanceDelegate<TDelegate>(object target, string methodName) where TDelegate : Delegate {
-        ArgumentGuard.ThrowIfNull(target, StringResolver.GetString(1596915188), false);
-        ArgumentGuard.ThrowIfNullOrEmpty(methodName, StringResolver.GetString(1596900379));
+        ArgumentGuard.ValidateNotNull(target, StringResolver.GetString(1596915188), false);
+        ArgumentGuard.ValidateNotEmpty(methodName, StringResolver.GetString(1596900379));
         BindingFlags bindingFlags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         IEnumerable<Type> parameterTypes = GetParameterTypes<TDelegate>();
 
@@ -39,7 +39,7 @@ internal static partial class DelegateFactory {
     /// instance is passed in on each call.
     /// </summary>
     public static TDelegate CreateOpenInstanceDelegate<TDelegate>(string methodName) where TDelegate : Delegate {
-        ArgumentGuard.ThrowIfNullOrEmpty(methodName, StringResolver.GetString(1596900379));
+        ArgumentGuard.ValidateNotEmpty(methodName, StringResolver.GetString(1596900379));
         BindingFlags bindingFlags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
         IEnumerable<Type> parameterTypes = GetParameterTypes<TDelegate>();
 
@@ -59,7 +59,7 @@ internal static partial class DelegateFactory {
     /// <param name="method">The method for which a delegate is to be returned.</param>
     /// <returns>A <see cref="Delegate" /> based on the specified <see cref="MethodInfo" />.</returns>
     internal static TDelegate BindMethodDelegate<TDelegate>(MethodInfo method) where TDelegate : Delegate {
-        ArgumentGuard.ThrowIfNull(method, StringResolver.GetString(1596900236), false);
+        ArgumentGuard.ValidateNotNull(method, StringResolver.GetString(1596900236), false);
         // Passes a null target. Static methods and open instance methods both go through this
         // path.
         return DelegateFactory.CreateDelegate<TDelegate>(null, method);

@@ -13,7 +13,7 @@ internal sealed class DictionaryMetadata : MetadataBase
 
     internal DictionaryMetadata(Dictionary<string, string> properties)
     {
-        ArgumentGuard.NotNull(properties, nameof(properties), false);
+        ArgumentGuard.ValidateNotNull(properties, nameof(properties), false);
         this.properties = properties;
     }
 

@@ -12,7 +12,7 @@ internal sealed class EnvironmentVariableSource : IFilterableStore {
     private readonly IFilterableStore fallback;
 
     public EnvironmentVariableSource(string variableName, IFilterableStore fallback = null) {
-        ArgumentGuard.ThrowIfNullOrEmpty(variableName, StringResolver.GetString(1596903975));
+        ArgumentGuard.ValidateNotEmpty(variableName, StringResolver.GetString(1596903975));
 
         string variableValue = Environment.GetEnvironmentVariable(variableName);
         // An unset or whitespace-only variable counts as absent.

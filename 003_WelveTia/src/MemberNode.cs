@@ -24,5 +24,5 @@ internal sealed class MemberNode : global::WelveTia.Advanced.PlcTypeMemberNode, 
  /// <summary>
  /// Rejects a null member info before building the child node.
  /// </summary>
- protected override global::WelveTia.Advanced.PlcDataNode CreateNode(global::WelveTia.Advanced.IPlcMemberInfo memberInfo) { ArgumentGuard.NotNull(memberInfo, StringResolver.GetString(1596909307), false); return new MemberNode(memberInfo); }
+ protected override global::WelveTia.Advanced.PlcDataNode CreateNode(global::WelveTia.Advanced.IPlcMemberInfo memberInfo) { ArgumentGuard.ValidateNotNull(memberInfo, StringResolver.GetString(1596909307), false); return new MemberNode(memberInfo); }
 }

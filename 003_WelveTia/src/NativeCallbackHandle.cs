@@ -56,7 +56,7 @@ internal sealed class NativeCallbackHandle : IDisposable
     /// <returns>The newly created <see cref="NativeCallbackHandle"/> object.</returns>
     public static NativeCallbackHandle Create(HookType hookType, HandleCallback callback)
     {
-        ArgumentGuard.VerifyNotNull(callback, nameof(callback), false);
+        ArgumentGuard.ValidateNotNull(callback, nameof(callback), false);
 
         return new NativeCallbackHandle(hookType, callback);
     }

@@ -49,8 +49,8 @@ internal sealed class PlcMemberNode : PlcObjectMemberNode, IPlcNode, IPlcStatusP
 	/// Creates a node.
 	/// </summary>
 	protected sealed override PlcDataNode CreateNode(PlcObject owner, PlcMember member) {
-		ArgumentGuard.b(owner, "owner", false);
-		ArgumentGuard.b(member, "member", false);
+		ArgumentGuard.ValidateNotNull(owner, "owner", false);
+		ArgumentGuard.ValidateNotNull(member, "member", false);
 
 		// Members nest as member nodes, so a structure member yields further PlcMemberNode
 		// children to any depth.

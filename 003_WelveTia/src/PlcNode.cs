@@ -50,8 +50,8 @@ internal sealed class PlcNode : PlcObjectNode, IPlcNode, IPlcStatusProvider, ISu
 	/// Creates a node.
 	/// </summary>
 	protected sealed override PlcDataNode CreateNode(PlcObject owner, PlcMember member) {
-		ArgumentGuard.b(owner, "owner", false);
-		ArgumentGuard.b(member, "member", false);
+		ArgumentGuard.ValidateNotNull(owner, "owner", false);
+		ArgumentGuard.ValidateNotNull(member, "member", false);
 
 		// Children of a database node are always member nodes, and both arguments are checked
 		// before one is built.

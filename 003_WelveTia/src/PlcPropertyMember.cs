@@ -14,7 +14,7 @@ internal sealed class PlcPropertyMember : PlcMember
 
     public PlcPropertyMember(PlcName name, PlcType type, PropertyInfo property) : base(name, type)
     {
-        ArgumentGuard.NotNull(property, nameof(property), false);
+        ArgumentGuard.ValidateNotNull(property, nameof(property), false);
         this.property = property;
         var attr = AttributeHelper.GetAttribute<PlcMemberAttribute>(property);
         // Access flags come from the attribute only when it is present; otherwise the base
@@ -30,7 +30,7 @@ internal sealed class PlcPropertyMember : PlcMember
 
     public override IPlcMemberInfo MakeAbsoluteMember(PlcIdentity identity)
     {
-        ArgumentGuard.NotNull(identity, nameof(identity), false);
+        ArgumentGuard.ValidateNotNull(identity, nameof(identity), false);
         // Already-absolute members are returned as-is; otherwise a new member wraps the same
         // property.
         if (Type.IsAbsolute) return this;

@@ -19,7 +19,7 @@ internal sealed class PlcReadRequest
 
     public PlcReadRequest(PlcDeviceConnection connection)
     {
-        ArgumentGuard.NotNull(connection, nameof(connection), false);
+        ArgumentGuard.ValidateNotNull(connection, nameof(connection), false);
         this.connection = connection;
         nodes = Array.Empty<PlcDataNode>();
         types = Array.Empty<PlcType>();
@@ -28,7 +28,7 @@ internal sealed class PlcReadRequest
 
     public PlcReadRequest(PlcDeviceConnection connection, IEnumerable<PlcDataNode> autoBeginRoot) : this(connection)
     {
-        ArgumentGuard.NotNull(autoBeginRoot, nameof(autoBeginRoot), false);
+        ArgumentGuard.ValidateNotNull(autoBeginRoot, nameof(autoBeginRoot), false);
         nodes = autoBeginRoot;
     }
 
@@ -40,7 +40,7 @@ internal sealed class PlcReadRequest
 
     public PlcReadRequest(PlcDeviceConnection connection, IEnumerable<PlcType> autoBeginType) : this(connection)
     {
-        ArgumentGuard.NotNull(autoBeginType, nameof(autoBeginType), false);
+        ArgumentGuard.ValidateNotNull(autoBeginType, nameof(autoBeginType), false);
         types = autoBeginType;
     }
 
@@ -48,7 +48,7 @@ internal sealed class PlcReadRequest
 
     public PlcReadRequest(PlcDeviceConnection connection, IEnumerable<IPlcValue> autoBeginValue) : this(connection)
     {
-        ArgumentGuard.NotNull(autoBeginValue, nameof(autoBeginValue), false);
+        ArgumentGuard.ValidateNotNull(autoBeginValue, nameof(autoBeginValue), false);
         values = autoBeginValue;
     }
 

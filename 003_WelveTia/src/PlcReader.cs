@@ -9,7 +9,7 @@ abstract class PlcReader : IPS7RdMulti
     #region Constructors
     protected PlcReader(PlcType varTyp)
     {
-        ArgumentGuard.b(varTyp, StringResolver.GetString(1596915170), false);
+        ArgumentGuard.ValidateNotNull(varTyp, StringResolver.GetString(1596915170), false);
         this.plcType = varTyp;
         this.Result = 0;
     }
@@ -63,7 +63,7 @@ abstract class PlcReader : IPS7RdMulti
     /// </summary>
     public static IEnumerable<PlcReader> EnumerateTypeReaders(PlcType a)
     {
-        ArgumentGuard.b(a, StringResolver.GetString(1596915170), false);
+        ArgumentGuard.ValidateNotNull(a, StringResolver.GetString(1596915170), false);
         var typeCode = a.TypeCode;
         if (typeCode == PlcTypeCode.Bool)
         {

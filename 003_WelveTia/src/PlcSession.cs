@@ -27,7 +27,7 @@ sealed class PlcSession : IDisposable {
     public PlcSession(PlcDeviceConnection connection, params IPlcValue[] values) : this(new PlcReadRequest(connection, values)) { }
 
     private PlcSession(PlcReadRequest request) {
-        ArgumentGuard.ThrowIfNull(request, StringResolver.GetString(1596908593), false);
+        ArgumentGuard.ValidateNotNull(request, StringResolver.GetString(1596908593), false);
 
         this.request = request;
 

@@ -38,11 +38,11 @@ internal sealed class PlcTypeDescriptor
 
     public PlcTypeDescriptor(PlcTypeCode typeCode, Type clrType, PlcIdentity identity, PlcName name, int size, PlcTypeLayout layout, IEnumerable<IPlcMemberInfo> members)
     {
-        ArgumentGuard.NotNull(clrType, StringResolver.GetString(1596910118), false);
-        ArgumentGuard.NotNull(identity, StringResolver.GetString(1596911728), false);
-        ArgumentGuard.NotNull(name, StringResolver.GetString(1596909195), false);
-        ArgumentGuard.NotNull(layout, StringResolver.GetString(1596910154), false);
-        ArgumentGuard.NotNull(members, StringResolver.GetString(1596910100), false);
+        ArgumentGuard.ValidateNotNull(clrType, StringResolver.GetString(1596910118), false);
+        ArgumentGuard.ValidateNotNull(identity, StringResolver.GetString(1596911728), false);
+        ArgumentGuard.ValidateNotNull(name, StringResolver.GetString(1596909195), false);
+        ArgumentGuard.ValidateNotNull(layout, StringResolver.GetString(1596910154), false);
+        ArgumentGuard.ValidateNotNull(members, StringResolver.GetString(1596910100), false);
 
         // The members are copied, so later changes to the caller's sequence do not reach the
         // descriptor. GetMembers also hands out a copy.
@@ -50,7 +50,7 @@ internal sealed class PlcTypeDescriptor
 
         for (int index = 0; index < this.members.Length; index++)
         {
-            ArgumentGuard.NotNull(this.members[index], string.Format(StringResolver.GetString(1596910149), index), false);
+            ArgumentGuard.ValidateNotNull(this.members[index], string.Format(StringResolver.GetString(1596910149), index), false);
         }
 
         this.typeCode = typeCode;

@@ -52,7 +52,7 @@ internal static class PlcValueFactory
     /// <exception cref="ArgumentNullException">The type is null.</exception>
     public static WelveTia.Advanced.IPlcValue CreateValue(WelveTia.Advanced.PlcType type)
     {
-        ArgumentGuard.NotNull(type, StringResolver.GetString(1596915170), false);
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596915170), false);
 
         // Only the numeric and Bool/Byte/Char codes respect IsArray. Date, time and String codes
         // always create a single value, and String takes Length as its size. Undefined keeps

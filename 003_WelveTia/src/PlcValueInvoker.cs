@@ -10,7 +10,7 @@ internal static class PlcValueInvoker
     /// </summary>
     public static void InvokeAll(System.Collections.Generic.IEnumerable<WelveTia.Advanced.IPlcValue> values)
     {
-        ArgumentGuard.b(values, StringResolver.GetString(1596915449), false);
+        ArgumentGuard.ValidateNotNull(values, StringResolver.GetString(1596915449), false);
         // Snapshots the sequence so the index reached in the try block also addresses the same
         // items in the finally block.
         var items = values.ToArray();

@@ -9,8 +9,8 @@ using System.Reflection;
 /// </summary>
 internal static class PropertyAccessorFactory {
     public static PropertyAccessor<T> CreateStaticPropertyAccessor<T>(Type type, string propertyName) {
-        ArgumentGuard.ThrowIfNull(type, StringResolver.GetString(1596900363), false);
-        ArgumentGuard.ThrowIfNullOrEmpty(propertyName, StringResolver.GetString(1596900343));
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596900363), false);
+        ArgumentGuard.ValidateNotEmpty(propertyName, StringResolver.GetString(1596900343));
         MethodInfo getMethod, setMethod;
         Func<T> getter; 
         Action<T> setter;
@@ -37,8 +37,8 @@ internal static class PropertyAccessorFactory {
     }
 
     public static PropertyAccessor<T> CreateInstancePropertyAccessor<T>(object target, string propertyName) {
-        ArgumentGuard.ThrowIfNull(target, StringResolver.GetString(1596915188), false);
-        ArgumentGuard.ThrowIfNullOrEmpty(propertyName, StringResolver.GetString(1596900343));
+        ArgumentGuard.ValidateNotNull(target, StringResolver.GetString(1596915188), false);
+        ArgumentGuard.ValidateNotEmpty(propertyName, StringResolver.GetString(1596900343));
         MethodInfo getMethod, setMethod;
         Func<T> getter;
         Action<T> setter;
@@ -67,7 +67,7 @@ internal static class PropertyAccessorFactory {
     /// therefore serve any number of TOwner instances.
     /// </summary>
     public static OwnerPropertyAccessor<TOwner, T> CreateOwnerPropertyAccessor<TOwner, T>(string propertyName) {
-        ArgumentGuard.ThrowIfNullOrEmpty(propertyName, StringResolver.GetString(1596900343));
+        ArgumentGuard.ValidateNotEmpty(propertyName, StringResolver.GetString(1596900343));
         MethodInfo getMethod, setMethod;
         Func<TOwner, T> getter;
         Action<TOwner, T> setter;

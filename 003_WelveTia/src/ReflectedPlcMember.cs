@@ -35,7 +35,7 @@ internal sealed class ReflectedPlcMember : PlcMember
     {
         // The base constructor has already called GetMemberName and GetMemberType, which run the
         // same null check first, so a null argument fails there before reaching this line.
-        ArgumentGuard.NotNull(memberInfo, StringResolver.GetString(1596909307), false);
+        ArgumentGuard.ValidateNotNull(memberInfo, StringResolver.GetString(1596909307), false);
         this.memberInfo = memberInfo;
         this.values = new Dictionary<PlcObject, object>();
         this.syncRoot = new object();
@@ -43,13 +43,13 @@ internal sealed class ReflectedPlcMember : PlcMember
 
     private static PlcName GetMemberName(IPlcMemberInfo memberInfo)
     {
-        ArgumentGuard.NotNull(memberInfo, StringResolver.GetString(1596909307), false);
+        ArgumentGuard.ValidateNotNull(memberInfo, StringResolver.GetString(1596909307), false);
         return memberInfo.Name;
     }
 
     private static PlcType GetMemberType(IPlcMemberInfo memberInfo)
     {
-        ArgumentGuard.NotNull(memberInfo, StringResolver.GetString(1596909307), false);
+        ArgumentGuard.ValidateNotNull(memberInfo, StringResolver.GetString(1596909307), false);
         return memberInfo.Type;
     }
 
@@ -94,7 +94,7 @@ internal sealed class ReflectedPlcMember : PlcMember
 
     public override IPlcMemberInfo MakeAbsoluteMember(PlcIdentity plcIdentity)
     {
-        ArgumentGuard.NotNull(plcIdentity, StringResolver.GetString(1596911728), false);
+        ArgumentGuard.ValidateNotNull(plcIdentity, StringResolver.GetString(1596911728), false);
 
         if (this.Type.IsAbsolute)
         {

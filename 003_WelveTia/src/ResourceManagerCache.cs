@@ -20,7 +20,7 @@ internal static class ResourceManagerCache {
     }
 
     public static ResourceManager GetResourceManager(Type type) {
-        ArgumentGuard.ThrowIfNull(type, StringResolver.GetString(1596900029), false);
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596900029), false);
 
         ResourceManager resourceManager;
         TryGetResourceManager(type, out resourceManager);
@@ -28,8 +28,8 @@ internal static class ResourceManagerCache {
     }
 
     public static string GetStringResource(Type type, string name) {
-        ArgumentGuard.ThrowIfNull(type, StringResolver.GetString(1596900029), false);
-        ArgumentGuard.ThrowIfNull(name, StringResolver.GetString(1596900033), false);
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596900029), false);
+        ArgumentGuard.ValidateNotNull(name, StringResolver.GetString(1596900033), false);
 
         ResourceManager resourceManager;
         if (TryGetResourceManager(type, out resourceManager)) {
@@ -42,8 +42,8 @@ internal static class ResourceManagerCache {
     }
 
     public static string GetLocalizedString(Type type, string name, CultureInfo culture) {
-        ArgumentGuard.ThrowIfNull(type, StringResolver.GetString(1596900029), false);
-        ArgumentGuard.ThrowIfNull(name, StringResolver.GetString(1596900033), false);
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596900029), false);
+        ArgumentGuard.ValidateNotNull(name, StringResolver.GetString(1596900033), false);
 
         ResourceManager resourceManager;
         if (TryGetResourceManager(type, out resourceManager)) {

@@ -14,7 +14,7 @@ internal static class SocketExtensions
     /// </summary>
     public static void SetTcpKeepAlive(this Socket socket, bool onOff, int? keepAliveTime, int? keepAliveInterval, int? retryCount)
     {
-        ArgumentGuard.NotNull(socket, nameof(socket), false);
+        ArgumentGuard.ValidateNotNull(socket, nameof(socket), false);
 #pragma warning disable CA1416 // This call site is reachable on all platforms. socket.IOControl(int, byte[], byte[]) is unsupported on: 'macOS', 'tvOS'
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
         {
@@ -41,7 +41,7 @@ internal static class SocketExtensions
 
     public static void ClearTcpKeepAlive(this Socket socket)
     {
-        ArgumentGuard.NotNull(socket, nameof(socket), false);
+        ArgumentGuard.ValidateNotNull(socket, nameof(socket), false);
 #pragma warning disable CA1416 // This call site is reachable on all platforms. socket.IOControl(int, byte[], byte[]) is unsupported on: 'macOS', 'tvOS'
         // Acts only on TCP sockets on Windows; a SocketException from the control call is ignored.
         if (socket!.ProtocolType == ProtocolType.Tcp && RuntimeInformation.IsOSPlatform(OSPlatform.Windows))

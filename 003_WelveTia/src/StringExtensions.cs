@@ -27,7 +27,7 @@ internal static class StringExtensions
     /// </exception>
     public static bool ContainsOrdinal(this string @this, string substring)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596909302), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596909302), false);
 
         // An empty substring is always found, because IndexOf returns 0 for it. A null substring
         // makes IndexOf throw ArgumentNullException.
@@ -49,7 +49,7 @@ internal static class StringExtensions
     /// </exception>
     public static bool ContainsOrdinalItem(this System.Collections.Generic.IEnumerable<string> @this, string text)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596909302), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596909302), false);
 
         foreach (var o in @this)
         {
@@ -83,7 +83,7 @@ internal static class StringExtensions
     /// </exception>
     public static bool ContainsIgnoreCase(this string @this, string substring)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596909302), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596909302), false);
 
         // The comparison uses invariant case mapping, so the result does not depend on the current
         // culture.
@@ -105,7 +105,7 @@ internal static class StringExtensions
     /// </exception>
     public static bool ContainsIgnoreCaseItem(this System.Collections.Generic.IEnumerable<string> @this, string text)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596909302), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596909302), false);
 
         foreach (var o in @this)
         {
@@ -266,8 +266,8 @@ internal static class StringExtensions
     /// </exception>
     public static string PadChunks(this string @this, int totalWidth, char paddingChar)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596913034), false);
-        ArgumentGuard.InRangeValue<int>(totalWidth, StringResolver.GetString(1596899689), 0, int.MaxValue);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596913034), false);
+        ArgumentGuard.ValidateInRange<int>(totalWidth, StringResolver.GetString(1596899689), 0, int.MaxValue);
 
         // The chunk count rounds up: length 10 with width 4 gives 3 chunks. An empty string gives
         // 0 chunks and an empty result.
@@ -344,8 +344,8 @@ internal static class StringExtensions
     /// </exception>
     public static byte[] ToBytesWithEncoding(this string @this, Encoding encoding)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596913034), false);
-        ArgumentGuard.NotNull(encoding, StringResolver.GetString(1596899709), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596913034), false);
+        ArgumentGuard.ValidateNotNull(encoding, StringResolver.GetString(1596899709), false);
 
         return encoding.GetBytes(@this);
     }
@@ -388,8 +388,8 @@ internal static class StringExtensions
     /// </exception>
     public static string ToMd5HexWithEncoding(this string @this, Encoding encoding)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596913034), false);
-        ArgumentGuard.NotNull(encoding, StringResolver.GetString(1596899709), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596913034), false);
+        ArgumentGuard.ValidateNotNull(encoding, StringResolver.GetString(1596899709), false);
 
         byte[] hash = null;
 
@@ -452,8 +452,8 @@ internal static class StringExtensions
     /// </exception>
     public static string ToSha1HexWithEncoding(this string @this, Encoding encoding)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596913034), false);
-        ArgumentGuard.NotNull(encoding, StringResolver.GetString(1596899709), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596913034), false);
+        ArgumentGuard.ValidateNotNull(encoding, StringResolver.GetString(1596899709), false);
 
         byte[] hash = null;
 
@@ -513,8 +513,8 @@ internal static class StringExtensions
     /// </exception>
     public static string ToSha256HexWithEncoding(this string @this, Encoding encoding)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596913034), false);
-        ArgumentGuard.NotNull(encoding, StringResolver.GetString(1596899709), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596913034), false);
+        ArgumentGuard.ValidateNotNull(encoding, StringResolver.GetString(1596899709), false);
 
         byte[] hash = null;
 

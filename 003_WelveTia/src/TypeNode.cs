@@ -20,5 +20,5 @@ internal sealed class TypeNode : global::WelveTia.Advanced.PlcTypeNode, IPlcNode
  /// <summary>
  /// A null member info is rejected before any node is created.
  /// </summary>
- protected override global::WelveTia.Advanced.PlcDataNode CreateNode(global::WelveTia.Advanced.IPlcMemberInfo memberInfo) { ArgumentGuard.NotNull(memberInfo, StringResolver.GetString(1596909307), false); return new MemberNode(memberInfo); }
+ protected override global::WelveTia.Advanced.PlcDataNode CreateNode(global::WelveTia.Advanced.IPlcMemberInfo memberInfo) { ArgumentGuard.ValidateNotNull(memberInfo, StringResolver.GetString(1596909307), false); return new MemberNode(memberInfo); }
 }

@@ -106,7 +106,7 @@ namespace WelveTia.Advanced
             // The identity is validated before the absolute check, so an identity that fails the
             // guard is rejected even when this member is already absolute and would otherwise be
             // returned unchanged.
-            ArgumentGuard.CheckIdentity(identity, nameof(identity), false);
+            ArgumentGuard.ValidateNotNull(identity, nameof(identity), false);
             // An absolute member is returned as the same instance, not a copy, so callers cannot
             // rely on getting a new object; the identity is ignored in this case and the member
             // keeps its existing data block.
@@ -237,7 +237,7 @@ namespace WelveTia.Advanced
         {
             // The identity is validated before the absolute check, so a rejected identity throws
             // even when this member is already absolute.
-            ArgumentGuard.CheckIdentity(identity, nameof(identity), false);
+            ArgumentGuard.ValidateNotNull(identity, nameof(identity), false);
             // An absolute member is returned as the same instance and keeps its own data block;
             // the passed identity has no effect here.
             if (Type.IsAbsolute) return this;

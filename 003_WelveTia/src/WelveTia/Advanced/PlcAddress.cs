@@ -578,7 +578,7 @@ namespace WelveTia.Advanced {
             // A match can still yield null when a number exceeds its maximum, a data block lacks
             // its number, or a bit address lacks its bit. All of these surface as FormatException.
             if (result == null) {
-                throw new FormatException(PlcRes.StringNotCorrectWhenParsingPlcAddress());
+                throw new FormatException();
             }
 
             // Set here because the private Parse builds a fresh instance that knows neither the

@@ -46,7 +46,7 @@ namespace WelveTia.Advanced
         {
             // A null identity is rejected even when the type is already absolute, so callers get
             // the same argument check on both paths.
-            ArgumentGuard.NotNull(identity, "identity", false);
+            ArgumentGuard.ValidateNotNull(identity, "identity", false);
 
             if (Type.IsAbsolute)
             {

@@ -97,9 +97,9 @@ namespace WelveTia.Advanced
         {
             // Only left is checked here, since CompareTo is called on it; right is passed on
             // unchecked, so ordering against a null right is decided by the base comparison.
-            Guard.NotNull(
+            ArgumentGuard.ValidateNotNull(
                 left,
-                Strings.Get(-1398899991),
+                StringResolver.GetString(-1398899991),
                 false);
             return left.CompareTo(right) < 0;
         }
@@ -121,9 +121,9 @@ namespace WelveTia.Advanced
         {
             // Same rule as in <: left is checked before CompareTo is called on it, and right goes
             // through unchecked.
-            Guard.NotNull(
+            ArgumentGuard.ValidateNotNull(
                 left,
-                Strings.Get(-1398899991),
+                StringResolver.GetString(-1398899991),
                 false);
             return left.CompareTo(right) <= 0;
         }
@@ -232,7 +232,7 @@ namespace WelveTia.Advanced
             // failing at the cast below.
             if (address.RawType != PlcRawType.LWord)
             {
-                throw new FormatException(Strings.Get(-1398903071));
+                throw new FormatException(StringResolver.GetString(-1398903071));
             }
 
             // Reached only when the parsed raw type is LWord.

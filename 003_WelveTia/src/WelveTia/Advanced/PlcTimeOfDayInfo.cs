@@ -56,7 +56,7 @@ namespace WelveTia.Advanced
         public override IPlcMemberInfo MakeAbsoluteMember(PlcIdentity identity)
         {
             // Rejects a null identity before Type is consulted.
-            ArgumentGuard.NotNull(identity, StringResolver.GetString(1596911728), false);
+            ArgumentGuard.ValidateNotNull(identity, StringResolver.GetString(1596911728), false);
             if (Type.IsAbsolute)
             {
                 return this;

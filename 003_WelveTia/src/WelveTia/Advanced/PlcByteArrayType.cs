@@ -4,13 +4,13 @@
  * type defaults to a zero-filled array and creates PlcByteArrayEntity instances.
  */
 using System;
-using PlcAccess;
+
 
 namespace WelveTia.Advanced
 {
-    internal class PlcByteArrayType : PlcArrayType
+    public class PlcByteArrayType : PlcArrayType
     {
-        internal PlcByteArrayType(TagDefinition metadata) : base(metadata)
+        internal PlcByteArrayType(PlcTypeDescriptor metadata) : base(metadata)
         {
         }
 
@@ -27,19 +27,19 @@ namespace WelveTia.Advanced
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), length);
         }
 
-        public static PlcByteArrayType Of(PlcTarget identity, int length)
+        public static PlcByteArrayType Of(PlcIdentity identity, int length)
         {
             Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, length);
         }
 
-        public static PlcByteArrayType Of(PlcTarget identity, PlcIdentifier name, int length)
+        public static PlcByteArrayType Of(PlcIdentity identity, PlcName name, int length)
         {
             Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, name, length);
         }
 
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new PlcByteArrayEntity(this);
         }

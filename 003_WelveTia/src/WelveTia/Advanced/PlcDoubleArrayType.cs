@@ -1,14 +1,14 @@
 using System;
-using PlcAccess;
+
 
 
 namespace WelveTia.Advanced
 {
-    internal class PlcDoubleArrayType : PlcArrayType
+    public class PlcDoubleArrayType : PlcArrayType
     {
         #region Constructor
 
-        internal PlcDoubleArrayType(TagDefinition metadata)
+        internal PlcDoubleArrayType(PlcTypeDescriptor metadata)
             : base(metadata)
         {
         }
@@ -45,7 +45,7 @@ namespace WelveTia.Advanced
         /// <param name="length">Length of absolute PLC Double Floating Point Array Type to create.</param>
         /// <returns>Newly created absolute PLC Double Floating Point Array Type.</returns>
         /// <exception cref="ArgumentException">If specified length is out of range.</exception>
-        public static PlcDoubleArrayType Of(PlcTarget identity, Int32 length)
+        public static PlcDoubleArrayType Of(PlcIdentity identity, Int32 length)
         {
             Guard2.EnsureInRange(length, nameof(length), 0, MaxLength);
             return (PlcDoubleArrayType)PlcType.Of(PlcTypeCode.Double, typeof(Double), identity, length);
@@ -59,7 +59,7 @@ namespace WelveTia.Advanced
         /// <param name="length">Length of absolute PLC Double Floating Point Array Type to create.</param>
         /// <returns>Newly created absolute PLC Double Floating Point Array Type.</returns>
         /// <exception cref="ArgumentException">If specified length is out of range.</exception>
-        public static PlcDoubleArrayType Of(PlcTarget identity, PlcIdentifier name, Int32 length)
+        public static PlcDoubleArrayType Of(PlcIdentity identity, PlcName name, Int32 length)
         {
             Guard2.EnsureInRange(length, nameof(length), 0, MaxLength);
             return (PlcDoubleArrayType)PlcType.Of(PlcTypeCode.Double, typeof(Double), identity, name, length);
@@ -69,7 +69,7 @@ namespace WelveTia.Advanced
         /// Creates new entity instance.
         /// </summary>
         /// <returns>Newly created entity.</returns>
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new PlcDoubleArray(this);
         }

@@ -3,13 +3,13 @@
  * name, through PlcType.Of. Relative caches one untargeted instance, and CreateEntity binds a
  * PlcBooleanTag to the type.
  */
-using PlcAccess;
+
 
 namespace WelveTia.Advanced
 {
-    internal class PlcBooleanType : PlcValueType
+    public class PlcBooleanType : PlcValueType
     {
-        internal PlcBooleanType(TagDefinition metadata) : base(metadata)
+        internal PlcBooleanType(PlcTypeDescriptor metadata) : base(metadata)
         {
         }
 
@@ -35,17 +35,17 @@ namespace WelveTia.Advanced
             get { return false; }
         }
 
-        public static PlcBooleanType Of(PlcTarget identity)
+        public static PlcBooleanType Of(PlcIdentity identity)
         {
             return (PlcBooleanType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity);
         }
 
-        public static PlcBooleanType Of(PlcTarget identity, PlcIdentifier name)
+        public static PlcBooleanType Of(PlcIdentity identity, PlcName name)
         {
             return (PlcBooleanType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, name);
         }
 
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new PlcBooleanTag(this);
         }

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
-using PlcAccess;
+
 
 
 namespace WelveTia.Advanced
 {
-    internal class PlcObjectType : PlcType
+    public class PlcObjectType : PlcType
     {
         #region Constructor
 
-        internal PlcObjectType(TagDefinition metadata)
+        internal PlcObjectType(PlcTypeDescriptor metadata)
             : base(metadata)
         {
         }
@@ -21,8 +21,8 @@ namespace WelveTia.Advanced
         {
             get
             {
-                if (this.FrameworkType == typeof(DynamicPlcObject))
-                    return new DynamicPlcObject();
+                if (this.FrameworkType == typeof(PlcObject))
+                    return new PlcObject();
                 else
                     return base.DefaultValue;
             }
@@ -38,9 +38,9 @@ namespace WelveTia.Advanced
         /// <param name="layout">Layout of relative PLC structure to create.</param>
         /// <param name="members">Members of relative PLC structure to create. </param>
         /// <returns>Newly created relative PLC structure type.</returns>
-        public static PlcObjectType Of(AddressAllocator layout, IEnumerable<IPlcMember> members)
+        public static PlcObjectType Of(PlcTypeLayout layout, IEnumerable<IPlcMemberInfo> members)
         {
-            return (PlcObjectType)PlcType.Of(PlcTypeCode.Object, typeof(DynamicPlcObject), layout, members);
+            return (PlcObjectType)PlcType.Of(PlcTypeCode.Object, typeof(PlcObject), layout, members);
         }
 
         /// <summary>
@@ -49,9 +49,9 @@ namespace WelveTia.Advanced
         /// <param name="layout">Layout of relative PLC structure to create.</param>
         /// <param name="members">Members of relative PLC structure to create. </param>
         /// <returns>Newly created relative PLC structure type.</returns>
-        public static PlcObjectType Of(AddressAllocator layout, params IPlcMember[] members)
+        public static PlcObjectType Of(PlcTypeLayout layout, params IPlcMemberInfo[] members)
         {
-            return PlcObjectType.Of(layout, (IEnumerable<IPlcMember>)members);
+            return PlcObjectType.Of(layout, (IEnumerable<IPlcMemberInfo>)members);
         }
 
         /// <summary>
@@ -60,21 +60,9 @@ namespace WelveTia.Advanced
         /// <param name="identity">Identity of absolute PLC structure to create.</param>
         /// <param name="layout">Layout of absolute PLC structure to create.</param>
         /// <returns>Newly created absolute PLC structure type.</returns>
-        public static PlcObjectType Of(PlcTarget identity, AddressAllocator layout)
+        public static PlcObjectType Of(PlcIdentity identity, PlcTypeLayout layout)
         {
-            return PlcObjectType.Of(identity, layout, new IPlcMember[0]);
-        }
-
-        /// <summary>
-        /// Factory method for absolute PLC structure type.
-        /// </summary>
-        /// <param name="identity">Identity of absolute PLC structure to create.</param>
-        /// <param name="layout">Layout of absolute PLC structure to create.</param>
-        /// <param name="members">Members of absolute PLC structure to create. </param>
-        /// <returns>Newly created absolute PLC structure type.</returns>
-        public static PlcObjectType Of(PlcTarget identity, AddressAllocator layout, IEnumerable<IPlcMember> members)
-        {
-            return (PlcObjectType)PlcType.Of(PlcTypeCode.Object, typeof(DynamicPlcObject), identity, layout, members);
+            return PlcObjectType.Of(identity, layout, new IPlcMemberInfo[0]);
         }
 
         /// <summary>
@@ -84,9 +72,21 @@ namespace WelveTia.Advanced
         /// <param name="layout">Layout of absolute PLC structure to create.</param>
         /// <param name="members">Members of absolute PLC structure to create. </param>
         /// <returns>Newly created absolute PLC structure type.</returns>
-        public static PlcObjectType Of(PlcTarget identity, AddressAllocator layout, params IPlcMember[] members)
+        public static PlcObjectType Of(PlcIdentity identity, PlcTypeLayout layout, IEnumerable<IPlcMemberInfo> members)
         {
-            return PlcObjectType.Of(identity, layout, (IEnumerable<IPlcMember>)members);
+            return (PlcObjectType)PlcType.Of(PlcTypeCode.Object, typeof(PlcObject), identity, layout, members);
+        }
+
+        /// <summary>
+        /// Factory method for absolute PLC structure type.
+        /// </summary>
+        /// <param name="identity">Identity of absolute PLC structure to create.</param>
+        /// <param name="layout">Layout of absolute PLC structure to create.</param>
+        /// <param name="members">Members of absolute PLC structure to create. </param>
+        /// <returns>Newly created absolute PLC structure type.</returns>
+        public static PlcObjectType Of(PlcIdentity identity, PlcTypeLayout layout, params IPlcMemberInfo[] members)
+        {
+            return PlcObjectType.Of(identity, layout, (IEnumerable<IPlcMemberInfo>)members);
         }
 
         /// <summary>
@@ -97,9 +97,9 @@ namespace WelveTia.Advanced
         /// <param name="layout">Layout of absolute PLC structure to create.</param>
         /// <param name="members">Members of absolute PLC structure to create. </param>
         /// <returns>Newly created absolute PLC structure type.</returns>
-        public static PlcObjectType Of(PlcTarget identity, PlcIdentifier name, AddressAllocator layout, IEnumerable<IPlcMember> members)
+        public static PlcObjectType Of(PlcIdentity identity, PlcName name, PlcTypeLayout layout, IEnumerable<IPlcMemberInfo> members)
         {
-            return (PlcObjectType)PlcType.Of(PlcTypeCode.Object, typeof(DynamicPlcObject), identity, name, layout, members);
+            return (PlcObjectType)PlcType.Of(PlcTypeCode.Object, typeof(PlcObject), identity, name, layout, members);
         }
 
         /// <summary>
@@ -110,18 +110,18 @@ namespace WelveTia.Advanced
         /// <param name="layout">Layout of absolute PLC structure to create.</param>
         /// <param name="members">Members of absolute PLC structure to create. </param>
         /// <returns>Newly created absolute PLC structure type.</returns>
-        public static PlcObjectType Of(PlcTarget identity, PlcIdentifier name, AddressAllocator layout, params IPlcMember[] members)
+        public static PlcObjectType Of(PlcIdentity identity, PlcName name, PlcTypeLayout layout, params IPlcMemberInfo[] members)
         {
-            return PlcObjectType.Of(identity, name, layout, (IEnumerable<IPlcMember>)members);
+            return PlcObjectType.Of(identity, name, layout, (IEnumerable<IPlcMemberInfo>)members);
         }
 
         /// <summary>
         /// Creates new entity instance.
         /// </summary>
         /// <returns>Newly created entity.</returns>
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
-            return new DynamicPlcObject(this);
+            return new PlcObject(this);
         }
 
         #endregion

@@ -1,10 +1,10 @@
 using System;
-using PlcAccess;
+
 
 
 namespace WelveTia.Advanced
 {
-    internal class PlcDoubleType : PlcValueType
+    public class PlcDoubleType : PlcValueType
     {
         #region Fields
 
@@ -15,7 +15,7 @@ namespace WelveTia.Advanced
 
         #region Constructor
 
-        internal PlcDoubleType(TagDefinition metadata)
+        internal PlcDoubleType(PlcTypeDescriptor metadata)
             : base(metadata)
         {
         }
@@ -54,7 +54,7 @@ namespace WelveTia.Advanced
         /// </summary>
         /// <param name="identity">Identity of absolute PLC IEEE 754 Double Floating Point Type to create.</param>
         /// <returns>Newly created absolute PLC IEEE 754 Double Floating Point Type.</returns>
-        public static PlcDoubleType Of(PlcTarget identity)
+        public static PlcDoubleType Of(PlcIdentity identity)
         {
             return (PlcDoubleType)PlcType.Of(PlcTypeCode.Double, typeof(Double), identity);
         }
@@ -65,7 +65,7 @@ namespace WelveTia.Advanced
         /// <param name="identity">Identity of absolute PLC IEEE 754 Double Floating Point Type to create.</param>
         /// <param name="name">Name of absolute PLC IEEE 754 Double Floating Point Type to create.</param>
         /// <returns>Newly created absolute PLC IEEE 754 Double Floating Point Type.</returns>
-        public static PlcDoubleType Of(PlcTarget identity, PlcIdentifier name)
+        public static PlcDoubleType Of(PlcIdentity identity, PlcName name)
         {
             return (PlcDoubleType)PlcType.Of(PlcTypeCode.Double, typeof(Double), identity, name);
         }
@@ -74,7 +74,7 @@ namespace WelveTia.Advanced
         /// Creates new entity instance.
         /// </summary>
         /// <returns>Newly created entity.</returns>
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new PlcDoubleTag(this);
         }

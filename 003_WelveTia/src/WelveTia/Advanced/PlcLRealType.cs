@@ -1,10 +1,10 @@
 using System;
-using PlcAccess;
+
 
 
 namespace WelveTia.Advanced
 {
-    internal class PlcLRealType : PlcValueType
+    public class PlcLRealType : PlcValueType
     {
         #region Fields
 
@@ -15,7 +15,7 @@ namespace WelveTia.Advanced
 
         #region Constructor
 
-        internal PlcLRealType(TagDefinition metadata)
+        internal PlcLRealType(PlcTypeDescriptor metadata)
             : base(metadata)
         {
         }
@@ -54,7 +54,7 @@ namespace WelveTia.Advanced
         /// </summary>
         /// <param name="identity">Identity of absolute PLC IEEE 754 Real-Format LReal Floating Point Type to create.</param>
         /// <returns>Newly created absolute PLC IEEE 754 Real-Format LReal Floating Point Type.</returns>
-        public static PlcLRealType Of(PlcTarget identity)
+        public static PlcLRealType Of(PlcIdentity identity)
         {
             return (PlcLRealType)PlcType.Of(PlcTypeCode.LReal, typeof(Double), identity);
         }
@@ -65,7 +65,7 @@ namespace WelveTia.Advanced
         /// <param name="identity">Identity of absolute PLC IEEE 754 Real-Format LReal Floating Point Type to create.</param>
         /// <param name="name">Name of absolute PLC IEEE 754 Real-Format LReal Floating Point Type to create.</param>
         /// <returns>Newly created absolute PLC IEEE 754 Real-Format LReal Floating Point Type.</returns>
-        public static PlcLRealType Of(PlcTarget identity, PlcIdentifier name)
+        public static PlcLRealType Of(PlcIdentity identity, PlcName name)
         {
             return (PlcLRealType)PlcType.Of(PlcTypeCode.LReal, typeof(Double), identity, name);
         }
@@ -74,7 +74,7 @@ namespace WelveTia.Advanced
         /// Creates new entity instance.
         /// </summary>
         /// <returns>Newly created entity.</returns>
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new LRealValue(this);
         }

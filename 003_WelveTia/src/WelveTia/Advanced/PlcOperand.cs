@@ -1,5 +1,5 @@
 /*
- * Identifies a controller memory area by an OperandType and, for data blocks and user-defined
+ * Identifies a controller memory area by an PlcOperandType and, for data blocks and user-defined
  * types, a number from 0 to 65535. A number of -1 means the area has no number. Fixed areas are
  * served by static instances created on first use, and data blocks and user-defined types come
  * from per-number caches, all guarded by one lock, so requests for the same area normally share
@@ -13,7 +13,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Text.RegularExpressions;
-using PlcAccess;
+
 
 namespace WelveTia.Advanced
 {
@@ -23,7 +23,7 @@ namespace WelveTia.Advanced
 	/// Representa a identificação de um operando a nivel de cpu.
 	/// </summary>
 	[Serializable]
-	internal class PlcOperand : PlcTarget, IEquatable<PlcOperand>, IComparable<PlcOperand>
+	public class PlcOperand : PlcIdentity, IEquatable<PlcOperand>, IComparable<PlcOperand>
 	{
 
 		#region | Fields |
@@ -39,30 +39,30 @@ namespace WelveTia.Advanced
 		/// Both patterns are built once and shared. IEC is always tried before Siemens, so text
 		/// that matches both is read as IEC.
 		/// </summary>
-		private static readonly PlcAddressRegex IECRegex = new PlcAddressRegex(AccessMode2.IEC);
-		private static readonly PlcAddressRegex SiemensRegex = new PlcAddressRegex(AccessMode2.Siemens);
+		private static readonly PlcAddressRegex IECRegex = new PlcAddressRegex(PlcOperandStandard.IEC);
+		private static readonly PlcAddressRegex SiemensRegex = new PlcAddressRegex(PlcOperandStandard.Siemens);
 
 		/// <summary>
 		/// Fixed-area singletons, each created once under syncRoot by its property and then reused
 		/// by that property, Of and All.
 		/// </summary>
-		private static ValueOperand counter;
+		private static PlcCounterOperand counter;
 		/// <summary>
 		/// One entry per data block number, added on first request and never removed, so each
 		/// number maps to a single shared instance for the life of the process.
 		/// </summary>
-		private static Dictionary<int, S7Operand> dataBlocks = new Dictionary<int, S7Operand>();
-		private static PlcTimerOperand flag;
-		private static PlcOperandReference input;
-		private static TypedOperand output;
-		private static PeripheryInputOperand peripheryInput;
-		private static WordOperand peripheryOutput;
-		private static PlcTypedOperand timer;
+		private static Dictionary<int, PlcDataBlockOperand> dataBlocks = new Dictionary<int, PlcDataBlockOperand>();
+		private static PlcOperand flag;
+		private static PlcInputOperand input;
+		private static PlcOperand output;
+		private static PlcPeripheryInputOperand peripheryInput;
+		private static PlcPeripheryOutputOperand peripheryOutput;
+		private static PlcTimerOperand timer;
 		/// <summary>
 		/// The single lock shared by every lazy property, both caches and the enumeration in All.
 		/// </summary>
 		private static object syncRoot = new object();
-		private static Dictionary<int, IntegerOperand> userDefinedTypes = new Dictionary<int, IntegerOperand>();
+		private static Dictionary<int, PlcOperand> userDefinedTypes = new Dictionary<int, PlcOperand>();
 
 		/// <summary>
 		/// -1 for areas that carry no number; otherwise a value from MinNumber to MaxNumber.
@@ -75,10 +75,10 @@ namespace WelveTia.Advanced
 		private string originalString;
 		/// <summary>
 		/// Like originalString, this is written only when parsing; otherwise it keeps the default
-		/// value of AccessMode2.
+		/// value of PlcOperandStandard.
 		/// </summary>
-		private AccessMode2 standard;
-		private OperandType type;
+		private PlcOperandStandard standard;
+		private PlcOperandType type;
 
 		#endregion
 
@@ -90,11 +90,11 @@ namespace WelveTia.Advanced
 		/// Builds a fixed area with number -1. Data blocks are rejected because they always need a
 		/// number; user-defined types are not checked here.
 		/// </summary>
-		protected PlcOperand(OperandType type)
+		protected PlcOperand(PlcOperandType type)
 		{
-			if (type == OperandType.DataBlock)
+			if (type == PlcOperandType.DataBlock)
 			{
-				throw new ArgumentException(StringResources.GetString(-1445222570));
+				throw new ArgumentException(StringResolver.GetString(-1445222570));
 			}
 
 			this.type = type;
@@ -106,19 +106,19 @@ namespace WelveTia.Advanced
 		/// from 0 to 65535. For example, DataBlock with 70000 fails the range check, and Input with
 		/// any number fails the type check.
 		/// </summary>
-		protected PlcOperand(OperandType type, int number)
+		protected PlcOperand(PlcOperandType type, int number)
 		{
 			switch (type)
 			{
-				case OperandType.DataBlock:
-				case OperandType.UserDefinedType:
-					Guard2.EnsureInRange<int>(number, nameof(number), PlcOperand.MinNumber, PlcOperand.MaxNumber);
+				case PlcOperandType.DataBlock:
+				case PlcOperandType.UserDefinedType:
+					ArgumentGuard.ValidateInRange<int>(number, nameof(number), PlcOperand.MinNumber, PlcOperand.MaxNumber);
 					this.type = type;
 					this.number = number;
 					break;
 
 				default:
-					throw new ArgumentException(StringResources.GetString(-1445222523));
+					throw new ArgumentException(StringResolver.GetString(-1445222523));
 			}
 		}
 
@@ -133,13 +133,13 @@ namespace WelveTia.Advanced
 		/// <param name="context">A origem e o destino dos dados.</param>
 		protected PlcOperand(SerializationInfo info, StreamingContext context)
 		{
-			Guard2.EnsureNotNull(info, nameof(info), false);
+			ArgumentGuard.ValidateNotNull(info, nameof(info), false);
 
 			// Obtém os valores a partir do contexto de serialização.
-			this.type = (OperandType)info.GetInt32(StringResources.GetString(-1445222460));
+			this.type = (PlcOperandType)info.GetInt32(StringResolver.GetString(-1445222460));
 			// Both keys must stay identical to the ones written in GetObjectData. OriginalString
 			// and Standard are not in the stream, so they are not restored.
-			this.number = info.GetInt32(StringResources.GetString(-1445222455));
+			this.number = info.GetInt32(StringResolver.GetString(-1445222455));
 		}
 
 		#endregion
@@ -160,7 +160,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de contadores (C|Timer|Counter).
 		/// </summary>
-		public static ValueOperand Counter
+		public static PlcCounterOperand Counter
 		{
 			get
 			{
@@ -170,7 +170,7 @@ namespace WelveTia.Advanced
 				{
 					if (counter == null)
 					{
-						counter = new ValueOperand();
+						counter = new PlcCounterOperand();
 					}
 				}
 
@@ -183,7 +183,7 @@ namespace WelveTia.Advanced
 		/// </summary>
 		/// <param name="number">O numero da DB</param>
 		/// <returns>A instancia do objeto.</returns>
-		public static S7Operand DataBlock(int number)
+		public static PlcDataBlockOperand DataBlock(int number)
 		{
 			// Returns the cached instance for this number or creates and stores it. This method
 			// does not check the range itself; the range check happens only when a new instance is
@@ -196,7 +196,7 @@ namespace WelveTia.Advanced
 				}
 				else
 				{
-					S7Operand area = new S7Operand(number);
+					PlcDataBlockOperand area = new PlcDataBlockOperand(number);
 					dataBlocks.Add(number, area);
 					return area;
 				}
@@ -206,7 +206,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de flags (M|Merker|Markers)
 		/// </summary>
-		public static PlcTimerOperand Flag
+		public static PlcOperand Flag
 		{
 			get
 			{
@@ -215,7 +215,7 @@ namespace WelveTia.Advanced
 					// Same lazy, lock-guarded creation as Counter.
 					if (flag == null)
 					{
-						flag = new PlcTimerOperand();
+						flag = new PlcOperand(PlcOperandType.Flag);
 					}
 				}
 
@@ -226,7 +226,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de imagem de processo de entradas(E|Eingaben|Inputs).
 		/// </summary>
-		public static PlcOperandReference Input
+		public static PlcInputOperand Input
 		{
 			get
 			{
@@ -234,7 +234,7 @@ namespace WelveTia.Advanced
 				{
 					if (input == null)
 					{
-						input = new PlcOperandReference();
+						input = new PlcInputOperand();
 					}
 				}
 
@@ -255,7 +255,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de imagem de processo de saídas(A|Ausgabe|Output).
 		/// </summary>
-		public static TypedOperand Output
+		public static PlcOperand Output
 		{
 			get
 			{
@@ -263,7 +263,7 @@ namespace WelveTia.Advanced
 				{
 					if (output == null)
 					{
-						output = new TypedOperand();
+						output = new PlcOperand(PlcOperandType.Output);
 					}
 				}
 
@@ -285,7 +285,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de entradas periféricas (PE|Peripherie Eingang|PI|Peripheral Input).
 		/// </summary>
-		public static PeripheryInputOperand PeripheryInput
+		public static PlcPeripheryInputOperand PeripheryInput
 		{
 			get
 			{
@@ -293,7 +293,7 @@ namespace WelveTia.Advanced
 				{
 					if (peripheryInput == null)
 					{
-						peripheryInput = new PeripheryInputOperand();
+						peripheryInput = new PlcPeripheryInputOperand();
 					}
 				}
 
@@ -304,7 +304,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de saídas periféricas (PA|Peripherie Ausgabe|PQ|Peripheral Output).
 		/// </summary>
-		public static WordOperand PeripheryOutput
+		public static PlcPeripheryOutputOperand PeripheryOutput
 		{
 			get
 			{
@@ -312,7 +312,7 @@ namespace WelveTia.Advanced
 				{
 					if (peripheryOutput == null)
 					{
-						peripheryOutput = new WordOperand();
+						peripheryOutput = new PlcPeripheryOutputOperand();
 					}
 				}
 
@@ -323,7 +323,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém o padrão símbolico de identificação do operando.
 		/// </summary>
-		public AccessMode2 Standard
+		public PlcOperandStandard Standard
 		{
 			get
 			{
@@ -334,7 +334,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém a área preditivo de timers (T|Zeit|Timers).
 		/// </summary>
-		public static PlcTypedOperand Timer
+		public static PlcTimerOperand Timer
 		{
 			get
 			{
@@ -342,7 +342,7 @@ namespace WelveTia.Advanced
 				{
 					if (timer == null)
 					{
-						timer = new PlcTypedOperand();
+						timer = new PlcTimerOperand();
 					}
 				}
 
@@ -353,7 +353,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Obtém o tipo de operando.
 		/// </summary>
-		public OperandType Type
+		public PlcOperandType Type
 		{
 			get
 			{
@@ -366,7 +366,7 @@ namespace WelveTia.Advanced
 		/// </summary>
 		/// <param name="number">O numero da UDT</param>
 		/// <returns>A instancia do objeto.</returns>
-		public static IntegerOperand UserDefinedType(int number)
+		public static PlcOperand UserDefinedType(int number)
 		{
 			// Same cache-or-create rule as DataBlock, kept in a separate dictionary, so UDT 5 and
 			// DB 5 are distinct instances.
@@ -378,7 +378,7 @@ namespace WelveTia.Advanced
 				}
 				else
 				{
-					IntegerOperand area = new IntegerOperand(number);
+					PlcOperand area = new PlcOperand(PlcOperandType.UserDefinedType, number);
 					userDefinedTypes.Add(number, area);
 					return area;
 				}
@@ -398,7 +398,7 @@ namespace WelveTia.Advanced
 		{
 			// Left must not be null. A null right always ranks lower, because CompareTo returns 1
 			// for it, so X < null is false.
-			Guard2.EnsureNotNull(left, nameof(left), false);
+			ArgumentGuard.ValidateNotNull(left, nameof(left), false);
 
 			return left.CompareTo(right) < 0;
 		}
@@ -412,7 +412,7 @@ namespace WelveTia.Advanced
 		public static bool operator <=(PlcOperand left, PlcOperand right)
 		{
 			// Same null rule as the < operator, so X <= null is false.
-			Guard2.EnsureNotNull(left, nameof(left), false);
+			ArgumentGuard.ValidateNotNull(left, nameof(left), false);
 
 			return left.CompareTo(right) <= 0;
 		}
@@ -524,7 +524,7 @@ namespace WelveTia.Advanced
 		/// </summary>
 		/// <param name="type">O tipo do operando.</param>
 		/// <returns>Uma coleção de tipos primitivos do PLC.</returns>
-		public static PlcRawType[] GetSupportedRawTypes(OperandType type)
+		public static PlcRawType[] GetSupportedRawTypes(PlcOperandType type)
 		{
 			PlcRawType[] types;
 
@@ -532,7 +532,7 @@ namespace WelveTia.Advanced
 			{
 				// An empty array, matching IsSupported, which returns false for every raw type of
 				// a user-defined type.
-				case OperandType.UserDefinedType:
+				case PlcOperandType.UserDefinedType:
 					{
 						// Não definimos como suportado por setter ter que implementar o getter.
 						types = new PlcRawType[] { };
@@ -540,11 +540,11 @@ namespace WelveTia.Advanced
 					}
 
 				// Every PlcRawType value except Default.
-				case OperandType.Counter:
-				case OperandType.Timer:
+				case PlcOperandType.Counter:
+				case PlcOperandType.Timer:
 					{
 						// Desconsidera-se este tipos primitivos de acesso  variável ao operando.
-						types = Enum.GetValues(typeof(PlcRawType)).Cast<PlcRawType>().Except(new PlcRawType[] { PlcRawType.Default })
+						types = Enum.GetValues(typeof(PlcRawType)).Cast<PlcRawType>().Except(new PlcRawType[] { default(PlcRawType) })
 							.ToArray();
 						break;
 					}
@@ -567,16 +567,16 @@ namespace WelveTia.Advanced
 		/// <param name="type">O tipo do operando.</param>
 		/// <param name="rawType">O tipo primitivo a ser sondado.</param>
 		/// <returns>True se suportado; caso contrário, false.</returns>
-		public static bool IsSupported(OperandType type, PlcRawType rawType)
+		public static bool IsSupported(PlcOperandType type, PlcRawType rawType)
 		{
 			// Applies the same rules as GetSupportedRawTypes without building an array, so the two
 			// must be changed together.
-			if (type == OperandType.UserDefinedType)
+			if (type == PlcOperandType.UserDefinedType)
 			{
 				// Não definimos como suportado por setter ter que implementar o getter.
 				return false;
 			}
-			else if ((rawType == PlcRawType.Default) && ((type == OperandType.Counter) || (type == OperandType.Timer)))
+			else if ((rawType == default(PlcRawType)) && ((type == PlcOperandType.Counter) || (type == PlcOperandType.Timer)))
 			{
 				// Desconsidera-se este tipos primitivos de acesso  variável ao operando.
 				return false;
@@ -587,39 +587,39 @@ namespace WelveTia.Advanced
 
 		/// <summary>
 		/// Obtém o operando correspondente ao <paramref name="type"/>.
-		/// <param name="type">Um <see cref="OperandType"/> que representa o tipo de operando.</param>
+		/// <param name="type">Um <see cref="PlcOperandType"/> que representa o tipo de operando.</param>
 		/// <returns>Uma instancia de <see cref="PlcOperand"/>.</returns>
 		/// </summary>
-		public static PlcOperand Of(OperandType type)
+		public static PlcOperand Of(PlcOperandType type)
 		{
 			// Data blocks need a number, so callers must use DataBlock(number) instead. A
 			// user-defined type reaches the default case and throws as well.
-			if (type == OperandType.DataBlock)
+			if (type == PlcOperandType.DataBlock)
 			{
-				throw new ArgumentException(StringResources.GetString(-1445222436));
+				throw new ArgumentException(StringResolver.GetString(-1445222436));
 			}
 
 			switch (type)
 			{
-				case OperandType.Counter:
+				case PlcOperandType.Counter:
 					return PlcOperand.Counter;
 
-				case OperandType.Flag:
+				case PlcOperandType.Flag:
 					return PlcOperand.Flag;
 
-				case OperandType.Input:
+				case PlcOperandType.Input:
 					return PlcOperand.Input;
 
-				case OperandType.Output:
+				case PlcOperandType.Output:
 					return PlcOperand.Output;
 
-				case OperandType.PeripheryInput:
+				case PlcOperandType.PeripheryInput:
 					return PlcOperand.PeripheryInput;
 
-				case OperandType.PeripheryOutput:
+				case PlcOperandType.PeripheryOutput:
 					return PlcOperand.PeripheryOutput;
 
-				case OperandType.Timer:
+				case PlcOperandType.Timer:
 					return PlcOperand.Timer;
 
 				default:
@@ -636,18 +636,18 @@ namespace WelveTia.Advanced
 		{
 			PlcOperand operand = null;
 			GroupCollection groups = null;
-			AccessMode2 standard = AccessMode2.Siemens;
+			PlcOperandStandard standard = PlcOperandStandard.Siemens;
 
 			// Reconhece o operando e converte úteis dados para o grupo.
 			if (IECRegex.IsMatch(value))
 			{
 				groups = IECRegex.Match(value).Groups;
-				standard = AccessMode2.IEC;
+				standard = PlcOperandStandard.IEC;
 			}
 			else if (SiemensRegex.IsMatch(value))
 			{
 				groups = SiemensRegex.Match(value).Groups;
-				standard = AccessMode2.Siemens;
+				standard = PlcOperandStandard.Siemens;
 			}
 
 			// If neither pattern matches, groups stays null and the FormatException below is
@@ -660,7 +660,7 @@ namespace WelveTia.Advanced
 
 			if (operand == null)
 			{
-				throw new FormatException(StringResources.GetString(-1445224432));
+				throw new FormatException(StringResolver.GetString(-1445224432));
 			}
 
 			// The returned object is the shared cached instance, so these two values reflect the
@@ -693,24 +693,24 @@ namespace WelveTia.Advanced
 			// Reconhece o operando e converte úteis dados para o grupo.
 			bool matched = true;
 			GroupCollection groups = null;
-			AccessMode2 standard = AccessMode2.Siemens;
+			PlcOperandStandard standard = PlcOperandStandard.Siemens;
 
 			if (IECRegex.IsMatch(value))
 			{
 				groups = IECRegex.Match(value).Groups;
-				standard = AccessMode2.IEC;
+				standard = PlcOperandStandard.IEC;
 			}
 			else if (SiemensRegex.IsMatch(value))
 			{
 				groups = SiemensRegex.Match(value).Groups;
-				standard = AccessMode2.Siemens;
+				standard = PlcOperandStandard.Siemens;
 			}
 			else
 			{
 				matched = false;
 			}
 
-			// Identifica o tipo de operando através do OperandType.
+			// Identifica o tipo de operando através do PlcOperandType.
 			if (groups != null)
 			{
 				// As in Parse, the text and standard are written onto the shared instance returned
@@ -757,7 +757,7 @@ namespace WelveTia.Advanced
 			// Verifica a área de ambos os operandos.
 			if (this.type != other.type)
 			{
-				// Areas are ordered first by the numeric value of their OperandType.
+				// Areas are ordered first by the numeric value of their PlcOperandType.
 				if (this.type > other.type)
 				{
 					return 1;
@@ -817,7 +817,7 @@ namespace WelveTia.Advanced
 			// Always hashes the IEC spelling, so the hash does not depend on the instance's
 			// Standard. Equal type and number give the same text, which keeps the hash consistent
 			// with Equals.
-			return this.ToString(AccessMode2.IEC)
+			return this.ToString(PlcOperandStandard.IEC)
 				.GetHashCode();
 		}
 
@@ -829,13 +829,13 @@ namespace WelveTia.Advanced
 		[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			Guard2.EnsureNotNull(info, nameof(info), false);
+			ArgumentGuard.ValidateNotNull(info, nameof(info), false);
 
 			// Registra os valores no contexto da serialização.
-			info.AddValue(StringResources.GetString(-1445222460), (int)this.Type);
+			info.AddValue(StringResolver.GetString(-1445222460), (int)this.Type);
 			// Only the type and the number are written; the parsed text and the standard are left
 			// out.
-			info.AddValue(StringResources.GetString(-1445222455), this.Number);
+			info.AddValue(StringResolver.GetString(-1445222455), this.Number);
 		}
 
 		/// <summary>
@@ -845,7 +845,7 @@ namespace WelveTia.Advanced
 		public override string ToString()
 		{
 			// The default text is the Siemens spelling, even for instances parsed from IEC text.
-			return this.ToString(AccessMode2.Siemens);
+			return this.ToString(PlcOperandStandard.Siemens);
 		}
 
 		/// <summary>
@@ -853,9 +853,9 @@ namespace WelveTia.Advanced
 		/// </summary>
 		/// <param name="standard">O padrão do área.</param>
 		/// <returns>Uma string que representa operando.</returns>
-		public string ToString(AccessMode2 standard)
+		public string ToString(PlcOperandStandard standard)
 		{
-			string area = DataTypeNames.ToName(this.type, standard);
+			string area = PlcOperandTypes.GetString(this.type, standard);
 
 			// A fixed area prints only its area name. A numbered area combines the name with its
 			// number through a resource format string.
@@ -865,7 +865,7 @@ namespace WelveTia.Advanced
 			}
 			else
 			{
-				return string.Format(StringResources.GetString(-1445224394), area, this.number);
+				return string.Format(StringResolver.GetString(-1445224394), area, this.number);
 			}
 		}
 
@@ -875,22 +875,14 @@ namespace WelveTia.Advanced
 		/// <param name="groups">O agrupamento.</param>
 		/// <param name="standard">O padrão.</param>
 		/// <returns>Um <see cref="PlcOperand"/>.</returns>
-		private static PlcOperand Create(GroupCollection groups, AccessMode2 standard)
+		private static PlcOperand Create(GroupCollection groups, PlcOperandStandard standard)
 		{
-			// Converte o grupo em operando.
-			string str = groups[PlcAddressRegex.SuffixPattern].Value;
-
-			// The suffix group takes precedence; the base group is used only when the suffix is
-			// empty.
-			if (string.IsNullOrEmpty(str))
-			{
-				str = groups[PlcAddressRegex.BasePattern].Value;
-			}
-
-			var type = DataTypeNames.Parse(str, standard);
+			// Converte o grupo em operando. The groups are named as PlcAddress reads them: the
+			// operand letters stand in NumberPattern, the operand number in AreaPattern.
+			var type = PlcOperandTypes.GetType(groups[PlcAddressRegex.NumberPattern].Value, standard);
 
 			// Valida o número do DB da String em Formato Siemens para verificar se o mesmo por DB ou UDT.
-			string tmp = groups[PlcAddressRegex.NumberPattern].Value;
+			string tmp = groups[PlcAddressRegex.AreaPattern].Value;
 			// -1 stands for an absent number and is kept when the number group is empty.
 			int number = -1;
 
@@ -910,7 +902,7 @@ namespace WelveTia.Advanced
 			}
 
 			// Verifica se temos acesso a operando do tipo DB!
-			if (type == OperandType.DataBlock)
+			if (type == PlcOperandType.DataBlock)
 			{
 				// A validação da número do DB depende do modo uso: Identificação (-1) ou Acesso (0|1|2|.|65.535)
 				if (number < 0)
@@ -922,7 +914,7 @@ namespace WelveTia.Advanced
 				// Provê o resultado do DB!
 				return PlcOperand.DataBlock(number);
 			}
-			else if (type == OperandType.UserDefinedType)
+			else if (type == PlcOperandType.UserDefinedType)
 			{
 				// A validação da número do UDT depende do modo uso: Identificação (-1) ou Acesso (0|1|2|.|65.535)
 				if (number < 0)

@@ -4,13 +4,13 @@
  * CreateEntity returns a ByteTag bound to the type.
  */
 using System;
-using PlcAccess;
+
 
 namespace WelveTia.Advanced
 {
-    internal class PlcByteType : PlcValueType
+    public class PlcByteType : PlcValueType
     {
-        internal PlcByteType(TagDefinition metadata) : base(metadata)
+        internal PlcByteType(PlcTypeDescriptor metadata) : base(metadata)
         {
         }
 
@@ -37,17 +37,17 @@ namespace WelveTia.Advanced
             get { return (byte)0; }
         }
 
-        public static PlcByteType Of(PlcTarget identity)
+        public static PlcByteType Of(PlcIdentity identity)
         {
             return (PlcByteType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity);
         }
 
-        public static PlcByteType Of(PlcTarget identity, PlcIdentifier name)
+        public static PlcByteType Of(PlcIdentity identity, PlcName name)
         {
             return (PlcByteType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, name);
         }
 
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new ByteTag(this);
         }

@@ -4,13 +4,13 @@
  * The resulting type supplies an all-false default and binds new PlcBooleanArray entities to
  * itself.
  */
-using PlcAccess;
+
 
 namespace WelveTia.Advanced
 {
-    internal class PlcBooleanArrayType : PlcArrayType
+    public class PlcBooleanArrayType : PlcArrayType
     {
-        internal PlcBooleanArrayType(TagDefinition metadata) : base(metadata)
+        internal PlcBooleanArrayType(PlcTypeDescriptor metadata) : base(metadata)
         {
         }
 
@@ -27,19 +27,19 @@ namespace WelveTia.Advanced
             return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), length);
         }
 
-        public static PlcBooleanArrayType Of(PlcTarget identity, int length)
+        public static PlcBooleanArrayType Of(PlcIdentity identity, int length)
         {
             Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
             return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, length);
         }
 
-        public static PlcBooleanArrayType Of(PlcTarget identity, PlcIdentifier name, int length)
+        public static PlcBooleanArrayType Of(PlcIdentity identity, PlcName name, int length)
         {
             Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
             return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, name, length);
         }
 
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
             return new PlcBooleanArray(this);
         }

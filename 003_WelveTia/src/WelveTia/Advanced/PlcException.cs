@@ -2,13 +2,13 @@ using System;
 using System.ComponentModel;
 using System.Net.Sockets;
 using System.Text;
-using PlcAccess;
+
 
 
 namespace WelveTia.Advanced
 {
     [Serializable]
-    internal class PlcException : Exception
+    public class PlcException : Exception
     {
         #region Fields
 
@@ -84,7 +84,7 @@ namespace WelveTia.Advanced
         protected PlcException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
         {
-            Guard2.EnsureNotNull(info, nameof(info), false);
+            ArgumentGuard.ValidateNotNull(info, nameof(info), false);
             this.code = info.GetInt32("code");
             this.socketCode = info.GetInt32("socketCode");
 
@@ -93,7 +93,7 @@ namespace WelveTia.Advanced
                 PlcTypeCode typeCode = (PlcTypeCode)info.GetInt32("typeCode");
                 PlcAddress typeAddress = PlcAddress.Parse(info.GetString("typeAddress"));
                 int typeLength = info.GetInt32("typeLength");
-                this.type = PlcType.Of(typeCode, (PlcTarget)typeAddress, typeLength);
+                this.type = PlcType.Of(typeCode, (PlcIdentity)typeAddress, typeLength);
             }
         }
 
@@ -146,7 +146,7 @@ namespace WelveTia.Advanced
         /// <exception cref="System.ArgumentNullException">The <paramref name="info"/> parameter is null.</exception>
         public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {
-            Guard2.EnsureNotNull(info, nameof(info), false);
+            ArgumentGuard.ValidateNotNull(info, nameof(info), false);
             base.GetObjectData(info, context);
             info.AddValue("code", this.code);
             info.AddValue("socketCode", this.socketCode);
