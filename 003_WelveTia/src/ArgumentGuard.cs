@@ -54,6 +54,12 @@ internal static class ArgumentGuard
     }
 
     [DebuggerStepThrough]
+    public static void ValidateNotNull(object value, string name)
+    {
+        ValidateNotNull(value, name, false);
+    }
+
+    [DebuggerStepThrough]
     public static void ValidateNotEmpty(string value, string name)
     {
         ValidateNotNull(value, name, false);

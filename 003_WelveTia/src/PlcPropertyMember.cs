@@ -16,7 +16,7 @@ internal sealed class PlcPropertyMember : PlcMember
     {
         ArgumentGuard.ValidateNotNull(property, nameof(property), false);
         this.property = property;
-        var attr = AttributeHelper.GetAttribute<PlcMemberAttribute>(property);
+        var attr = AttributeExtensions.GetAttributeOf<PlcMemberAttribute>(property);
         // Access flags come from the attribute only when it is present; otherwise the base
         // defaults stay.
         if (attr != null)
@@ -50,6 +50,6 @@ internal sealed class PlcPropertyMember : PlcMember
         property.SetValue(instance, value);
         // The change notification is raised only after SetValue succeeds; if the setter throws, no
         // notification is sent.
-        instance.OnPropertyChanged(property.Name);
+        instance.RaisePropertyChanged(property.Name);
     }
 }

@@ -76,7 +76,7 @@ internal sealed class PlcReadRequest
         {
             foreach (var node in nodes)
             {
-                foreach (var child in node.GetChildNodes())
+                foreach (var child in node.EnumerateDescendants())
                 {
                     yield return child.Status;
                     yield return connection.GetStatus(child.Type);

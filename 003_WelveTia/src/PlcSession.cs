@@ -88,7 +88,7 @@ sealed class PlcSession : IDisposable {
         }
 
         foreach (var dataNode in this.request.GetNodes()) {
-            foreach (var valuePart in dataNode.GetChildNodes()) {
+            foreach (var valuePart in dataNode.EnumerateDescendants()) {
                 PlcNotifications.EvaluateStatusCore(valuePart);
             }
         }

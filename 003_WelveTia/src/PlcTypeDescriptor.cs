@@ -244,7 +244,7 @@ internal sealed class PlcTypeDescriptor
         if (this.size != -1)
         {
             // These type codes cannot carry a size.
-            if (this.typeCode == PlcTypeCode.None
+            if (this.typeCode == PlcTypeCode.Empty
                 || this.typeCode == PlcTypeCode.Date
                 || this.typeCode == PlcTypeCode.DateTime
                 || this.typeCode == PlcTypeCode.DateTimeLong
@@ -259,11 +259,11 @@ internal sealed class PlcTypeDescriptor
             // String sizes must lie in 0..254; all other sizes must lie in 0..65535.
             if (this.typeCode == PlcTypeCode.String)
             {
-                ArgumentGuard.InRange<int>(this.size, StringResolver.GetString(1596909003), 0, 254);
+                ArgumentGuard.ValidateInRange<int>(this.size, StringResolver.GetString(1596909003), 0, 254);
             }
             else
             {
-                ArgumentGuard.InRange<int>(this.size, StringResolver.GetString(1596909003), 0, 65535);
+                ArgumentGuard.ValidateInRange<int>(this.size, StringResolver.GetString(1596909003), 0, 65535);
             }
         }
 
@@ -272,7 +272,7 @@ internal sealed class PlcTypeDescriptor
 
         if (address != null)
         {
-            if (this.typeCode != PlcTypeCode.None && this.typeCode != PlcTypeCode.Object)
+            if (this.typeCode != PlcTypeCode.Empty && this.typeCode != PlcTypeCode.Object)
             {
                 int typeSize = PlcType.GetSize(this.typeCode, false);
 

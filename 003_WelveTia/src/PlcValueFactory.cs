@@ -59,7 +59,7 @@ internal static class PlcValueFactory
         // Address untyped and yields a PlcNull.
         return type.TypeCode switch
         {
-            WelveTia.Advanced.PlcTypeCode.Undefined => new PlcNull(type.Address, type.Length),
+            WelveTia.Advanced.PlcTypeCode.Empty => new PlcNull(type.Address, type.Length),
             WelveTia.Advanced.PlcTypeCode.Bool => type.IsArray ? new PlcBooleanArray((WelveTia.Advanced.PlcIdentity)type.Address, type.Length) : new PlcBoolean((WelveTia.Advanced.PlcIdentity)type.Address),
             WelveTia.Advanced.PlcTypeCode.Byte => type.IsArray ? new PlcByteArray((WelveTia.Advanced.PlcIdentity)type.Address, type.Length) : new PlcByte((WelveTia.Advanced.PlcIdentity)type.Address),
             WelveTia.Advanced.PlcTypeCode.Char => type.IsArray ? new PlcCharArray((WelveTia.Advanced.PlcIdentity)type.Address, type.Length) : new PlcChar((WelveTia.Advanced.PlcIdentity)type.Address),

@@ -31,7 +31,7 @@ internal sealed class ResourceStrings
     {
         if (resourceMan == null)
         {
-            resourceMan = new ResourceManager(NamespaceRoot.GetRootNamespace() + StringResolver.GetString(1596909969), typeof(ResourceStrings).Assembly);
+            resourceMan = new ResourceManager(NamespaceRoot.GetPrimaryText() + StringResolver.GetString(1596909969), typeof(ResourceStrings).Assembly);
         }
 
         return resourceMan;

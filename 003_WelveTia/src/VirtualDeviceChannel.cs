@@ -85,7 +85,7 @@ internal sealed class VirtualDeviceChannel : PlcDeviceConnectionChannel
     {
         var status = new PlcStatus();
 
-        status.StatusCode = PlcStatusCode.NoError;
+        status.SetCode(PlcStatusCode.NoError);
 
         Exception exception = null;
 
@@ -97,25 +97,23 @@ internal sealed class VirtualDeviceChannel : PlcDeviceConnectionChannel
             {
                 // If the store is missing, which happens before Open or after Dispose, the result
                 // is a General status and func is not run.
-                if (this.connection == null) status.StatusCode = PlcStatusCode.General;
-                else status.StatusCode = func.Invoke(this.connection);
+                if (this.connection == null) status.SetCode(PlcStatusCode.General);
+                else status.SetCode(func.Invoke(this.connection));
 
                 // Success is normalized to NoError so that callers only have to check for one
                 // success code.
-                if (status.StatusCode == PlcStatusCode.Success) status.StatusCode = PlcStatusCode.NoError;
+                if (status.Code == PlcStatusCode.Success) status.SetCode(PlcStatusCode.NoError);
             }
         }
         catch (Exception ex)
         {
-            status.StatusCode = PlcStatusCode.General;
+            status.SetCode(PlcStatusCode.General);
 
             exception = ex;
         }
         finally
         {
-            status.exception = exception;
-            // The connection id is always 0 for the virtual channel.
-            status.ConnectionId = connectionId;
+            status.SetInnerException(exception);
         }
 
         return status;

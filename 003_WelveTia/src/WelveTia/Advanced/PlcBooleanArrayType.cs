@@ -23,19 +23,19 @@ namespace WelveTia.Advanced
 
         public static PlcBooleanArrayType Of(int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), length);
         }
 
         public static PlcBooleanArrayType Of(PlcIdentity identity, int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, length);
         }
 
         public static PlcBooleanArrayType Of(PlcIdentity identity, PlcName name, int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcBooleanArrayType)PlcType.Of(PlcTypeCode.Bool, typeof(bool), identity, name, length);
         }
 

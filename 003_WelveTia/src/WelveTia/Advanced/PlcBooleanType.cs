@@ -1,7 +1,7 @@
 /*
  * Describes a single boolean value. Of builds a Bool-coded type for a target, optionally with a
  * name, through PlcType.Of. Relative caches one untargeted instance, and CreateEntity binds a
- * PlcBooleanTag to the type.
+ * PlcBoolean to the type.
  */
 
 
@@ -47,7 +47,7 @@ namespace WelveTia.Advanced
 
         public override IPlcEntity CreateEntity()
         {
-            return new PlcBooleanTag(this);
+            return new PlcBoolean(this);
         }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Describes fixed-length byte arrays. The three Of factories check the length against 0 to
  * MaxLength, then fetch a Byte-coded type with element type byte from PlcType.Of and cast it. The
- * type defaults to a zero-filled array and creates PlcByteArrayEntity instances.
+ * type defaults to a zero-filled array and creates PlcByteArray instances.
  */
 using System;
 
@@ -23,25 +23,25 @@ namespace WelveTia.Advanced
 
         public static PlcByteArrayType Of(int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), length);
         }
 
         public static PlcByteArrayType Of(PlcIdentity identity, int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, length);
         }
 
         public static PlcByteArrayType Of(PlcIdentity identity, PlcName name, int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, name, length);
         }
 
         public override IPlcEntity CreateEntity()
         {
-            return new PlcByteArrayEntity(this);
+            return new PlcByteArray(this);
         }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Describes a single byte value. Of asks PlcType.Of for a Byte-coded type for a target and
  * optional name. Relative lazily caches one untargeted instance, DefaultValue is zero, and
- * CreateEntity returns a ByteTag bound to the type.
+ * CreateEntity returns a PlcByte bound to the type.
  */
 using System;
 
@@ -49,7 +49,7 @@ namespace WelveTia.Advanced
 
         public override IPlcEntity CreateEntity()
         {
-            return new ByteTag(this);
+            return new PlcByte(this);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace WelveTia.Advanced
         /// The constructor is internal, so outside code gets instances only through the Of
         /// factories.
         /// </summary>
-        internal PlcCharArrayType(ConstructionToken _) : base(_) { }
+        internal PlcCharArrayType(PlcTypeDescriptor _) : base(_) { }
 
         /// <summary>
         /// Each read allocates a new array of Length '\0' chars, for example ten for a length of

@@ -10,7 +10,7 @@ namespace WelveTia.Advanced
     /// </summary>
     public class PlcCharType : PlcValueType
     {
-        internal PlcCharType(ConstructionToken _) : base(_) { }
+        internal PlcCharType(PlcTypeDescriptor _) : base(_) { }
 
         /// <summary>
         /// The shared relative type is created on first use. The lock stops two threads from each

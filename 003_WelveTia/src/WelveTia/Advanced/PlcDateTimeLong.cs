@@ -84,7 +84,7 @@ namespace WelveTia.Advanced
             // A count above 999,999,999 would be a whole second or more.
             if (nanosecond > 999999999)
             {
-                throw new FormatException(StringResources.ValueInvalid);
+                throw new FormatException();
             }
 
             // A zero year, month or day is raised to 1 so an all-zero buffer still builds a

@@ -6,7 +6,7 @@ namespace WelveTia.Advanced
 {
     public class PlcDateTimeLongType : PlcValueType
     {
-        internal PlcDateTimeLongType(ConstructionToken typeInfoOrType) : base(typeInfoOrType) { }
+        internal PlcDateTimeLongType(PlcTypeDescriptor typeInfoOrType) : base(typeInfoOrType) { }
         
         /// <summary>
         /// The upper bound is the last tick within 2^63-1 nanoseconds after the 1970 lower bound.

@@ -5,7 +5,7 @@ namespace WelveTia.Advanced
 {
     public class PlcDateTimeType : PlcValueType
     {
-        internal PlcDateTimeType(ConstructionToken typeInfoOrType) : base(typeInfoOrType) { }
+        internal PlcDateTimeType(PlcTypeDescriptor typeInfoOrType) : base(typeInfoOrType) { }
 
         /// <summary>
         /// Both bounds carry millisecond precision. Values before 1990 or after the last

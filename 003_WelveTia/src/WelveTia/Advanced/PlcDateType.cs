@@ -4,7 +4,7 @@ namespace WelveTia.Advanced
 {
     public class PlcDateType : PlcValueType
     {
-        internal PlcDateType(ConstructionToken typeInfoOrType) : base(typeInfoOrType) { }
+        internal PlcDateType(PlcTypeDescriptor typeInfoOrType) : base(typeInfoOrType) { }
         
         /// <summary>
         /// Both bounds are at midnight, so this type's range has no time-of-day part.

@@ -155,15 +155,15 @@ namespace WelveTia.Advanced
                 {
                     return inType;
                 }
-                return string.Format(StringResources.Plc_DeviceNFmt0Name, inName, inType);
+                return string.Format("{0} ({1})", inName, inType);
             }
             else
             {
                 if (string.IsNullOrEmpty(inName))
                 {
-                    return string.Format(StringResources.Plc_DeviceFmt1EndPoint, inType, endPoint);
+                    return string.Format("{0} ({1})", inType, endPoint);
                 }
-                return string.Format(StringResources.Plc_DeviceNFmt2, inName, inType, endPoint);
+                return string.Format("{0} ({1}, {2})", inName, inType, endPoint);
             }
         }
         private void OnEndPointChange()
@@ -175,7 +175,7 @@ namespace WelveTia.Advanced
                     // Only a connection that is neither Offline nor Closed is dropped. Only the
                     // cached reference is cleared, so the next CreateConnection(false) builds a
                     // new one.
-                    if (connection.State != PlcDeviceConnectionState.Offline && connection.State != PlcDeviceConnectionState.Closed)
+                    if (connection.State != PlcDeviceConnectionState.Created && connection.State != PlcDeviceConnectionState.Closed)
                     {
                         connection = null;
                     }

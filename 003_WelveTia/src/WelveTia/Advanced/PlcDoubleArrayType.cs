@@ -34,7 +34,7 @@ namespace WelveTia.Advanced
         /// <exception cref="ArgumentException">If specified length is out of range.</exception>
         public static PlcDoubleArrayType Of(Int32 length)
         {
-            Guard2.EnsureInRange(length, nameof(length), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, nameof(length), 0, MaxLength);
             return (PlcDoubleArrayType)PlcType.Of(PlcTypeCode.Double, typeof(Double), length);
         }
 
@@ -47,7 +47,7 @@ namespace WelveTia.Advanced
         /// <exception cref="ArgumentException">If specified length is out of range.</exception>
         public static PlcDoubleArrayType Of(PlcIdentity identity, Int32 length)
         {
-            Guard2.EnsureInRange(length, nameof(length), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, nameof(length), 0, MaxLength);
             return (PlcDoubleArrayType)PlcType.Of(PlcTypeCode.Double, typeof(Double), identity, length);
         }
 
@@ -61,7 +61,7 @@ namespace WelveTia.Advanced
         /// <exception cref="ArgumentException">If specified length is out of range.</exception>
         public static PlcDoubleArrayType Of(PlcIdentity identity, PlcName name, Int32 length)
         {
-            Guard2.EnsureInRange(length, nameof(length), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, nameof(length), 0, MaxLength);
             return (PlcDoubleArrayType)PlcType.Of(PlcTypeCode.Double, typeof(Double), identity, name, length);
         }
 

@@ -165,7 +165,7 @@ namespace WelveTia.Advanced
         /// <param name="ex">Exception to be re-thrown.</param>
         internal static void Throw(Exception ex)
         {
-            Logger.LogException(ex);
+            PlcTrace.LogException(ex);
 
             if (ex is LicenseException)
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex).Throw();
@@ -180,7 +180,7 @@ namespace WelveTia.Advanced
                 socketCode = (int)((SocketException)ex).SocketErrorCode;
 
             ex = new PlcException(statusCode, socketCode, ex);
-            Logger.LogException(ex);
+            PlcTrace.LogException(ex);
             throw ex;
         }
 
@@ -191,7 +191,7 @@ namespace WelveTia.Advanced
 
         private static string GetMessage(PlcStatusCode code, int socketCode, Exception inner, PlcType type)
         {
-            var message = PlcStatus.ToMessage(code, socketCode, type);
+            var message = PlcStatus.GetText(code, socketCode, type);
             if (inner != null)
                 message = String.Format("{0}{2}{1}", message, Environment.NewLine, inner.Message);
             return message;

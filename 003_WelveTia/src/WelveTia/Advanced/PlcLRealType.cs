@@ -76,7 +76,7 @@ namespace WelveTia.Advanced
         /// <returns>Newly created entity.</returns>
         public override IPlcEntity CreateEntity()
         {
-            return new LRealValue(this);
+            return new PlcLReal(this);
         }
 
         #endregion

@@ -88,7 +88,7 @@ namespace WelveTia.Advanced
             {
                 var faultStatus = provider.Status;
 
-                if (faultStatus.Code != PlcStatusCode.OK)
+                if (faultStatus.Code != PlcStatusCode.NoError)
                 {
                     // Throws the exception carried by the status whenever its code is anything but
                     // OK.

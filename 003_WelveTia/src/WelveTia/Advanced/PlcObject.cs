@@ -81,7 +81,7 @@ namespace WelveTia.Advanced {
             this.type = type;
             this.name = this.type.Name;
             foreach (IPlcMemberInfo item in this.type.Members) {
-                PlcMemberWrapper member = new PlcMemberWrapper(item);
+                ReflectedPlcMember member = new ReflectedPlcMember(item);
                 // A type member whose name is already taken is skipped and gets no initial value.
                 if (!this.members.Contains(member.Name)) {
                     this.members.Add(member);
@@ -499,7 +499,7 @@ namespace WelveTia.Advanced {
                         continue;
                     }
                     if (member is FieldInfo) {
-                        yield return new PlcFieldMember((PlcName)member.Name, plcType, (FieldInfo)member);
+                        yield return new FieldPlcMember((PlcName)member.Name, plcType, (FieldInfo)member);
                         continue;
                     }
                 }

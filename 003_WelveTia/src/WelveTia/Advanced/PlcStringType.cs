@@ -21,7 +21,7 @@ namespace WelveTia.Advanced
 		/// Only code inside this assembly can construct instances. The Of methods obtain them
 		/// through PlcType.Of.
 		/// </summary>
-		internal PlcStringType(ConstructionToken token) : base(token) {
+		internal PlcStringType(PlcTypeDescriptor token) : base(token) {
 		}
 
 		/// <summary>

@@ -30,7 +30,7 @@ namespace WelveTia.Advanced
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private static object lockObj = new object();
 		
-		internal PlcTimeOfDayType(ConstructionToken token) : base(token) {
+		internal PlcTimeOfDayType(PlcTypeDescriptor token) : base(token) {
 		}
 
 		/// <summary>

@@ -30,7 +30,7 @@ namespace WelveTia.Advanced
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private static object lockObj = new object();
 		
-		internal PlcTimeType(ConstructionToken token) : base(token) {
+		internal PlcTimeType(PlcTypeDescriptor token) : base(token) {
 		}
 
 		/// <summary>

@@ -170,7 +170,7 @@ namespace WelveTia.Advanced
 		/// Arguments must not be null. With arguments for type Foo, the text reads "Code running in
 		/// Foo. with arguments (1 (Int32))".
 		/// </summary>
-		internal static void TraceEnter<T>(object[] arguments)
+		internal static void TraceEnter<T>(params object[] arguments)
 		{
 			if (isEnabled && (level & PlcTraceLevel.Verbose) == PlcTraceLevel.Verbose)
 			{
@@ -220,7 +220,7 @@ namespace WelveTia.Advanced
 		/// <summary>
 		/// Arguments must not be null.
 		/// </summary>
-		internal static void TraceEnterNamed<T>(string methodName, object[] arguments)
+		internal static void TraceEnterNamed<T>(string methodName, params object[] arguments)
 		{
 			if (isEnabled && (level & PlcTraceLevel.Verbose) == PlcTraceLevel.Verbose)
 			{

@@ -289,7 +289,7 @@ namespace WelveTia.Advanced
       var resultCount = 0;
       var result = new PlcRawType[0];
 
-      if (typeCode != PlcTypeCode.Void)
+      if (typeCode != PlcTypeCode.Empty)
       {
         var size = GetSize(typeCode, false);
 
@@ -325,7 +325,7 @@ namespace WelveTia.Advanced
     /// </summary>
     public static Type GetType(PlcTypeCode typeCode)
     {
-      if (typeCode == PlcTypeCode.Void) { return typeof(void); }
+      if (typeCode == PlcTypeCode.Empty) { return typeof(void); }
       if (typeCode == PlcTypeCode.Bool) { return typeof(Boolean); }
       if (typeCode == PlcTypeCode.Byte) { return typeof(Byte); }
       if (typeCode == PlcTypeCode.Char) { return typeof(Char); }
@@ -517,7 +517,7 @@ namespace WelveTia.Advanced
         return result; 
       }
 
-      throw new InvalidOperationException(Strings.PlcValueTypeExpected);
+      throw new InvalidOperationException();
     }
 
     public override bool Equals(object other)
@@ -616,12 +616,12 @@ namespace WelveTia.Advanced
     {
       if (this.IsArray) 
       { 
-        throw new NotSupportedException(Strings.TypeIsArray); 
+        throw new NotSupportedException(); 
       }
 
       if (!IsSupportedArrayType(this.TypeCode)) 
       { 
-        throw new NotSupportedException(Strings.TypeDoesNotSupportArray); 
+        throw new NotSupportedException(); 
       }
 
       return Of(this.TypeCode, this.Identity, length);
@@ -1232,6 +1232,20 @@ namespace WelveTia.Advanced
     }
 
     /// <summary>
+    /// Places relative members one after another from the identity's address (byte 0 of a bare
+    /// operand) as the layout says; members that are absolute already keep their address.
+    /// </summary>
+    internal static IEnumerable<IPlcMemberInfo> GetAbsoluteMembers(PlcIdentity identity, PlcTypeLayout layout, IPlcMemberInfo[] members)
+    {
+      PlcAddress start = identity as PlcAddress ?? new PlcByteAddress((PlcOperand)identity, 0);
+      PlcAddress[] addresses = layout.GetAddresses(start, members);
+      for (int index = 0; index < members.Length; index++)
+      {
+        yield return members[index].MakeAbsoluteMember(addresses[index]);
+      }
+    }
+
+    /// <summary>
     /// Converts an identity into an address whose shape fits the raw type of the type code. A bare
     /// data block operand is placed at offset 0. Any other operand, or a name, throws.
     /// </summary>
@@ -1296,7 +1310,7 @@ namespace WelveTia.Advanced
       }
       else
       {
-        throw new ArgumentException(Strings.TypeIdentityCannotBeDetermined);
+        throw new ArgumentException();
       }
 
       return absoluteAddress;

@@ -62,7 +62,7 @@ namespace WelveTia.Advanced
       // uses it.
       if(this == PlcTypeCollection.Empty)
       {
-        throw new InvalidOperationException(PlcResources.Error_CollectionIsReadonly);
+        throw new InvalidOperationException();
       }
       base.InsertItem(index, item);
     }

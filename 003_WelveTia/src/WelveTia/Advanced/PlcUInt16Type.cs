@@ -8,7 +8,7 @@ namespace WelveTia.Advanced
   [CLSCompliant(false)]
   public class PlcUInt16Type : PlcValueType
   {
-    internal PlcUInt16Type(ConstructionToken identity):base(identity)
+    internal PlcUInt16Type(PlcTypeDescriptor identity):base(identity)
     {}
     #region static
 

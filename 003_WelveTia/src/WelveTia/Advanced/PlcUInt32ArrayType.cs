@@ -10,7 +10,7 @@ namespace WelveTia.Advanced
     /// <summary>
     /// Instances are created only inside the assembly. Callers obtain them through the Of methods.
     /// </summary>
-    internal PlcUInt32ArrayType(ConstructionToken identity):base(identity)
+    internal PlcUInt32ArrayType(PlcTypeDescriptor identity):base(identity)
     {}
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace WelveTia.Advanced
   [CLSCompliant(false)]
   public class PlcUInt32Type : PlcValueType
   {
-    internal PlcUInt32Type(ConstructionToken identity):base(identity)
+    internal PlcUInt32Type(PlcTypeDescriptor identity):base(identity)
     {}
     #region static
 

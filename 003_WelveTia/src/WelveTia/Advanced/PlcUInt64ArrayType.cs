@@ -10,7 +10,7 @@ namespace WelveTia.Advanced
     /// <summary>
     /// Instances are created only inside the assembly. Callers obtain them through the Of methods.
     /// </summary>
-    internal PlcUInt64ArrayType(ConstructionToken identity):base(identity)
+    internal PlcUInt64ArrayType(PlcTypeDescriptor identity):base(identity)
     {}
 
     /// <summary>

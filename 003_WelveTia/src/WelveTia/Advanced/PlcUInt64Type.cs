@@ -8,7 +8,7 @@ namespace WelveTia.Advanced
   [CLSCompliant(false)]
   public class PlcUInt64Type : PlcValueType
   {
-    internal PlcUInt64Type(ConstructionToken identity):base(identity)
+    internal PlcUInt64Type(PlcTypeDescriptor identity):base(identity)
     {}
     #region static
 
