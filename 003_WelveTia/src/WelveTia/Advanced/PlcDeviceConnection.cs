@@ -145,7 +145,7 @@ namespace WelveTia.Advanced
             this.DenyIfIsDisposed();
             lock (this.syncRoot)
             {
-                if (!this.IsClosedState())
+                if (this.state != PlcDeviceConnectionState.Created && !this.IsClosedState())
                 {
                     this.State = PlcDeviceConnectionState.Closing;
                     try
@@ -187,14 +187,9 @@ namespace WelveTia.Advanced
             }
         }
 
-        /// <summary>
-        /// A connection never opened counts as closed too.
-        /// </summary>
         public bool IsClosedState()
         {
-            return this.state == PlcDeviceConnectionState.Created
-                || this.state == PlcDeviceConnectionState.Closing
-                || this.state == PlcDeviceConnectionState.Closed;
+            return this.state == PlcDeviceConnectionState.Closing || this.state == PlcDeviceConnectionState.Closed;
         }
 
         public object ReadValue(PlcType type)
@@ -353,10 +348,7 @@ namespace WelveTia.Advanced
         {
             if (disposing && !this.isDisposed)
             {
-                if (!this.IsClosedState())
-                {
-                    this.Close();
-                }
+                this.Close();
                 this.isDisposed = true;
             }
         }
@@ -418,8 +410,7 @@ namespace WelveTia.Advanced
         }
 
         /// <summary>
-        /// A read or write needs an opened connection: one that was never opened, or that is
-        /// closed, refuses it.
+        /// A connection not opened yet is opened by the read or write; a closed one refuses it.
         /// </summary>
         private void DenyIfNotOpen()
         {

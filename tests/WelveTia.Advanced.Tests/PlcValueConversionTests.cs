@@ -1,0 +1,45 @@
+using System;
+using WelveTia.Advanced;
+using Xunit;
+
+namespace WelveTia.Advanced.Tests
+{
+    public class PlcValueConversionTests
+    {
+        [Theory]
+        [InlineData(1990, 1, 1, 0, 0, 0, 0)]
+        [InlineData(2024, 2, 29, 13, 45, 6, 789)]
+        [InlineData(2089, 12, 31, 23, 59, 59, 999)]
+        public void DateTimeRoundTripsThroughItsBcdBytes(int year, int month, int day, int hour, int minute, int second, int millisecond)
+        {
+            var value = new DateTime(year, month, day, hour, minute, second, millisecond);
+
+            byte[] bytes = PlcDateTime.GetBytes(value);
+
+            Assert.Equal(8, bytes.Length);
+            Assert.Equal((byte) ((year % 100) / 10 << 4 | year % 10), bytes[0]);
+            Assert.Equal(value, PlcDateTime.GetDateTime(bytes));
+        }
+
+        [Fact]
+        public void DateTimeReadsWeekdayInTheLowNibbleOfTheLastByte()
+        {
+            byte[] bytes = PlcDateTime.GetBytes(new DateTime(2024, 2, 29));
+
+            Assert.Equal((byte) DayOfWeek.Thursday + 1, bytes[7] & 0x0F);
+        }
+
+        [Theory]
+        [InlineData(10, true, false)]
+        [InlineData(9991, false, true)]
+        [InlineData(99990, false, true)]
+        [InlineData(99991, false, false)]
+        public void S5TimeRangesIncludeBothBounds(int milliseconds, bool inTenMilliseconds, bool inOneHundredMilliseconds)
+        {
+            var value = TimeSpan.FromMilliseconds(milliseconds);
+
+            Assert.Equal(inTenMilliseconds, PlcS5TimeRanges.TenMilliseconds.Contains(value));
+            Assert.Equal(inOneHundredMilliseconds, PlcS5TimeRanges.OneHundredMilliseconds.Contains(value));
+        }
+    }
+}
