@@ -10,7 +10,7 @@ internal static class ResourceManagerFactory {
             throw new ArgumentException(StringResolver.GetString(1596900100));
         }
 
-        rootNamespace = rootNamespace ?? NamespaceRoot.GetRootNamespace();
+        rootNamespace = rootNamespace ?? NamespaceRoot.GetPrimaryText();
 
         // The base name is the type's full name, so resources must be embedded under that name in
         // T's assembly.
@@ -26,7 +26,7 @@ internal static class ResourceManagerFactory {
             throw new ArgumentException(StringResolver.GetString(1596900100));
         }
 
-        rootNamespace = rootNamespace ?? NamespaceRoot.GetRootNamespace();
+        rootNamespace = rootNamespace ?? NamespaceRoot.GetPrimaryText();
 
         // The base name is rootNamespace, scope and T's simple name, joined by the same separator.
         return new ResourceManager($"{rootNamespace}{StringResolver.GetString(1596910964)}{scope}{StringResolver.GetString(1596910964)}{typeof(T).Name}", typeof(T).Assembly);

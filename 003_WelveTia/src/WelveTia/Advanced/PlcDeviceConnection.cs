@@ -8,8 +8,8 @@ namespace WelveTia.Advanced
     /// <summary>
     /// Connection to a PLC device: opens, connects and closes, reports each state change through
     /// its events and through PlcNotifications, and reads and writes values as data nodes. The
-    /// device-specific work is left to OpenCore, ConnectCore, CloseCore, ReadNodesCore and
-    /// WriteNodesCore. Every read and write keeps its outcome in the status of the type it used
+    /// device-specific work is left to CreateChannel, OpenCore, ConnectCore, CloseCore,
+    /// ReadNodesCore and WriteNodesCore. Every read and write keeps its outcome in the status of the type it used
     /// (GetStatus) and in Status.
     /// </summary>
     public abstract class PlcDeviceConnection : IPlcStatusProvider, IDisposable
@@ -61,6 +61,19 @@ namespace WelveTia.Advanced
         public PlcDevice Device
         {
             get { return this.device; }
+        }
+
+        /// <summary>
+        /// The channel that CreateChannel made when the connection opened; null while closed.
+        /// </summary>
+        protected PlcDeviceConnectionChannel Channel
+        {
+            get { return this.channel; }
+        }
+
+        protected object SyncRoot
+        {
+            get { return this.syncRoot; }
         }
 
         public virtual bool IsConnected
@@ -195,7 +208,7 @@ namespace WelveTia.Advanced
         public object ReadValue(PlcType type)
         {
             ArgumentGuard.ValidateNotNull(type, nameof(type), false);
-            var node = new PlcTypeNode(type);
+            PlcDataNode node = this.CreateNode(type);
             this.ReadNodes(new PlcDataNode[] { node });
             return node.Value;
         }
@@ -222,13 +235,13 @@ namespace WelveTia.Advanced
         public object[] ReadValues(IEnumerable<PlcType> types)
         {
             ArgumentGuard.ValidateNotNull(types, nameof(types), true);
-            return this.ReadNodes(types.Select(type => (PlcDataNode) new PlcTypeNode(type)).ToArray());
+            return this.ReadNodes(types.Select(this.CreateNode).ToArray());
         }
 
         public void WriteValue(PlcType type, object value)
         {
             ArgumentGuard.ValidateNotNull(type, nameof(type), false);
-            var node = new PlcTypeNode(type);
+            PlcDataNode node = this.CreateNode(type);
             node.Value = value;
             this.WriteNodes(new PlcDataNode[] { node });
         }
@@ -252,9 +265,9 @@ namespace WelveTia.Advanced
             ArgumentGuard.ValidateNotNull(values, nameof(values), false);
             this.WriteNodes(types.Zip(values, (type, value) =>
             {
-                var node = new PlcTypeNode(type);
+                PlcDataNode node = this.CreateNode(type);
                 node.Value = value;
-                return (PlcDataNode) node;
+                return node;
             }).ToArray());
         }
 
@@ -353,16 +366,30 @@ namespace WelveTia.Advanced
             }
         }
 
-        protected abstract void CloseCore();
+        protected virtual void CloseCore()
+        {
+        }
 
-        protected abstract void ConnectCore();
+        protected virtual void ConnectCore()
+        {
+        }
 
         protected virtual PlcDeviceConnectionChannel CreateChannel()
         {
             return null;
         }
 
-        protected abstract void OpenCore();
+        /// <summary>
+        /// The data node that carries a value of the type through a read or write.
+        /// </summary>
+        protected virtual PlcDataNode CreateNode(PlcType type)
+        {
+            return new PlcTypeNode(type);
+        }
+
+        protected virtual void OpenCore()
+        {
+        }
 
         protected abstract IEnumerable<object> ReadNodesCore(IEnumerable<PlcDataNode> nodes);
 

@@ -13,11 +13,11 @@ using PlcAccess;
 
 namespace WelveTia.Advanced
 {
-	internal class WelratorDeviceConnection : PlcDeviceConnection
+	public class SiemensDeviceConnection : PlcDeviceConnection
 	{
-		public WelratorDeviceConnection(WelratorDevice device) : base(device)
+		public SiemensDeviceConnection(SiemensDevice device) : base(device)
 		{
-			Logger.LogCreation<WelratorDeviceConnection>();
+			Logger.LogCreation<SiemensDeviceConnection>();
 		}
 		#region Methods
 
@@ -96,7 +96,7 @@ namespace WelveTia.Advanced
 
 		protected override DeviceConnectionBase CreateChannel()
 		{
-			Logger.LogDebugFormat<WelratorDeviceConnection>(StringResources.GetString(-1445226701));
+			Logger.LogDebugFormat<SiemensDeviceConnection>(StringResources.GetString(-1445226701));
 			// Invoke and GetConnectFailure act only when Channel is a WelratorDeviceSession, so the
 			// channel created here must stay that type.
 			return new WelratorDeviceSession(this);
@@ -266,7 +266,7 @@ namespace WelveTia.Advanced
 			if (canReadAtOnce)
 			{
 				// Special handling for loose bits. If the bit is inside an array we need to use a different
-				//	method. See also WelratorDeviceConnection.ReadSingleNode
+				//	method. See also SiemensDeviceConnection.ReadSingleNode
 				var node = nodes.FirstOrDefault();
 
 				if (node.GetPlcType().TypeCode == PlcAccess.PlcTypeCode.Bool)
@@ -288,7 +288,7 @@ namespace WelveTia.Advanced
 			DataNode node = nodes.FirstOrDefault();
 
 			// Special handling for loose bits. If the bit is inside an array we need to use a different method
-			// See also WelratorDeviceConnection.CanReadAllAtOnce
+			// See also SiemensDeviceConnection.CanReadAllAtOnce
 			if (!node.GetPlcType().IsArray || node.GetPlcType().Length > 0)
 			{
 				Invoke(c =>
@@ -393,7 +393,7 @@ namespace WelveTia.Advanced
 			DataNode node = nodes.FirstOrDefault();
 
 			// Special handling for loose bits. If the bit is inside an array we need to use a different method.
-			// See also WelratorDeviceConnection.CanReadAllAtOnce
+			// See also SiemensDeviceConnection.CanReadAllAtOnce
 			if (!node.GetPlcType().IsArray || node.GetPlcType().Length > 0)
 			{
 				Invoke(c =>

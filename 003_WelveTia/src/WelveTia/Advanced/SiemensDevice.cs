@@ -15,40 +15,40 @@ using WelveTia.Advanced;
 
 namespace WelveTia.Advanced
 {
-    internal class WelratorDevice : PlcDevice
+    public class SiemensDevice : PlcDevice
     {
         /// <summary>
         /// The address constructors chain here, so they also get S7300_400 as the type and a ready
         /// block cache.
         /// </summary>
-        public WelratorDevice()
+        public SiemensDevice()
         {
             this.type = DeviceType.S7300_400;
             this.Initialize();
-            Logger.TraceConstructor<WelratorDevice>(Array.Empty<object>());
+            Logger.TraceConstructor<SiemensDevice>(Array.Empty<object>());
         }
 
         /// <summary>
         /// Passes rack 0, and the next constructor then adds slot 2.
         /// </summary>
-        public WelratorDevice(string addressOrHostName) : this(addressOrHostName, 0)
+        public SiemensDevice(string addressOrHostName) : this(addressOrHostName, 0)
         {
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 addressOrHostName
             });
         }
 
-        public WelratorDevice(string addressOrHostName, int rack) : this(addressOrHostName, rack, 2)
+        public SiemensDevice(string addressOrHostName, int rack) : this(addressOrHostName, rack, 2)
         {
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 rack
             });
         }
 
-        public WelratorDevice(string addressOrHostName, int rack, int slot) : this()
+        public SiemensDevice(string addressOrHostName, int rack, int slot) : this()
         {
             // An empty address fails before any endpoint is built.
             Guard2.EnsureNotEmpty(addressOrHostName, StringResources.GetString(-1445227042));
@@ -75,7 +75,7 @@ namespace WelveTia.Advanced
                 ipdeviceEndPoint.Slot = slot;
             }
             this.EndPoint = ipdeviceEndPoint;
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 rack,
@@ -83,18 +83,18 @@ namespace WelveTia.Advanced
             });
         }
 
-        public WelratorDevice(string addressOrHostName, DeviceType type) : this(addressOrHostName, type, 0)
+        public SiemensDevice(string addressOrHostName, DeviceType type) : this(addressOrHostName, type, 0)
         {
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 type
             });
         }
 
-        public WelratorDevice(string addressOrHostName, DeviceType type, int rack) : this(addressOrHostName, type, rack, 2)
+        public SiemensDevice(string addressOrHostName, DeviceType type, int rack) : this(addressOrHostName, type, rack, 2)
         {
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 type,
@@ -102,14 +102,14 @@ namespace WelveTia.Advanced
             });
         }
 
-        public WelratorDevice(string addressOrHostName, DeviceType type, int rack, int slot) : this(addressOrHostName, rack, slot)
+        public SiemensDevice(string addressOrHostName, DeviceType type, int rack, int slot) : this(addressOrHostName, rack, slot)
         {
             // The type is set after the address constructor has stored the endpoint, so
             // AdjustEndPoint can act on it. For example, S71500 gives the endpoint a default slot
             // of 1.
             this.type = type;
             this.AdjustEndPoint();
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 rack,
@@ -121,24 +121,24 @@ namespace WelveTia.Advanced
         /// This path does not chain to the parameterless constructor, so it sets the type and calls
         /// Initialize itself.
         /// </summary>
-        public WelratorDevice(PacketBase endPoint) : base(endPoint)
+        public SiemensDevice(PacketBase endPoint) : base(endPoint)
         {
             this.type = DeviceType.S7300_400;
             this.Initialize();
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 endPoint
             });
         }
 
-        public WelratorDevice(PacketBase endPoint, DeviceType type) : base(endPoint)
+        public SiemensDevice(PacketBase endPoint, DeviceType type) : base(endPoint)
         {
             this.type = type;
             // AdjustEndPoint reads only EndPoint and type, so running it before Initialize does
             // not touch the cache.
             this.AdjustEndPoint();
             this.Initialize();
-            Logger.TraceConstructor<WelratorDevice>(new object[]
+            Logger.TraceConstructor<SiemensDevice>(new object[]
             {
                 endPoint,
                 type
@@ -191,7 +191,7 @@ namespace WelveTia.Advanced
         {
             DeviceInfo result;
             // The using block disposes the connection even when Open or GetDeviceInfo throws.
-            using (WelratorDeviceConnection welratorDeviceConnection = (WelratorDeviceConnection)this.CreateConnection(true))
+            using (SiemensDeviceConnection welratorDeviceConnection = (SiemensDeviceConnection)this.CreateConnection(true))
             {
                 welratorDeviceConnection.Open();
                 result = welratorDeviceConnection.GetDeviceInfo();
@@ -227,8 +227,8 @@ namespace WelveTia.Advanced
 
         protected override PlcDeviceConnection CreateConnectionCore()
         {
-            Logger.LogDebugFormat<WelratorDevice>(StringResources.GetString(-1445227018), Array.Empty<object>());
-            return new WelratorDeviceConnection(this);
+            Logger.LogDebugFormat<SiemensDevice>(StringResources.GetString(-1445227018), Array.Empty<object>());
+            return new SiemensDeviceConnection(this);
         }
 
         protected override OperandAccessor GetBlockCore(PlcOperand operand)
@@ -265,7 +265,7 @@ namespace WelveTia.Advanced
         {
             List<ushort> numbers = new List<ushort>();
             List<KeyValuePair<PlcOperand, int>> list = new List<KeyValuePair<PlcOperand, int>>();
-            using (WelratorDeviceConnection welratorDeviceConnection = (WelratorDeviceConnection)this.CreateConnection(true))
+            using (SiemensDeviceConnection welratorDeviceConnection = (SiemensDeviceConnection)this.CreateConnection(true))
             {
                 welratorDeviceConnection.Open();
                 int num = welratorDeviceConnection.ListDataBlocks(numbers);
