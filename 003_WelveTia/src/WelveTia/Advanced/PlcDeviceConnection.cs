@@ -238,6 +238,31 @@ namespace WelveTia.Advanced
             return this.ReadNodes(types.Select(this.CreateNode).ToArray());
         }
 
+        /// <summary>
+        /// Reads all values at once and stores each result in its value.
+        /// </summary>
+        public object[] ReadValues(IEnumerable<IPlcValue> values)
+        {
+            ArgumentGuard.ValidateNotNull(values, nameof(values), true);
+            IPlcValue[] items = values.ToArray();
+            object[] results = this.ReadValues(items.Select(value => value.Type));
+            for (int index = 0; index < items.Length; index++)
+            {
+                items[index].Value = results[index];
+            }
+            return results;
+        }
+
+        /// <summary>
+        /// Writes the current Value of each value, all at once.
+        /// </summary>
+        public void WriteValues(IEnumerable<IPlcValue> values)
+        {
+            ArgumentGuard.ValidateNotNull(values, nameof(values), true);
+            IPlcValue[] items = values.ToArray();
+            this.WriteValues(items.Select(value => value.Type), items.Select(value => value.Value));
+        }
+
         public void WriteValue(PlcType type, object value)
         {
             ArgumentGuard.ValidateNotNull(type, nameof(type), false);
@@ -270,6 +295,107 @@ namespace WelveTia.Advanced
                 return node;
             }).ToArray());
         }
+
+        // Reads and writes by address: the type of the value follows from the method, an array
+        // type of the given count from the overload with a count.
+
+        public bool ReadBoolean(PlcAddress address) { return (bool) this.ReadValue(PlcBooleanType.Of(address)); }
+
+        public bool[] ReadBoolean(PlcAddress address, int count) { return (bool[]) this.ReadValue(PlcBooleanArrayType.Of(address, count)); }
+
+        public byte ReadByte(PlcAddress address) { return (byte) this.ReadValue(PlcByteType.Of(address)); }
+
+        public byte[] ReadByte(PlcAddress address, int count) { return (byte[]) this.ReadValue(PlcByteArrayType.Of(address, count)); }
+
+        public char ReadChar(PlcAddress address) { return (char) this.ReadValue(PlcCharType.Of(address)); }
+
+        public char[] ReadChar(PlcAddress address, int count) { return (char[]) this.ReadValue(PlcCharArrayType.Of(address, count)); }
+
+        public DateTime ReadDate(PlcAddress address) { return (DateTime) this.ReadValue(PlcDateType.Of(address)); }
+
+        public DateTime ReadDateTime(PlcAddress address) { return (DateTime) this.ReadValue(PlcDateTimeType.Of(address)); }
+
+        public double ReadDouble(PlcAddress address) { return (double) this.ReadValue(PlcDoubleType.Of(address)); }
+
+        public double[] ReadDouble(PlcAddress address, int count) { return (double[]) this.ReadValue(PlcDoubleArrayType.Of(address, count)); }
+
+        public short ReadInt16(PlcAddress address) { return (short) this.ReadValue(PlcInt16Type.Of(address)); }
+
+        public short[] ReadInt16(PlcAddress address, int count) { return (short[]) this.ReadValue(PlcInt16ArrayType.Of(address, count)); }
+
+        public int ReadInt32(PlcAddress address) { return (int) this.ReadValue(PlcInt32Type.Of(address)); }
+
+        public int[] ReadInt32(PlcAddress address, int count) { return (int[]) this.ReadValue(PlcInt32ArrayType.Of(address, count)); }
+
+        public float ReadReal(PlcAddress address) { return (float) this.ReadValue(PlcRealType.Of(address)); }
+
+        public float[] ReadReal(PlcAddress address, int count) { return (float[]) this.ReadValue(PlcRealArrayType.Of(address, count)); }
+
+        public TimeSpan ReadS5Time(PlcAddress address) { return (TimeSpan) this.ReadValue(PlcS5TimeType.Of(address)); }
+
+        public TimeSpan ReadTime(PlcAddress address) { return (TimeSpan) this.ReadValue(PlcTimeType.Of(address)); }
+
+        public TimeSpan ReadTimeOfDay(PlcAddress address) { return (TimeSpan) this.ReadValue(PlcTimeOfDayType.Of(address)); }
+
+        public ushort ReadUInt16(PlcAddress address) { return (ushort) this.ReadValue(PlcUInt16Type.Of(address)); }
+
+        public ushort[] ReadUInt16(PlcAddress address, int count) { return (ushort[]) this.ReadValue(PlcUInt16ArrayType.Of(address, count)); }
+
+        public uint ReadUInt32(PlcAddress address) { return (uint) this.ReadValue(PlcUInt32Type.Of(address)); }
+
+        public uint[] ReadUInt32(PlcAddress address, int count) { return (uint[]) this.ReadValue(PlcUInt32ArrayType.Of(address, count)); }
+
+        public string ReadString(PlcAddress address) { return this.ReadString(address, PlcStringType.MaxLength); }
+
+        public string ReadString(PlcAddress address, int length) { return (string) this.ReadValue(PlcStringType.Of(address, length)); }
+
+        public void WriteBoolean(PlcAddress address, bool value) { this.WriteValue(PlcBooleanType.Of(address), value); }
+
+        public void WriteBoolean(PlcAddress address, bool[] values) { this.WriteValue(PlcBooleanArrayType.Of(address, values.Length), values); }
+
+        public void WriteByte(PlcAddress address, byte value) { this.WriteValue(PlcByteType.Of(address), value); }
+
+        public void WriteByte(PlcAddress address, byte[] values) { this.WriteValue(PlcByteArrayType.Of(address, values.Length), values); }
+
+        public void WriteChar(PlcAddress address, char value) { this.WriteValue(PlcCharType.Of(address), value); }
+
+        public void WriteChar(PlcAddress address, char[] values) { this.WriteValue(PlcCharArrayType.Of(address, values.Length), values); }
+
+        public void WriteDate(PlcAddress address, DateTime value) { this.WriteValue(PlcDateType.Of(address), value); }
+
+        public void WriteDateTime(PlcAddress address, DateTime value) { this.WriteValue(PlcDateTimeType.Of(address), value); }
+
+        public void WriteDouble(PlcAddress address, double value) { this.WriteValue(PlcDoubleType.Of(address), value); }
+
+        public void WriteDouble(PlcAddress address, double[] values) { this.WriteValue(PlcDoubleArrayType.Of(address, values.Length), values); }
+
+        public void WriteInt16(PlcAddress address, short value) { this.WriteValue(PlcInt16Type.Of(address), value); }
+
+        public void WriteInt16(PlcAddress address, short[] values) { this.WriteValue(PlcInt16ArrayType.Of(address, values.Length), values); }
+
+        public void WriteInt32(PlcAddress address, int value) { this.WriteValue(PlcInt32Type.Of(address), value); }
+
+        public void WriteInt32(PlcAddress address, int[] values) { this.WriteValue(PlcInt32ArrayType.Of(address, values.Length), values); }
+
+        public void WriteReal(PlcAddress address, float value) { this.WriteValue(PlcRealType.Of(address), value); }
+
+        public void WriteReal(PlcAddress address, float[] values) { this.WriteValue(PlcRealArrayType.Of(address, values.Length), values); }
+
+        public void WriteS5Time(PlcAddress address, TimeSpan value) { this.WriteValue(PlcS5TimeType.Of(address), value); }
+
+        public void WriteTime(PlcAddress address, TimeSpan value) { this.WriteValue(PlcTimeType.Of(address), value); }
+
+        public void WriteTimeOfDay(PlcAddress address, TimeSpan value) { this.WriteValue(PlcTimeOfDayType.Of(address), value); }
+
+        public void WriteUInt16(PlcAddress address, ushort value) { this.WriteValue(PlcUInt16Type.Of(address), value); }
+
+        public void WriteUInt16(PlcAddress address, ushort[] values) { this.WriteValue(PlcUInt16ArrayType.Of(address, values.Length), values); }
+
+        public void WriteUInt32(PlcAddress address, uint value) { this.WriteValue(PlcUInt32Type.Of(address), value); }
+
+        public void WriteUInt32(PlcAddress address, uint[] values) { this.WriteValue(PlcUInt32ArrayType.Of(address, values.Length), values); }
+
+        public void WriteString(PlcAddress address, string value) { this.WriteValue(PlcStringType.Of(address, value.Length), value); }
 
         public DateTime ReadDate(PlcDateType type) { return (DateTime) this.ReadValue(type); }
 
