@@ -69,8 +69,8 @@ namespace WelveTia.Advanced
         {
             ArgumentGuard.ValidateNotNull(type, nameof(type), false);
             ArgumentGuard.ValidateNotNull(values, nameof(values), false);
-            var buffer = new T[Math.Max(type.Length, values.Length)];
-            Array.Copy(values, buffer, values.Length);
+            var buffer = new T[type.Length];
+            Array.Copy(values, buffer, Math.Min(values.Length, buffer.Length));
             return buffer;
         }
     }
