@@ -123,7 +123,6 @@ namespace WelveTia.Advanced
                 if (this.state == PlcDeviceConnectionState.Created || this.state == PlcDeviceConnectionState.Closed)
                 {
                     this.State = PlcDeviceConnectionState.Opening;
-                    this.channel = this.CreateChannel();
                     this.Invoke(this.OpenCore);
                     if (this.state != PlcDeviceConnectionState.Faulted)
                     {
@@ -492,12 +491,23 @@ namespace WelveTia.Advanced
             }
         }
 
+        /// <summary>
+        /// Closes the channel that OpenCore made.
+        /// </summary>
         protected virtual void CloseCore()
         {
+            if (this.channel != null)
+            {
+                this.channel.Close();
+            }
         }
 
         protected virtual void ConnectCore()
         {
+            if (this.channel != null)
+            {
+                this.Status.CopyFrom(this.channel.Connect());
+            }
         }
 
         protected virtual PlcDeviceConnectionChannel CreateChannel()
@@ -513,8 +523,17 @@ namespace WelveTia.Advanced
             return new PlcTypeNode(type);
         }
 
+        /// <summary>
+        /// Makes the channel (CreateChannel) and opens it; a subclass that overrides this without
+        /// calling it works without a channel.
+        /// </summary>
         protected virtual void OpenCore()
         {
+            this.channel = this.CreateChannel();
+            if (this.channel != null)
+            {
+                this.Status.CopyFrom(this.channel.Open());
+            }
         }
 
         protected abstract IEnumerable<object> ReadNodesCore(IEnumerable<PlcDataNode> nodes);

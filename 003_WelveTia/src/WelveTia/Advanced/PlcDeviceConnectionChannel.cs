@@ -26,6 +26,24 @@ namespace WelveTia.Advanced
             get { return this.syncRoot; }
         }
 
+        public PlcStatus Close()
+        {
+            this.DenyIfIsDisposed();
+            return this.CloseCore();
+        }
+
+        public PlcStatus Connect()
+        {
+            this.DenyIfIsDisposed();
+            return this.ConnectCore();
+        }
+
+        public PlcStatus Open()
+        {
+            this.DenyIfIsDisposed();
+            return this.OpenCore();
+        }
+
         public void Dispose()
         {
             this.Dispose(true);
