@@ -238,18 +238,13 @@ namespace WelveTia.Advanced
         }
 
         /// <summary>
-        /// Reads all values at once and stores each result in its value.
+        /// Reads all values at once; each result goes to its value, so a changed value raises its
+        /// Changed events.
         /// </summary>
         public object[] ReadValues(IEnumerable<IPlcValue> values)
         {
             ArgumentGuard.ValidateNotNull(values, nameof(values), true);
-            IPlcValue[] items = values.ToArray();
-            object[] results = this.ReadValues(items.Select(value => value.Type));
-            for (int index = 0; index < items.Length; index++)
-            {
-                items[index].Value = results[index];
-            }
-            return results;
+            return this.ReadNodes(values.Select(value => this.CreateNode(value.Type, value)).ToArray());
         }
 
         /// <summary>
@@ -258,8 +253,7 @@ namespace WelveTia.Advanced
         public void WriteValues(IEnumerable<IPlcValue> values)
         {
             ArgumentGuard.ValidateNotNull(values, nameof(values), true);
-            IPlcValue[] items = values.ToArray();
-            this.WriteValues(items.Select(value => value.Type), items.Select(value => value.Value));
+            this.WriteNodes(values.Select(value => this.CreateNode(value.Type, value)).ToArray());
         }
 
         public void WriteValue(PlcType type, object value)
@@ -521,6 +515,14 @@ namespace WelveTia.Advanced
         protected virtual PlcDataNode CreateNode(PlcType type)
         {
             return new PlcTypeNode(type);
+        }
+
+        /// <summary>
+        /// The data node that carries a value through a read or write.
+        /// </summary>
+        protected virtual PlcDataNode CreateNode(PlcType type, IPlcValue value)
+        {
+            return new PlcValueNode(type, value);
         }
 
         /// <summary>
