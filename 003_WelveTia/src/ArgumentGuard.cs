@@ -54,13 +54,19 @@ internal static class ArgumentGuard
     }
 
     [DebuggerStepThrough]
+    public static void ValidateNotNull(object value, string name)
+    {
+        ValidateNotNull(value, name, false);
+    }
+
+    [DebuggerStepThrough]
     public static void ValidateNotEmpty(string value, string name)
     {
         ValidateNotNull(value, name, false);
 
         if (value.Length == 0)
         {
-            throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, Lorvirix.GuardResources.StringIsEmpty, name), name);
+            throw new ArgumentException(null, name);
         }
     }
 

@@ -38,11 +38,11 @@ internal sealed class PlcTypeDescriptor
 
     public PlcTypeDescriptor(PlcTypeCode typeCode, Type clrType, PlcIdentity identity, PlcName name, int size, PlcTypeLayout layout, IEnumerable<IPlcMemberInfo> members)
     {
-        ArgumentGuard.NotNull(clrType, StringResolver.GetString(1596910118), false);
-        ArgumentGuard.NotNull(identity, StringResolver.GetString(1596911728), false);
-        ArgumentGuard.NotNull(name, StringResolver.GetString(1596909195), false);
-        ArgumentGuard.NotNull(layout, StringResolver.GetString(1596910154), false);
-        ArgumentGuard.NotNull(members, StringResolver.GetString(1596910100), false);
+        ArgumentGuard.ValidateNotNull(clrType, StringResolver.GetString(1596910118), false);
+        ArgumentGuard.ValidateNotNull(identity, StringResolver.GetString(1596911728), false);
+        ArgumentGuard.ValidateNotNull(name, StringResolver.GetString(1596909195), false);
+        ArgumentGuard.ValidateNotNull(layout, StringResolver.GetString(1596910154), false);
+        ArgumentGuard.ValidateNotNull(members, StringResolver.GetString(1596910100), false);
 
         // The members are copied, so later changes to the caller's sequence do not reach the
         // descriptor. GetMembers also hands out a copy.
@@ -50,7 +50,7 @@ internal sealed class PlcTypeDescriptor
 
         for (int index = 0; index < this.members.Length; index++)
         {
-            ArgumentGuard.NotNull(this.members[index], string.Format(StringResolver.GetString(1596910149), index), false);
+            ArgumentGuard.ValidateNotNull(this.members[index], string.Format(StringResolver.GetString(1596910149), index), false);
         }
 
         this.typeCode = typeCode;
@@ -244,7 +244,7 @@ internal sealed class PlcTypeDescriptor
         if (this.size != -1)
         {
             // These type codes cannot carry a size.
-            if (this.typeCode == PlcTypeCode.None
+            if (this.typeCode == PlcTypeCode.Empty
                 || this.typeCode == PlcTypeCode.Date
                 || this.typeCode == PlcTypeCode.DateTime
                 || this.typeCode == PlcTypeCode.DateTimeLong
@@ -259,11 +259,11 @@ internal sealed class PlcTypeDescriptor
             // String sizes must lie in 0..254; all other sizes must lie in 0..65535.
             if (this.typeCode == PlcTypeCode.String)
             {
-                ArgumentGuard.InRange<int>(this.size, StringResolver.GetString(1596909003), 0, 254);
+                ArgumentGuard.ValidateInRange<int>(this.size, StringResolver.GetString(1596909003), 0, 254);
             }
             else
             {
-                ArgumentGuard.InRange<int>(this.size, StringResolver.GetString(1596909003), 0, 65535);
+                ArgumentGuard.ValidateInRange<int>(this.size, StringResolver.GetString(1596909003), 0, 65535);
             }
         }
 
@@ -272,7 +272,7 @@ internal sealed class PlcTypeDescriptor
 
         if (address != null)
         {
-            if (this.typeCode != PlcTypeCode.None && this.typeCode != PlcTypeCode.Object)
+            if (this.typeCode != PlcTypeCode.Empty && this.typeCode != PlcTypeCode.Object)
             {
                 int typeSize = PlcType.GetSize(this.typeCode, false);
 

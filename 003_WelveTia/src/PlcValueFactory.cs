@@ -52,14 +52,14 @@ internal static class PlcValueFactory
     /// <exception cref="ArgumentNullException">The type is null.</exception>
     public static WelveTia.Advanced.IPlcValue CreateValue(WelveTia.Advanced.PlcType type)
     {
-        ArgumentGuard.NotNull(type, StringResolver.GetString(1596915170), false);
+        ArgumentGuard.ValidateNotNull(type, StringResolver.GetString(1596915170), false);
 
         // Only the numeric and Bool/Byte/Char codes respect IsArray. Date, time and String codes
         // always create a single value, and String takes Length as its size. Undefined keeps
         // Address untyped and yields a PlcNull.
         return type.TypeCode switch
         {
-            WelveTia.Advanced.PlcTypeCode.Undefined => new PlcNull(type.Address, type.Length),
+            WelveTia.Advanced.PlcTypeCode.Empty => new PlcNull(type.Address, type.Length),
             WelveTia.Advanced.PlcTypeCode.Bool => type.IsArray ? new PlcBooleanArray((WelveTia.Advanced.PlcIdentity)type.Address, type.Length) : new PlcBoolean((WelveTia.Advanced.PlcIdentity)type.Address),
             WelveTia.Advanced.PlcTypeCode.Byte => type.IsArray ? new PlcByteArray((WelveTia.Advanced.PlcIdentity)type.Address, type.Length) : new PlcByte((WelveTia.Advanced.PlcIdentity)type.Address),
             WelveTia.Advanced.PlcTypeCode.Char => type.IsArray ? new PlcCharArray((WelveTia.Advanced.PlcIdentity)type.Address, type.Length) : new PlcChar((WelveTia.Advanced.PlcIdentity)type.Address),

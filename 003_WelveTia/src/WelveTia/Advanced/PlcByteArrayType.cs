@@ -1,16 +1,16 @@
 /*
  * Describes fixed-length byte arrays. The three Of factories check the length against 0 to
  * MaxLength, then fetch a Byte-coded type with element type byte from PlcType.Of and cast it. The
- * type defaults to a zero-filled array and creates PlcByteArrayEntity instances.
+ * type defaults to a zero-filled array and creates PlcByteArray instances.
  */
 using System;
-using PlcAccess;
+
 
 namespace WelveTia.Advanced
 {
-    internal class PlcByteArrayType : PlcArrayType
+    public class PlcByteArrayType : PlcArrayType
     {
-        internal PlcByteArrayType(TagDefinition metadata) : base(metadata)
+        internal PlcByteArrayType(PlcTypeDescriptor metadata) : base(metadata)
         {
         }
 
@@ -23,25 +23,25 @@ namespace WelveTia.Advanced
 
         public static PlcByteArrayType Of(int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), length);
         }
 
-        public static PlcByteArrayType Of(PlcTarget identity, int length)
+        public static PlcByteArrayType Of(PlcIdentity identity, int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, length);
         }
 
-        public static PlcByteArrayType Of(PlcTarget identity, PlcIdentifier name, int length)
+        public static PlcByteArrayType Of(PlcIdentity identity, PlcName name, int length)
         {
-            Guard2.EnsureInRange(length, StringResources.GetString(-1445216924), 0, MaxLength);
+            ArgumentGuard.ValidateInRange<int>(length, StringResolver.GetString(-1445216924), 0, MaxLength);
             return (PlcByteArrayType)PlcType.Of(PlcTypeCode.Byte, typeof(byte), identity, name, length);
         }
 
-        public override IHasPlcType CreateEntity()
+        public override IPlcEntity CreateEntity()
         {
-            return new PlcByteArrayEntity(this);
+            return new PlcByteArray(this);
         }
     }
 }

@@ -2,13 +2,13 @@ using System;
 using System.ComponentModel;
 using System.Net.Sockets;
 using System.Text;
-using PlcAccess;
+
 
 
 namespace WelveTia.Advanced
 {
     [Serializable]
-    internal class PlcException : Exception
+    public class PlcException : Exception
     {
         #region Fields
 
@@ -84,7 +84,7 @@ namespace WelveTia.Advanced
         protected PlcException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
         {
-            Guard2.EnsureNotNull(info, nameof(info), false);
+            ArgumentGuard.ValidateNotNull(info, nameof(info), false);
             this.code = info.GetInt32("code");
             this.socketCode = info.GetInt32("socketCode");
 
@@ -93,7 +93,7 @@ namespace WelveTia.Advanced
                 PlcTypeCode typeCode = (PlcTypeCode)info.GetInt32("typeCode");
                 PlcAddress typeAddress = PlcAddress.Parse(info.GetString("typeAddress"));
                 int typeLength = info.GetInt32("typeLength");
-                this.type = PlcType.Of(typeCode, (PlcTarget)typeAddress, typeLength);
+                this.type = PlcType.Of(typeCode, (PlcIdentity)typeAddress, typeLength);
             }
         }
 
@@ -146,7 +146,7 @@ namespace WelveTia.Advanced
         /// <exception cref="System.ArgumentNullException">The <paramref name="info"/> parameter is null.</exception>
         public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {
-            Guard2.EnsureNotNull(info, nameof(info), false);
+            ArgumentGuard.ValidateNotNull(info, nameof(info), false);
             base.GetObjectData(info, context);
             info.AddValue("code", this.code);
             info.AddValue("socketCode", this.socketCode);
@@ -165,7 +165,7 @@ namespace WelveTia.Advanced
         /// <param name="ex">Exception to be re-thrown.</param>
         internal static void Throw(Exception ex)
         {
-            Logger.LogException(ex);
+            PlcTrace.LogException(ex);
 
             if (ex is LicenseException)
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex).Throw();
@@ -180,7 +180,7 @@ namespace WelveTia.Advanced
                 socketCode = (int)((SocketException)ex).SocketErrorCode;
 
             ex = new PlcException(statusCode, socketCode, ex);
-            Logger.LogException(ex);
+            PlcTrace.LogException(ex);
             throw ex;
         }
 
@@ -191,7 +191,7 @@ namespace WelveTia.Advanced
 
         private static string GetMessage(PlcStatusCode code, int socketCode, Exception inner, PlcType type)
         {
-            var message = PlcStatus.ToMessage(code, socketCode, type);
+            var message = PlcStatus.GetText(code, socketCode, type);
             if (inner != null)
                 message = String.Format("{0}{2}{1}", message, Environment.NewLine, inner.Message);
             return message;
