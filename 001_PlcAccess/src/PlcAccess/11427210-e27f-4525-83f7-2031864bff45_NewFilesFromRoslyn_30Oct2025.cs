@@ -317,7 +317,7 @@ namespace PlcAccess
                     // Offset 2 skips the length byte and the type code in the confirm's data,
                     // landing on the destination reference.
                     int position = 2;
-                    ushort destinationReference = BinaryPrimitives.ReadUInt16BigEndian(confirm.Q().Span.Slice(position));
+                    ushort destinationReference = BinaryPrimitives.ReadUInt16BigEndian(confirm.GetData().Span.Slice(position));
                     position += 2;
                     // The peer must echo the reference this side sent; a mismatch means the reply
                     // belongs to a different request.
@@ -327,10 +327,10 @@ namespace PlcAccess
                     }
 
                     // The peer's own reference is returned to the caller inside ByteBuffers.
-                    int sourceReference = BinaryPrimitives.ReadUInt16BigEndian(confirm.Q().Span.Slice(position));
+                    int sourceReference = BinaryPrimitives.ReadUInt16BigEndian(confirm.GetData().Span.Slice(position));
                     position += 2;
                     // The class must be 0, matching the class byte that the request sent.
-                    if (confirm.Q().Span[position++] != 0)
+                    if (confirm.GetData().Span[position++] != 0)
                     {
                         throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445231921), null);
                     }
@@ -342,7 +342,7 @@ namespace PlcAccess
                     parameters.CalledTsap = null;
                     // ReadParameters walks the remaining bytes from position and calls
                     // ApplyParameter once for each parameter found.
-                    ReadParameters(confirm.Q(), ref position, parameters.ApplyParameter);
+                    ReadParameters(confirm.GetData(), ref position, parameters.ApplyParameter);
                     // The agreed size may not exceed what this side offered. For example, with
                     // bufferSize 8192, an exponent of 14 (16384) is refused, and an exponent of 10
                     // (1024) is accepted.

@@ -636,15 +636,6 @@ namespace PlcAccess
 			return string.Format(StringResources.GetString(-1445219050), first, second);
 		}
 	}
-	internal static class Guard
-	{
-		/// <summary>
-		/// Accepts a value and does nothing with it.
-		/// </summary>
-		internal static void Ignore(object value)
-		{
-		}
-	}
 	/// <summary>
 	/// Boolean array variable whose size is given in bits, constructed either unbound or bound to a
 	/// storage provider.

@@ -93,4 +93,16 @@ internal readonly partial struct IsoTpduHeader
 	/// </returns>
 	public bool IsData()
 		=>GetData().Span[1] == 0xF0;
+
+	/// <summary>Gets the bytes of the COTP frame, header included.</summary>
+	public ReadOnlyMemory<byte> GetData()
+		=> data;
+
+	/// <summary>Gets the header length: the length indicator in byte 0 plus the byte that holds it.</summary>
+	public int GetLengthIndicator()
+		=> data.Span[0] + 1;
+
+	/// <summary>Gets the user data that follows the header.</summary>
+	public ReadOnlyMemory<byte> V()
+		=> data.Slice(GetLengthIndicator());
 }

@@ -1236,20 +1236,6 @@ namespace PlcAccess
             return string.Format(null, format, args);
         }
     }
-    internal static class SpanExtensions
-    {
-        /// <summary>
-        /// A span exactly as long as length passes. A shorter one throws an Rfc1006Exception with
-        /// ProtocolViolation, so a short frame fails as a protocol error before any indexing.
-        /// </summary>
-        public static void RequireLength<T>(this ReadOnlySpan<T> span, int length)
-        {
-            if (span.Length < length)
-            {
-                throw new Lorvirix.Link.IsoOnTcp.Rfc1006Exception(Lorvirix.Link.IsoOnTcp.Rfc1006Error.ProtocolViolation, null, null);
-            }
-        }
-    }
 
     /// <summary>
     /// A boolean tag whose value defaults to false. Constructors given only a name use the relative

@@ -348,10 +348,10 @@ abstract internal class Rfc1006Transport : IDisposable
 		}
 
 		Int32 offset = 6;
-		ReadOnlySpan<byte> span = tpdu.Q().Span;
+		ReadOnlySpan<byte> span = tpdu.GetData().Span;
 		Byte b = span[offset++];
 		Byte[] array = null;
-		ReadParameters(tpdu.Q(), ref offset, delegate(Int32 code, ReadOnlyMemory<byte> value)
+		ReadParameters(tpdu.GetData(), ref offset, delegate(Int32 code, ReadOnlyMemory<byte> value)
 		{
 			if (code == 224)
 			{

@@ -552,7 +552,7 @@ namespace PlcAccess
 
                 // If the base's Enabled reports true, PumpAsync is awaited with the same adapter
                 // and token, so this write completes only after it.
-                if (base.Enabled())
+                if (base.Enabled)
                 {
                     await this.PumpAsync(adapter, cancellationToken).ConfigureAwait(false);
                 }

@@ -1,0 +1,57 @@
+/*
+ * The synchronous exchange adapter: each call runs the blocking Stream method and returns an
+ * already completed ValueTask, so a core run with it completes before it returns and Q and
+ * GetResult only take its result or rethrow its exception.
+ */
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace PlcAccess
+{
+	internal readonly struct ResponseConverter : IExchangeAdapter
+	{
+		public ValueTask<int> ReadAsyncValue(Stream stream, byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+		{
+			return new ValueTask<int>(stream.Read(buffer, offset, count));
+		}
+
+		public ValueTask WaitForDataAsync(Stream stream, CancellationToken cancellationToken)
+		{
+			stream.Read(System.Array.Empty<byte>(), 0, 0);
+			return default(ValueTask);
+		}
+
+		public ValueTask WriteAsyncValue(Stream stream, byte[] buffer, int offset, int count, CancellationToken cancellationToken)
+		{
+			stream.Write(buffer, offset, count);
+			return default(ValueTask);
+		}
+
+		public ValueTask FlushAsyncValue(Stream stream, CancellationToken cancellationToken)
+		{
+			stream.Flush();
+			return default(ValueTask);
+		}
+
+		public static T Q<T>(ValueTask<T> task)
+		{
+			return task.GetAwaiter().GetResult();
+		}
+
+		public static void Q(ValueTask task)
+		{
+			task.GetAwaiter().GetResult();
+		}
+
+		public static T GetResult<T>(ValueTask<T> task)
+		{
+			return Q(task);
+		}
+
+		public static void GetResult(ValueTask task)
+		{
+			Q(task);
+		}
+	}
+}

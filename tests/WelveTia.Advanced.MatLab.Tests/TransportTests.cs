@@ -1,0 +1,31 @@
+using System;
+using Lorvirix.Link.IsoOnTcp;
+using PlcAccess;
+using Xunit;
+
+namespace WelveTia.Advanced.MatLab.Tests
+{
+    public class TransportTests
+    {
+        [Fact]
+        public void FrameHeaderWritesAndReadsTheRfc1006Length()
+        {
+            var buffer = new byte[4];
+            Assert.Equal(4, FrameHeader.WriteHeader(buffer, 27));
+            Assert.Equal(new byte[] { 3, 0, 0, 31 }, buffer);
+            Assert.Equal(4, FrameHeader.ReadHeader(buffer, out int length));
+            Assert.Equal(27, length);
+            Assert.Throws<ArgumentOutOfRangeException>(() => FrameHeader.WriteHeader(buffer, 65532));
+        }
+
+        [Theory]
+        [InlineData(new byte[] { 4, 0, 0, 31 })]
+        [InlineData(new byte[] { 3, 0, 0, 3 })]
+        [InlineData(new byte[] { 3, 0, 0 })]
+        public void FrameHeaderRejectsABadHeader(byte[] header)
+        {
+            var ex = Assert.Throws<Rfc1006Exception>(() => FrameHeader.ReadHeader(header, out _));
+            Assert.Equal(Rfc1006Error.ProtocolViolation, ex.Error);
+        }
+    }
+}
