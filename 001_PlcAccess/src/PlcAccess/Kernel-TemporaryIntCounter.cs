@@ -1,6 +1,6 @@
 /*
- * Holds two independent types. A small mutable counter starts at 1 and accepts only 0 through
- * 65535 through its setter. A date-time value for the device's 'DTL' format keeps its DateTime
+ * A date-time value for the device's 'DTL' format (the counter that stood here, BoundedValue, now
+ * stands in Rfc1006Connection.cs beside its caller) keeps its DateTime
  * within MinValue and MaxValue in every constructor and in the Value setter, and reads and writes
  * through the connection's date-time-long calls. Static helpers convert between DateTime and the
  * 12-byte 'DTL' layout: a big-endian year, one byte each for month, day, weekday, hour, minute and
@@ -14,45 +14,6 @@ using Lorvirix;
 
 namespace PlcAccess
 {
-    /// <summary>
-    /// Represents a thread-unsafe <see cref="int"/> value that is limited to the range from 0 to 65535.
-    /// </summary>
-    internal sealed class BoundedValue
-    {
-        /// <summary>
-        /// Only SetValue checks the range. The initial value of 1 lies inside it.
-        /// </summary>
-        private int value;
-
-        /// <summary>
-        /// Constructor.
-        /// </summary>
-        public BoundedValue()
-        {
-            // The counter starts at 1, not at 0.
-            value = 1;
-        }
-
-        /// <summary>
-        /// Gets a current counter value.
-        /// </summary>
-        public int GetValue()
-        {
-            return value;
-        }
-
-        /// <summary>
-        /// Sets a current counter value.
-        /// </summary>
-        public void SetValue(int newValue)
-        {
-            // Both bounds are inclusive: 0 and 65535 are accepted, while -1 or 65536 throw
-            // ArgumentOutOfRangeException and leave the old value in place.
-            Guard2.EnsureInRange<int>(newValue, StringResources.GetString(-1445218812), 0, 65535);
-            value = newValue;
-        }
-    }
-
     #region Date-times
 
     /// <summary>

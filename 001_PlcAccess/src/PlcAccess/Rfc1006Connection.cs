@@ -6,6 +6,15 @@
  * allowed once. The synchronous and asynchronous members share PerformReadAsync and
  * PerformWriteAsync and differ only in the adapter struct they pass and in waiting through
  * ResponseConverter.GetResult. A failed read closes the connection and blocks further reads.
+ *
+ * Rfc1006Connection2 is the other side: it opens an ISO transport connection over a stream. It
+ * builds and sends a connection request that carries optional calling and called addresses and a
+ * proposed maximum data unit size. It then reads the reply and either accepts the confirm or turns
+ * a disconnect into an exception. Connect and ReceiveFrameAsync both read the options and run
+ * BeginConnect under the shared lock, which refuses a second attempt, a completed connection or a
+ * prior failure. Both then run ConnectCoreAsync, whose final block stores the negotiated size or
+ * sets pendingClose. BoundedValue, the source reference the CC answer sends, is a small mutable
+ * counter that starts at 1 and accepts only 0 through 65535 through its setter.
  */
 namespace PlcAccess
 {
@@ -13,6 +22,7 @@ namespace PlcAccess
     using System.Buffers;
     using System.Buffers.Binary;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
@@ -573,5 +583,477 @@ namespace PlcAccess
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// Adds the client connect handshake to Rfc1006Transport. It uses the inherited syncRoot lock
+    /// and the isClosing, pendingClose and tpduSize fields as the connection's state, and only one
+    /// handshake may run per instance.
+    /// </summary>
+    internal sealed class Rfc1006Connection2 : Rfc1006Transport
+    {
+        public Rfc1006Connection2(Stream stream, int bufferSize = 8192, bool leaveOpen = false) : base(stream, bufferSize, leaveOpen)
+        {
+        }
+
+        /// <summary>
+        /// Checks the inputs and works out the connection request's length, counted from its length
+        /// byte onward and leaving out the 4-byte header. For example, a 2-byte calling address, a
+        /// 2-byte called address and bufferSize 1024 give 7 + 4 + 4 + 3 = 18.
+        /// </summary>
+        internal static void ValidateAndMeasure(int bufferSize, ReadOnlyMemory<byte>? callingTsap, ReadOnlyMemory<byte>? calledTsap, int localReference, out int frameLength, out bool includeTpduSize)
+        {
+            BlockSizeValidator.ValidateBlockSize(bufferSize, StringResources.GetString(-1445231869));
+            // Each address is written with a one-byte length, and each is capped at 248 bytes; a
+            // null address counts as length 0 and passes.
+            if ((callingTsap?.Length ?? 0) > 248 || (calledTsap?.Length ?? 0) > 248)
+            {
+                throw new ArgumentException(StringResources.GetString(-1445231856));
+            }
+
+            // The reference is sent as an unsigned 16-bit big-endian field, so only 0 to 65535
+            // fits.
+            if (localReference < 0 || localReference > 65535)
+            {
+                throw new ArgumentOutOfRangeException(StringResources.GetString(-1445231824));
+            }
+
+            // The fixed part is the length byte, the type code, two 2-byte references and the
+            // class byte: 1 + 1 + 2 + 2 + 1 = 7.
+            frameLength = 7;
+            if (callingTsap.HasValue)
+            {
+                // Each address parameter costs a code byte and a length byte on top of its data.
+                frameLength += 2 + callingTsap.Value.Length;
+            }
+
+            if (calledTsap.HasValue)
+            {
+                frameLength += 2 + calledTsap.Value.Length;
+            }
+
+            includeTpduSize = false;
+            // When bufferSize is 65531 the size parameter is left out, since 65531 is also what
+            // ConnectCoreAsync assumes when the reply names no size. Any other size adds the
+            // 3-byte size parameter.
+            if (bufferSize != 65531)
+            {
+                frameLength += 3;
+                includeTpduSize = true;
+            }
+
+            // Requests longer than 128 bytes are refused, so two 248-byte addresses fail here even
+            // though each passed the earlier check.
+            if (frameLength > 128)
+            {
+                throw new ArgumentException(StringResources.GetString(-1445231803));
+            }
+        }
+
+        /// <summary>
+        /// Runs the same handshake as Connect asynchronously and with cancellation, despite its
+        /// name, and returns the remote reference and the addresses that the reply sent back.
+        /// </summary>
+        public ValueTask<ByteBuffers> ReceiveFrameAsync(PacketBuffers options, CancellationToken cancellationToken)
+        {
+            Guard.Ignore(this);
+            ReadOnlyMemory<byte>? callingTsap = options?.GetRequestBuffer();
+            ReadOnlyMemory<byte>? calledTsap = options?.GetResponseBuffer();
+            // A null options object means no addresses and local reference 1.
+            int localReference = options?.GetSessionId() ?? 1;
+            // Validation and the state change happen synchronously before any I/O, so argument and
+            // state errors are thrown by this call rather than stored in the returned task.
+            BeginConnect(callingTsap, calledTsap, localReference, out int frameLength, out bool includeTpduSize);
+            return ConnectCoreAsync<AsyncStreamExtensions>(default(AsyncStreamExtensions), callingTsap, calledTsap, localReference, frameLength, includeTpduSize, cancellationToken);
+        }
+
+        public ByteBuffers Connect(PacketBuffers options)
+        {
+            Guard.Ignore(this);
+            ReadOnlyMemory<byte>? callingTsap = options?.GetRequestBuffer();
+            ReadOnlyMemory<byte>? calledTsap = options?.GetResponseBuffer();
+            int localReference = options?.GetSessionId() ?? 1;
+            BeginConnect(callingTsap, calledTsap, localReference, out int frameLength, out bool includeTpduSize);
+            // Runs the shared core with the ResponseConverter adapter and no cancellation token,
+            // and hands the resulting ValueTask to ResponseConverter.Q to obtain the ByteBuffers
+            // value.
+            return ResponseConverter.Q<ByteBuffers>(ConnectCoreAsync<ResponseConverter>(default(ResponseConverter), callingTsap, calledTsap, localReference, frameLength, includeTpduSize, CancellationToken.None));
+        }
+
+        /// <summary>
+        /// Validates the arguments outside the lock, then under syncRoot claims the connection for
+        /// one handshake. Once it returns, ConnectCoreAsync must run, because only its final block
+        /// clears isClosing and sets the end state.
+        /// </summary>
+        private void BeginConnect(ReadOnlyMemory<byte>? callingTsap, ReadOnlyMemory<byte>? calledTsap, int localReference, out int frameLength, out bool includeTpduSize)
+        {
+            Rfc1006Connection2.ValidateAndMeasure(bufferSize, callingTsap, calledTsap, localReference, out frameLength, out includeTpduSize);
+            // Checks and update share one lock so that two callers cannot both pass the checks and
+            // start concurrent handshakes.
+            lock (syncRoot)
+            {
+                ThrowIfDisposed();
+                if (isClosing)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445231739));
+                }
+
+                // A stored tpduSize means an earlier handshake succeeded, so connecting again is
+                // refused.
+                if (tpduSize.HasValue)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445231711));
+                }
+
+                // pendingClose is set by a failed or rejected handshake, and after that this
+                // instance refuses any further connect.
+                if (pendingClose)
+                {
+                    throw new InvalidOperationException(StringResources.GetString(-1445231678));
+                }
+
+                // isClosing marks a handshake in progress here; the earlier check rejects a
+                // concurrent caller until the final block of ConnectCoreAsync resets it.
+                isClosing = true;
+                TransitionState(ConnectionState2.Connecting);
+            }
+        }
+
+        /// <summary>
+        /// Sends the connection request, reads one reply frame and validates it. Success is
+        /// recorded only by giving negotiatedTpduSize a value; rejected tells the final block
+        /// whether the failure was a disconnect from the peer or some other error.
+        /// </summary>
+        private async ValueTask<ByteBuffers> ConnectCoreAsync<TAdapter>(TAdapter adapter, ReadOnlyMemory<byte>? callingTsap, ReadOnlyMemory<byte>? calledTsap, int localReference, int frameLength, bool includeTpduSize, CancellationToken cancellationToken) where TAdapter : struct, IExchangeAdapter
+        {
+            int? negotiatedTpduSize = null;
+            bool rejected = false;
+            try
+            {
+                // The 4-byte frame header comes before the frameLength bytes measured by
+                // ValidateAndMeasure.
+                int bufferLength = 4 + frameLength;
+                byte[] buffer = ArrayPool<byte>.Shared.Rent(bufferLength);
+                try
+                {
+                    Memory<byte> frame = buffer.AsMemory().Slice(0, bufferLength);
+                    // WriteHeader is passed frameLength, and the returned offset is where the
+                    // request body starts.
+                    int offset = FrameHeader.WriteHeader(frame.Span, frameLength);
+                    // The length byte counts the bytes after itself, hence frameLength minus one.
+                    frame.Span[offset++] = (byte)(frameLength - 1);
+                    // 224 is 0xE0, the connection request type code.
+                    frame.Span[offset++] = 224;
+                    // The destination reference is 0 because the peer has not yet chosen its own
+                    // reference.
+                    BinaryPrimitives.WriteUInt16BigEndian(frame.Span.Slice(offset), 0);
+                    offset += 2;
+                    BinaryPrimitives.WriteUInt16BigEndian(frame.Span.Slice(offset), (ushort)localReference);
+                    offset += 2;
+                    // Class byte 0; the confirm must carry the same value or the reply check below
+                    // fails.
+                    frame.Span[offset++] = 0;
+                    if (includeTpduSize)
+                    {
+                        // The proposed size is sent as a power-of-two exponent taken from the
+                        // highest set bit of bufferSize, rounding down. For example, 8192 gives
+                        // 13, and 1000 gives 9, which means 512. A bufferSize with no bits in the
+                        // low 16 leaves the exponent at 0.
+                        byte sizeExponent = 0;
+                        for (int bit = 15; bit >= 0; bit--)
+                        {
+                            if ((bufferSize & 1 << bit) != 0)
+                            {
+                                sizeExponent = (byte)bit;
+                                break;
+                            }
+                        }
+
+                        // Parameter 0xC0 with length 1 carries the size exponent, and 0xC1 and
+                        // 0xC2 below carry the calling and called addresses. ApplyParameter reads
+                        // the reply using the same codes.
+                        frame.Span[offset++] = 192;
+                        frame.Span[offset++] = 1;
+                        frame.Span[offset++] = sizeExponent;
+                    }
+
+                    if (callingTsap.HasValue)
+                    {
+                        frame.Span[offset++] = 193;
+                        // The checked cast cannot overflow, because ValidateAndMeasure already
+                        // capped the length at 248.
+                        frame.Span[offset++] = checked((byte)callingTsap.Value.Length);
+                        callingTsap.Value.CopyTo(frame.Slice(offset));
+                        offset += callingTsap.Value.Length;
+                    }
+
+                    if (calledTsap.HasValue)
+                    {
+                        frame.Span[offset++] = 194;
+                        frame.Span[offset++] = checked((byte)calledTsap.Value.Length);
+                        calledTsap.Value.CopyTo(frame.Slice(offset));
+                        offset += calledTsap.Value.Length;
+                    }
+
+                    // Only frame.Length bytes are sent, because the rented array may be larger
+                    // than requested.
+                    await SendBufferAsync(adapter, buffer, frame.Length, cancellationToken).ConfigureAwait(false);
+                }
+                finally
+                {
+                    // The rented buffer goes back to the pool and is cleared even if the send
+                    // throws, so address bytes do not linger in the shared pool.
+                    ArrayPool<byte>.Shared.Return(buffer, true);
+                }
+
+                await PumpAsync(adapter, cancellationToken).ConfigureAwait(false);
+                (IsoTpduHeader? header, byte[] payload) = await ReceiveFrameAsync(adapter, cancellationToken).ConfigureAwait(false);
+                try
+                {
+                    var parameters = new ConnectParameters<TAdapter>();
+                    if (!header.HasValue)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ConnectionClosedPrematurely, StringResources.GetString(-1445232416), null);
+                    }
+
+                    // A disconnect in reply to the request is a refusal by the peer. It is flagged
+                    // as rejected, so the final state becomes Rejected rather than Failed.
+                    if (header.Value.IsDisconnectRequest())
+                    {
+                        rejected = true;
+                        (byte reason, byte[] data) = ParseTpdu(header.Value);
+                        string details = string.Empty;
+                        if (reason != 0)
+                        {
+                            string reasonText;
+                            // Reason codes 1 to 3 get their own text. Any other nonzero code is
+                            // reported by number only, and code 0 adds no reason part at all.
+                            switch (reason)
+                            {
+                                case 1:
+                                    reasonText = StringResources.GetString(-1445232329);
+                                    break;
+                                case 2:
+                                    reasonText = StringResources.GetString(-1445232309);
+                                    break;
+                                case 3:
+                                    reasonText = StringResources.GetString(-1445232258);
+                                    break;
+                                default:
+                                    reasonText = string.Empty;
+                                    break;
+                            }
+
+                            details = details + StringResources.GetString(-1445232239) + reason.ToString(CultureInfo.InvariantCulture) + reasonText;
+                        }
+
+                        // Any disconnect user data is appended as Base64, so arbitrary bytes fit
+                        // into the exception message.
+                        if (data != null)
+                        {
+                            if (details.Length > 0)
+                            {
+                                details += StringResources.GetString(-1445232223);
+                            }
+
+                            details = details + StringResources.GetString(-1445232215) + Convert.ToBase64String(data) + StringResources.GetString(-1445222343);
+                        }
+
+                        // The reason byte is passed to the exception, so callers can branch on it
+                        // without parsing the message.
+                        throw new Rfc1006Exception(StringResources.GetString(-1445232182) + details, reason);
+                    }
+
+                    // Any reply other than a disconnect or a confirm breaks the protocol.
+                    if (!header.Value.IsConnectionConfirm())
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232108), null);
+                    }
+
+                    IsoTpduHeader confirm = header.Value;
+                    // Offset 2 skips the length byte and the type code in the confirm's data,
+                    // landing on the destination reference.
+                    int position = 2;
+                    ushort destinationReference = BinaryPrimitives.ReadUInt16BigEndian(confirm.GetData().Span.Slice(position));
+                    position += 2;
+                    // The peer must echo the reference this side sent; a mismatch means the reply
+                    // belongs to a different request.
+                    if (destinationReference != localReference)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232048), null);
+                    }
+
+                    // The peer's own reference is returned to the caller inside ByteBuffers.
+                    int sourceReference = BinaryPrimitives.ReadUInt16BigEndian(confirm.GetData().Span.Slice(position));
+                    position += 2;
+                    // The class must be 0, matching the class byte that the request sent.
+                    if (confirm.GetData().Span[position++] != 0)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445231921), null);
+                    }
+
+                    // These defaults apply when the confirm leaves a parameter out: no size means
+                    // 65531, and missing addresses stay null.
+                    parameters.MaxTpduSize = 65531;
+                    parameters.CallingTsap = null;
+                    parameters.CalledTsap = null;
+                    // ReadParameters walks the remaining bytes from position and calls
+                    // ApplyParameter once for each parameter found.
+                    ReadParameters(confirm.GetData(), ref position, parameters.ApplyParameter);
+                    // The agreed size may not exceed what this side offered. For example, with
+                    // bufferSize 8192, an exponent of 14 (16384) is refused, and an exponent of 10
+                    // (1024) is accepted.
+                    if (parameters.MaxTpduSize < 4 || parameters.MaxTpduSize > bufferSize || parameters.MaxTpduSize > 65531)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232505), null);
+                    }
+
+                    // negotiatedTpduSize is set only after every check has passed, so any
+                    // exception above leaves the connection marked as failed.
+                    ByteBuffers result = new ByteBuffers(sourceReference, parameters.CallingTsap, parameters.CalledTsap);
+                    negotiatedTpduSize = parameters.MaxTpduSize;
+                    return result;
+                }
+                finally
+                {
+                    // The payload can be null, as when no frame arrived, so it is only returned to
+                    // the pool when present.
+                    if (payload != null)
+                    {
+                        ArrayPool<byte>.Shared.Return(payload, true);
+                    }
+                }
+            }
+            catch (Exception exception) when (ExceptionExtensions.FailFastOnOutOfMemory(exception) && false)
+            {
+                throw;
+            }
+            finally
+            {
+                // The final block runs on success, on error and on cancellation, so the connection
+                // never stays in the Connecting state.
+                bool connected = negotiatedTpduSize.HasValue;
+                lock (syncRoot)
+                {
+                    isClosing = false;
+                    if (connected)
+                    {
+                        // Storing tpduSize records the agreed size, and any later BeginConnect
+                        // call is refused.
+                        tpduSize = negotiatedTpduSize;
+                    }
+                    else
+                    {
+                        // After a failed or rejected handshake, pendingClose makes BeginConnect
+                        // refuse every further attempt.
+                        pendingClose = true;
+                    }
+
+                    // The state is Connected on success, Rejected if the peer sent a disconnect,
+                    // and Failed for every other error.
+                    TransitionState(connected ? ConnectionState2.Connected : rejected ? ConnectionState2.Rejected : ConnectionState2.Failed);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Collects the parameters of the connection confirm. It exists per handshake, so a field
+        /// set by an earlier handshake can never leak into a later one.
+        /// </summary>
+        private sealed class ConnectParameters<T0> where T0 : struct, IExchangeAdapter
+        {
+            public ReadOnlyMemory<byte>? CallingTsap;
+
+            public ReadOnlyMemory<byte>? CalledTsap;
+
+            public int MaxTpduSize;
+
+            public ConnectParameters()
+            {
+            }
+
+            /// <summary>
+            /// Takes one parameter from the confirm. If a code appears twice, the later value
+            /// overwrites the earlier one.
+            /// </summary>
+            internal void ApplyParameter(int code, ReadOnlyMemory<byte> value)
+            {
+                if (code == 193)
+                {
+                    // The address bytes are copied because the payload array they point into goes
+                    // back to the pool right after parsing.
+                    CallingTsap = value.ToArray();
+                }
+                else if (code == 194)
+                {
+                    CalledTsap = value.ToArray();
+                }
+                else if (code == 192)
+                {
+                    // The size parameter must be exactly one byte long.
+                    if (value.Length != 1)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232561), null);
+                    }
+
+                    byte exponent = value.Span[0];
+                    // Exponents of 31 or more are refused, because 1 << 31 would overflow a signed
+                    // int into a negative value.
+                    if (exponent >= 31)
+                    {
+                        throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232505), null);
+                    }
+
+                    // For example, exponent 10 gives 1024. The range check after ReadParameters
+                    // then limits the result to between 4 and bufferSize.
+                    MaxTpduSize = 1 << exponent;
+                }
+                else
+                {
+                    // Any parameter code other than the three sent in the request is treated as a
+                    // protocol violation.
+                    throw new Rfc1006Exception(Rfc1006Error.ProtocolViolation, StringResources.GetString(-1445232479), null);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Represents a thread-unsafe <see cref="int"/> value that is limited to the range from 0 to 65535.
+    /// </summary>
+    internal sealed class BoundedValue
+    {
+        /// <summary>
+        /// Only SetValue checks the range. The initial value of 1 lies inside it.
+        /// </summary>
+        private int value;
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        public BoundedValue()
+        {
+            // The counter starts at 1, not at 0.
+            value = 1;
+        }
+
+        /// <summary>
+        /// Gets a current counter value.
+        /// </summary>
+        public int GetValue()
+        {
+            return value;
+        }
+
+        /// <summary>
+        /// Sets a current counter value.
+        /// </summary>
+        public void SetValue(int newValue)
+        {
+            // Both bounds are inclusive: 0 and 65535 are accepted, while -1 or 65536 throw
+            // ArgumentOutOfRangeException and leave the old value in place.
+            Guard2.EnsureInRange<int>(newValue, StringResources.GetString(-1445218812), 0, 65535);
+            value = newValue;
+        }
     }
 }
