@@ -1,7 +1,8 @@
 /*
  * The synchronous exchange adapter: each call runs the blocking Stream method and returns an
  * already completed ValueTask, so a core run with it completes before it returns and Q and
- * GetResult only take its result or rethrow its exception.
+ * GetResult only take its result or rethrow its exception (as 002's StreamAdapter does for its
+ * own transport).
  */
 using System.IO;
 using System.Threading;
@@ -18,7 +19,7 @@ namespace PlcAccess
 
 		public ValueTask WaitForDataAsync(Stream stream, CancellationToken cancellationToken)
 		{
-			stream.Read(System.Array.Empty<byte>(), 0, 0);
+			// The blocking read that follows does the waiting.
 			return default(ValueTask);
 		}
 
