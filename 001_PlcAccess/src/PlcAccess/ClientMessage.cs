@@ -1,14 +1,15 @@
 /*
  * The values of a received CR TPDU as Rfc1006Connection hands them on: the peer's source
  * reference, its proposed TPDU size and both transport selectors, the calling one being the
- * peer's own (source) and the called one this side's (destination).
+ * peer's own (source) and the called one this side's (destination). 002's ChallengeResult holds
+ * the same four values for its own transport.
  */
 using System;
 using System.Diagnostics;
 
 namespace PlcAccess
 {
-	internal sealed class ClientMessage
+	internal readonly struct ClientMessage
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private readonly int sourceReference;

@@ -203,7 +203,7 @@ namespace PlcAccess
                         System.Nullable<System.ReadOnlyMemory<byte>> expectedToken = this.Context.Owner.requiredToken;
                         if (expectedToken.HasValue)
                         {
-                            System.Nullable<System.ReadOnlyMemory<byte>> token = message.GetToken();
+                            System.Nullable<System.ReadOnlyMemory<byte>> token = message.GetSourceTsap();
                             // Both sides are copied into arrays for a constant-time compare, so
                             // the time taken does not depend on where the first differing byte is.
                             // A frame with no token fails just like one with a wrong token.
@@ -216,7 +216,7 @@ namespace PlcAccess
                         System.Nullable<System.ReadOnlyMemory<byte>> expectedKey = this.Context.Owner.requiredKey;
                         if (expectedKey.HasValue)
                         {
-                            System.Nullable<System.ReadOnlyMemory<byte>> key = message.GetKey();
+                            System.Nullable<System.ReadOnlyMemory<byte>> key = message.GetDestinationTsap();
                             if (!key.HasValue || !AuthenticatedCipher.ConstantTimeEquals(new ArraySegment<byte>(expectedKey.Value.ToArray()), new ArraySegment<byte>(key.Value.ToArray())))
                             {
                                 // Uses the same message as a token failure, so the error does not
