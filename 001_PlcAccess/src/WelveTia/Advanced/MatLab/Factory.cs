@@ -43,7 +43,7 @@ namespace WelveTia.Advanced.MatLab
         /// <param name="deviceType">The type of the S7 device.</param>
         /// <returns>A new <see cref="WelratorDevice"/>.</returns>
         public static object CreateDevice(object endPoint, int deviceType) => new MatLabObject(
-            new WelratorDevice((PacketBase)((MatLabObject)endPoint).Instance, (DeviceType)deviceType));
+            new WelratorDevice((PacketBase)((MatLabObject)endPoint).Instance, (WelratorDeviceType)deviceType));
 
         /// <summary>
         /// Create an IPEndPoint using the values supplied.
@@ -59,7 +59,7 @@ namespace WelveTia.Advanced.MatLab
         /// <param name="type">An <see cref="int"/> that contains the type of the memory operand.</param>
         /// <returns>A new <see cref="PlcOperand"/>.</returns>
         public static object CreateOperand(int type) => new MatLabObject(
-            PlcOperand.Of((OperandType)type));
+            PlcOperand.Of((PlcOperandType)type));
 
         /// <summary>
         /// Creates an object that represents a data block.
@@ -74,7 +74,7 @@ namespace WelveTia.Advanced.MatLab
         /// <param name="typeCode">The type code.</param>
         /// <param name="address">The memory operand address.</param>
         public static object CreateType(int typeCode, string address) => new MatLabObject(
-            PlcType.Of((PlcTypeCode)typeCode, (PlcTarget)address));
+            PlcType.Of((PlcTypeCode)typeCode, (PlcIdentity)address));
 
         /// <summary>
         /// Returns the type definition object for a type code.
@@ -83,7 +83,7 @@ namespace WelveTia.Advanced.MatLab
         /// <param name="address">The memory operand address.</param>
         /// <param name="length">The array length for array types.</param>
         public static object CreateType(int typeCode, string address, int length) => new MatLabObject(
-            PlcType.Of((PlcTypeCode)typeCode, (PlcTarget)address, length));
+            PlcType.Of((PlcTypeCode)typeCode, (PlcIdentity)address, length));
 
         /// <summary>
         /// Creates an object that represents a value of a specified type.

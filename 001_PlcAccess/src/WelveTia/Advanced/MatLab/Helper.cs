@@ -58,7 +58,7 @@ namespace WelveTia.Advanced.MatLab
         /// <param name="channelType">A new value for <see cref="PlcDevice.ChannelType"/>.</param>
         public static void ApplyChannelType(object device, int channelType)
         {
-            // The int is cast to ChannelType without checking that it names a defined member, so
+            // The int is cast to WelratorChannelType without checking that it names a defined member, so
             // any number is passed on to the device.
             if (!(device is MatLabObject matObject))
             {
@@ -68,7 +68,7 @@ namespace WelveTia.Advanced.MatLab
             {
                 throw new ArgumentException();
             }
-            welratorDevice.ChannelType = (ChannelType)channelType;
+            welratorDevice.ChannelType = (WelratorChannelType)channelType;
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace WelveTia.Advanced.MatLab
         /// <param name="deviceType">A new value for <see cref="WelratorDevice.Type"/>.</param>
         public static void ApplyDeviceType(object device, int deviceType)
         {
-            // Same unwrapping as ApplyChannelType; the cast to DeviceType likewise passes
+            // Same unwrapping as ApplyChannelType; the cast to WelratorDeviceType likewise passes
             // undefined numbers through unchanged.
             if (!(device is MatLabObject matObject))
             {
@@ -88,7 +88,7 @@ namespace WelveTia.Advanced.MatLab
             {
                 throw new ArgumentException();
             }
-            welratorDevice.Type = (DeviceType)deviceType;
+            welratorDevice.Type = (WelratorDeviceType)deviceType;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace WelveTia.Advanced.MatLab
                 throw new ArgumentException();
             }
             // The source only has to implement IPlcValue.
-            if (!(addressObject.Instance is PlcAccess.IPlcValue address))
+            if (!(addressObject.Instance is IPlcValue address))
             {
                 throw new ArgumentException();
             }
@@ -144,7 +144,7 @@ namespace WelveTia.Advanced.MatLab
             {
                 throw new ArgumentException();
             }
-            if (!(addressObject.Instance is PlcAccess.IPlcValue address))
+            if (!(addressObject.Instance is IPlcValue address))
             {
                 throw new ArgumentException();
             }

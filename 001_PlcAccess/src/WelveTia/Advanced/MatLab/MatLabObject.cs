@@ -20,7 +20,7 @@ namespace WelveTia.Advanced.MatLab
 
         public MatLabObject( object instance )
         {
-            ArgumentGuard.ArgumentNotNull( instance, nameof( instance ), false );
+            ArgumentGuard.ValidateNotNull( instance, nameof( instance ), false );
             this.instance = instance;
             // The license check runs after the field is assigned, so an expired license throws
             // from the constructor and no usable wrapper is returned.
@@ -47,7 +47,7 @@ namespace WelveTia.Advanced.MatLab
 
         public void AddEventHandler( string eventName, EventHandler handler )
         {
-            ArgumentGuard.ArgumentNotNull( eventName, nameof( eventName ) );
+            ArgumentGuard.ValidateNotNull( eventName, nameof( eventName ) );
             DenyIfLicenseIsExpired();
             EventInfo eventInfo = instance.GetType().GetEvent( eventName );
             if ( eventInfo == null )
@@ -74,7 +74,7 @@ namespace WelveTia.Advanced.MatLab
 
         public T GetValue<T>( string propertyName )
         {
-            ArgumentGuard.ArgumentNotNull( propertyName, nameof( propertyName ) );
+            ArgumentGuard.ValidateNotNull( propertyName, nameof( propertyName ) );
             DenyIfLicenseIsExpired();
             // A dotted path walks nested properties, e.g. "A.B.C" reads A, then B on that result,
             // then C. Empty segments are dropped, so "A..B" is read as "A.B".
@@ -107,7 +107,7 @@ namespace WelveTia.Advanced.MatLab
 
         public T Invoke<T>( string methodName, params object[] parameters )
         {
-            ArgumentGuard.ArgumentNotNull( methodName, nameof( methodName ) );
+            ArgumentGuard.ValidateNotNull( methodName, nameof( methodName ) );
             DenyIfLicenseIsExpired();
             // Wrapped arguments are unwrapped first so the target method receives the raw object,
             // not the wrapper.
@@ -141,7 +141,7 @@ namespace WelveTia.Advanced.MatLab
 
         public void RemoveEventHandler( string eventName, EventHandler handler )
         {
-            ArgumentGuard.ArgumentNotNull( eventName, nameof( eventName ) );
+            ArgumentGuard.ValidateNotNull( eventName, nameof( eventName ) );
             DenyIfLicenseIsExpired();
             EventInfo eventInfo = instance.GetType().GetEvent( eventName );
             if ( eventInfo == null )
@@ -166,7 +166,7 @@ namespace WelveTia.Advanced.MatLab
 
         public void SetValue<T>( string propertyName, T value )
         {
-            ArgumentGuard.ArgumentNotNull( propertyName, nameof( propertyName ) );
+            ArgumentGuard.ValidateNotNull( propertyName, nameof( propertyName ) );
             DenyIfLicenseIsExpired();
             string[] propertyNames = propertyName.Split( new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries );
             object obj = instance;

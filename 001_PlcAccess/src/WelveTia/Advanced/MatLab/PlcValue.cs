@@ -16,7 +16,7 @@ using PlcAccess;
 
 namespace WelveTia.Advanced.MatLab
 {
-    internal sealed class PlcValue : IPlcValue, IChangeNotifier, IHasPlcType, IDescribable, IKeyedValue<IPlcValue>, IRelocatable, ISupportInitialize
+    internal sealed class PlcValue : IPlcValue, IPlcStatusProvider, IPlcEntity, IPlcSymbol, IPlcRelocatable<IPlcValue>, IPlcRelocatable, ISupportInitialize
     {
         private string description;
 
@@ -35,7 +35,7 @@ namespace WelveTia.Advanced.MatLab
         /// <summary>
         /// Copied once from type.Name in the constructor.
         /// </summary>
-        private PlcIdentifier name;
+        private PlcName name;
 
         /// <summary>
         /// The pending value from the last assignment made during initialization; only that last
@@ -92,7 +92,7 @@ namespace WelveTia.Advanced.MatLab
             }
         }
 
-        public PlcIdentifier Name
+        public PlcName Name
         {
             get
             {
@@ -168,7 +168,7 @@ namespace WelveTia.Advanced.MatLab
             }
         }
 
-        public event ChangeHandler Changed;
+        public event ValueChangedEventHandler Changed;
 
         /// <summary>
         /// Explicit implementation, reachable only through ISupportInitialize; it does not nest, so
@@ -215,7 +215,7 @@ namespace WelveTia.Advanced.MatLab
         /// <summary>
         /// Opens a connection with device.CreateConnection(false) and reads through it.
         /// </summary>
-        public object GetValue(IDevice device)
+        public object GetValue(IPlcDevice device)
         {
             Guard2.EnsureNotNull(device, "device", false);
             return GetValue(device.CreateConnection(false));
@@ -343,7 +343,7 @@ namespace WelveTia.Advanced.MatLab
             return Relocate(operandNumber, 0);
         }
 
-        IRelocatable IRelocatable.Relocate(int operandNumber)
+        IPlcRelocatable IPlcRelocatable.Relocate(int operandNumber)
         {
             return Relocate(operandNumber);
         }
@@ -353,7 +353,7 @@ namespace WelveTia.Advanced.MatLab
             return Relocate(operandNumber, byteNumber, 0);
         }
 
-        IRelocatable IRelocatable.Relocate(int operandNumber, int byteNumber)
+        IPlcRelocatable IPlcRelocatable.Relocate(int operandNumber, int byteNumber)
         {
             return Relocate(operandNumber, byteNumber);
         }
@@ -367,7 +367,7 @@ namespace WelveTia.Advanced.MatLab
             return new PlcValue(type.Relocate(operandNumber, byteNumber, bitNumber), this.value);
         }
 
-        IRelocatable IRelocatable.Relocate(int operandNumber, int byteNumber, int bitNumber)
+        IPlcRelocatable IPlcRelocatable.Relocate(int operandNumber, int byteNumber, int bitNumber)
         {
             return Relocate(operandNumber, byteNumber, bitNumber);
         }
@@ -384,7 +384,7 @@ namespace WelveTia.Advanced.MatLab
             return new PlcValue(type.Relocate(address), this.value);
         }
 
-        IRelocatable IRelocatable.Relocate(PlcAddress address)
+        IPlcRelocatable IPlcRelocatable.Relocate(PlcAddress address)
         {
             return Relocate(address);
         }
@@ -393,12 +393,12 @@ namespace WelveTia.Advanced.MatLab
         /// Writes the cached value, so a value that was never set or read is null and fails
         /// IsValidValue.
         /// </summary>
-        public void SetValue(IDevice device)
+        public void SetValue(IPlcDevice device)
         {
             SetValue(device, Value);
         }
 
-        public void SetValue(IDevice device, object value)
+        public void SetValue(IPlcDevice device, object value)
         {
             Guard2.EnsureNotNull(device, "device", false);
             SetValue(device.CreateConnection(false), value);
@@ -533,14 +533,14 @@ namespace WelveTia.Advanced.MatLab
         /// The null-conditional call lets Changed be raised with no subscribers; handlers run on
         /// the caller's thread, after the new value is stored.
         /// </summary>
-        private void OnChanged(ContextBase e)
+        private void OnChanged(ValueChangedEventArgs e)
         {
             Changed?.Invoke(this, e);
         }
 
         private void RaiseChanged(object oldValue, object newValue)
         {
-            OnChanged(new ContextBase(oldValue, newValue));
+            OnChanged(new ValueChangedEventArgs(oldValue, newValue));
         }
 
         /// <summary>
