@@ -292,13 +292,6 @@ namespace PlcAccess
         }
     }
 
-    internal static class TextDefaults
-    {
-        public static string GetDefaultText() => StringResources.GetString(-1445220269);
-
-        public static string GetAlternateText() => StringResources.GetString(-1445202529);
-    }
-
     /// <summary>
     /// Items are keyed by EnumItem.Value, so two fields with equal values cannot both be added. The
     /// second AddField throws ArgumentException from KeyedCollection.

@@ -2,7 +2,8 @@
  * Builds ResourceManager instances for types in this library's assemblies. Component types get a
  * manager named after their full type name; other classes get one named from a root namespace, a
  * folder and the type's simple name. Both methods require T to carry the attribute tested with
- * IsDefined and throw ArgumentException otherwise.
+ * IsDefined and throw ArgumentException otherwise. TextDefaults gives the default root namespace
+ * (moved here from PlcAccess.cs).
  */
 using System;
 using System.ComponentModel;
@@ -40,5 +41,12 @@ namespace PlcAccess
             // by TextDefaults.GetAlternateText().
             return new ResourceManager(rootNamespace + StringResources.GetString(-1445220374) + folder + StringResources.GetString(-1445220374) + typeof(T).Name, typeof(T).Assembly);
         }
+    }
+
+    internal static class TextDefaults
+    {
+        public static string GetDefaultText() => StringResources.GetString(-1445220269);
+
+        public static string GetAlternateText() => StringResources.GetString(-1445202529);
     }
 }
