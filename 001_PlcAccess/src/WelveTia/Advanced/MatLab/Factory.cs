@@ -29,21 +29,21 @@ namespace WelveTia.Advanced.MatLab
             new PlcAddress((PlcOperand)((MatLabObject)operand).Instance, (PlcRawType)rawType, byteNumber, bitNumber));
 
         /// <summary>
-        /// Creates a connection to a <see cref="WelratorDevice"/> that can be used to interact with the device.
+        /// Creates a connection to a <see cref="SiemensDevice"/> that can be used to interact with the device.
         /// </summary>
-        /// <param name="device">The <see cref="WelratorDevice"/> to connect to.</param>
-        /// <returns>A new <see cref="WelratorDeviceConnection"/>.</returns>
+        /// <param name="device">The <see cref="SiemensDevice"/> to connect to.</param>
+        /// <returns>A new <see cref="SiemensDeviceConnection"/>.</returns>
         public static object CreateConnection(object device) => new MatLabObject(
-            new WelratorDeviceConnection((WelratorDevice)((MatLabObject)device).Instance));
+            new SiemensDeviceConnection((SiemensDevice)((MatLabObject)device).Instance));
 
         /// <summary>
         /// Creates an object that can be used to communicate with a Siemens S7 device.
         /// </summary>
         /// <param name="endPoint">An end point that contains the information that is required to establish a connection to the device, such as its IP address.</param>
         /// <param name="deviceType">The type of the S7 device.</param>
-        /// <returns>A new <see cref="WelratorDevice"/>.</returns>
+        /// <returns>A new <see cref="SiemensDevice"/>.</returns>
         public static object CreateDevice(object endPoint, int deviceType) => new MatLabObject(
-            new WelratorDevice((PacketBase)((MatLabObject)endPoint).Instance, (WelratorDeviceType)deviceType));
+            new SiemensDevice((PlcDeviceEndPoint)((MatLabObject)endPoint).Instance, (WelratorDeviceType)deviceType));
 
         /// <summary>
         /// Create an IPEndPoint using the values supplied.

@@ -52,9 +52,9 @@ namespace WelveTia.Advanced.MatLab
         public static double ToDays(TimeSpan value) => value.Ticks / 10000 / MillisecondsPerDay;
 
         /// <summary>
-        /// Configures a <see cref="WelratorDevice"/> with a specified channel type.
+        /// Configures a <see cref="SiemensDevice"/> with a specified channel type.
         /// </summary>
-        /// <param name="device">The <see cref="WelratorDevice"/> to configure.</param>
+        /// <param name="device">The <see cref="SiemensDevice"/> to configure.</param>
         /// <param name="channelType">A new value for <see cref="PlcDevice.ChannelType"/>.</param>
         public static void ApplyChannelType(object device, int channelType)
         {
@@ -64,7 +64,7 @@ namespace WelveTia.Advanced.MatLab
             {
                 throw new ArgumentException();
             }
-            if (!(matObject.Instance is WelratorDevice welratorDevice))
+            if (!(matObject.Instance is SiemensDevice welratorDevice))
             {
                 throw new ArgumentException();
             }
@@ -72,10 +72,10 @@ namespace WelveTia.Advanced.MatLab
         }
 
         /// <summary>
-        /// Configures the <see cref="WelratorDevice.Type"/> of a <see cref="WelratorDevice"/> with a specified value.
+        /// Configures the <see cref="SiemensDevice.Type"/> of a <see cref="SiemensDevice"/> with a specified value.
         /// </summary>
-        /// <param name="device">The <see cref="WelratorDevice"/> to configure.</param>
-        /// <param name="deviceType">A new value for <see cref="WelratorDevice.Type"/>.</param>
+        /// <param name="device">The <see cref="SiemensDevice"/> to configure.</param>
+        /// <param name="deviceType">A new value for <see cref="SiemensDevice.Type"/>.</param>
         public static void ApplyDeviceType(object device, int deviceType)
         {
             // Same unwrapping as ApplyChannelType; the cast to WelratorDeviceType likewise passes
@@ -84,7 +84,7 @@ namespace WelveTia.Advanced.MatLab
             {
                 throw new ArgumentException();
             }
-            if (!(matObject.Instance is WelratorDevice welratorDevice))
+            if (!(matObject.Instance is SiemensDevice welratorDevice))
             {
                 throw new ArgumentException();
             }
@@ -94,7 +94,7 @@ namespace WelveTia.Advanced.MatLab
         /// <summary>
         /// Returns the value of a device memory address.
         /// </summary>
-        /// <param name="owner">The <see cref="WelratorDevice"/> or <see cref="WelratorDeviceConnection"/> that owns the memory that is referenced.</param>
+        /// <param name="owner">The <see cref="SiemensDevice"/> or <see cref="SiemensDeviceConnection"/> that owns the memory that is referenced.</param>
         /// <param name="source">The <see cref="PlcAddress"/> of the device memory that is referenced.</param>
         public static object GetValue(object owner, object source)
         {
@@ -135,7 +135,7 @@ namespace WelveTia.Advanced.MatLab
         /// <summary>
         /// Sets the value of a device memory address.
         /// </summary>
-        /// <param name="owner">The <see cref="WelratorDevice"/> or <see cref="WelratorDeviceConnection"/> that owns the memory that is referenced.</param>
+        /// <param name="owner">The <see cref="SiemensDevice"/> or <see cref="SiemensDeviceConnection"/> that owns the memory that is referenced.</param>
         /// <param name="source">The <see cref="PlcAddress"/> of the device memory that is referenced.</param>
         /// <param name="value">A new <see cref="object"/>.</param>
         public static void SetValue(object owner, object source, object value)
