@@ -27,5 +27,15 @@ namespace WelveTia.Advanced.MatLab.Tests
             var ex = Assert.Throws<Rfc1006Exception>(() => FrameHeader.ReadHeader(header, out _));
             Assert.Equal(Rfc1006Error.ProtocolViolation, ex.Error);
         }
+
+        [Fact]
+        public void IsoTpduHeaderReadsTheDataUnitAndItsUserData()
+        {
+            var header = new IsoTpduHeader(new byte[] { 2, 0xF0, 0x80, 0x32, 1 });
+            Assert.True(header.IsData());
+            Assert.True(header.IsLastDataUnit());
+            Assert.False(header.IsConnectionConfirm());
+            Assert.Equal(new byte[] { 0x32, 1 }, header.V().ToArray());
+        }
     }
 }
