@@ -21,7 +21,7 @@ internal static class ActionHelper
     /// </summary>
     public static void InvokeAll(IEnumerable<IPlcVariable> variables)
     {
-        ArgumentGuard.RequireNonNull(variables, StringTable.GetString(1156720227), false);
+        ArgumentGuard.ValidateNotNull(variables, StringTable.GetString(1156720227), false);
         // Takes a snapshot of the sequence so it is enumerated once, and so the shared index can
         // tell the finally block how far the flush loop got.
         IPlcVariable[] items = variables.ToArray();

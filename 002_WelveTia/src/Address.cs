@@ -27,13 +27,13 @@ internal sealed class Address : BlockAddress, IEquatable<Address>, IComparable<A
 	[DebuggerStepThrough]
 	public static bool operator <(Address oLeft, Address oRight)
 	{
-		ArgumentGuard.RequireNonNull(oLeft, "oLeft", false);
+		ArgumentGuard.ValidateNotNull(oLeft, "oLeft", false);
 		return oLeft.CompareTo(oRight) < 0;
 	}
 	[DebuggerStepThrough]
 	public static bool operator <=(Address oLeft, Address oRight)
 	{
-		ArgumentGuard.RequireNonNull(oLeft, "oLeft", false);
+		ArgumentGuard.ValidateNotNull(oLeft, "oLeft", false);
 		return oLeft.CompareTo(oRight) <= 0;
 	}
 	[DebuggerStepThrough]

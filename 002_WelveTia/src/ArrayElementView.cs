@@ -14,7 +14,7 @@ internal sealed class ArrayElementView : DataItemBase {
         return this.variable;
     }
     public override IPlcNode WithLocation(PlcValue2 parent) {
-        ArgumentGuard.RequireNonNull(parent, "parent", false);
+        ArgumentGuard.ValidateNotNull(parent, "parent", false);
         // If the data type reports IsDirectlyAddressable, the same view is returned. Otherwise the
         // type is bound to parent, and the child variable for the resulting address is wrapped in
         // a new view.
@@ -44,7 +44,7 @@ internal sealed class ArrayElementView : DataItemBase {
         this.GetTarget().AttachConnection(value);
     }
     private static PlcTag GetVariableType(IPlcVariable variable) {
-        ArgumentGuard.RequireNonNull(variable, "value", false);
+        ArgumentGuard.ValidateNotNull(variable, "value", false);
         return variable.Type;
     }
 }

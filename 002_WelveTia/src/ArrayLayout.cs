@@ -28,7 +28,7 @@ internal sealed class ArrayLayout
 	public ArrayLayout(LayoutMode mode, int rounding)
 	{
 		// The rounding must be between 0 and 16; 0 turns padding off.
-		ArgumentGuard.RequireInRange<int>(rounding, StringTable.Get(1156711180), 0, 16);
+		ArgumentGuard.ValidateInRange<int>(rounding, StringTable.Get(1156711180), 0, 16);
 		this.mode = mode;
 		this.stride = rounding;
 	}
@@ -91,8 +91,8 @@ internal sealed class ArrayLayout
 	/// </summary>
 	public PlcAddress2[] LayoutItems(PlcAddress2 instructionCreator, IPlcNode[] sucessorInstructions)
 	{
-		ArgumentGuard.RequireNonNull(instructionCreator, StringTable.Get(1156711225), false);
-		ArgumentGuard.RequireNonNull(sucessorInstructions, StringTable.Get(1156711214), true);
+		ArgumentGuard.ValidateNotNull(instructionCreator, StringTable.Get(1156711225), false);
+		ArgumentGuard.ValidateNotNull(sucessorInstructions, StringTable.Get(1156711214), true);
 		PlcAddress2 result = instructionCreator;
 		PlcAddress2[] array = new PlcAddress2[sucessorInstructions.Length];
 		PlcTag previous = null;

@@ -32,8 +32,8 @@ internal abstract class BlockBase {
   protected BlockBase(IPlcDevice2 device, BlockAddress block) {
     // Both checks run before any field is assigned, so an instance never holds a null device or a
     // null block address.
-    ArgumentGuard.RequireNonNull(device, StringTable.GetString(1156720309), false);
-    ArgumentGuard.RequireNonNull(block, StringTable.GetString(1156720288), false);
+    ArgumentGuard.ValidateNotNull(device, StringTable.GetString(1156720309), false);
+    ArgumentGuard.ValidateNotNull(block, StringTable.GetString(1156720288), false);
     this._device = device;
     this._block = block;
   }

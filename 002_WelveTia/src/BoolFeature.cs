@@ -44,7 +44,7 @@ internal sealed class BoolFeature : TaggedConnection<bool>
     /// </summary>
     public override IPlcNode WithLocation(PlcValue2 location)
     {
-        ArgumentGuard.RequireNonNull(location, StringTable.aqh(1156722583), false);
+        ArgumentGuard.ValidateNotNull(location, StringTable.aqh(1156722583), false);
         if (GetDataType().IsDirectlyAddressable())
         {
             return this;

@@ -18,7 +18,7 @@ internal sealed class BoolVector : VariableBase
     {
         // The length is limited to 0 through 65535 before any tag is created; the source and name
         // overloads check it the same way.
-        ArgumentGuard.RequireInRange(length, nameof(length), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(length, nameof(length), 0, ushort.MaxValue);
         // The cast requires PlcTag.Create to return a BoolVector for PlcDataType.Bool with element
         // type bool; any other result throws InvalidCastException.
         return (BoolVector)PlcTag.Create(PlcDataType.Bool, typeof(bool), length);
@@ -26,13 +26,13 @@ internal sealed class BoolVector : VariableBase
 
     public static BoolVector Create11(PlcValue2 source, int length)
     {
-        ArgumentGuard.RequireInRange(length, nameof(length), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(length, nameof(length), 0, ushort.MaxValue);
         return (BoolVector)PlcTag.Create(PlcDataType.Bool, typeof(bool), source, length);
     }
 
     public static BoolVector Create10(PlcValue2 source, TrimmedName name, int length)
     {
-        ArgumentGuard.RequireInRange(length, nameof(length), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(length, nameof(length), 0, ushort.MaxValue);
         return (BoolVector)PlcTag.Create(PlcDataType.Bool, typeof(bool), source, name, length);
     }
 

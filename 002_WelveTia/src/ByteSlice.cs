@@ -42,7 +42,7 @@ internal sealed class ByteSlice : ShapedArray<byte>
     public override IPlcNode WithLocation(PlcValue2 location)
     {
         // A null location is refused before the data type is consulted.
-        ArgumentGuard.RequireNonNull(location, nameof(location), false);
+        ArgumentGuard.ValidateNotNull(location, nameof(location), false);
         // A directly addressable data type needs no rebinding, so the same instance is returned
         // and the location is not used.
         if (this.GetDataType().IsDirectlyAddressable())

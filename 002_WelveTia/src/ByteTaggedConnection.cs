@@ -38,7 +38,7 @@ internal sealed class ByteTaggedConnection : TaggedConnection<byte>
 
     public override IPlcNode WithLocation(PlcValue2 source)
     {
-        global::ArgumentGuard.RequireNonNull(source, StringTable.GetString(1156722583), false);
+        global::ArgumentGuard.ValidateNotNull(source, StringTable.GetString(1156722583), false);
         // A directly addressable type needs no rebinding, so the same node is returned instead of
         // a copy.
         if (GetDataType().IsDirectlyAddressable())

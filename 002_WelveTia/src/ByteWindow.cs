@@ -41,8 +41,8 @@ internal sealed class ByteWindow {
 	}
 
 	public void Initialize(PlcAddress2 address, int size) {
-		ArgumentGuard.RequireNonNull((object)address, StringTable.aqh(1156720086), false);
-		ArgumentGuard.RequireInRange<int>(size, StringTable.aqh(1156724450), 1, 65535);
+		ArgumentGuard.ValidateNotNull((object)address, StringTable.aqh(1156720086), false);
+		ArgumentGuard.ValidateInRange<int>(size, StringTable.aqh(1156724450), 1, 65535);
 		// Byte offsets only make sense within one area, so a later call with a different area
 		// throws.
 		if (baseAddress != (PlcAddress2)null && baseAddress.GetArea() != address.GetArea()) {
@@ -66,15 +66,15 @@ internal sealed class ByteWindow {
 	}
 
 	public byte[] Read(byte[] buffer, PlcAddress2 address) {
-		ArgumentGuard.RequireNonNull((object)buffer, StringTable.aqh(1156724471), false);
-		ArgumentGuard.RequireNonNull((object)address, StringTable.aqh(1156720086), false);
+		ArgumentGuard.ValidateNotNull((object)buffer, StringTable.aqh(1156724471), false);
+		ArgumentGuard.ValidateNotNull((object)address, StringTable.aqh(1156720086), false);
 		// The slice length is the byte size of the address's data type.
 		return Read(buffer, address, RawTypeConverter.GetByteSize(address.GetDataType()));
 	}
 
 	public byte[] Read(byte[] buffer, PlcAddress2 address, int length) {
-		ArgumentGuard.RequireNonNull((object)buffer, StringTable.aqh(1156724471), false);
-		ArgumentGuard.RequireNonNull((object)address, StringTable.aqh(1156720086), false);
+		ArgumentGuard.ValidateNotNull((object)buffer, StringTable.aqh(1156724471), false);
+		ArgumentGuard.ValidateNotNull((object)address, StringTable.aqh(1156720086), false);
 		if (baseAddress.GetArea() != address.GetArea()) {
 			throw new System.ArgumentException();
 		}
@@ -99,17 +99,17 @@ internal sealed class ByteWindow {
 	}
 
 	public byte[] Write(byte[] data, byte[] buffer, PlcAddress2 address) {
-		ArgumentGuard.RequireNonNull((object)data, StringTable.aqh(1156724471), false);
-		ArgumentGuard.RequireNonNull((object)buffer, StringTable.aqh(1156724463), false);
-		ArgumentGuard.RequireNonNull((object)address, StringTable.aqh(1156720086), false);
+		ArgumentGuard.ValidateNotNull((object)data, StringTable.aqh(1156724471), false);
+		ArgumentGuard.ValidateNotNull((object)buffer, StringTable.aqh(1156724463), false);
+		ArgumentGuard.ValidateNotNull((object)address, StringTable.aqh(1156720086), false);
 		int length = RawTypeConverter.GetByteSize(address.GetDataType());
 		return Write(data, buffer, address, length);
 	}
 
 	public byte[] Write(byte[] data, byte[] buffer, PlcAddress2 address, int length) {
-		ArgumentGuard.RequireNonNull((object)data, StringTable.aqh(1156724471), false);
-		ArgumentGuard.RequireNonNull((object)buffer, StringTable.aqh(1156724463), false);
-		ArgumentGuard.RequireNonNull((object)address, StringTable.aqh(1156720086), false);
+		ArgumentGuard.ValidateNotNull((object)data, StringTable.aqh(1156724471), false);
+		ArgumentGuard.ValidateNotNull((object)buffer, StringTable.aqh(1156724463), false);
+		ArgumentGuard.ValidateNotNull((object)address, StringTable.aqh(1156720086), false);
 		if (baseAddress.GetArea() != address.GetArea()) {
 			throw new System.ArgumentException();
 		}

@@ -45,7 +45,7 @@ internal sealed class CallbackHandle : IDisposable
 
     public static CallbackHandle Create(HookType type, NativeCallback handler)
     {
-        ArgumentGuard.RequireNonNull(handler, StringTable.Get(1156735532), false);
+        ArgumentGuard.ValidateNotNull(handler, StringTable.Get(1156735532), false);
         return new CallbackHandle(type, handler);
     }
 

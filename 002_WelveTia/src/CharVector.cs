@@ -19,7 +19,7 @@ internal sealed class CharVector : VariableBase
     {
         // The length is limited to 0 through 65535 before any tag is created; the other two
         // factories check it the same way.
-        ArgumentGuard.RequireInRange(length, nameof(length), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(length, nameof(length), 0, ushort.MaxValue);
         // The cast requires PlcTag.Create to return a CharVector for PlcDataType.Char with element
         // type char; any other result throws InvalidCastException.
         return (CharVector)PlcTag.Create(PlcDataType.Char, typeof(char), length);
@@ -27,13 +27,13 @@ internal sealed class CharVector : VariableBase
 
     public static CharVector Create9(PlcValue2 source, int length)
     {
-        ArgumentGuard.RequireInRange(length, nameof(length), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(length, nameof(length), 0, ushort.MaxValue);
         return (CharVector)PlcTag.Create(PlcDataType.Char, typeof(char), source, length);
     }
 
     public static CharVector Create8(PlcValue2 source, TrimmedName name, int length)
     {
-        ArgumentGuard.RequireInRange(length, nameof(length), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(length, nameof(length), 0, ushort.MaxValue);
         return (CharVector)PlcTag.Create(PlcDataType.Char, typeof(char), source, name, length);
     }
 

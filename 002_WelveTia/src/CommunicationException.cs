@@ -39,7 +39,7 @@ internal sealed class CommunicationException : Exception
 	}
 	protected CommunicationException(SerializationInfo oInfo, StreamingContext oContext) : base(oInfo, oContext)
 	{
-		ArgumentGuard.RequireNonNull(oInfo, "oInfo", false);
+		ArgumentGuard.ValidateNotNull(oInfo, "oInfo", false);
 		this.oPlcErrorCode = oInfo.GetInt32("PlcErrorCode");
 		this.iErrorDetails = oInfo.GetInt32("ErrorDetails");
 		if (oInfo.GetBoolean("HasAddress"))
@@ -69,7 +69,7 @@ internal sealed class CommunicationException : Exception
 	[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
 	public override void GetObjectData(SerializationInfo oInfo, StreamingContext oContext)
 	{
-		ArgumentGuard.RequireNonNull(oInfo, "oInfo", false);
+		ArgumentGuard.ValidateNotNull(oInfo, "oInfo", false);
 		base.GetObjectData(oInfo, oContext);
 		oInfo.AddValue("PlcErrorCode", this.oPlcErrorCode);
 		oInfo.AddValue("ErrorDetails", this.iErrorDetails);

@@ -26,14 +26,14 @@ internal sealed class ComparableValueType : BlockAddress, global::System.IEquata
 	{
 		// left must not be null here. The > and >= operators swap their operands, so for them the
 		// right operand must not be null.
-		ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
 		return left.CompareTo(right) < 0;
 	}
 
 	[global::System.Diagnostics.DebuggerStepThroughAttribute]
 	public static bool operator <=(ComparableValueType left, ComparableValueType right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
 		return left.CompareTo(right) <= 0;
 	}
 

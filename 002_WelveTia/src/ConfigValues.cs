@@ -17,7 +17,7 @@ internal sealed class ConfigValues : ProductInfo
     internal ConfigValues(Dictionary<string, string> entries)
     {
         // entries must be non-null; the guard rejects null before it is stored.
-        ArgumentGuard.RequireNonNull(entries, StringTable.Get(1156723915), false);
+        ArgumentGuard.ValidateNotNull(entries, StringTable.Get(1156723915), false);
         values = entries;
     }
 

@@ -55,7 +55,7 @@ internal sealed class ConnectionEventArgs : EventArgs
     public void SetStream(Stream value)
     {
         // Null is rejected before the lock is taken, so this method never stores a null stream.
-        global::ArgumentGuard.RequireNonNull(value, StringTable.GetString(1156718909), false);
+        global::ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
         lock (syncRoot)
         {
             if (streamTaken)

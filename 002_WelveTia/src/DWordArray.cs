@@ -20,19 +20,19 @@ sealed class DWordArray : VariableBase
 
 	public static DWordArray Create(int e)
 	{
-		ArgumentGuard.RequireInRange(e, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(e, StringTable.Get(1156722560), 0, 65535);
 		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e);
 	}
 
 	public static DWordArray Create25(PlcValue2 e, int @as)
 	{
-		ArgumentGuard.RequireInRange(@as, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(@as, StringTable.Get(1156722560), 0, 65535);
 		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e, @as);
 	}
 
 	public static DWordArray Create24(PlcValue2 e, TrimmedName @as, int by)
 	{
-		ArgumentGuard.RequireInRange(by, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(by, StringTable.Get(1156722560), 0, 65535);
 		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e, @as, by);
 	}
 

@@ -40,14 +40,14 @@ internal sealed class DWordValue : PlcAddress2, IEquatable<DWordValue>, ICompara
     {
         // A null left operand is rejected by the guard; > and >= swap their operands, so for them
         // it is the right operand that must be non-null.
-        ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
         return left.CompareTo(right) < 0;
     }
 
     [DebuggerStepThrough]
     public static bool operator <=(DWordValue left, DWordValue right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
         return left.CompareTo(right) <= 0;
     }
 

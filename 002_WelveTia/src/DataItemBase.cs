@@ -36,8 +36,8 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 
 	protected DataItemBase(TrimmedName e, PlcTag @as, string? by = null)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156718983), false);
-		ArgumentGuard.RequireNonNull(@as, StringTable.Get(1156722021), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156718983), false);
+		ArgumentGuard.ValidateNotNull(@as, StringTable.Get(1156722021), false);
 		location = e;
 		dataType = @as;
 		displayText = by;
@@ -128,13 +128,13 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 
 	public object? Read(DynamicRecord e)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156721951), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721951), false);
 		return ReadRaw(e);
 	}
 
 	public bool CanAccess(DynamicRecord e)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156721951), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721951), false);
 		return CheckAccess(e);
 	}
 
@@ -172,7 +172,7 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 
 	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(PlcAddress2 e)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156720086), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156720086), false);
 		// An address whose data type differs from this item's is rejected with ArgumentException
 		// before wrapping.
 		if (dataType.Create().GetDataType() != e.GetDataType())
@@ -189,7 +189,7 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 
 	public void Write(DynamicRecord e, object? @as)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156721951), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721951), false);
 		// Reading first lets equal values stop early: writing 5 over 5 calls no WriteRaw and
 		// raises no events. On a change, the item's own handlers run before the record's
 		// RaiseMemberChanged.

@@ -50,7 +50,7 @@ internal sealed class DateTag : TypedVariable2<System.DateTime> {
 
 	[System.Runtime.CompilerServices.SpecialName]
 	public override void AttachConnection(System.DateTime value) {
-		ArgumentGuard.RequireNonNull((object)value, StringTable.aqh(1156718909), false);
+		ArgumentGuard.ValidateNotNull((object)value, StringTable.aqh(1156718909), false);
 		if (value < MinDate || value > MaxDate) {
 			throw new System.ArgumentOutOfRangeException(StringTable.aqh(1156722310));
 		}

@@ -45,7 +45,7 @@ sealed class DateTimeTag : TaggedConnection<DateTime>
 
 	public override IPlcNode WithLocation(PlcValue2 e)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156722583), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156722583), false);
 		if (GetDataType().IsDirectlyAddressable())
 		{
 			return this;

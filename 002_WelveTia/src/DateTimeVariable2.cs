@@ -53,7 +53,7 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 	[SpecialName]
 	public override void AttachConnection(DateTime value)
 	{
-		ArgumentGuard.RequireNonNull(value, nameof(value), false);
+		ArgumentGuard.ValidateNotNull(value, nameof(value), false);
 		if (value < MinValue || value > MaxValue)
 		{
 			throw new ArgumentOutOfRangeException(nameof(value));
@@ -91,7 +91,7 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 	}
 	public static DateTime FromBytes(byte[] bytes)
 	{
-		ArgumentGuard.RequireInRange<int>(bytes.Length, nameof(bytes), 8, int.MaxValue);
+		ArgumentGuard.ValidateInRange<int>(bytes.Length, nameof(bytes), 8, int.MaxValue);
 		int iYear = BcdConverter.BcdByteToInt(bytes[0]);
 		// Two-digit years below 90 are read as 20xx and the rest as 19xx, so 24 gives 2024 and 95
 		// gives 1995.

@@ -30,8 +30,8 @@ internal class DeviceNodeAdapter : ScopeNode {
     /// <param name="node">被适配的变量</param>
     public DeviceNodeAdapter( PlcTag owner, IPlcVariable node ) {
         // Both arguments are required, so the adapter never holds a null type or a null variable.
-        ArgumentGuard.RequireNonNull( owner, nameof( owner ), false );
-        ArgumentGuard.RequireNonNull( node, nameof( node ), false );
+        ArgumentGuard.ValidateNotNull( owner, nameof( owner ), false );
+        ArgumentGuard.ValidateNotNull( node, nameof( node ), false );
 
         this.owner = owner;
         this.node = node;

@@ -21,19 +21,19 @@ sealed class DoubleArray : VariableBase
 
 	public static DoubleArray Create(int e)
 	{
-		ArgumentGuard.RequireInRange(e, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(e, StringTable.Get(1156722560), 0, 65535);
 		return (DoubleArray)PlcTag.Create(PlcDataType.Double, typeof(double), e);
 	}
 
 	public static DoubleArray Create21(PlcValue2 e, int @as)
 	{
-		ArgumentGuard.RequireInRange(@as, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(@as, StringTable.Get(1156722560), 0, 65535);
 		return (DoubleArray)PlcTag.Create(PlcDataType.Double, typeof(double), e, @as);
 	}
 
 	public static DoubleArray Create20(PlcValue2 e, TrimmedName @as, int by)
 	{
-		ArgumentGuard.RequireInRange(by, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(by, StringTable.Get(1156722560), 0, 65535);
 		return (DoubleArray)PlcTag.Create(PlcDataType.Double, typeof(double), e, @as, by);
 	}
 

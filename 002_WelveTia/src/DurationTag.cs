@@ -23,7 +23,7 @@ internal sealed class DurationTag : TaggedConnection<TimeSpan>
     }
 
     public override IPlcNode WithLocation( PlcValue2 encoding ) {
-        ArgumentGuard.RequireNonNull( encoding, nameof( encoding ), false );
+        ArgumentGuard.ValidateNotNull( encoding, nameof( encoding ), false );
 
         // Directly addressable types keep this instance. Otherwise a copy is bound to the
         // encoding, with the same location, Tag() value and label.

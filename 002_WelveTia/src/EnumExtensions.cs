@@ -16,7 +16,7 @@ internal static class EnumExtensions
     public static string ToEnumName(this Enum value)
     {
         // sanity
-        ArgumentGuard.RequireNonNull(value, nameof(value), false);
+        ArgumentGuard.ValidateNotNull(value, nameof(value), false);
 
         // A value with no declared member, such as a cast number or combined flags, yields null.
         return Enum.GetName(value.GetType(), value);

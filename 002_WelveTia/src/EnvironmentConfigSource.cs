@@ -14,7 +14,7 @@ internal sealed class EnvironmentConfigSource : IStringFilter
 
     public EnvironmentConfigSource(string envSource, IStringFilter fallbackSource = null)
     {
-        ArgumentGuard.RequireNonEmpty(envSource, nameof(envSource));
+        ArgumentGuard.ValidateNotEmpty(envSource, nameof(envSource));
         var key = Environment.GetEnvironmentVariable(envSource);
         // Blank or whitespace-only values count as unset; when the variable is used, the fallback
         // is not kept.

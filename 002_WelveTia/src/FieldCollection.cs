@@ -29,7 +29,7 @@ internal sealed class FieldCollection<T0> : KeyedCollection<T0, ValueNode<T0>>
   }
 
   protected override T0 GetKeyForItem(ValueNode<T0> item) {
-    ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156722680), false);
+    ArgumentGuard.ValidateNotNull(item, StringTable.GetString(1156722680), false);
     return item.Value;
   }
   #endregion Public methods

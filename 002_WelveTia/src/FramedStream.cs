@@ -1013,7 +1013,7 @@ internal abstract partial class FramedStream : IDisposable {
 	/// </summary>
 	private protected FramedStream(Stream connection, int frameBufferLength = 8192, bool keepConnectionOpen = false)
 	{
-		ArgumentGuard.RequireNonNull(connection, StringTable.aqh(1156718476), false);
+		ArgumentGuard.ValidateNotNull(connection, StringTable.aqh(1156718476), false);
 		SizeValidator.ValidateBufferSize(frameBufferLength, StringTable.aqh(1156716020));
 		if (!connection.CanRead || !connection.CanWrite)
 		{

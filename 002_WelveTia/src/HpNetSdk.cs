@@ -190,7 +190,7 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
     /// </summary>
     public DynamicRecord(PlcValue2 address)
     {
-        ArgumentGuard.RequireNonNull(address, StringTable.aqh(1156722583), false);
+        ArgumentGuard.ValidateNotNull(address, StringTable.aqh(1156722583), false);
         this.members = new MemberCollection(EnumerateTypeMembers(GetType()));
         this.type = ObjectArray.Create15(address, ArrayLayout.Default, Enumerable.Cast<IPlcNode>(this.members));
         this.name = this.type.Name;
@@ -203,7 +203,7 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
     /// </summary>
     public DynamicRecord(ObjectArray type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(1156722021), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(1156722021), false);
         this.members = new MemberCollection(EnumerateTypeMembers(GetType()));
         this.type = type;
         this.name = this.type.Name;
@@ -241,14 +241,14 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
     public DynamicRecord(PlcValue2 address, TrimmedName name)
         : this(address)
     {
-        ArgumentGuard.RequireNonNull(name, StringTable.aqh(1156718983), false);
+        ArgumentGuard.ValidateNotNull(name, StringTable.aqh(1156718983), false);
         this.name = name;
     }
 
     public DynamicRecord(ObjectArray type, TrimmedName name)
         : this(type)
     {
-        ArgumentGuard.RequireNonNull(name, StringTable.aqh(1156718983), false);
+        ArgumentGuard.ValidateNotNull(name, StringTable.aqh(1156718983), false);
         this.name = name;
     }
 
@@ -488,7 +488,7 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
 
     public DynamicRecord GetChild(PlcAddress2 address)
     {
-        ArgumentGuard.RequireNonNull(address, StringTable.aqh(1156720086), false);
+        ArgumentGuard.ValidateNotNull(address, StringTable.aqh(1156720086), false);
         return WrapType(this.type.GetChild(address));
     }
 
@@ -524,7 +524,7 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
     /// </summary>
     internal static IEnumerable<DataItemBase> EnumerateTypeMembers(Type type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(1156722021), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(1156722021), false);
         if (!type.IsSubclassOf(typeof(DynamicRecord)) || !(type != typeof(DynamicRecord)))
         {
             yield break;
@@ -604,14 +604,14 @@ internal sealed class Ipv4Address : BlockAddress, IEquatable<Ipv4Address>, IComp
     [DebuggerStepThrough]
     public static bool operator <(Ipv4Address left, Ipv4Address right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.aqh(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.aqh(1156721094), false);
         return left.CompareTo(right) < 0;
     }
 
     [DebuggerStepThrough]
     public static bool operator <=(Ipv4Address left, Ipv4Address right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.aqh(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.aqh(1156721094), false);
         return left.CompareTo(right) <= 0;
     }
 
@@ -937,7 +937,7 @@ internal sealed class MemberCollection : KeyedCollection<TrimmedName, DataItemBa
 
     protected override TrimmedName GetKeyForItem(DataItemBase item)
     {
-        ArgumentGuard.RequireNonNull(item, StringTable.aqh(1156722680), false);
+        ArgumentGuard.ValidateNotNull(item, StringTable.aqh(1156722680), false);
         return item.GetLocation();
     }
 
@@ -951,7 +951,7 @@ internal sealed class MemberCollection : KeyedCollection<TrimmedName, DataItemBa
     /// </summary>
     public MemberCollection(IEnumerable<DataItemBase> items)
     {
-        ArgumentGuard.RequireNonNull(items, StringTable.aqh(1156724427), false);
+        ArgumentGuard.ValidateNotNull(items, StringTable.aqh(1156724427), false);
         foreach (var item in items)
         {
             this.Add(item);

@@ -138,7 +138,7 @@ internal static class AttributeExtensions
     public static Attribute GetAttribute(this ICustomAttributeProvider provider, bool inherit)
     {
         // A null provider is rejected here, before any reflection call is made.
-        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+        ArgumentGuard.ValidateNotNull(provider, StringTable.Get(1156735408), false);
 
         object[] atts = Array.Empty<object>();
         try
@@ -161,7 +161,7 @@ internal static class AttributeExtensions
 
     public static Attribute GetAttribute(this ICustomAttributeProvider provider, Type attributeType, bool inherit)
     {
-        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+        ArgumentGuard.ValidateNotNull(provider, StringTable.Get(1156735408), false);
 
         object[] atts = Array.Empty<object>();
         try
@@ -186,7 +186,7 @@ internal static class AttributeExtensions
     /// </summary>
     public static T GetAttribute2<T>(this ICustomAttributeProvider provider, bool inherit) where T : Attribute
     {
-        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+        ArgumentGuard.ValidateNotNull(provider, StringTable.Get(1156735408), false);
 
         object[] atts = Array.Empty<object>();
         try
@@ -218,7 +218,7 @@ internal static class AttributeExtensions
     /// </summary>
     public static IEnumerable<Attribute> GetAttribute2(this ICustomAttributeProvider provider, bool inherit)
     {
-        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+        ArgumentGuard.ValidateNotNull(provider, StringTable.Get(1156735408), false);
 
         object[] atts = Array.Empty<object>();
         try
@@ -238,7 +238,7 @@ internal static class AttributeExtensions
 
     public static IEnumerable<T> GetAttributes<T>(this ICustomAttributeProvider provider, bool inherit) where T : Attribute
     {
-        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+        ArgumentGuard.ValidateNotNull(provider, StringTable.Get(1156735408), false);
 
         object[] atts = Array.Empty<object>();
         try
@@ -263,7 +263,7 @@ internal static class AttributeExtensions
 
     public static bool HasAttributeInherited<T>(this ICustomAttributeProvider provider, bool inherit)
     {
-        ArgumentGuard.RequireNonNull(provider, StringTable.Get(1156735408), false);
+        ArgumentGuard.ValidateNotNull(provider, StringTable.Get(1156735408), false);
 
         try
         {
@@ -478,7 +478,7 @@ internal sealed class ShortVariable : TaggedConnection<short>
     public override IPlcNode WithLocation(PlcValue2 parent)
     {
         // parent is checked even when the instance is returned unchanged below.
-        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(parent, StringTable.Get(1156722583), false);
 
         // A directly addressable data type needs no rebinding, so the same instance is returned
         // rather than a copy.
@@ -535,7 +535,7 @@ internal sealed class DoubleArrayVariable : VariableBase
     {
         // Length must be 0 to 65535 inclusive: 0 is accepted and later yields an empty array,
         // while 65536 throws.
-        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
         // The factory is asked for LReal over double with this length, and the result is cast, so
         // it must come back as a DoubleArrayVariable.
         return (DoubleArrayVariable)PlcTag.Create(PlcDataType.LReal, typeof(double), length);
@@ -549,7 +549,7 @@ internal sealed class DoubleArrayVariable : VariableBase
     /// <returns>生成したオブジェクト</returns>
     public static DoubleArrayVariable Create3(PlcValue2 owner, int length)
     {
-        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
         // Same range rule as Create, with owner also passed to the factory.
         return (DoubleArrayVariable)PlcTag.Create(PlcDataType.LReal, typeof(double), owner, length);
     }
@@ -563,7 +563,7 @@ internal sealed class DoubleArrayVariable : VariableBase
     /// <returns>生成したオブジェクト</returns>
     public static DoubleArrayVariable Create2(PlcValue2 owner, TrimmedName name, int length)
     {
-        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(length, StringTable.Get(1156722560), 0, 65535);
         // Same range rule, with owner and name passed to the factory.
         return (DoubleArrayVariable)PlcTag.Create(PlcDataType.LReal, typeof(double), owner, name, length);
     }
@@ -594,7 +594,7 @@ internal sealed partial class PropertyAccessor : DataItemBase
     /// </summary>
     public override IPlcNode WithLocation(PlcValue2 newParent)
     {
-        ArgumentGuard.RequireNonNull(newParent, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(newParent, StringTable.Get(1156722583), false);
 
         if (GetDataType().IsDirectlyAddressable())
             return this;
@@ -679,8 +679,8 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     {
         // parent must be non-null and count at least 1; count 0 throws, and the single-argument
         // constructor passes 1.
-        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156720086), false);
-        ArgumentGuard.RequireInRange<int>(count, StringTable.Get(1156722560), 1, int.MaxValue);
+        ArgumentGuard.ValidateNotNull(parent, StringTable.Get(1156720086), false);
+        ArgumentGuard.ValidateInRange<int>(count, StringTable.Get(1156722560), 1, int.MaxValue);
 
         // 配列の名前は常にこれ
         name = (TrimmedName)StringTable.Get(1156724276);
@@ -805,7 +805,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     {
         // The argument is still checked for null, but nothing is stored per plugin, so the result
         // is always null.
-        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+        ArgumentGuard.ValidateNotNull(plugin, StringTable.Get(1156720309), false);
 
         return null;
     }
@@ -818,7 +818,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     object? IPlcVariable.GetValue(PlcDeviceConnection dc)
     {
         // Same pattern per connection: check the argument, then return null.
-        ArgumentGuard.RequireNonNull(dc, StringTable.Get(1156722088), false);
+        ArgumentGuard.ValidateNotNull(dc, StringTable.Get(1156722088), false);
 
         return null;
     }
@@ -919,7 +919,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     {
         // The parameter named type is an address; the placeholder is built directly at it and
         // keeps this element's array length.
-        ArgumentGuard.RequireNonNull(type, StringTable.Get(1156720086), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.Get(1156720086), false);
         return new ArrayElement(type, this.type.GetArrayLength());
     }
     /// <summary>
@@ -936,22 +936,22 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     /// </summary>
     void IPlcVariable.AttachConnection(IPlcDevice2 plugin)
     {
-        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+        ArgumentGuard.ValidateNotNull(plugin, StringTable.Get(1156720309), false);
     }
 
     void IPlcVariable.SetValueOn(IPlcDevice2 plugin, object? value)
     {
-        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+        ArgumentGuard.ValidateNotNull(plugin, StringTable.Get(1156720309), false);
     }
 
     void IPlcVariable.AttachConnection(PlcDeviceConnection dc)
     {
-        ArgumentGuard.RequireNonNull(dc, StringTable.Get(1156722088), false);
+        ArgumentGuard.ValidateNotNull(dc, StringTable.Get(1156722088), false);
     }
 
     void IPlcVariable.SetValueOnConnection(PlcDeviceConnection dc, object? value)
     {
-        ArgumentGuard.RequireNonNull(dc, StringTable.Get(1156722088), false);
+        ArgumentGuard.ValidateNotNull(dc, StringTable.Get(1156722088), false);
     }
 
     /// <summary>
@@ -986,7 +986,7 @@ internal sealed partial class FieldAccessor : DataItemBase
 
     public override IPlcNode WithLocation(PlcValue2 newParent)
     {
-        ArgumentGuard.RequireNonNull(newParent, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(newParent, StringTable.Get(1156722583), false);
 
         if (GetDataType().IsDirectlyAddressable())
             return this;
@@ -1096,7 +1096,7 @@ internal sealed class DoubleVariable : TaggedConnection<double>
     {
         // Same cloning rule as ShortVariable.WithLocation, with the rebound type cast to
         // RealValue.
-        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(parent, StringTable.Get(1156722583), false);
 
         if (GetDataType().IsDirectlyAddressable())
             return this;
@@ -1291,7 +1291,7 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
     [SpecialName]
     public override void AttachConnection(System.DateTime value)
     {
-        ArgumentGuard.RequireNonNull(value, StringTable.Get(1156718909), false);
+        ArgumentGuard.ValidateNotNull(value, StringTable.Get(1156718909), false);
 
         // Every stored value passes this inclusive check before reaching the base, including
         // values read from the device.
@@ -1329,7 +1329,7 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
     public static DateTime DecodeBytes(byte[] value)
     {
         // 型は byte[12]
-        ArgumentGuard.RequireInRange<int>(value.Length, StringTable.Get(1156720227), 12, int.MaxValue);
+        ArgumentGuard.ValidateInRange<int>(value.Length, StringTable.Get(1156720227), 12, int.MaxValue);
 
         // The guard above rejects shorter input, while longer arrays are accepted and bytes after
         // the twelfth are ignored. Byte 4, the weekday, is never read, so a wrong weekday goes
@@ -1447,7 +1447,7 @@ internal sealed class ConfigurationSettings : IPlcInfo
     /// </summary>
     public ConfigurationSettings(IPlcDevice2 plugin)
     {
-        ArgumentGuard.RequireNonNull(plugin, StringTable.Get(1156720309), false);
+        ArgumentGuard.ValidateNotNull(plugin, StringTable.Get(1156720309), false);
         device = plugin;
     }
 
@@ -1711,7 +1711,7 @@ internal sealed class FloatVariable : TaggedConnection<float>
     public override IPlcNode WithLocation(PlcValue2 parent)
     {
         // parent is checked even when the instance is returned unchanged below.
-        ArgumentGuard.RequireNonNull(parent, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(parent, StringTable.Get(1156722583), false);
 
         // A directly addressable type returns this same variable rather than a copy.
         if (GetDataType().IsDirectlyAddressable())

@@ -17,7 +17,7 @@ internal sealed class Int16Variable : ShapedArray<short>
 	}
 	public override IPlcNode WithLocation(PlcValue2 oAddress)
 	{
-		ArgumentGuard.RequireNonNull(oAddress, "oAddress", false);
+		ArgumentGuard.ValidateNotNull(oAddress, "oAddress", false);
 		if (this.GetDataType().IsDirectlyAddressable())
 		{
 			return this;

@@ -14,17 +14,17 @@ internal sealed class Int64ArrayTag : VariableBase {
 	}
 
 	public static Int64ArrayTag Create(int length) {
-		ArgumentGuard.RequireInRange<int>(length, StringTable.aqh(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange<int>(length, StringTable.aqh(1156722560), 0, 65535);
 		return (Int64ArrayTag)(object)PlcTag.Create(PlcDataType.LInt, typeof(long), length);
 	}
 
 	public static Int64ArrayTag Create57(PlcValue2 address, int length) {
-		ArgumentGuard.RequireInRange<int>(length, StringTable.aqh(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange<int>(length, StringTable.aqh(1156722560), 0, 65535);
 		return (Int64ArrayTag)(object)PlcTag.Create(PlcDataType.LInt, typeof(long), address, length);
 	}
 
 	public static Int64ArrayTag Create56(PlcValue2 address, TrimmedName name, int length) {
-		ArgumentGuard.RequireInRange<int>(length, StringTable.aqh(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange<int>(length, StringTable.aqh(1156722560), 0, 65535);
 		return (Int64ArrayTag)(object)PlcTag.Create(PlcDataType.LInt, typeof(long), address, name, length);
 	}
 

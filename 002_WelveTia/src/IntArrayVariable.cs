@@ -16,19 +16,19 @@ internal sealed class IntArrayVariable : VariableBase
 	}
 	public static IntArrayVariable Create(int iLength)
 	{
-		ArgumentGuard.RequireInRange<int>(iLength, nameof(iLength), 0, 65535);
+		ArgumentGuard.ValidateInRange<int>(iLength, nameof(iLength), 0, 65535);
 		// The cast throws InvalidCastException if PlcTag.Create returns any other tag type for
 		// these arguments.
 		return (IntArrayVariable)PlcTag.Create(PlcDataType.DInt, typeof(int), iLength);
 	}
 	public static IntArrayVariable Create35(PlcValue2 oAddress, int iLength)
 	{
-		ArgumentGuard.RequireInRange<int>(iLength, nameof(iLength), 0, 65535);
+		ArgumentGuard.ValidateInRange<int>(iLength, nameof(iLength), 0, 65535);
 		return (IntArrayVariable)PlcTag.Create(PlcDataType.DInt, typeof(int), oAddress, iLength);
 	}
 	public static IntArrayVariable Create34(PlcValue2 oAddress, TrimmedName oName, int iLength)
 	{
-		ArgumentGuard.RequireInRange<int>(iLength, nameof(iLength), 0, 65535);
+		ArgumentGuard.ValidateInRange<int>(iLength, nameof(iLength), 0, 65535);
 		return (IntArrayVariable)PlcTag.Create(PlcDataType.DInt, typeof(int), oAddress, oName, iLength);
 	}
 	public override ITyped GetTypeInfo()

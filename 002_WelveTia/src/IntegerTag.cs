@@ -37,7 +37,7 @@ sealed class IntegerTag : TaggedConnection<int>
 
 	public override IPlcNode WithLocation(PlcValue2 e)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156722583), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156722583), false);
 		// Directly addressable types are not re-sourced; the same instance is returned.
 		if (GetDataType().IsDirectlyAddressable())
 		{

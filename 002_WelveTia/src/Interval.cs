@@ -17,8 +17,8 @@ internal struct Interval<T> : IEquatable<Interval<T>> where T : IComparable, ICo
     private readonly T lower;
     public Interval(T lower, T upper)
     {
-        ArgumentGuard.RequireNonNull(lower, StringTable.GetString(1156711717), false);
-        ArgumentGuard.RequireNonNull(upper, StringTable.GetString(1156711633), false);
+        ArgumentGuard.ValidateNotNull(lower, StringTable.GetString(1156711717), false);
+        ArgumentGuard.ValidateNotNull(upper, StringTable.GetString(1156711633), false);
         // Equal bounds are rejected too; for example, (3, 3) throws.
         if (lower.CompareTo(upper) >= 0)
         {

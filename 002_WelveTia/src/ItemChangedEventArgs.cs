@@ -12,7 +12,7 @@ sealed class ItemChangedEventArgs : ObjectPair
 	public ItemChangedEventArgs(DataItemBase e, object? @as, object? by)
 		: base(@as, by)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156724440), false);
 		SetSource(e);
 	}
 

@@ -33,8 +33,8 @@ internal sealed class ItemGroup : ObjectEntry, IPlcTagContainer, IHasStatus, ISu
 
     protected override ScopeNode CreateChildNode( DynamicRecord record, DataItemBase item ) {
         // Both the record and the item are required before a child group is created.
-        ArgumentGuard.RequireNonNull( record, nameof( record ), false );
-        ArgumentGuard.RequireNonNull( item, nameof( item ), false );
+        ArgumentGuard.ValidateNotNull( record, nameof( record ), false );
+        ArgumentGuard.ValidateNotNull( item, nameof( item ), false );
 
         return new ItemGroup( record, item );
     }

@@ -35,7 +35,7 @@ internal sealed class ItemGroupNode : PropertyBinding, IPlcTagContainer, IHasSta
 	protected override ScopeNode CreateItem(IPlcNode node)
 	{
 		// A null node is rejected before a child node is built for it.
-		ArgumentGuard.RequireNonNull(node, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(node, StringTable.Get(1156724440), false);
 		return new ItemGroupNode(node);
 	}
 }

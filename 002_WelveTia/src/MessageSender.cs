@@ -298,7 +298,7 @@ internal partial class MessageSender : IDisposable
 	public MessageSender(FramedStream transport, ChannelOptions options = null)
 		: this()
 	{
-		ArgumentGuard.RequireNonNull(transport, StringTable.aqh(1156715202), false);
+		ArgumentGuard.ValidateNotNull(transport, StringTable.aqh(1156715202), false);
 		// The transport must report a maximum frame size; otherwise construction fails.
 		if (!transport.GetMaxFrameSize().HasValue)
 		{
@@ -312,8 +312,8 @@ internal partial class MessageSender : IDisposable
 	internal MessageSender(FramedStream transport, Func<CancellationToken, ValueTask> connectCallback)
 		: this()
 	{
-		ArgumentGuard.RequireNonNull(transport, StringTable.aqh(1156715202), false);
-		ArgumentGuard.RequireNonNull(connectCallback, StringTable.aqh(1156715158), false);
+		ArgumentGuard.ValidateNotNull(transport, StringTable.aqh(1156715202), false);
+		ArgumentGuard.ValidateNotNull(connectCallback, StringTable.aqh(1156715158), false);
 		_transport = transport;
 		_leaveOpen = false;
 		_connectCallback = connectCallback;
@@ -377,7 +377,7 @@ internal partial class MessageSender : IDisposable
 	public void SetMaxBufferSize(int value)
 	{
 		// Accepts 1 through int.MaxValue, so zero and negative sizes are rejected.
-		ArgumentGuard.RequireInRange(value, StringTable.aqh(1156718909), 1, int.MaxValue);
+		ArgumentGuard.ValidateInRange(value, StringTable.aqh(1156718909), 1, int.MaxValue);
 		_maxBufferSize = value;
 	}
 

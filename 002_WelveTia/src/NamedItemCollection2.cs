@@ -16,7 +16,7 @@ internal sealed class NamedItemCollection2 : KeyedCollection<TrimmedName, IPlcVa
   }
 
   protected override TrimmedName GetKeyForItem(IPlcVariable item) {
-    ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156722680), false);
+    ArgumentGuard.ValidateNotNull(item, StringTable.GetString(1156722680), false);
     return item.Name;
   }
 }

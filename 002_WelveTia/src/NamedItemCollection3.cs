@@ -13,7 +13,7 @@ internal sealed class NamedItemCollection3 : KeyedCollection<TrimmedName, INamed
     }
     protected override TrimmedName GetKeyForItem(INamed item)
     {
-        ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156722680), false);
+        ArgumentGuard.ValidateNotNull(item, StringTable.GetString(1156722680), false);
         return item.Name;
     }
 }

@@ -41,7 +41,7 @@ internal sealed class NodeCollection : KeyedCollection<TrimmedName, PlcTag>
 
     protected override TrimmedName GetKeyForItem( PlcTag item ) {
         // A null item throws, so no item enters the collection without a key.
-        ArgumentGuard.RequireNonNull( item, nameof( item ), false );
+        ArgumentGuard.ValidateNotNull( item, nameof( item ), false );
         return item.Name;
     }
 }

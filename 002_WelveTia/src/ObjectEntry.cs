@@ -10,7 +10,7 @@ internal class ObjectEntry : SourceTag
 {
 	public ObjectEntry(DynamicRecord oLnkStructure, DataItemBase oExSymbol) : base(oLnkStructure)
 	{
-		ArgumentGuard.RequireNonNull(oExSymbol, "oExSymbol", false);
+		ArgumentGuard.ValidateNotNull(oExSymbol, "oExSymbol", false);
 		// Must be set before the type check and GetValue below, because both delegate to this
 		// item.
 		this.exSymbol = oExSymbol;
@@ -69,8 +69,8 @@ internal class ObjectEntry : SourceTag
 	}
 	protected override ScopeNode CreateChildNode(DynamicRecord oLnkStructure, DataItemBase oExSymbol)
 	{
-		ArgumentGuard.RequireNonNull(oLnkStructure, "oLnkStructure", false);
-		ArgumentGuard.RequireNonNull(oExSymbol, "oExSymbol", false);
+		ArgumentGuard.ValidateNotNull(oLnkStructure, "oLnkStructure", false);
+		ArgumentGuard.ValidateNotNull(oExSymbol, "oExSymbol", false);
 		return new ObjectEntry(oLnkStructure, oExSymbol);
 	}
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]

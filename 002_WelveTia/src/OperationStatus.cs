@@ -461,7 +461,7 @@ internal sealed class OperationStatus : IHasStatus, global::System.ComponentMode
 	{
 		// Overwrites every value field from the other status without raising Changed; handlers and
 		// batch state stay as they were.
-		ArgumentGuard.RequireNonNull(other, StringTable.Get(1156722772), false);
+		ArgumentGuard.ValidateNotNull(other, StringTable.Get(1156722772), false);
 		this.hasPending = other.hasPending;
 		this.timestamp = other.timestamp;
 		this.plcError = other.plcError;

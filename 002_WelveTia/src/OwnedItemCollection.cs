@@ -31,7 +31,7 @@ internal sealed class OwnedItemCollection :
 
   public OwnedItemCollection(ScopeNode owner)
       : this() {
-    ArgumentGuard.RequireNonNull(owner, StringTable.GetString(1156722400), false);
+    ArgumentGuard.ValidateNotNull(owner, StringTable.GetString(1156722400), false);
     _owner = owner;
   }
 
@@ -66,7 +66,7 @@ internal sealed class OwnedItemCollection :
   }
 
   protected override PlcTag GetKeyForItem(ScopeNode node) {
-    ArgumentGuard.RequireNonNull(node, StringTable.GetString(1156722680), false);
+    ArgumentGuard.ValidateNotNull(node, StringTable.GetString(1156722680), false);
     return node.GetDataType();
   }
 

@@ -44,12 +44,12 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     public PlcAddress2(BlockAddress plcArea, Welrator.Advanced.PlcRawType plcRawType, int byteOffset)
         : this()
     {
-        ArgumentGuard.RequireNonNull(plcArea, "plcArea", false);
+        ArgumentGuard.ValidateNotNull(plcArea, "plcArea", false);
         if (plcArea.GetKind() == BlockKind.CT)
             throw new ArgumentException(SR.PlcAddressNotValidForCounter());
         if (plcRawType == Welrator.Advanced.PlcRawType.Bit)
             throw new ArgumentException(SR.PlcRawTypeUnknown());
-        ArgumentGuard.RequireInRange<int>(byteOffset, "byteOffset", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(byteOffset, "byteOffset", 0, 65535);
         this.plcArea = plcArea;
         this.plcRawType = plcRawType;
         this.byteOffset = byteOffset;
@@ -63,7 +63,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     public PlcAddress2(BlockAddress plcArea, Welrator.Advanced.PlcRawType plcRawType, int byteOffset, int bitOffset)
         : this()
     {
-        ArgumentGuard.RequireNonNull(plcArea, "plcArea", false);
+        ArgumentGuard.ValidateNotNull(plcArea, "plcArea", false);
         BlockKind plcType = plcArea.GetKind();
         if (plcType == BlockKind.CT)
             throw new ArgumentException(SR.PlcAddressNotValidForCounter());
@@ -71,8 +71,8 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
             throw new ArgumentException(SR.PlcAddressOnlyBitAddressWithTimerOrInput());
         if (plcRawType != Welrator.Advanced.PlcRawType.Bit)
             throw new ArgumentException(SR.PlcRawTypeNotBit());
-        ArgumentGuard.RequireInRange<int>(byteOffset, "byteOffset", 0, 65535);
-        ArgumentGuard.RequireInRange<int>(bitOffset, "bitOffset", 0, 7);
+        ArgumentGuard.ValidateInRange<int>(byteOffset, "byteOffset", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(bitOffset, "bitOffset", 0, 7);
         this.plcArea = plcArea;
         this.plcRawType = plcRawType;
         this.byteOffset = byteOffset;
@@ -91,10 +91,10 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
             throw new ArgumentException(SR.PlcAddressNotValidForCounter());
         if (plcType != BlockKind.DB)
             throw new ArgumentException(SR.PlcAddressOnlyDataBlockAddressWithDataBlock());
-        ArgumentGuard.RequireInRange<int>(plcTypeNumber, "plcTypeNumber", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(plcTypeNumber, "plcTypeNumber", 0, 65535);
         if (plcRawType == Welrator.Advanced.PlcRawType.Bit)
             throw new ArgumentException(SR.PlcRawTypeUnknown());
-        ArgumentGuard.RequireInRange<int>(byteOffset, "byteOffset", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(byteOffset, "byteOffset", 0, 65535);
         this.plcArea = BlockAddress.CreateDataBlock(plcTypeNumber);
         this.plcRawType = plcRawType;
         this.byteOffset = byteOffset;
@@ -112,11 +112,11 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
             throw new ArgumentException(SR.PlcAddressNotValidForCounter());
         if (plcType != BlockKind.DB)
             throw new ArgumentException(SR.PlcAddressOnlyDataBlockAddressWithDataBlock());
-        ArgumentGuard.RequireInRange<int>(plcTypeNumber, "plcTypeNumber", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(plcTypeNumber, "plcTypeNumber", 0, 65535);
         if (plcRawType != Welrator.Advanced.PlcRawType.Bit)
             throw new ArgumentException(SR.PlcRawTypeNotBit());
-        ArgumentGuard.RequireInRange<int>(byteOffset, "byteOffset", 0, 65535);
-        ArgumentGuard.RequireInRange<int>(bitOffset, "bitOffset", 0, 7);
+        ArgumentGuard.ValidateInRange<int>(byteOffset, "byteOffset", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(bitOffset, "bitOffset", 0, 7);
         this.plcArea = BlockAddress.CreateDataBlock(plcTypeNumber);
         this.plcRawType = plcRawType;
         this.byteOffset = byteOffset;
@@ -137,7 +137,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
             throw new ArgumentException(SR.PlcAddressBitAddressOnlyWithDataBlock());
         if (plcRawType == Welrator.Advanced.PlcRawType.Bit)
             throw new ArgumentException(SR.PlcRawTypeUnknown());
-        ArgumentGuard.RequireInRange<int>(byteOffset, "byteOffset", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(byteOffset, "byteOffset", 0, 65535);
         this.plcArea = BlockAddress.Create(plcType);
         this.plcRawType = plcRawType;
         this.byteOffset = byteOffset;
@@ -159,8 +159,8 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
             throw new ArgumentException(SR.PlcAddressOnlyBitAddressWithTimerOrInput());
         if (plcRawType != Welrator.Advanced.PlcRawType.Bit)
             throw new ArgumentException(SR.PlcRawTypeNotBit());
-        ArgumentGuard.RequireInRange<int>(byteOffset, "byteOffset", 0, 65535);
-        ArgumentGuard.RequireInRange<int>(bitOffset, "bitOffset", 0, 7);
+        ArgumentGuard.ValidateInRange<int>(byteOffset, "byteOffset", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(bitOffset, "bitOffset", 0, 7);
         this.plcArea = BlockAddress.Create(plcType);
         this.plcRawType = plcRawType;
         this.byteOffset = byteOffset;
@@ -174,7 +174,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     protected PlcAddress2(SerializationInfo info, StreamingContext context)
         : this()
     {
-        ArgumentGuard.RequireNonNull(info, "info", false);
+        ArgumentGuard.ValidateNotNull(info, "info", false);
         this.bitOffset = info.GetInt32("bitOffset");
         this.byteOffset = info.GetInt32("byteOffset");
         int plcAreaNumber = info.GetInt32("plcAreaNumber");
@@ -251,7 +251,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     [DebuggerStepThrough]
     public static bool operator <(PlcAddress2 a, PlcAddress2 b)
     {
-        ArgumentGuard.RequireNonNull(a, "a", false);
+        ArgumentGuard.ValidateNotNull(a, "a", false);
 
         return a.CompareTo(b) < 0;
     }
@@ -259,7 +259,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     [DebuggerStepThrough]
     public static bool operator <=(PlcAddress2 a, PlcAddress2 b)
     {
-        ArgumentGuard.RequireNonNull(a, "a", false);
+        ArgumentGuard.ValidateNotNull(a, "a", false);
 
         return a.CompareTo(b) <= 0;
     }
@@ -315,7 +315,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     /// </summary>
     public static IEnumerable<PlcAddress2> Distinct(IEnumerable<PlcAddress2> address)
     {
-        ArgumentGuard.RequireNonNull(address, "address", false);
+        ArgumentGuard.ValidateNotNull(address, "address", false);
 
         List<PlcAddress2> plcAddress = new List<PlcAddress2>();
         foreach (PlcAddress2 pa in address)
@@ -333,7 +333,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     /// </summary>
     public static IDictionary<BlockAddress, IEnumerable<PlcAddress2>> GroupByArea(IEnumerable<PlcAddress2> address)
     {
-        ArgumentGuard.RequireNonNull(address, "address", false);
+        ArgumentGuard.ValidateNotNull(address, "address", false);
 
         Dictionary<BlockAddress, IEnumerable<PlcAddress2>> group = new Dictionary<BlockAddress, IEnumerable<PlcAddress2>>();
         foreach (PlcAddress2 a in address)
@@ -352,7 +352,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     /// </summary>
     public static PlcAddress2 Max(IEnumerable<PlcAddress2> address)
     {
-        ArgumentGuard.RequireNonNull(address, "address", false);
+        ArgumentGuard.ValidateNotNull(address, "address", false);
 
         PlcAddress2 max = null;
         foreach (PlcAddress2 a in address)
@@ -374,7 +374,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     /// </summary>
     public static PlcAddress2 Min(IEnumerable<PlcAddress2> address)
     {
-        ArgumentGuard.RequireNonNull(address, "address", false);
+        ArgumentGuard.ValidateNotNull(address, "address", false);
 
         PlcAddress2 min = null;
         foreach (PlcAddress2 a in address)
@@ -614,7 +614,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
     [SecurityPermissionAttribute(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
-        ArgumentGuard.RequireNonNull(info, "info", false);
+        ArgumentGuard.ValidateNotNull(info, "info", false);
 
         info.AddValue("bitOffset", bitOffset);
         info.AddValue("byteOffset", byteOffset);
@@ -659,12 +659,12 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
 
         // Test Offsets
         if (this.plcArea.GetKind() == BlockKind.DB)
-            ArgumentGuard.RequireInRange<int>(number, "plcTypeNumber", 0, 65535);
-        ArgumentGuard.RequireInRange<int>(bo, "byteOffset", 0, 65535);
+            ArgumentGuard.ValidateInRange<int>(number, "plcTypeNumber", 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(bo, "byteOffset", 0, 65535);
         // The bit result is checked and stored only for Bit addresses; others keep bitOffset -1
         // from the private constructor.
         if (this.plcRawType == Welrator.Advanced.PlcRawType.Bit)
-            ArgumentGuard.RequireInRange<int>(bno, "bitOffset", 0, 7);
+            ArgumentGuard.ValidateInRange<int>(bno, "bitOffset", 0, 7);
 
         PlcAddress2 a = new PlcAddress2();
         if (this.plcArea.GetKind() == BlockKind.DB)

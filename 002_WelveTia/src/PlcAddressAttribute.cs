@@ -18,7 +18,7 @@ internal sealed class PlcAddressAttribute : System.Attribute {
 	}
 
 	public PlcAddressAttribute(PlcAddress2 address) : this() {
-		ArgumentGuard.RequireNonNull((object)address, StringTable.aqh(1156720086), false);
+		ArgumentGuard.ValidateNotNull((object)address, StringTable.aqh(1156720086), false);
 		this.address = address;
 	}
 

@@ -53,7 +53,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 	[SpecialName]
 	public sealed override void AttachConnection(T0[] e)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156718909), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156718909), false);
 		// For a type of length 4, a 3-element array throws ArgumentException.
 		if (e.Length != GetCount())
 		{
@@ -68,7 +68,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 	{
 		get
 		{
-			ArgumentGuard.RequireInRange(p0, StringTable.Get(1156720697), 0, Type.GetArrayLength() - 1);
+			ArgumentGuard.ValidateInRange(p0, StringTable.Get(1156720697), 0, Type.GetArrayLength() - 1);
 			return GetInitialValue()[p0];
 		}
 	}
@@ -82,7 +82,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 
 	public T1 GetItem(int e)
 	{
-		ArgumentGuard.RequireInRange(e, StringTable.Get(1156720697), 0, Type.GetArrayLength() - 1);
+		ArgumentGuard.ValidateInRange(e, StringTable.Get(1156720697), 0, Type.GetArrayLength() - 1);
 		// Each call builds a new item; items are not cached.
 		return CreateItem(e);
 	}

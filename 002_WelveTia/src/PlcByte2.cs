@@ -35,14 +35,14 @@ internal sealed class PlcByte2 : PlcAddress2, IEquatable<PlcByte2>, IComparable<
     public static bool operator <(PlcByte2 left, PlcByte2 right)
     {
         // Only the left operand is checked for null; the right operand goes straight to CompareTo.
-        ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
         return left.CompareTo(right) < 0;
     }
 
     [DebuggerStepThrough]
     public static bool operator <=(PlcByte2 left, PlcByte2 right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
         return left.CompareTo(right) <= 0;
     }
 

@@ -85,7 +85,7 @@ internal abstract class PlcConnectionBase : IDisposable
     protected PlcConnectionBase(PlcDeviceConnection connection)
     {
         // A null connection is rejected before any of its properties is read.
-        ArgumentGuard.RequireNonNull(connection, StringTable.Get(1156722088), false);
+        ArgumentGuard.ValidateNotNull(connection, StringTable.Get(1156722088), false);
         this.connectionType = connection.GetType();
         this.breakDetectionTimeout = connection.BreakDetectionTimeout;
         this.connectTimeout = connection.ConnectTimeout;

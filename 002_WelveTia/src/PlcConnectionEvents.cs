@@ -44,9 +44,9 @@ internal static class PlcConnectionEvents
 
 		public ConnectionEventArgs(PlcDeviceConnection connection)
 		{
-			// Every event argument carries a connection, which passes ArgumentGuard.RequireNonNull
+			// Every event argument carries a connection, which passes ArgumentGuard.ValidateNotNull
 			// before it is stored; the Raise methods create a new instance on every call.
-			ArgumentGuard.RequireNonNull(connection, "connection", false);
+			ArgumentGuard.ValidateNotNull(connection, "connection", false);
 			this.connection = connection;
 		}
 	}

@@ -84,7 +84,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     internal PlcTag(TagDescriptor tagDescriptor)
     {
-        ArgumentGuard.RequireNonNull(tagDescriptor, StringTable.aqh(0x44F23D32), false);
+        ArgumentGuard.ValidateNotNull(tagDescriptor, StringTable.aqh(0x44F23D32), false);
 
         descriptor = tagDescriptor;
 
@@ -282,7 +282,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     public static PlcRawType ToRawType(Type type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return ToRawType(ToDataType(type));
     }
 
@@ -333,7 +333,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     public static int GetSizeOf(Type type, bool inBytes)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return GetSizeOf(ToDataType(type), inBytes);
     }
 
@@ -370,7 +370,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     public static PlcRawType[] GetCompatibleRawTypes(Type type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return GetCompatibleRawTypes(ToDataType(type));
     }
 
@@ -456,7 +456,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     public static PlcDataType ToDataType(Type type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         if (type == typeof(bool) || type == typeof(bool[]))
         {
             return PlcDataType.Bool;
@@ -755,7 +755,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
         if (IsSizedArray())
         {
-            ArgumentGuard.RequireInRange<int>(index, StringTable.aqh(0x44F22839), 0, descriptor.Length() - 1);
+            ArgumentGuard.ValidateInRange<int>(index, StringTable.aqh(0x44F22839), 0, descriptor.Length() - 1);
 
             //This time we need the offset type before indexing so the network type
             //is correct for multiple bit types
@@ -796,7 +796,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     public PlcTag WithSource(PlcValue2 source)
     {
-        ArgumentGuard.RequireNonNull(source, StringTable.aqh(0x44F22F97), false);
+        ArgumentGuard.ValidateNotNull(source, StringTable.aqh(0x44F22F97), false);
         if (IsDirectlyAddressable())
         {
             return this;
@@ -890,7 +890,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     public PlcTag GetChild(PlcAddress2 address)
     {
-        ArgumentGuard.RequireNonNull(address, StringTable.aqh(0x44F225D6), false);
+        ArgumentGuard.ValidateNotNull(address, StringTable.aqh(0x44F225D6), false);
 
         if (IsDirectlyAddressable() && parent == null && descriptor.DataType() == PlcDataType.Object)
         {
@@ -1181,19 +1181,19 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     public static PlcTag CreateFor(System.Type type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type);
     }
 
     public static PlcTag Create(System.Type type, PlcValue2 source)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, source);
     }
 
     public static PlcTag Create(System.Type type, PlcValue2 source, int size)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, source, size);
     }
 
@@ -1206,7 +1206,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// <returns></returns>
     public static PlcTag Create(System.Type type, ArrayLayout layout, IEnumerable<IPlcNode> tags)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, layout, tags);
     }
 
@@ -1217,7 +1217,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     public static PlcTag Create(System.Type type, PlcValue2 source, ArrayLayout layout, IEnumerable<IPlcNode> tags)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, source, layout, tags);
     }
 
@@ -1228,13 +1228,13 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     public static PlcTag Create(System.Type type, PlcValue2 source, TrimmedName name)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, source, name);
     }
 
     public static PlcTag Create(System.Type type, PlcValue2 source, TrimmedName name, int size)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, source, name, size);
     }
 
@@ -1249,7 +1249,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// <returns></returns>
     public static PlcTag Create(System.Type type, PlcValue2 source, TrimmedName name, ArrayLayout layout, IEnumerable<IPlcNode> tags)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.aqh(0x44F22D65), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.aqh(0x44F22D65), false);
         return Create(ToDataType(type), type, source, name, layout, tags);
     }
 
@@ -1439,8 +1439,8 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     static T GetOrCreate<T>(TagDescriptor tagDescriptor, Func<TagDescriptor, T> creationFunc) where T : PlcTag
     {
-        ArgumentGuard.RequireNonNull(tagDescriptor, StringTable.aqh(0x44F23D32), false);
-        ArgumentGuard.RequireNonNull(creationFunc, StringTable.aqh(0x44F203A1), false);
+        ArgumentGuard.ValidateNotNull(tagDescriptor, StringTable.aqh(0x44F23D32), false);
+        ArgumentGuard.ValidateNotNull(creationFunc, StringTable.aqh(0x44F203A1), false);
 
         T result;
 

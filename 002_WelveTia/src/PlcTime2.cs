@@ -71,7 +71,7 @@ internal sealed class PlcTime2 : TypedVariable2<TimeSpan>
 
     public override void AttachConnection(TimeSpan value)
     {
-        ArgumentGuard.RequireNonNull(value, StringTable.GetString(1156718909), false);
+        ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
 
         // The check runs here as well as in the constructors, so a value read from the device that
         // lies outside the range throws instead of being stored.

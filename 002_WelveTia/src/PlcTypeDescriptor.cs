@@ -16,14 +16,14 @@ internal sealed class PlcTypeDescriptor : BlockAddress, System.IEquatable<PlcTyp
     protected PlcTypeDescriptor(SerializationInfo info, StreamingContext context) : base(info, context) {}
     [DebuggerStepThrough]
     public static Boolean operator <(PlcTypeDescriptor left, PlcTypeDescriptor right) {
-        // The left operand is checked with ArgumentGuard.RequireNonNull before its CompareTo runs;
+        // The left operand is checked with ArgumentGuard.ValidateNotNull before its CompareTo runs;
         // the right operand may be null and is passed on as is.
-        ArgumentGuard.RequireNonNull(left, "obj", false);
+        ArgumentGuard.ValidateNotNull(left, "obj", false);
         return left.CompareTo(right) < 0;
     }
     [DebuggerStepThrough]
     public static Boolean operator <=(PlcTypeDescriptor left, PlcTypeDescriptor right) {
-        ArgumentGuard.RequireNonNull(left, "obj", false);
+        ArgumentGuard.ValidateNotNull(left, "obj", false);
         return left.CompareTo(right) <= 0;
     }
     [DebuggerStepThrough]

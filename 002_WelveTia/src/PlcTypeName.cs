@@ -45,7 +45,7 @@ internal sealed class PlcTypeName : BlockAddress, IEquatable<PlcTypeName>, IComp
     {
         // Only left is checked because CompareTo is called on it; right may be null and goes on to
         // the base comparison.
-        ArgumentGuard.RequireNonNull(left, nameof(left), false);
+        ArgumentGuard.ValidateNotNull(left, nameof(left), false);
         return left.CompareTo(right) < 0;
     }
 
@@ -61,7 +61,7 @@ internal sealed class PlcTypeName : BlockAddress, IEquatable<PlcTypeName>, IComp
     public static bool operator <=(PlcTypeName left, PlcTypeName right)
     {
         // Same left-only check as in <, for the same reason.
-        ArgumentGuard.RequireNonNull(left, nameof(left), false);
+        ArgumentGuard.ValidateNotNull(left, nameof(left), false);
         return left.CompareTo(right) <= 0;
     }
 

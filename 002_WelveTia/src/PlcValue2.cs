@@ -20,14 +20,14 @@ internal abstract class PlcValue2 : IComparable, ISerializable
     [DebuggerStepThrough]
     public static bool operator <(PlcValue2 left, PlcValue2 right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
         return left.CompareTo(right) < 0;
     }
 
     [DebuggerStepThrough]
     public static bool operator <=(PlcValue2 left, PlcValue2 right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.Get(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.Get(1156721094), false);
         return left.CompareTo(right) <= 0;
     }
 

@@ -187,7 +187,7 @@ internal sealed class TagReference : TypeBinding {
 	}
 
 	public override IPlcNode WithLocation(PlcValue2 location) {
-		ArgumentGuard.RequireNonNull((object)location, StringTable.aqh(1156722583), false);
+		ArgumentGuard.ValidateNotNull((object)location, StringTable.aqh(1156722583), false);
 		// A directly addressable type needs no rebinding, so the same instance comes back
 		// unchanged.
 		if (GetDataType().IsDirectlyAddressable()) {

@@ -24,7 +24,7 @@ internal sealed partial class ReadOnlyKeyedList<TKey, TValue> : IList<TValue>, I
 
     public ReadOnlyKeyedList( System.Collections.ObjectModel.KeyedCollection<TKey, TValue> e ) {
         // A null collection throws, so every member can delegate without further checks.
-        ArgumentGuard.RequireNonNull( e, nameof( e ), false );
+        ArgumentGuard.ValidateNotNull( e, nameof( e ), false );
 
         this.result = e;
     }

@@ -20,19 +20,19 @@ sealed class RealArray : VariableBase
 
 	public static RealArray Create(int e)
 	{
-		ArgumentGuard.RequireInRange(e, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(e, StringTable.Get(1156722560), 0, 65535);
 		return (RealArray)PlcTag.Create(PlcDataType.Real, typeof(float), e);
 	}
 
 	public static RealArray Create23(PlcValue2 e, int @as)
 	{
-		ArgumentGuard.RequireInRange(@as, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(@as, StringTable.Get(1156722560), 0, 65535);
 		return (RealArray)PlcTag.Create(PlcDataType.Real, typeof(float), e, @as);
 	}
 
 	public static RealArray Create22(PlcValue2 e, TrimmedName @as, int by)
 	{
-		ArgumentGuard.RequireInRange(by, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(by, StringTable.Get(1156722560), 0, 65535);
 		return (RealArray)PlcTag.Create(PlcDataType.Real, typeof(float), e, @as, by);
 	}
 

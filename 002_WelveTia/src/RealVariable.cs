@@ -21,7 +21,7 @@ internal sealed class RealVariable : ShapedArray<float>
 
     public override IPlcNode WithLocation(PlcValue2 location)
     {
-        ArgumentGuard.RequireNonNull(location, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(location, StringTable.Get(1156722583), false);
         if (this.GetDataType().IsDirectlyAddressable())
         {
             return this;

@@ -36,8 +36,8 @@ internal sealed class RecordGroupNode : SourceTag, IPlcTagContainer, IHasStatus,
 	{
 		// Both the record and the item must be non-null; the instance returned is an ItemGroup
 		// built from them.
-		ArgumentGuard.RequireNonNull(record, StringTable.Get(1156721951), false);
-		ArgumentGuard.RequireNonNull(item, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(record, StringTable.Get(1156721951), false);
+		ArgumentGuard.ValidateNotNull(item, StringTable.Get(1156724440), false);
 		return new ItemGroup(record, item);
 	}
 }

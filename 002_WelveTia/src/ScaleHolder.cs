@@ -33,7 +33,7 @@ internal sealed class ScaleHolder
     public void Scale(int value)
     {
         // sanity
-        ArgumentGuard.RequireInRange(value, nameof(value), 0, ushort.MaxValue);
+        ArgumentGuard.ValidateInRange(value, nameof(value), 0, ushort.MaxValue);
 
         // The guard runs before the assignment and admits 0 through ushort.MaxValue (65535); zero
         // is accepted even though the default is 1.

@@ -11,7 +11,7 @@ internal static class SocketExtensions
 
 	public static void SetKeepAliveValues(this Socket socket, bool enabled, int? time, int? interval, int? retries)
 	{
-		ArgumentGuard.RequireNonNull(socket, "socket", false);
+		ArgumentGuard.ValidateNotNull(socket, "socket", false);
 		if (Environment.OSVersion.Platform == PlatformID.Win32NT)
 		{
 			byte[] values = new byte[12];
@@ -35,7 +35,7 @@ internal static class SocketExtensions
 
 	public static void ResetKeepAlive(this Socket socket)
 	{
-		ArgumentGuard.RequireNonNull(socket, "socket", false);
+		ArgumentGuard.ValidateNotNull(socket, "socket", false);
 		if (socket.ProtocolType == ProtocolType.Tcp && Environment.OSVersion.Platform == PlatformID.Win32NT)
 		{
 			try

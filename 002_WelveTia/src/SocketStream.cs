@@ -30,13 +30,13 @@ internal sealed class SocketStream : Stream
 	private readonly Socket socket;
 
 	/// <summary>
-	/// Both arguments pass ArgumentGuard.RequireNonNull before they are stored. Closing the socket
+	/// Both arguments pass ArgumentGuard.ValidateNotNull before they are stored. Closing the socket
 	/// only unblocks the inner stream if that stream does its I/O through this socket.
 	/// </summary>
 	public SocketStream(Stream stream, Socket socket)
 	{
-		ArgumentGuard.RequireNonNull(stream, StringTable.aqh(1156718476), false);
-		ArgumentGuard.RequireNonNull(socket, StringTable.aqh(1156715202), false);
+		ArgumentGuard.ValidateNotNull(stream, StringTable.aqh(1156718476), false);
+		ArgumentGuard.ValidateNotNull(socket, StringTable.aqh(1156715202), false);
 		innerStream = stream;
 		this.socket = socket;
 	}

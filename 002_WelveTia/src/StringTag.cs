@@ -58,7 +58,7 @@ internal sealed class StringTag : TaggedConnection<String> {
   }
 
   public override IPlcNode WithLocation(PlcValue2 ua) {
-    ArgumentGuard.RequireNonNull(ua, StringTable.GetString(1156722583), false);
+    ArgumentGuard.ValidateNotNull(ua, StringTable.GetString(1156722583), false);
     // A directly addressable type returns this instance. Otherwise a copy is bound to ua, keeping
     // the location, value and label.
     if (GetDataType().IsDirectlyAddressable()) {

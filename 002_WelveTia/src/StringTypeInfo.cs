@@ -31,13 +31,13 @@ internal sealed class StringTypeInfo : BlockAddress, IEquatable<StringTypeInfo>,
     [DebuggerStepThrough]
     public static bool operator <(StringTypeInfo left, StringTypeInfo right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
         return left.CompareTo(right) < 0;
     }
     [DebuggerStepThrough]
     public static bool operator <=(StringTypeInfo left, StringTypeInfo right)
     {
-        ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+        ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
         return left.CompareTo(right) <= 0;
     }
     [DebuggerStepThrough]

@@ -97,7 +97,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 	[SpecialName]
 	public override void AttachConnection(string value)
 	{
-		ArgumentGuard.RequireNonNull(value, StringTable.Get(1156718909), false);
+		ArgumentGuard.ValidateNotNull(value, StringTable.Get(1156718909), false);
 		// Example: with a maximum of 3, "HELLO" is stored as "HEL"; a shorter value is stored
 		// unchanged.
 		if (value.Length > Type.GetArrayLength())
@@ -115,7 +115,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 		{
 			// The range check uses the maximum length, not the current text length, so an index
 			// past the current text still fails when the string is indexed.
-			ArgumentGuard.RequireInRange(index, StringTable.Get(1156720697), 0, Type.GetArrayLength());
+			ArgumentGuard.ValidateInRange(index, StringTable.Get(1156720697), 0, Type.GetArrayLength());
 			return GetInitialValue()[index];
 		}
 	}
@@ -158,7 +158,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 	/// </summary>
 	internal static int ClampLength(string value, int length)
 	{
-		ArgumentGuard.RequireInRange(length, StringTable.Get(1156722560), 0, 254);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 254);
 		if (length == 0)
 		{
 			if (value == null)

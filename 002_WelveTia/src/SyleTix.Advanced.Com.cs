@@ -493,7 +493,7 @@ internal sealed class DeviceBatch : IDisposable
 
 	private DeviceBatch(TagSet tagSet)
 	{
-		ArgumentGuard.RequireNonNull(tagSet, StringTable.GetString(1156723915), false);
+		ArgumentGuard.ValidateNotNull(tagSet, StringTable.GetString(1156723915), false);
 		this.tagSet = tagSet;
 		// The monitor is taken before BeginBatch and kept after the constructor returns; Dispose
 		// releases it.
@@ -688,14 +688,14 @@ internal sealed class LWordTag : PlcAddress2, IEquatable<LWordTag>, IComparable<
 	{
 		// Only left is checked for null; the > and >= operators swap their operands, so for them
 		// it is the right operand that must not be null.
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) < 0;
 	}
 
 	[DebuggerStepThrough]
 	public static bool operator <=(LWordTag left, LWordTag right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) <= 0;
 	}
 
@@ -836,7 +836,7 @@ internal static class RawTypeConverter
 	{
 		// Empty or null text is rejected; after that only the first character counts, and the rest
 		// of the string is ignored.
-		ArgumentGuard.RequireNonEmpty(text, StringTable.GetString(1156718909));
+		ArgumentGuard.ValidateNotEmpty(text, StringTable.GetString(1156718909));
 		return FromCode(text[0]);
 	}
 
@@ -905,7 +905,7 @@ internal sealed class NamedItemCollection : KeyedCollection<TrimmedName, Dynamic
 
 	protected override TrimmedName GetKeyForItem(DynamicRecord item)
 	{
-		ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156722680), false);
+		ArgumentGuard.ValidateNotNull(item, StringTable.GetString(1156722680), false);
 		return item.Name;
 	}
 }
@@ -931,14 +931,14 @@ internal sealed class BitAddress : BlockAddress, IEquatable<BitAddress>, ICompar
 	[DebuggerStepThrough]
 	public static bool operator <(BitAddress left, BitAddress right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) < 0;
 	}
 
 	[DebuggerStepThrough]
 	public static bool operator <=(BitAddress left, BitAddress right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) <= 0;
 	}
 
@@ -1047,8 +1047,8 @@ internal abstract class MemberBinding
 
 	protected MemberBinding(ITyped owner, OperationStatus descriptor)
 	{
-		ArgumentGuard.RequireNonNull(owner, StringTable.GetString(1156722857), false);
-		ArgumentGuard.RequireNonNull(descriptor, StringTable.GetString(1156722772), false);
+		ArgumentGuard.ValidateNotNull(owner, StringTable.GetString(1156722857), false);
+		ArgumentGuard.ValidateNotNull(descriptor, StringTable.GetString(1156722772), false);
 		this.owner = owner;
 		this.descriptor = descriptor;
 	}

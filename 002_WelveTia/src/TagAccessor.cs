@@ -36,7 +36,7 @@ internal sealed class TagAccessor : DataItemBase
 	public TagAccessor(IPlcNode node)
 		: base(GetNodeLocation(node), GetNodeDataType(node), GetNodeDisplayText(node))
 	{
-		ArgumentGuard.RequireNonNull(node, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(node, StringTable.Get(1156724440), false);
 		this.node = node;
 		values = new Dictionary<DynamicRecord, object>();
 		syncRoot = new object();
@@ -53,7 +53,7 @@ internal sealed class TagAccessor : DataItemBase
 	/// </summary>
 	public override IPlcNode WithLocation(PlcValue2 location)
 	{
-		ArgumentGuard.RequireNonNull(location, StringTable.Get(1156722583), false);
+		ArgumentGuard.ValidateNotNull(location, StringTable.Get(1156722583), false);
 		if (GetDataType().IsDirectlyAddressable())
 		{
 			return this;
@@ -128,19 +128,19 @@ internal sealed class TagAccessor : DataItemBase
 
 	private static TrimmedName GetNodeLocation(IPlcNode node)
 	{
-		ArgumentGuard.RequireNonNull(node, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(node, StringTable.Get(1156724440), false);
 		return node.GetLocation();
 	}
 
 	private static PlcTag GetNodeDataType(IPlcNode node)
 	{
-		ArgumentGuard.RequireNonNull(node, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(node, StringTable.Get(1156724440), false);
 		return node.GetDataType();
 	}
 
 	private static string GetNodeDisplayText(IPlcNode node)
 	{
-		ArgumentGuard.RequireNonNull(node, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(node, StringTable.Get(1156724440), false);
 		return node.GetDisplayText();
 	}
 

@@ -25,7 +25,7 @@ internal abstract class TagAccessor2 : ByteCodec {
   /// Constructor.
   /// </summary>
   protected TagAccessor2(PlcTag owner) {
-    ArgumentGuard.RequireNonNull(owner, StringTable.GetString(1156722021), false);
+    ArgumentGuard.ValidateNotNull(owner, StringTable.GetString(1156722021), false);
     _owner = owner;
     SetResult(0);
   }
@@ -63,7 +63,7 @@ internal abstract class TagAccessor2 : ByteCodec {
   /// data type with no branch below yields an empty sequence.
   /// </summary>
   public static IEnumerable<TagAccessor2> CreateAll(PlcTag tag) {
-    ArgumentGuard.RequireNonNull(tag, StringTable.GetString(1156722021), false);
+    ArgumentGuard.ValidateNotNull(tag, StringTable.GetString(1156722021), false);
     PlcDataType dataType = tag.GetDataType();
     // Date and S5Time read ushort, Time reads int and TimeOfDay reads uint. Double and LReal share
     // the double accessor, and DateTime and DateTimeLong share the byte one.

@@ -35,17 +35,17 @@ internal sealed class TagDescriptor
     }
     public TagDescriptor(PlcDataType dataType, System.Type valueType, PlcValue2 container, TrimmedName identifier, int length, ArrayLayout owner, IEnumerable<IPlcNode> children)
     {
-        ArgumentGuard.RequireNonNull(valueType, StringTable.GetString(1156711128), false);
-        ArgumentGuard.RequireNonNull(container, StringTable.GetString(1156722583), false);
-        ArgumentGuard.RequireNonNull(identifier, StringTable.GetString(1156718983), false);
-        ArgumentGuard.RequireNonNull(owner, StringTable.GetString(1156711116), false);
-        ArgumentGuard.RequireNonNull(children, StringTable.GetString(1156711214), false);
+        ArgumentGuard.ValidateNotNull(valueType, StringTable.GetString(1156711128), false);
+        ArgumentGuard.ValidateNotNull(container, StringTable.GetString(1156722583), false);
+        ArgumentGuard.ValidateNotNull(identifier, StringTable.GetString(1156718983), false);
+        ArgumentGuard.ValidateNotNull(owner, StringTable.GetString(1156711116), false);
+        ArgumentGuard.ValidateNotNull(children, StringTable.GetString(1156711214), false);
         // Copied into a private array so later changes to the caller's sequence cannot reach the
         // descriptor. Each element is then checked for null, with its index in the message.
         this.children = children.ToArray();
         for (int index = 0; index < this.children.Length; index++)
         {
-            ArgumentGuard.RequireNonNull((object)this.children[index], string.Format(StringTable.GetString(1156711167), (object)index), false);
+            ArgumentGuard.ValidateNotNull((object)this.children[index], string.Format(StringTable.GetString(1156711167), (object)index), false);
         }
         this.dataType = dataType;
         this.valueType = valueType;
@@ -223,11 +223,11 @@ internal sealed class TagDescriptor
             }
             if (dataType == PlcDataType.String)
             {
-                ArgumentGuard.RequireInRange<int>(length, StringTable.GetString(1156722560), 0, 254);
+                ArgumentGuard.ValidateInRange<int>(length, StringTable.GetString(1156722560), 0, 254);
             }
             else
             {
-                ArgumentGuard.RequireInRange<int>(length, StringTable.GetString(1156722560), 0, 65535);
+                ArgumentGuard.ValidateInRange<int>(length, StringTable.GetString(1156722560), 0, 65535);
             }
         }
         var address = container as PlcAddress2;

@@ -34,7 +34,7 @@ internal class TagItem : ScopeNode {
   ///  <paramref name="st"/> is a null reference.
   /// </exception>
   public TagItem(PlcTag st) {
-    ArgumentGuard.RequireNonNull(st, StringTable.GetString(1156722021), false);
+    ArgumentGuard.ValidateNotNull(st, StringTable.GetString(1156722021), false);
     _desc = st;
     if (_desc.GetDataType() == PlcDataType.Object) {
       _data = _desc.GetTypeInfo();
@@ -71,7 +71,7 @@ internal class TagItem : ScopeNode {
   }
 
   protected virtual ScopeNode CreateItem(IPlcNode node) {
-    ArgumentGuard.RequireNonNull(node, StringTable.GetString(1156724440), false);
+    ArgumentGuard.ValidateNotNull(node, StringTable.GetString(1156724440), false);
     return new PropertyBinding(node);
   }
 }

@@ -34,7 +34,7 @@ internal sealed class TagPageSource : TagItem, IPlcTagContainer, IHasStatus, Sys
 	protected override ScopeNode CreateItem(IPlcNode node)
 	{
 		// A null node is rejected before it is wrapped in a new ItemGroupNode.
-		ArgumentGuard.RequireNonNull(node, StringTable.Get(1156724440), false);
+		ArgumentGuard.ValidateNotNull(node, StringTable.Get(1156724440), false);
 		return new ItemGroupNode(node);
 	}
 }

@@ -12,7 +12,7 @@ internal sealed class TagSet {
 	private readonly System.Collections.Generic.IEnumerable<IPlcVariable> elements;
 	public TagSet(Welrator.Advanced.PlcDeviceConnection connection) {
 		// The null checks run when the set is built, not later when it is enumerated.
-		ArgumentGuard.RequireNonNull((object)connection, StringTable.aqh(1156722088), false);
+		ArgumentGuard.ValidateNotNull((object)connection, StringTable.aqh(1156722088), false);
 		this.connection = connection;
 		items = System.Array.Empty<ScopeNode>();
 		addresses = System.Array.Empty<PlcTag>();
@@ -20,7 +20,7 @@ internal sealed class TagSet {
 	}
 
 	public TagSet(Welrator.Advanced.PlcDeviceConnection connection, System.Collections.Generic.IEnumerable<ScopeNode> items) : this(connection) {
-		ArgumentGuard.RequireNonNull((object)items, StringTable.aqh(1156723366), false);
+		ArgumentGuard.ValidateNotNull((object)items, StringTable.aqh(1156723366), false);
 		this.items = items;
 	}
 
@@ -28,7 +28,7 @@ internal sealed class TagSet {
 	}
 
 	public TagSet(Welrator.Advanced.PlcDeviceConnection connection, System.Collections.Generic.IEnumerable<PlcTag> addresses) : this(connection) {
-		ArgumentGuard.RequireNonNull((object)addresses, StringTable.aqh(1156720238), false);
+		ArgumentGuard.ValidateNotNull((object)addresses, StringTable.aqh(1156720238), false);
 		this.addresses = addresses;
 	}
 
@@ -36,7 +36,7 @@ internal sealed class TagSet {
 	}
 
 	public TagSet(Welrator.Advanced.PlcDeviceConnection connection, System.Collections.Generic.IEnumerable<IPlcVariable> elements) : this(connection) {
-		ArgumentGuard.RequireNonNull((object)elements, StringTable.aqh(1156720227), false);
+		ArgumentGuard.ValidateNotNull((object)elements, StringTable.aqh(1156720227), false);
 		this.elements = elements;
 	}
 

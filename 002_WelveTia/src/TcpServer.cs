@@ -70,14 +70,14 @@ internal sealed class TcpServer : IDisposable
     public TcpServer(int port) : this()
     {
         // Port 0 is allowed; the bound port is then read back through LocalEndpoint after Start.
-        ArgumentGuard.RequireInRange<int>(port, nameof(port), 0, UInt16.MaxValue);
+        ArgumentGuard.ValidateInRange<int>(port, nameof(port), 0, UInt16.MaxValue);
 
         _serverPort = port;
     }
 
     public TcpServer(IPEndPoint localEndPoint) : this()
     {
-        ArgumentGuard.RequireNonNull((object)localEndPoint, nameof(localEndPoint), false);
+        ArgumentGuard.ValidateNotNull((object)localEndPoint, nameof(localEndPoint), false);
 
         _localEndPoint = localEndPoint;
     }
@@ -113,7 +113,7 @@ internal sealed class TcpServer : IDisposable
     {
         // Value is in milliseconds. -1 disables the handshake deadline, and 0 or more sets the
         // deadline.
-        ArgumentGuard.RequireInRange<int>(value, nameof(value), -1, Int32.MaxValue);
+        ArgumentGuard.ValidateInRange<int>(value, nameof(value), -1, Int32.MaxValue);
 
         _timeout = value;
     }
@@ -127,7 +127,7 @@ internal sealed class TcpServer : IDisposable
     {
         // At least one connection must be allowed, otherwise every accepted socket would be closed
         // at once.
-        ArgumentGuard.RequireInRange<int>(value, nameof(value), 1, Int32.MaxValue);
+        ArgumentGuard.ValidateInRange<int>(value, nameof(value), 1, Int32.MaxValue);
 
         _maxConnections = value;
     }

@@ -84,7 +84,7 @@ internal sealed partial class TcpSession : MessageSender
 
 	public void SetReconnectDelay(int value)
 	{
-		ArgumentGuard.RequireInRange(value, StringTable.Get(1156718909), 0, int.MaxValue);
+		ArgumentGuard.ValidateInRange(value, StringTable.Get(1156718909), 0, int.MaxValue);
 		reconnectDelay = value;
 	}
 
@@ -95,7 +95,7 @@ internal sealed partial class TcpSession : MessageSender
 
 	public void SetTimeout(int value)
 	{
-		ArgumentGuard.RequireInRange(value, StringTable.Get(1156718909), -1, int.MaxValue);
+		ArgumentGuard.ValidateInRange(value, StringTable.Get(1156718909), -1, int.MaxValue);
 		timeout = value;
 	}
 
@@ -132,7 +132,7 @@ internal sealed partial class TcpSession : MessageSender
 
 	private TcpSession(EndPoint remoteEndPoint, RequestOptions options)
 	{
-		ArgumentGuard.RequireNonNull(remoteEndPoint, StringTable.Get(1156722142), false);
+		ArgumentGuard.ValidateNotNull(remoteEndPoint, StringTable.Get(1156722142), false);
         // Copies the caller's options into a new object, so later changes to that object do not
         // reach the session; without options the payload limit defaults to 1.
         RequestOptions val = new RequestOptions();

@@ -57,7 +57,7 @@ internal sealed class TimeOfDayValue : TypedVariable2<TimeSpan>
 
 	public override void AttachConnection(TimeSpan value)
 	{
-		ArgumentGuard.RequireNonNull(value, StringTable.Get(1156718909), false);
+		ArgumentGuard.ValidateNotNull(value, StringTable.Get(1156718909), false);
 		// Both ends are inclusive, so MinValue and MaxValue themselves are accepted.
 		if (value < TimeOfDayValue.MinValue || value > TimeOfDayValue.MaxValue)
 		{

@@ -43,7 +43,7 @@ internal sealed class TimeSpanTag : TaggedConnection<TimeSpan>
     /// </summary>
     public override IPlcNode WithLocation(PlcValue2 location)
     {
-        ArgumentGuard.RequireNonNull(location, StringTable.GetString(1156722583), false);
+        ArgumentGuard.ValidateNotNull(location, StringTable.GetString(1156722583), false);
         if (GetDataType().IsDirectlyAddressable())
         {
             return this;

@@ -46,7 +46,7 @@ internal sealed class TimeoutPolicy : TaggedConnection<TimeSpan>
 
     public override IPlcNode WithLocation(PlcValue2 location)
     {
-        ArgumentGuard.RequireNonNull(location, StringTable.Get(1156722583), false);
+        ArgumentGuard.ValidateNotNull(location, StringTable.Get(1156722583), false);
         // A directly addressable data type needs no relocation, so the same instance is returned;
         // otherwise a copy bound to location is built.
         if (GetDataType().IsDirectlyAddressable())

@@ -13,7 +13,7 @@ internal sealed class TransformChain
 {
     public TransformChain(IEnumerable<PlcAddress2> addresses): this()
     {
-        ArgumentGuard.RequireNonNull(addresses, StringTable.Get(1156720418), false);
+        ArgumentGuard.ValidateNotNull(addresses, StringTable.Get(1156720418), false);
         addresses = PlcAddress2.Distinct(addresses);
         foreach (KeyValuePair<BlockAddress, IEnumerable<PlcAddress2>> i in PlcAddress2.GroupByArea(addresses))
         {
@@ -35,7 +35,7 @@ internal sealed class TransformChain
 
     public TransformChain(IEnumerable<PlcTag> tags): this()
     {
-        ArgumentGuard.RequireNonNull(tags, StringTable.Get(1156720238), false);
+        ArgumentGuard.ValidateNotNull(tags, StringTable.Get(1156720238), false);
         foreach (PlcTag range in tags)
         {
             PlcAddress2 register;
@@ -75,18 +75,18 @@ internal sealed class TransformChain
 
     public byte[] Transform(byte[] data, PlcTag tag)
     {
-        ArgumentGuard.RequireNonNull(data, StringTable.Get(1156724471), false);
-        ArgumentGuard.RequireNonNull(tag, StringTable.Get(1156722021), false);
+        ArgumentGuard.ValidateNotNull(data, StringTable.Get(1156724471), false);
+        ArgumentGuard.ValidateNotNull(tag, StringTable.Get(1156722021), false);
 
         return this.Transform(data, tag.Create(), tag.GetByteSize());
     }
 
     public byte[] Transform(byte[] data, PlcAddress2 address, int length)
     {
-        ArgumentGuard.RequireNonNull(data, StringTable.Get(1156724471), false);
-        ArgumentGuard.RequireNonNull(address, StringTable.Get(1156720086), false);
+        ArgumentGuard.ValidateNotNull(data, StringTable.Get(1156724471), false);
+        ArgumentGuard.ValidateNotNull(address, StringTable.Get(1156720086), false);
         // The length must lie between 0 and data.Length.
-        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156724450), 0, data.Length);
+        ArgumentGuard.ValidateInRange<int>(length, StringTable.Get(1156724450), 0, data.Length);
 
         if (this.transforms.Contains(address.GetArea()))
         {
@@ -102,19 +102,19 @@ internal sealed class TransformChain
 
     public byte[] Transform(byte[] data, byte[] buffer, PlcTag tag)
     {
-        ArgumentGuard.RequireNonNull(data, StringTable.Get(1156724471), false);
-        ArgumentGuard.RequireNonNull(buffer, StringTable.Get(1156724463), false);
-        ArgumentGuard.RequireNonNull(tag, StringTable.Get(1156722021), false);
+        ArgumentGuard.ValidateNotNull(data, StringTable.Get(1156724471), false);
+        ArgumentGuard.ValidateNotNull(buffer, StringTable.Get(1156724463), false);
+        ArgumentGuard.ValidateNotNull(tag, StringTable.Get(1156722021), false);
 
         return this.Transform(data, buffer, tag.Create(), tag.GetByteSize());
     }
 
     public byte[] Transform(byte[] data, byte[] buffer, PlcAddress2 address, int length)
     {
-        ArgumentGuard.RequireNonNull(data, StringTable.Get(1156724471), false);
-        ArgumentGuard.RequireNonNull(buffer, StringTable.Get(1156724463), false);
-        ArgumentGuard.RequireNonNull(address, StringTable.Get(1156720086), false);
-        ArgumentGuard.RequireInRange<int>(length, StringTable.Get(1156724450), 0, data.Length);
+        ArgumentGuard.ValidateNotNull(data, StringTable.Get(1156724471), false);
+        ArgumentGuard.ValidateNotNull(buffer, StringTable.Get(1156724463), false);
+        ArgumentGuard.ValidateNotNull(address, StringTable.Get(1156720086), false);
+        ArgumentGuard.ValidateInRange<int>(length, StringTable.Get(1156724450), 0, data.Length);
 
         if (this.transforms.Contains(address.GetArea()))
         {

@@ -14,13 +14,13 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	[DebuggerStepThrough]
 	protected TrimmedName(SerializationInfo oInfo, StreamingContext oContext)
 	{
-		ArgumentGuard.RequireNonNull(oInfo, "oInfo", false);
+		ArgumentGuard.ValidateNotNull(oInfo, "oInfo", false);
 		this.sPlcName = oInfo.GetString("PlcName");
 	}
 	[DebuggerStepThrough]
 	private TrimmedName(string sPlcName)
 	{
-		ArgumentGuard.RequireNonEmpty(sPlcName, "sPlcName");
+		ArgumentGuard.ValidateNotEmpty(sPlcName, "sPlcName");
 		this.sPlcName = sPlcName.Trim();
 	}
 	public string GetValue()
@@ -30,13 +30,13 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	[DebuggerStepThrough]
 	public static bool operator <(TrimmedName oLeft, TrimmedName oRight)
 	{
-		ArgumentGuard.RequireNonNull(oLeft, "oLeft", false);
+		ArgumentGuard.ValidateNotNull(oLeft, "oLeft", false);
 		return oLeft.CompareTo(oRight) < 0;
 	}
 	[DebuggerStepThrough]
 	public static bool operator <=(TrimmedName oLeft, TrimmedName oRight)
 	{
-		ArgumentGuard.RequireNonNull(oLeft, "oLeft", false);
+		ArgumentGuard.ValidateNotNull(oLeft, "oLeft", false);
 		return oLeft.CompareTo(oRight) <= 0;
 	}
 	[DebuggerStepThrough]
@@ -119,7 +119,7 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
 	public override void GetObjectData(SerializationInfo oInfo, StreamingContext oContext)
 	{
-		ArgumentGuard.RequireNonNull(oInfo, "oInfo", false);
+		ArgumentGuard.ValidateNotNull(oInfo, "oInfo", false);
 		oInfo.AddValue("PlcName", GetValue());
 	}
 	public override string ToString()

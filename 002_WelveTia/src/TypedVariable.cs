@@ -56,8 +56,8 @@ internal sealed class TypedVariable : TypedVariable2<object>
 
 	internal static PlcTag ResolveType(PlcValue2 address, NodeCollection nodes)
 	{
-		ArgumentGuard.RequireNonNull(address, StringTable.Get(1156722583), false);
-		ArgumentGuard.RequireNonNull(nodes, StringTable.Get(1156720238), false);
+		ArgumentGuard.ValidateNotNull(address, StringTable.Get(1156722583), false);
+		ArgumentGuard.ValidateNotNull(nodes, StringTable.Get(1156720238), false);
 		PlcTag tag = null;
 		TrimmedName name = address as TrimmedName;
 		if (name != null)

@@ -86,7 +86,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     protected TypedVariable2(PlcTag type)
     {
-        ArgumentGuard.RequireNonNull(type, StringTable.Get(1156722021), false);
+        ArgumentGuard.ValidateNotNull(type, StringTable.Get(1156722021), false);
         this.type = type;
         this.name = type.Name;
         // The type's default instance becomes the starting value only when it is a T; otherwise
@@ -120,7 +120,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     protected TypedVariable2(PlcTag type, TrimmedName name, T value) : this(type, value)
     {
-        ArgumentGuard.RequireNonNull(name, StringTable.Get(1156718983), false);
+        ArgumentGuard.ValidateNotNull(name, StringTable.Get(1156718983), false);
         // The type's name, set by the base constructor, is replaced by this required explicit
         // name.
         this.name = name;
@@ -218,7 +218,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         }
         else if (!object.Equals(current, newValue))
         {
-            ArgumentGuard.RequireNonNull(newValue, StringTable.Get(1156718909), false);
+            ArgumentGuard.ValidateNotNull(newValue, StringTable.Get(1156718909), false);
             this.ValidateValue(newValue);
             this.SetCurrentValue(newValue);
             this.RaiseChange(current, newValue);
@@ -287,7 +287,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
                     T current = this.value;
                     if (!object.Equals(current, this.pendingValue))
                     {
-                        ArgumentGuard.RequireNonNull(this.pendingValue, StringTable.Get(1156718909), false);
+                        ArgumentGuard.ValidateNotNull(this.pendingValue, StringTable.Get(1156718909), false);
                         this.ValidateValue(this.pendingValue);
                         this.SetCurrentValue(this.pendingValue);
                         this.RaiseChange(current, this.pendingValue);
@@ -307,7 +307,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     public T GetValue(IPlcDevice2 device)
     {
-        ArgumentGuard.RequireNonNull(device, StringTable.Get(1156720309), false);
+        ArgumentGuard.ValidateNotNull(device, StringTable.Get(1156720309), false);
         // Reads through the connection returned by the device's CreateConnection(false).
         return this.ReadCore(device.CreateConnection(false));
     }
@@ -385,7 +385,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     public IPlcVariable GetChild(PlcAddress2 address)
     {
-        ArgumentGuard.RequireNonNull(address, StringTable.Get(1156720086), false);
+        ArgumentGuard.ValidateNotNull(address, StringTable.Get(1156720086), false);
         // The given address must carry the same data type as this variable's own address; it is
         // then handed to CreateView as it is.
         if (this.type.Create().GetDataType() != address.GetDataType())
@@ -409,7 +409,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     public void SetValueOn(IPlcDevice2 device, T value)
     {
-        ArgumentGuard.RequireNonNull(device, StringTable.Get(1156720309), false);
+        ArgumentGuard.ValidateNotNull(device, StringTable.Get(1156720309), false);
         this.WriteCore(device.CreateConnection(false), value);
     }
 
@@ -495,7 +495,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     protected virtual T ReadFromDevice(PlcDeviceConnection connection)
     {
-        ArgumentGuard.RequireNonNull(connection, StringTable.Get(1156722088), false);
+        ArgumentGuard.ValidateNotNull(connection, StringTable.Get(1156722088), false);
         // The value read goes through AttachConnection(T), so it is validated and raises a change
         // when it differs from the local copy; the result is then taken from GetInitialValue.
         this.AttachConnection(connection.ReadValue<T>((PlcValue2)this.type.Create()));
@@ -539,7 +539,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
 
     protected virtual void WriteToDevice(PlcDeviceConnection connection, T value)
     {
-        ArgumentGuard.RequireNonNull(connection, StringTable.Get(1156722088), false);
+        ArgumentGuard.ValidateNotNull(connection, StringTable.Get(1156722088), false);
         // The value is validated before the write and stored locally only after WriteValue
         // returns, so a failed write leaves the local copy and the listeners untouched.
         this.ValidateValue(value);

@@ -19,7 +19,7 @@ internal sealed class UInt32Tag : ShapedArray<uint>
 
     public override IPlcNode WithLocation(PlcValue2 encoding)
     {
-        ArgumentGuard.RequireNonNull(encoding, nameof(encoding), false);
+        ArgumentGuard.ValidateNotNull(encoding, nameof(encoding), false);
 
         // A directly addressable type already has a fixed location, so the same instance is
         // returned and the encoding is not used.

@@ -58,7 +58,7 @@ internal sealed class UintScopeNode: TaggedConnection<uint>
 
 	public override IPlcNode WithLocation(PlcValue2 pNet)
 	{
-		ArgumentGuard.RequireNonNull(pNet, StringTable.aqh(1156722583), false);
+		ArgumentGuard.ValidateNotNull(pNet, StringTable.aqh(1156722583), false);
 
 		if (GetDataType().IsDirectlyAddressable())
 		{

@@ -38,7 +38,7 @@ internal sealed class ValueEnumerator<T> : IEnumerator<T>
     public ValueEnumerator(EntryList<T> bitArraySlice)
     {
         // sanity
-        ArgumentGuard.RequireNonNull(bitArraySlice, nameof(bitArraySlice), false);
+        ArgumentGuard.ValidateNotNull(bitArraySlice, nameof(bitArraySlice), false);
 
         this.bitArray = bitArraySlice;
         // -1 puts the cursor before the first item, and the first MoveNext moves it to index 0.

@@ -34,7 +34,7 @@ static class ValueFactory
     /// </summary>
     public static IPlcVariable Create(PlcTag jce)
     {
-        ArgumentGuard.RequireNonNull(jce, "jce", false);
+        ArgumentGuard.ValidateNotNull(jce, "jce", false);
 
         PlcDataType rawType = jce.GetDataType();
 

@@ -21,19 +21,19 @@ internal sealed class WordArray : VariableBase
 	public static WordArray Create(int length)
 	{
 		// A length outside 0 to 65535 is rejected before any tag is created.
-		ArgumentGuard.RequireInRange(length, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 65535);
 		return (WordArray)PlcTag.Create(PlcDataType.Word, typeof(ushort), length);
 	}
 
 	public static WordArray Create7(PlcValue2 address, int length)
 	{
-		ArgumentGuard.RequireInRange(length, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 65535);
 		return (WordArray)PlcTag.Create(PlcDataType.Word, typeof(ushort), address, length);
 	}
 
 	public static WordArray Create6(PlcValue2 address, TrimmedName name, int length)
 	{
-		ArgumentGuard.RequireInRange(length, StringTable.Get(1156722560), 0, 65535);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 65535);
 		return (WordArray)PlcTag.Create(PlcDataType.Word, typeof(ushort), address, name, length);
 	}
 

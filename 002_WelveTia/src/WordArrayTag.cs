@@ -21,7 +21,7 @@ internal sealed class WordArrayTag : ShapedArray<ushort>
 
 	public override IPlcNode WithLocation(PlcValue2 source)
 	{
-		ArgumentGuard.RequireNonNull(source, StringTable.Get(1156722583), false);
+		ArgumentGuard.ValidateNotNull(source, StringTable.Get(1156722583), false);
 		// A directly addressable type already has a fixed address, so the same tag is returned.
 		// Otherwise a new tag is built on the data type rebound to the source, and the label is
 		// copied over.

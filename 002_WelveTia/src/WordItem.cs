@@ -53,7 +53,7 @@ internal sealed class WordItem : TaggedConnection<UInt16> {
   #endregion //Constructor
 
   public override IPlcNode WithLocation(PlcValue2 ua) {
-    ArgumentGuard.RequireNonNull(ua, StringTable.GetString(1156722583), false);
+    ArgumentGuard.ValidateNotNull(ua, StringTable.GetString(1156722583), false);
     // A directly addressable type means this same instance is returned, not a copy. Otherwise the
     // copy's type comes from WithSource applied to the given address.
     if (GetDataType().IsDirectlyAddressable()) {

@@ -42,14 +42,14 @@ sealed class WordTag : PlcAddress2, IEquatable<WordTag>, IComparable<WordTag>
 	{
 		// The left operand must not be null. The > and >= operators swap their operands, so for
 		// them the right operand must not be null.
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156721094), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721094), false);
 		return e.CompareTo(@as) < 0;
 	}
 
 	[DebuggerStepThrough]
 	public static bool operator <=(WordTag e, WordTag @as)
 	{
-		ArgumentGuard.RequireNonNull(e, StringTable.Get(1156721094), false);
+		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721094), false);
 		return e.CompareTo(@as) <= 0;
 	}
 

@@ -28,7 +28,7 @@ internal sealed class WordVector : VariableBase
         // The count is checked before any tag is built, so a value such as 70000 raises
         // ArgumentOutOfRangeException and no variable is created. The same 0 to 65535 bound is
         // repeated in each factory and must be kept in step.
-        ArgumentGuard.RequireInRange<int>(theCount, nameof(theCount), 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(theCount, nameof(theCount), 0, 65535);
 
         // Requests an LWord tag with ulong elements, which matches the ulong[] buffer that
         // CreateInstance allocates. The cast throws InvalidCastException if the factory returns
@@ -46,7 +46,7 @@ internal sealed class WordVector : VariableBase
     public static WordVector Create61(PlcValue2 theValue, int theCount)
     {
         // Runs the same count check as Create, before the value reaches the factory.
-        ArgumentGuard.RequireInRange<int>(theCount, nameof(theCount), 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(theCount, nameof(theCount), 0, 65535);
 
         // Passes the value to the factory so the new variable is mapped onto it rather than
         // standing alone.
@@ -64,7 +64,7 @@ internal sealed class WordVector : VariableBase
     public static WordVector Create60(PlcValue2 theValue, TrimmedName theName, int theCount)
     {
         // Only the count is validated; the name is not checked here.
-        ArgumentGuard.RequireInRange<int>(theCount, nameof(theCount), 0, 65535);
+        ArgumentGuard.ValidateInRange<int>(theCount, nameof(theCount), 0, 65535);
 
         // Adds the name to the mapped-value call. The cast fails in the same way as in Create.
         return (WordVector)PlcTag.Create(PlcDataType.LWord, typeof(ulong), theValue, theName, theCount);

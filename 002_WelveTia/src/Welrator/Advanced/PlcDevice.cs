@@ -70,7 +70,7 @@ namespace Welrator.Advanced
         /// </summary>
         protected PlcDevice(NetworkChannelBase endPoint) : this()
         {
-            ArgumentGuard.RequireNonNull(endPoint, StringTable.GetString(1156722142), false);
+            ArgumentGuard.ValidateNotNull(endPoint, StringTable.GetString(1156722142), false);
             this.endPoint = endPoint;
             // Subscribes to the end point's state changes so that a change there discards the
             // cached connection.
@@ -93,7 +93,7 @@ namespace Welrator.Advanced
             }
             set
             {
-                ArgumentGuard.RequireNonNull(value, StringTable.GetString(1156718909), false);
+                ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
                 // Assigning the same instance does nothing, which keeps the cached connection and
                 // avoids subscribing the handler twice.
                 if (object.ReferenceEquals(this.endPoint, value) == false)
@@ -200,7 +200,7 @@ namespace Welrator.Advanced
 
         public BlockBase GetBlock(BlockAddress operand)
         {
-            ArgumentGuard.RequireNonNull(operand, StringTable.GetString(1156720288), false);
+            ArgumentGuard.ValidateNotNull(operand, StringTable.GetString(1156720288), false);
             BlockBase block = null;
             // The lookup and creation happen under one lock, so two callers asking for the same
             // address get the same block. GetBlockCore runs while the lock is held.

@@ -39,7 +39,7 @@ namespace Welrator.Advanced
 
         protected PlcDeviceConnection(PlcDevice device)
         {
-            ArgumentGuard.RequireNonNull(device, "device", false);
+            ArgumentGuard.ValidateNotNull(device, "device", false);
 
             this.device = device;
             this.syncRoot = new object();
@@ -248,19 +248,19 @@ namespace Welrator.Advanced
 
         public object[] ReadValues(IPlcVariable[] values)
         {
-            ArgumentGuard.RequireNonNull(values, "values", false);
+            ArgumentGuard.ValidateNotNull(values, "values", false);
             return ReadNodes(values.Select(value => CreateNode(value.Type, value)).ToArray());
         }
 
         public object[] ReadValues(PlcTag[] types)
         {
-            ArgumentGuard.RequireNonNull(types, "types", false);
+            ArgumentGuard.ValidateNotNull(types, "types", false);
             return ReadNodes(types.Select(type => CreateNode(type)).ToArray());
         }
 
         public void WriteValues(IPlcVariable[] values)
         {
-            ArgumentGuard.RequireNonNull(values, "values", false);
+            ArgumentGuard.ValidateNotNull(values, "values", false);
             WriteNodes(values.Select(value => CreateNode(value.Type, value)).ToArray());
         }
 

@@ -192,7 +192,7 @@ namespace Welrator.Advanced
                 return this.address; 
             }
             set {
-                ArgumentGuard.RequireNonNull(value, "value", false);
+                ArgumentGuard.ValidateNotNull(value, "value", false);
                 // Comparing before assigning means that setting an equal address fires no
                 // OnStateChanged. Equals is called on the current address, which every public
                 // constructor sets.
@@ -272,7 +272,7 @@ namespace Welrator.Advanced
             set {
                 // The range check runs before the comparison, so 70000 throws
                 // ArgumentOutOfRangeException and leaves the port unchanged.
-                ArgumentGuard.RequireInRange(value, "value", MinPort, MaxPort);
+                ArgumentGuard.ValidateInRange(value, "value", MinPort, MaxPort);
                 // The comparison is against the nullable field. With no custom port, null != 102
                 // is true, so setting 102 stores it, makes IsCustomPort true and fires
                 // OnStateChanged even though Port still reads 102.
@@ -301,7 +301,7 @@ namespace Welrator.Advanced
                 return this.rack??this.defaultRackNumber;
             }
             set {
-                ArgumentGuard.RequireInRange(value, "value", MinRack, MaxRack);
+                ArgumentGuard.ValidateInRange(value, "value", MinRack, MaxRack);
                 // This is the same nullable comparison as Port, so setting 0 on a default end
                 // point marks the rack custom and fires OnStateChanged.
                 if (this.rack!=value)
@@ -328,7 +328,7 @@ namespace Welrator.Advanced
                 return this.slot??this.defaultSlotNumber;
             }
             set {
-                ArgumentGuard.RequireInRange(value, "value", MinSlot, MaxSlot);
+                ArgumentGuard.ValidateInRange(value, "value", MinSlot, MaxSlot);
                 // Setting 2 on a default end point stores it and marks the slot custom, as with
                 // Port.
                 if (this.slot!=value)
@@ -425,7 +425,7 @@ namespace Welrator.Advanced
         private void Initialize(IPAddress address, int? rack, int? slot)
         {
             // Everything is validated before any field is written.
-            ArgumentGuard.RequireNonNull(address, "address", false);
+            ArgumentGuard.ValidateNotNull(address, "address", false);
             
             // Only values that are given are range-checked; a null leaves the field null and the
             // default in effect.
@@ -433,11 +433,11 @@ namespace Welrator.Advanced
             {
                 // The value is boxed as IComparable and checked against the bounds 0 and 65535, so
                 // 70000 throws before anything is stored.
-                ArgumentGuard.RequireInRange((IComparable) rack, "rack", (object) MinRack, (object) MaxRack);
+                ArgumentGuard.ValidateInRange((IComparable) rack, "rack", (object) MinRack, (object) MaxRack);
             }
             if (slot.HasValue == true)
             {
-                ArgumentGuard.RequireInRange((IComparable) slot, "slot", (object) MinSlot, (object) MaxSlot);
+                ArgumentGuard.ValidateInRange((IComparable) slot, "slot", (object) MinSlot, (object) MaxSlot);
             }
             
             this.address = address;
@@ -451,7 +451,7 @@ namespace Welrator.Advanced
         {
             // Empty text fails here, and any other text that is not an IP address makes
             // IPAddress.Parse throw FormatException.
-            ArgumentGuard.RequireNonEmpty(address, "address");
+            ArgumentGuard.ValidateNotEmpty(address, "address");
             
             // The parsed address goes through the IPAddress overload, which repeats the null check
             // and the rack and slot range checks.

@@ -43,7 +43,7 @@ namespace Welrator.Advanced
         public WelratorDevice(string addressOrHostName, int rack, int slot)
             : this()
         {
-            ArgumentGuard.RequireNonEmpty(addressOrHostName, "addressOrHostName");
+            ArgumentGuard.ValidateNotEmpty(addressOrHostName, "addressOrHostName");
 
             IPAddress address = null;
             IPDeviceEndPoint endPoint = null;
@@ -195,7 +195,7 @@ namespace Welrator.Advanced
         /// </summary>
         protected override BlockBase GetBlockCore(BlockAddress operand)
         {
-            ArgumentGuard.RequireNonNull(operand, "operand", false);
+            ArgumentGuard.ValidateNotNull(operand, "operand", false);
 
             if (operand.GetKind() != BlockKind.Data)
             {

@@ -28,7 +28,7 @@ namespace Welrator.Advanced
         /// </summary>
         internal Int32? GetBlockSize(BlockAddress operand)
         {
-            ArgumentGuard.RequireNonNull(operand, "operand", false);
+            ArgumentGuard.ValidateNotNull(operand, "operand", false);
 
             DenyIfIsDisposed();
             DenyIfFaulted();
@@ -141,7 +141,7 @@ namespace Welrator.Advanced
         protected override void OpenCore()
         {
             var endPoint = Device.EndPoint;
-            ArgumentGuard.RequireNonNull(endPoint, "endPoint", false);
+            ArgumentGuard.ValidateNotNull(endPoint, "endPoint", false);
 
             if (!(endPoint is IPDeviceEndPoint))
             {

@@ -37,7 +37,7 @@ public class IPDeviceEndPoint : PlcDeviceEndPoint, IIPDeviceEndPoint
         get => ((global::Welrator.Advanced.IPDeviceEndPoint)InnerEndPoint()).Address.ToString();
         set
         {
-            ArgumentGuard.RequireNonNull(value, StringTable.GetString(1156718909), false);
+            ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
 
             // The text is parsed only when it differs from the current address's string form.
             // IPAddress.Parse throws FormatException for text that is not an IP address.

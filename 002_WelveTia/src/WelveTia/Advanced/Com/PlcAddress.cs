@@ -25,7 +25,7 @@ public class PlcAddress : IPlcAddress
 
     internal PlcAddress(PlcAddress2 inner)
     {
-        ArgumentGuard.RequireNonNull(inner, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(inner, StringTable.GetString(1156720439), false);
 
         _wAddress = inner;
         // The operand is created once here, and Operand returns this same instance each time.

@@ -19,7 +19,7 @@ public class PlcAddressHelper : IPlcAddressHelper
 {
     public PlcAddress[] Distinct(ref PlcAddress[] addresses)
     {
-        ArgumentGuard.RequireNonNull(addresses, StringTable.GetString(1156720418), false);
+        ArgumentGuard.ValidateNotNull(addresses, StringTable.GetString(1156720418), false);
 
         // Two addresses with the same full string form count as one, and the first one in the
         // input is kept.
@@ -39,7 +39,7 @@ public class PlcAddressHelper : IPlcAddressHelper
 
     public PlcAddress Max(ref PlcAddress[] addresses)
     {
-        ArgumentGuard.RequireNonNull(addresses, StringTable.GetString(1156720418), false);
+        ArgumentGuard.ValidateNotNull(addresses, StringTable.GetString(1156720418), false);
 
         PlcAddress? result = null;
 
@@ -58,7 +58,7 @@ public class PlcAddressHelper : IPlcAddressHelper
 
     public PlcAddress Min(ref PlcAddress[] addresses)
     {
-        ArgumentGuard.RequireNonNull(addresses, StringTable.GetString(1156720418), false);
+        ArgumentGuard.ValidateNotNull(addresses, StringTable.GetString(1156720418), false);
 
         PlcAddress? result = null;
 

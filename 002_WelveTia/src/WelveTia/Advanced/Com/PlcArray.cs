@@ -33,7 +33,7 @@ public abstract class PlcArray : PlcValue, IPlcArray
 
     internal PlcArray(IPlcElementList item) : base(item)
     {
-        ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(item, StringTable.GetString(1156720439), false);
         _elements = item;
     }
 

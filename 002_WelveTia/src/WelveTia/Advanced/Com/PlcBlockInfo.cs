@@ -27,10 +27,10 @@ public class PlcBlockInfo : IPlcBlockInfo
 
     internal PlcBlockInfo(BlockBase info, IPlcDevice device)
     {
-        ArgumentGuard.RequireNonNull(info, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(info, StringTable.GetString(1156720439), false);
         // Both the block data and the device are required, and a null for either throws before any
         // field is set.
-        ArgumentGuard.RequireNonNull(device, StringTable.GetString(1156720309), false);
+        ArgumentGuard.ValidateNotNull(device, StringTable.GetString(1156720309), false);
 
         _info = info;
         _device = device;

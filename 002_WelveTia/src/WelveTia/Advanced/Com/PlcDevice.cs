@@ -32,7 +32,7 @@ public abstract class PlcDevice : IPlcDevice
 	{
 		// The inner device is checked before it is stored, and every other member uses
 		// welratorDevice without a further check.
-		ArgumentGuard.RequireNonNull(defaultPlcDevice, nameof(defaultPlcDevice), false);
+		ArgumentGuard.ValidateNotNull(defaultPlcDevice, nameof(defaultPlcDevice), false);
 		welratorDevice = defaultPlcDevice;
 	}
 	#endregion
@@ -59,7 +59,7 @@ public abstract class PlcDevice : IPlcDevice
 	public PlcBlockInfo GetBlock(string operand)
 	{
 		// An empty operand is rejected before the explicit BlockAddress conversion runs.
-		ArgumentGuard.RequireNonEmpty(operand, nameof(operand));
+		ArgumentGuard.ValidateNotEmpty(operand, nameof(operand));
 		return new PlcBlockInfo(welratorDevice.GetBlock((BlockAddress)operand), this);
 	}
 	public IPlcDeviceInfo GetInfo() => new PlcDeviceInfo(welratorDevice.GetInfo(), this);

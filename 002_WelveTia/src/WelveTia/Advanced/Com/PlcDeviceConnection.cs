@@ -157,8 +157,8 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     {
         // Both arguments are checked before any field is set or any event subscribed, so a null
         // argument leaves no partly wired object.
-        ArgumentGuard.RequireNonNull(innerConnection, StringTable.GetString(1156720439), false);
-        ArgumentGuard.RequireNonNull(plcDevice, StringTable.GetString(1156720309), false);
+        ArgumentGuard.ValidateNotNull(innerConnection, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(plcDevice, StringTable.GetString(1156720309), false);
         connection = innerConnection;
         device = plcDevice;
         // Status is wrapped here once and is not refreshed later by this class.
@@ -471,7 +471,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public object? ReadValue(PlcValue value)
     {
-        ArgumentGuard.RequireNonNull(value, StringTable.GetString(1156718909), false);
+        ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
         CheckLicense();
         object rawValue = connection.ReadValues(new IPlcVariable[1] { value.GetRawValue() })[0];
         return value.FromRawValue(rawValue);
@@ -484,7 +484,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public object?[] ReadValues([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_EMPTY)] ref PlcValue[] values)
     {
-        ArgumentGuard.RequireNonNull(values, StringTable.GetString(1156720227), true);
+        ArgumentGuard.ValidateNotNull(values, StringTable.GetString(1156720227), true);
         CheckLicense();
         int resultIndex;
         int valueIndex = default(int);
@@ -508,7 +508,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public object?[] ReadValuesUsingCollection(PlcValueCollection values)
     {
-        ArgumentGuard.RequireNonNull(values, StringTable.GetString(1156720227), true);
+        ArgumentGuard.ValidateNotNull(values, StringTable.GetString(1156720227), true);
         PlcValue[] valueArray = values.ToArray();
         return ReadValues(ref valueArray);
     }
@@ -519,7 +519,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public object?[] ReadValuesUsingTypes([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_EMPTY)] ref PlcType[] types)
     {
-        ArgumentGuard.RequireNonNull(types, StringTable.GetString(1156720238), true);
+        ArgumentGuard.ValidateNotNull(types, StringTable.GetString(1156720238), true);
         CheckLicense();
         int typeIndex;
         int resultIndex = default(int);
@@ -679,7 +679,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public void WriteValue(PlcValue value)
     {
-        ArgumentGuard.RequireNonNull(value, StringTable.GetString(1156718909), false);
+        ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
         CheckLicense();
         connection.WriteValues(new IPlcVariable[1] { value.GetRawValue() });
     }
@@ -690,7 +690,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public void WriteValues([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_EMPTY)] ref PlcValue[] values)
     {
-        ArgumentGuard.RequireNonNull(values, StringTable.GetString(1156720227), true);
+        ArgumentGuard.ValidateNotNull(values, StringTable.GetString(1156720227), true);
         CheckLicense();
         IPlcVariable[] array = new IPlcVariable[values.Length];
         for (int i = 0; i < values.Length; i++)
@@ -707,7 +707,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     public void WriteValuesUsingCollection(PlcValueCollection values)
     {
-        ArgumentGuard.RequireNonNull(values, StringTable.GetString(1156720227), true);
+        ArgumentGuard.ValidateNotNull(values, StringTable.GetString(1156720227), true);
         PlcValue[] valueArray = values.ToArray();
         WriteValues(ref valueArray);
     }

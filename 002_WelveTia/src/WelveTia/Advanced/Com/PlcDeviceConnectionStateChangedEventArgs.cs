@@ -29,7 +29,7 @@ public class PlcDeviceConnectionStateChangedEventArgs : ComEventArgs, IPlcDevice
 
     internal PlcDeviceConnectionStateChangedEventArgs(BoundsEventArgs innerStateChange)
     {
-        ArgumentGuard.RequireNonNull(innerStateChange, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(innerStateChange, StringTable.GetString(1156720439), false);
         stateChange = innerStateChange;
     }
 

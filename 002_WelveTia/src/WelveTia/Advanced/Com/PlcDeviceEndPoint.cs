@@ -23,7 +23,7 @@ public abstract class PlcDeviceEndPoint : IPlcDeviceEndPoint
 
     internal PlcDeviceEndPoint(NetworkChannelBase innerEndPoint)
     {
-        ArgumentGuard.RequireNonNull(innerEndPoint, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(innerEndPoint, StringTable.GetString(1156720439), false);
         endPoint = innerEndPoint;
     }
 

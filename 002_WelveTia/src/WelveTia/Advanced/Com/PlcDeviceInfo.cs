@@ -164,8 +164,8 @@ public class PlcDeviceInfo : IPlcDeviceInfo
 
     internal PlcDeviceInfo(IPlcInfo innerInfo, IPlcDevice plcDevice)
     {
-        ArgumentGuard.RequireNonNull(innerInfo, StringTable.GetString(1156720439), false);
-        ArgumentGuard.RequireNonNull(plcDevice, StringTable.GetString(1156720309), false);
+        ArgumentGuard.ValidateNotNull(innerInfo, StringTable.GetString(1156720439), false);
+        ArgumentGuard.ValidateNotNull(plcDevice, StringTable.GetString(1156720309), false);
         info = innerInfo;
         device = plcDevice;
     }

@@ -29,7 +29,7 @@ namespace WelveTia.Advanced.Com
         /// </summary>
         internal PlcOperand(BlockAddress Operand)
         {
-            ArgumentGuard.RequireNonNull(Operand, StringTable.GetString(1156720439), false);
+            ArgumentGuard.ValidateNotNull(Operand, StringTable.GetString(1156720439), false);
 
             wrapped = Operand;
         }

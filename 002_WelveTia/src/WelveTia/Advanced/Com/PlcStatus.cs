@@ -29,7 +29,7 @@ namespace WelveTia.Advanced.Com
         {
             // Null is refused before anything is stored or subscribed, with a message taken from
             // the string table.
-            ArgumentGuard.RequireNonNull(Status, StringTable.GetString(1156720439), false);
+            ArgumentGuard.ValidateNotNull(Status, StringTable.GetString(1156720439), false);
 
             wrapped = Status;
 

@@ -223,7 +223,7 @@ namespace WelveTia.Advanced.Com
         private PlcTag inner;
         internal PlcType(PlcTag type)
         {
-            ArgumentGuard.RequireNonNull(type, "type", false);
+            ArgumentGuard.ValidateNotNull(type, "type", false);
             this.inner = type;
             // A tag without an address cannot be wrapped. This check also runs for every
             // GetElementType, Relocate and RelocateRelative result, so those throw
@@ -447,7 +447,7 @@ namespace WelveTia.Advanced.Com
         private ValueChangedEventHandler changedHandler;
         internal PlcValue(IPlcVariable plcValue)
         {
-            ArgumentGuard.RequireNonNull(plcValue, "plcValue", false);
+            ArgumentGuard.ValidateNotNull(plcValue, "plcValue", false);
             this.inner = plcValue;
             // The Status and Type wrappers are built once and returned as the same objects
             // afterwards. The PlcType constructor throws if the inner type has no address, so such
@@ -960,7 +960,7 @@ namespace WelveTia.Advanced.Com
         private Func<object, object> toOuterValueCallback;
         internal ValueChangedEventArgs(ObjectPair innerEventArgs, Func<object, object> toOuterValueCallback)
         {
-            ArgumentGuard.RequireNonNull(innerEventArgs, "innerEventArgs", false);
+            ArgumentGuard.ValidateNotNull(innerEventArgs, "innerEventArgs", false);
             this.inner = innerEventArgs;
             this.toOuterValueCallback= toOuterValueCallback;
         }
