@@ -6,5 +6,9 @@
 internal enum NativeStandard
 {
     Iec = 0,
-    Plc = 1
+    Plc = 1,
+    // DataTypeMapper names the same two notations by rank, as OperandName's PatternKind does:
+    // its default (Secondary) is the IEC notation that PlcAddress2.Parse also falls back to.
+    Secondary = Iec,
+    Primary = Plc
 }
