@@ -10,6 +10,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Linq;
+using WelveTia.Advanced;
 
 internal static class TraceLog {
     internal static readonly System.String LogPrefix = "SyleTix.Advanced";
@@ -23,7 +24,7 @@ internal static class TraceLog {
     /// Treated as bit flags. A message passes when (level &amp; messageLevel) equals messageLevel,
     /// that is, when every bit of its level is also set here.
     /// </summary>
-    private static volatile LogLevel level = LogLevel.Error;
+    private static volatile PlcTraceLevel level = PlcTraceLevel.Error;
     private static readonly System.Object syncRoot = new System.Object();
     private static TraceLog.LogWriter listener;
     public static System.Globalization.CultureInfo GetCulture() {
@@ -42,10 +43,10 @@ internal static class TraceLog {
     public static void SetEnabled(System.Boolean value) {
         TraceLog.enabled = value;
     }
-    public static LogLevel GetLevel() {
+    public static PlcTraceLevel GetLevel() {
         return TraceLog.level;
     }
-    public static void SetLevel(LogLevel value) {
+    public static void SetLevel(PlcTraceLevel value) {
         TraceLog.level = value;
     }
     public static TraceLog.LogWriter GetListener() {
@@ -55,42 +56,42 @@ internal static class TraceLog {
         TraceLog.listener = value;
     }
     internal static void LogError(System.String message) {
-        TraceLog.Write(LogLevel.Error, message);
+        TraceLog.Write(PlcTraceLevel.Error, message);
     }
     internal static void LogError(System.String format, System.Object[] args) {
-        Boolean flag = TraceLog.enabled && (TraceLog.level & LogLevel.Error) == LogLevel.Error;
+        Boolean flag = TraceLog.enabled && (TraceLog.level & PlcTraceLevel.Error) == PlcTraceLevel.Error;
         if (flag) {
             TraceLog.LogError(String.Format(TraceLog.culture, format, args));
         }
     }
     internal static void LogWarning(System.String message) {
-        TraceLog.Write(LogLevel.Warning, message);
+        TraceLog.Write(PlcTraceLevel.Warning, message);
     }
     internal static void LogWarning(System.String format, System.Object[] args) {
-        Boolean flag = TraceLog.enabled && (TraceLog.level & LogLevel.Warning) == LogLevel.Warning;
+        Boolean flag = TraceLog.enabled && (TraceLog.level & PlcTraceLevel.Warning) == PlcTraceLevel.Warning;
         if (flag) {
             TraceLog.LogWarning(String.Format(TraceLog.culture, format, args));
         }
     }
     internal static void LogTrace(System.String message) {
-        TraceLog.Write(LogLevel.Verbose, message);
+        TraceLog.Write(PlcTraceLevel.Verbose, message);
     }
     internal static void LogTrace(System.String format, System.Object[] args) {
-        Boolean flag = TraceLog.enabled && (TraceLog.level & LogLevel.Verbose) == LogLevel.Verbose;
+        Boolean flag = TraceLog.enabled && (TraceLog.level & PlcTraceLevel.Verbose) == PlcTraceLevel.Verbose;
         if (flag) {
             TraceLog.LogTrace(String.Format(TraceLog.culture, format, args));
         }
     }
     internal static void LogInfo(System.String message) {
-        TraceLog.Write(LogLevel.Information, message);
+        TraceLog.Write(PlcTraceLevel.Information, message);
     }
     internal static void LogInfo(System.String format, System.Object[] args) {
-        Boolean flag = TraceLog.enabled && (TraceLog.level & LogLevel.Information) == LogLevel.Information;
+        Boolean flag = TraceLog.enabled && (TraceLog.level & PlcTraceLevel.Information) == PlcTraceLevel.Information;
         if (flag) {
             TraceLog.LogInfo(String.Format(TraceLog.culture, format, args));
         }
     }
-    private static void Write(LogLevel logLevel, System.String message) {
+    private static void Write(PlcTraceLevel logLevel, System.String message) {
         Boolean flag = TraceLog.enabled && (TraceLog.level & logLevel) == logLevel;
         if (flag) {
             // The enabled and level test runs here too because the single-message overloads call
@@ -106,7 +107,7 @@ internal static class TraceLog {
         }
     }
     internal static void TraceConstruction<T>(System.Object[] args) {
-        Boolean flag = TraceLog.enabled && (TraceLog.level & LogLevel.Verbose) == LogLevel.Verbose;
+        Boolean flag = TraceLog.enabled && (TraceLog.level & PlcTraceLevel.Verbose) == PlcTraceLevel.Verbose;
         if (flag) {
             // With no arguments the line reads ---› TypeName { }. Otherwise the formatted
             // arguments sit between the braces, as in ---› Foo { 5 (’Int32‘) }.
@@ -120,9 +121,9 @@ internal static class TraceLog {
         }
     }
     internal static void LogException<T>(T exception) where T: System.Exception {
-        TraceLog.WriteException<T>(LogLevel.Error, exception);
+        TraceLog.WriteException<T>(PlcTraceLevel.Error, exception);
     }
-    internal static void WriteException<T>(LogLevel logLevel, T exception) where T: System.Exception {
+    internal static void WriteException<T>(PlcTraceLevel logLevel, T exception) where T: System.Exception {
         // A null exception writes nothing. The type name, the message, a stack trace header and
         // the stack trace are written as four separate messages. Each inner exception in the chain
         // is then passed to LogException, which writes at Error level whatever logLevel was.
@@ -138,7 +139,7 @@ internal static class TraceLog {
         }
     }
     internal static void TraceCall<T>(System.String method, System.Object[] args) {
-        Boolean flag = TraceLog.enabled && (TraceLog.level & LogLevel.Verbose) == LogLevel.Verbose;
+        Boolean flag = TraceLog.enabled && (TraceLog.level & PlcTraceLevel.Verbose) == PlcTraceLevel.Verbose;
         if (flag) {
             flag = args.Length == 0;
             if (flag) {
@@ -152,9 +153,9 @@ internal static class TraceLog {
         }
     }
     internal static void TraceAssignment<T>(System.String value, System.String member) {
-        TraceLog.WriteAssignment<T>(LogLevel.Verbose, value, member);
+        TraceLog.WriteAssignment<T>(PlcTraceLevel.Verbose, value, member);
     }
-    internal static void WriteAssignment<T>(LogLevel logLevel, System.String value, System.String member) {
+    internal static void WriteAssignment<T>(PlcTraceLevel logLevel, System.String value, System.String member) {
         Boolean flag = TraceLog.enabled && (TraceLog.level & logLevel) == logLevel;
         if (flag) {
             // Produces a line such as ---› Foo .Name( ‘abc’ ) when abc is assigned to member Name.
@@ -194,5 +195,5 @@ internal static class TraceLog {
         // string, so an empty collection renders as (  ).
         return String.Join(", ", values.Select<System.Object, System.String>(TraceLog.FormatValue));
     }
-    public delegate void LogWriter(LogLevel level, System.String message);
+    public delegate void LogWriter(PlcTraceLevel level, System.String message);
 }
