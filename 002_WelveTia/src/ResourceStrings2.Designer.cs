@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Resources;
 [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0"), DebuggerNonUserCode]
-internal sealed class ResourceStrings2
+internal sealed partial class ResourceStrings2
 {
 	private static ResourceManager resourceMan;
 	private static CultureInfo resourceCulture;

@@ -20,3 +20,15 @@ internal static class StringTable
         return StringResolver.GetString(id);
     }
 }
+
+/*
+ * The files of the engine's other naming read their texts through ResourceStrings2.GetString(int);
+ * the same decoder answers them.
+ */
+internal sealed partial class ResourceStrings2
+{
+    internal static string GetString(int id)
+    {
+        return StringResolver.GetString(id);
+    }
+}
