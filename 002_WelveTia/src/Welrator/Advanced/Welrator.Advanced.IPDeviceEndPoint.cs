@@ -433,11 +433,11 @@ namespace Welrator.Advanced
             {
                 // The value is boxed as IComparable and checked against the bounds 0 and 65535, so
                 // 70000 throws before anything is stored.
-                ArgumentGuard.ValidateInRange((IComparable) rack, "rack", (object) MinRack, (object) MaxRack);
+                ArgumentGuard.ValidateRange((IComparable) rack, "rack", (object) MinRack, (object) MaxRack);
             }
             if (slot.HasValue == true)
             {
-                ArgumentGuard.ValidateInRange((IComparable) slot, "slot", (object) MinSlot, (object) MaxSlot);
+                ArgumentGuard.ValidateRange((IComparable) slot, "slot", (object) MinSlot, (object) MaxSlot);
             }
             
             this.address = address;
