@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using System.Reflection;
 
 [Preserve]
 internal sealed class ConfigValues : ProductInfo

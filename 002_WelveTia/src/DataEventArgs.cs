@@ -3,6 +3,7 @@
  * the setter overload of Payload.
  */
 using System;
+using System.Reflection;
 
 /// <summary>
 /// Provides license status information.

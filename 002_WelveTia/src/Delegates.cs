@@ -7,6 +7,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Reflection;
 
 /// <summary>
 /// The contravariant TSender lets a handler written for MessageSender be used wherever a handler

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 /// <summary>
 /// Fixed-value status: zero ticks, empty label, DateTime.MinValue timestamp, no owner and no

@@ -3,6 +3,7 @@
  * license manager, and reports None otherwise.
  */
 using System.Linq;
+using System.Reflection;
 
 /// <summary>
 /// Rule matching a set of ids against the license manager.

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Reflection;
 
 internal interface IPlcNode : IPlcIndexable2<IPlcNode>, IPlcIndexable
 {

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Reflection;
 
 [Preserve]
 internal sealed class PropertyMatchRule : ArgumentTag

@@ -5,6 +5,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Reflection;
 
 [Preserve]
 internal sealed class ReadOnlyCollectionWrapper : ReadOnlyCollection<StateProviderBase>
