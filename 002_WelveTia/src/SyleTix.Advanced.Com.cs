@@ -1,10 +1,9 @@
 /*
- * Supplies support types for controller access. A timer-driven worker runs an async job, channel
- * buffers convert to and from text, and a batch scope holds a connection's lock while its tags are
- * grouped. The rest are typed tags, block addresses and raw-size codes. PeriodicWorker is driven
- * as Start, any number of Trigger calls, then Stop or Dispose; Start again after a stop begins a
- * new run. DeviceBatch takes the connection monitor in its constructor and keeps it until Dispose,
- * so both must run on the same thread.
+ * Supplies support types for controller access (the timer-driven worker and the channel buffers
+ * stand in PeriodicWorker.cs and NetworkChannelBase.cs). A batch scope holds a connection's lock
+ * while its tags are grouped. The rest are typed tags, block addresses and raw-size codes.
+ * DeviceBatch takes the connection monitor in its constructor and keeps it until Dispose, so both
+ * must run on the same thread.
  */
 using System;
 using System.Collections.Generic;
@@ -21,189 +20,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Welrator.Advanced;
 
-/// <summary>
-/// Runs an async job repeatedly on its own task: each pass waits up to the interval, and the job
-/// runs only when that wait times out.
-/// </summary>
-internal sealed class PeriodicWorker : IDisposable
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly object syncRoot;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private readonly Func<Task> work;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private volatile bool stopRequested;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Task runTask;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private SemaphoreSlim wakeSignal;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Task stopTask;
-
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private int interval;
-
-	public PeriodicWorker(Func<Task> work)
-	{
-		syncRoot = new object();
-		// A completed task here makes StopAsync before any Start return at once instead of
-		// touching the null runTask and wakeSignal.
-		stopTask = Task.CompletedTask;
-		// Milliseconds, as passed to SemaphoreSlim.WaitAsync; 60000 is one minute between runs.
-		SetInterval(60000);
-		this.work = work;
-	}
-
-	public int GetInterval()
-	{
-		return interval;
-	}
-
-	public void SetInterval(int value)
-	{
-		// Read anew for every wait, so a change takes effect from the next wait and does not cut
-		// short the one in progress.
-		interval = value;
-	}
-
-	public bool IsRunning()
-	{
-		lock (syncRoot)
-		{
-			return runTask != null;
-		}
-	}
-
-	public void Start()
-	{
-		lock (syncRoot)
-		{
-			if (runTask != null)
-			{
-				throw new InvalidOperationException(StringTable.GetString(1156736530));
-			}
-			// The semaphore is also passed to the loop as a local, so the loop keeps its own
-			// instance after StopCoreAsync nulls the field.
-			SemaphoreSlim signal = (wakeSignal = new SemaphoreSlim(0));
-			runTask = Task.Run(() => RunLoopAsync(signal));
-			// Clearing stopTask lets the next StopAsync start a real stop for this run.
-			stopTask = null;
-		}
-	}
-
-	public void Stop()
-	{
-		// Blocks the caller until the loop task has finished.
-		StopAsync().GetAwaiter().GetResult();
-	}
-
-	public Task StopAsync()
-	{
-		lock (syncRoot)
-		{
-			if (stopTask != null)
-			{
-				return stopTask;
-			}
-			return stopTask = StopCoreAsync();
-		}
-	}
-
-	public void Trigger()
-	{
-		lock (syncRoot)
-		{
-			if (runTask == null)
-			{
-				throw new InvalidOperationException(StringTable.GetString(1156736567));
-			}
-			// Releasing only when the count is 0 keeps the semaphore from counting more than one
-			// pending wake-up.
-			if (wakeSignal.CurrentCount == 0)
-			{
-				wakeSignal.Release();
-			}
-		}
-	}
-
-	public void Dispose()
-	{
-		// Stops the loop synchronously; there is no finalizer, so an undisposed worker is stopped
-		// only by an explicit call.
-		DisposeCore(disposing: true);
-		GC.SuppressFinalize(this);
-	}
-
-	protected void DisposeCore(bool disposing)
-	{
-		if (disposing)
-		{
-			Stop();
-		}
-	}
-
-	private async Task RunLoopAsync(SemaphoreSlim waitSignal)
-	{
-		while (true)
-		{
-			// True means the semaphore was released before the interval ran out; false means the
-			// interval elapsed.
-			if (await waitSignal.WaitAsync(GetInterval()).ConfigureAwait(false))
-			{
-				// A release returns from the loop only after a stop request; any other release
-				// starts a new wait without running the job.
-				if (stopRequested)
-				{
-					return;
-				}
-				continue;
-			}
-			try
-			{
-				// Exceptions the filter lets through are dropped here, so one failing pass does
-				// not end the loop.
-				await work().ConfigureAwait(false);
-			}
-			catch (Exception ex) when (ExceptionFilters.FailFastIfOutOfMemory(ex))
-			{
-			}
-		}
-	}
-
-	private async Task StopCoreAsync()
-	{
-		// Must be set before the release so the loop sees the stop request when its wait returns
-		// true.
-		stopRequested = true;
-		if (wakeSignal.CurrentCount == 0)
-		{
-			wakeSignal.Release();
-		}
-		try
-		{
-			// Waits for the loop to return; its tasks were started with ConfigureAwait(false), so
-			// this does not need the caller's context.
-			await runTask.ConfigureAwait(false);
-		}
-		finally
-		{
-			// Runs even if the loop faulted, so a new Start is always possible once this task
-			// completes.
-			wakeSignal.Dispose();
-			lock (syncRoot)
-			{
-				wakeSignal = null;
-				runTask = null;
-				stopRequested = false;
-			}
-		}
-	}
-}
 internal static class StringResources
 {
 	public static string GetFirstText()
@@ -308,133 +124,6 @@ internal static class Accessors
 		}
 	}
 }
-/// <summary>
-/// Holds input and output byte buffers for a channel and shows them as text through one shared
-/// encoding.
-/// </summary>
-internal abstract class NetworkChannelBase
-{
-	public static readonly Encoding TextEncoding = Encoding.GetEncoding(StringTable.GetString(1156722874));
-
-	private byte[] inputBuffer;
-
-	private byte[] outputBuffer;
-
-	private EventHandler stateChanged;
-
-	public abstract AddressFamily AddressFamily { get; }
-
-	/// <summary>
-	/// Lock-free subscribe: the combined delegate is stored only if the field still holds the value
-	/// read, and otherwise the loop retries with the newer value.
-	/// </summary>
-	internal void AddStateChanged(EventHandler handler)
-	{
-		EventHandler eventHandler = stateChanged;
-		EventHandler eventHandler2;
-		do
-		{
-			eventHandler2 = eventHandler;
-			eventHandler = Interlocked.CompareExchange(ref stateChanged, (EventHandler)Delegate.Combine(eventHandler2, handler), eventHandler2);
-		}
-		while (eventHandler != eventHandler2);
-	}
-
-	/// <summary>
-	/// Same compare-and-retry loop as AddStateChanged, but removing the handler.
-	/// </summary>
-	internal void RemoveStateChanged(EventHandler handler)
-	{
-		EventHandler eventHandler = stateChanged;
-		EventHandler eventHandler2;
-		do
-		{
-			eventHandler2 = eventHandler;
-			eventHandler = Interlocked.CompareExchange(ref stateChanged, (EventHandler)Delegate.Remove(eventHandler2, handler), eventHandler2);
-		}
-		while (eventHandler != eventHandler2);
-	}
-
-	public byte[] GetInputBuffer()
-	{
-		return inputBuffer;
-	}
-
-	public void SetInputBuffer(byte[] value)
-	{
-		inputBuffer = value;
-	}
-
-	/// <summary>
-	/// Decodes the whole buffer; a null buffer gives null, not an empty string.
-	/// </summary>
-	public string GetInputText()
-	{
-		if (inputBuffer == null)
-		{
-			return null;
-		}
-		return TextEncoding.GetString(inputBuffer);
-	}
-
-	/// <summary>
-	/// Null clears the buffer; any other text replaces it with a newly encoded array.
-	/// </summary>
-	public void SetInputText(string value)
-	{
-		if (value == null)
-		{
-			inputBuffer = null;
-		}
-		else
-		{
-			inputBuffer = TextEncoding.GetBytes(value);
-		}
-	}
-
-	public byte[] GetOutputBuffer()
-	{
-		return outputBuffer;
-	}
-
-	public void SetOutputBuffer(byte[] value)
-	{
-		outputBuffer = value;
-	}
-
-	public string GetOutputText()
-	{
-		if (outputBuffer == null)
-		{
-			return null;
-		}
-		return TextEncoding.GetString(outputBuffer);
-	}
-
-	public void SetOutputText(string value)
-	{
-		if (value == null)
-		{
-			outputBuffer = null;
-		}
-		else
-		{
-			outputBuffer = TextEncoding.GetBytes(value);
-		}
-	}
-
-	protected void OnStateChanged(EventArgs e)
-	{
-		// The field is read once, so a handler removed during the call can still be invoked this
-		// time.
-		stateChanged?.Invoke(this, e);
-	}
-
-	protected void OnStateChanged()
-	{
-		OnStateChanged(EventArgs.Empty);
-	}
-}
 internal sealed class ServiceLocator
 {
 	/// <summary>
@@ -493,7 +182,7 @@ internal sealed class DeviceBatch : IDisposable
 
 	private DeviceBatch(TagSet tagSet)
 	{
-		ArgumentGuard.RequireNonNull(tagSet, StringTable.GetString(1156723915), false);
+		ArgumentGuard.ValidateNotNull(tagSet, StringTable.GetString(1156723915), false);
 		this.tagSet = tagSet;
 		// The monitor is taken before BeginBatch and kept after the constructor returns; Dispose
 		// releases it.
@@ -688,14 +377,14 @@ internal sealed class LWordTag : PlcAddress2, IEquatable<LWordTag>, IComparable<
 	{
 		// Only left is checked for null; the > and >= operators swap their operands, so for them
 		// it is the right operand that must not be null.
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) < 0;
 	}
 
 	[DebuggerStepThrough]
 	public static bool operator <=(LWordTag left, LWordTag right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) <= 0;
 	}
 
@@ -836,7 +525,7 @@ internal static class RawTypeConverter
 	{
 		// Empty or null text is rejected; after that only the first character counts, and the rest
 		// of the string is ignored.
-		ArgumentGuard.RequireNonEmpty(text, StringTable.GetString(1156718909));
+		ArgumentGuard.ValidateNotEmpty(text, StringTable.GetString(1156718909));
 		return FromCode(text[0]);
 	}
 
@@ -905,7 +594,7 @@ internal sealed class NamedItemCollection : KeyedCollection<TrimmedName, Dynamic
 
 	protected override TrimmedName GetKeyForItem(DynamicRecord item)
 	{
-		ArgumentGuard.RequireNonNull(item, StringTable.GetString(1156722680), false);
+		ArgumentGuard.ValidateNotNull(item, StringTable.GetString(1156722680), false);
 		return item.Name;
 	}
 }
@@ -931,14 +620,14 @@ internal sealed class BitAddress : BlockAddress, IEquatable<BitAddress>, ICompar
 	[DebuggerStepThrough]
 	public static bool operator <(BitAddress left, BitAddress right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) < 0;
 	}
 
 	[DebuggerStepThrough]
 	public static bool operator <=(BitAddress left, BitAddress right)
 	{
-		ArgumentGuard.RequireNonNull(left, StringTable.GetString(1156721094), false);
+		ArgumentGuard.ValidateNotNull(left, StringTable.GetString(1156721094), false);
 		return left.CompareTo(right) <= 0;
 	}
 
@@ -1047,8 +736,8 @@ internal abstract class MemberBinding
 
 	protected MemberBinding(ITyped owner, OperationStatus descriptor)
 	{
-		ArgumentGuard.RequireNonNull(owner, StringTable.GetString(1156722857), false);
-		ArgumentGuard.RequireNonNull(descriptor, StringTable.GetString(1156722772), false);
+		ArgumentGuard.ValidateNotNull(owner, StringTable.GetString(1156722857), false);
+		ArgumentGuard.ValidateNotNull(descriptor, StringTable.GetString(1156722772), false);
 		this.owner = owner;
 		this.descriptor = descriptor;
 	}
