@@ -69,9 +69,9 @@ internal sealed class PlcArrayAccessor<TElement, TInitial> : TypedPlcValue<TElem
                 this.WriteValue(new ArrayWriteCallback<byte>(Byte), Convert.ToByte(value));
                 break;
             case PlcTypeCode.Char:
-                // Only the first byte produced by CharConverter is written, so a char that
+                // Only the first byte produced by PlcBytes.WriteChar is written, so a char that
                 // converts to more than one byte loses the rest.
-                byte charByte = CharConverter.ToBytes(Convert.ToChar(value))[0];
+                byte charByte = PlcBytes.WriteChar(Convert.ToChar(value))[0];
                 this.WriteValue(new ArrayWriteCallback<byte>(Byte), charByte);
                 break;
             case PlcTypeCode.Double:
@@ -116,7 +116,7 @@ internal sealed class PlcArrayAccessor<TElement, TInitial> : TypedPlcValue<TElem
                 this.WriteValues(new ArrayWriteCallback<byte>(Byte), PlcDateTimeLong.GetBytes((DateTime)value));
                 break;
             case PlcTypeCode.S5Time:
-                this.WriteValue(new ArrayWriteCallback<ushort>(Word), PlcS5Time.ToRawValue((TimeSpan)value));
+                this.WriteValue(new ArrayWriteCallback<ushort>(Word), PlcS5Time.EncodeS5Time((TimeSpan)value));
                 break;
             case PlcTypeCode.Time:
                 span = (TimeSpan)value;

@@ -57,9 +57,9 @@ internal sealed class PlcArrayValue<TElement, TRawElement> : TypedPlcValue<TElem
             byte[] bytes = System.Linq.Enumerable.ToArray<byte>(global::EnumerableExtensions.CastTo<byte>((System.Collections.IEnumerable)value));
             this.WriteValues<byte>(new PlcArrayValue<TElement, TRawElement>.WriteDelegate<byte>(Byte), bytes);
         } else if (typeCode == WelveTia.Advanced.PlcTypeCode.Char) {
-            // Each char is turned into the first byte returned by z.u, so one char becomes exactly
+            // Each char is turned into the first byte returned by PlcBytes.WriteChar, so one char becomes exactly
             // one byte sent.
-            byte[] chars = System.Linq.Enumerable.ToArray<byte>(System.Linq.Enumerable.Select<char, byte>(global::EnumerableExtensions.CastTo<char>((System.Collections.IEnumerable)value), character => global::z.u(character)[0]));
+            byte[] chars = System.Linq.Enumerable.ToArray<byte>(System.Linq.Enumerable.Select<char, byte>(global::EnumerableExtensions.CastTo<char>((System.Collections.IEnumerable)value), character => global::PlcBytes.WriteChar(character)[0]));
             this.WriteValues<byte>(new PlcArrayValue<TElement, TRawElement>.WriteDelegate<byte>(Byte), chars);
         } else if (typeCode == WelveTia.Advanced.PlcTypeCode.Double) {
             double[] doubles = System.Linq.Enumerable.ToArray<double>(global::EnumerableExtensions.CastTo<double>((System.Collections.IEnumerable)value));

@@ -17,7 +17,7 @@ internal static class PlcResultApplier
         status=node.Status;
         // Resets the status before the loop; each failing reader then passes its own code to the
         // status.
-        status.A(PlcStatusCode.NoError);
+        status.SetCode(PlcStatusCode.NoError);
         value=node.Value;
         target=value as Array;
         int offset=0;
@@ -25,9 +25,9 @@ internal static class PlcResultApplier
         {
             if (!reader.IsSuccess())
             {
-                status.A(reader.GetStatusCode());
+                status.SetCode(reader.GetStatusCode());
             }
-            status.D(reader.GetPlcType());
+            status.SetType(reader.GetPlcType());
             object result;
             int count;
             object rawValue;
@@ -36,8 +36,8 @@ internal static class PlcResultApplier
             // reader.
             if (!TryExecute(reader,out rawValue,out error))
             {
-                status.A(PlcStatusCode.General);
-                status.B(error);
+                status.SetCode(PlcStatusCode.General);
+                status.SetInnerException(error);
             }
             else
             {
@@ -94,14 +94,14 @@ internal static class PlcResultApplier
     {
         _ = node.Type;
         PlcStatus status=node.Status;
-        status.A(PlcStatusCode.NoError);
+        status.SetCode(PlcStatusCode.NoError);
         foreach (PlcValue2 value in values)
         {
             if (!value.IsSuccess())
             {
-                status.A(value.GetStatusCode());
+                status.SetCode(value.GetStatusCode());
             }
-            status.D(value.DataType());
+            status.SetType(value.DataType());
         }
     }
 

@@ -28,6 +28,27 @@ namespace WelveTia.Advanced
             }
         }
 
+        /// <summary>
+        /// The area letter of a multi-item request (IPS7RdMulti, IPS7WrMulti): D data block,
+        /// E inputs, A outputs, M flags, P periphery, T timers, Z counters.
+        /// </summary>
+        [DebuggerStepThrough]
+        public static char GetChar(PlcOperandType value)
+        {
+            switch (value)
+            {
+                case PlcOperandType.Input: return 'E';
+                case PlcOperandType.PeripheryInput: return 'P';
+                case PlcOperandType.Output: return 'A';
+                case PlcOperandType.PeripheryOutput: return 'P';
+                case PlcOperandType.Flag: return 'M';
+                case PlcOperandType.DataBlock: return 'D';
+                case PlcOperandType.Counter: return 'Z';
+                case PlcOperandType.Timer: return 'T';
+                default: throw new ArgumentException();
+            }
+        }
+
         [DebuggerStepThrough]
         public static PlcOperandType GetType(string value, PlcOperandStandard standard)
         {
