@@ -1,8 +1,8 @@
 /*
  * Declares internal callback shapes. The asynchronous handlers return ValueTask, take a
  * CancellationToken, and cover errors, received data, plain events, connected clients and
- * sessions. The synchronous handlers cover licence exception creation, data and value changes, and
- * error events.
+ * sessions. The synchronous handlers cover licence exception creation and data changes; the value
+ * change and error event handlers stand in ChangeHandlers.cs.
  */
 using System;
 using System.Threading;
@@ -27,7 +27,3 @@ internal delegate ValueTask AsyncSessionHandler(ConnectionEventArgs e, Cancellat
 internal delegate Exception ExceptionFactory(LicenseManager manager, CheckResult result);
 
 internal delegate void DataChangedHandler(object sender, ItemChangedEventArgs e);
-
-internal delegate void ValueChangedHandler<T>(object sender, ValueChangedArgs<T> e);
-
-internal delegate void ErrorEventHandler(object sender, ObjectPair e);

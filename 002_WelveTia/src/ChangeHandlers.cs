@@ -1,0 +1,7 @@
+/*
+ * Synchronous handlers for value changes and error events (moved out of Delegates.cs, whose
+ * licence delegate does not compile yet).
+ */
+internal delegate void ValueChangedHandler<T>(object sender, ValueChangedArgs<T> e);
+
+internal delegate void ErrorEventHandler(object sender, ObjectPair e);
