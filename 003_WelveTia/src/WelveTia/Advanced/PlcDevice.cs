@@ -132,12 +132,26 @@ namespace WelveTia.Advanced
         }
         public PlcBlockInfo[] GetBlocks()
         {
+            return GetBlocksCore();
+        }
+        internal virtual PlcBlockInfo[] GetBlocksCore()
+        {
             lock (objectLock)
             {
                 // Returns a copy taken under the lock, so callers can enumerate it without holding
                 // the lock.
                 return System.Linq.Enumerable.ToArray(blocks);
             }
+        }
+        /// <summary>
+        /// A block whose operand is already held is skipped, so the first one for an operand stays.
+        /// </summary>
+        internal void AddBlocks(System.Collections.Generic.IEnumerable<PlcBlockInfo> blocks)
+        {
+            lock (objectLock)
+                foreach (PlcBlockInfo block in blocks)
+                    if (!this.blocks.Contains(block.Operand))
+                        this.blocks.Add(block);
         }
         protected abstract PlcBlockInfo GetBlockCore(PlcOperand operand);
 

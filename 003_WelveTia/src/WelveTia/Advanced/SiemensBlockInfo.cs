@@ -23,6 +23,17 @@ namespace WelveTia.Advanced
         /// </summary>
         private int? size;
 
+        internal SiemensBlockInfo(SiemensDevice device, PlcOperand operand)
+        {
+            this.Device = device;
+            this.Operand = operand;
+        }
+
+        internal void SetSize(int value)
+        {
+            this.size = value;
+        }
+
         /// <summary>
         /// Ruft einen Wert ab, der bestimmt, ob der Datenbaustein im derzeitigen Modus des
         /// PLC-Geräts überhaupt vorhanden ist.

@@ -1,7 +1,7 @@
 /*
  * Represents an S7 controller. The constructors turn an address or host name, rack and slot into
  * an endpoint, and the device type may change that endpoint's default slot. GetInfo and
- * GetBlocksCore each open a short-lived connection. Data blocks are cached one WelratorBlock per
+ * GetBlocksCore each open a short-lived connection. Data blocks are cached one SiemensBlockInfo per
  * operand in a dictionary guarded by syncRoot, so GetBlockCore and GetBlocksCore hand out the same
  * object for the same block. Initialize must run on every construction path before the cache is
  * touched.
@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using PlcAccess;
 using WelveTia.Advanced;
 
 namespace WelveTia.Advanced
@@ -23,9 +22,9 @@ namespace WelveTia.Advanced
         /// </summary>
         public SiemensDevice()
         {
-            this.type = DeviceType.S7300_400;
+            this.type = WelratorDeviceType.S7300_400;
             this.Initialize();
-            Logger.TraceConstructor<SiemensDevice>(Array.Empty<object>());
+            PlcTrace.TraceEnter<SiemensDevice>(Array.Empty<object>());
         }
 
         /// <summary>
@@ -33,7 +32,7 @@ namespace WelveTia.Advanced
         /// </summary>
         public SiemensDevice(string addressOrHostName) : this(addressOrHostName, 0)
         {
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 addressOrHostName
             });
@@ -41,7 +40,7 @@ namespace WelveTia.Advanced
 
         public SiemensDevice(string addressOrHostName, int rack) : this(addressOrHostName, rack, 2)
         {
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 rack
@@ -51,7 +50,7 @@ namespace WelveTia.Advanced
         public SiemensDevice(string addressOrHostName, int rack, int slot) : this()
         {
             // An empty address fails before any endpoint is built.
-            Guard2.EnsureNotEmpty(addressOrHostName, StringResources.GetString(-1445227042));
+            ArgumentGuard.ValidateNotEmpty(addressOrHostName, StringResolver.GetString(-1445227042));
             IPAddress ipaddress = null;
             IPDeviceEndPoint ipdeviceEndPoint;
             // A literal IP address becomes an IPDeviceEndPoint. Any other text is kept as a host
@@ -75,7 +74,7 @@ namespace WelveTia.Advanced
                 ipdeviceEndPoint.Slot = slot;
             }
             this.EndPoint = ipdeviceEndPoint;
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 rack,
@@ -83,18 +82,18 @@ namespace WelveTia.Advanced
             });
         }
 
-        public SiemensDevice(string addressOrHostName, DeviceType type) : this(addressOrHostName, type, 0)
+        public SiemensDevice(string addressOrHostName, WelratorDeviceType type) : this(addressOrHostName, type, 0)
         {
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 type
             });
         }
 
-        public SiemensDevice(string addressOrHostName, DeviceType type, int rack) : this(addressOrHostName, type, rack, 2)
+        public SiemensDevice(string addressOrHostName, WelratorDeviceType type, int rack) : this(addressOrHostName, type, rack, 2)
         {
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 type,
@@ -102,14 +101,14 @@ namespace WelveTia.Advanced
             });
         }
 
-        public SiemensDevice(string addressOrHostName, DeviceType type, int rack, int slot) : this(addressOrHostName, rack, slot)
+        public SiemensDevice(string addressOrHostName, WelratorDeviceType type, int rack, int slot) : this(addressOrHostName, rack, slot)
         {
             // The type is set after the address constructor has stored the endpoint, so
             // AdjustEndPoint can act on it. For example, S71500 gives the endpoint a default slot
             // of 1.
             this.type = type;
             this.AdjustEndPoint();
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 addressOrHostName,
                 rack,
@@ -121,31 +120,31 @@ namespace WelveTia.Advanced
         /// This path does not chain to the parameterless constructor, so it sets the type and calls
         /// Initialize itself.
         /// </summary>
-        public SiemensDevice(PacketBase endPoint) : base(endPoint)
+        public SiemensDevice(PlcDeviceEndPoint endPoint) : base(endPoint)
         {
-            this.type = DeviceType.S7300_400;
+            this.type = WelratorDeviceType.S7300_400;
             this.Initialize();
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 endPoint
             });
         }
 
-        public SiemensDevice(PacketBase endPoint, DeviceType type) : base(endPoint)
+        public SiemensDevice(PlcDeviceEndPoint endPoint, WelratorDeviceType type) : base(endPoint)
         {
             this.type = type;
             // AdjustEndPoint reads only EndPoint and type, so running it before Initialize does
             // not touch the cache.
             this.AdjustEndPoint();
             this.Initialize();
-            Logger.TraceConstructor<SiemensDevice>(new object[]
+            PlcTrace.TraceEnter<SiemensDevice>(new object[]
             {
                 endPoint,
                 type
             });
         }
 
-        public ChannelType ChannelType
+        public WelratorChannelType ChannelType
         {
             get
             {
@@ -157,7 +156,7 @@ namespace WelveTia.Advanced
             }
         }
 
-        public ConnectionOptions Options
+        public WelratorDeviceOptions Options
         {
             get
             {
@@ -169,7 +168,7 @@ namespace WelveTia.Advanced
             }
         }
 
-        public DeviceType Type
+        public WelratorDeviceType Type
         {
             get
             {
@@ -187,9 +186,9 @@ namespace WelveTia.Advanced
             }
         }
 
-        public override DeviceInfo GetInfo()
+        public override IPlcDeviceInfo GetInfo()
         {
-            DeviceInfo result;
+            IPlcDeviceInfo result;
             // The using block disposes the connection even when Open or GetDeviceInfo throws.
             using (SiemensDeviceConnection welratorDeviceConnection = (SiemensDeviceConnection)this.CreateConnection(true))
             {
@@ -213,33 +212,33 @@ namespace WelveTia.Advanced
                 {
                     return str;
                 }
-                return string.Format(StringResources.GetString(-1445216442), name, str);
+                return string.Format(StringResolver.GetString(-1445216442), name, str);
             }
             else
             {
                 if (string.IsNullOrEmpty(name))
                 {
-                    return string.Format(StringResources.GetString(-1445216426), str, this.EndPoint);
+                    return string.Format(StringResolver.GetString(-1445216426), str, this.EndPoint);
                 }
-                return string.Format(StringResources.GetString(-1445216409), name, str, this.EndPoint);
+                return string.Format(StringResolver.GetString(-1445216409), name, str, this.EndPoint);
             }
         }
 
         protected override PlcDeviceConnection CreateConnectionCore()
         {
-            Logger.LogDebugFormat<SiemensDevice>(StringResources.GetString(-1445227018), Array.Empty<object>());
+            PlcTrace.LogVerboseFormat(StringResolver.GetString(-1445227018), Array.Empty<object>());
             return new SiemensDeviceConnection(this);
         }
 
-        protected override OperandAccessor GetBlockCore(PlcOperand operand)
+        protected override PlcBlockInfo GetBlockCore(PlcOperand operand)
         {
-            Guard2.EnsureNotNull(operand, StringResources.GetString(-1445219908), false);
+            ArgumentGuard.ValidateNotNull(operand, StringResolver.GetString(-1445219908), false);
             // Only data-block operands are accepted.
-            if (operand.Type != OperandType.DataBlock)
+            if (operand.Type != PlcOperandType.DataBlock)
             {
-                throw new ArgumentException(StringResources.GetString(-1445226997));
+                throw new ArgumentException(StringResolver.GetString(-1445226997));
             }
-            WelratorBlock block = null;
+            SiemensBlockInfo block = null;
             object obj = this.syncRoot;
             lock (obj)
             {
@@ -247,7 +246,7 @@ namespace WelveTia.Advanced
                 // requests reuse it.
                 if (!this.blocks.TryGetValue(operand, out block))
                 {
-                    block = new WelratorBlock(this, operand);
+                    block = new SiemensBlockInfo(this, operand);
                     this.blocks.Add(operand, block);
                 }
             }
@@ -261,7 +260,7 @@ namespace WelveTia.Advanced
         /// Lists the data block numbers, reads each block's size over the same connection, and only
         /// then merges the results into the cache.
         /// </summary>
-        internal override OperandAccessor[] GetBlocksCore()
+        internal override PlcBlockInfo[] GetBlocksCore()
         {
             List<ushort> numbers = new List<ushort>();
             List<KeyValuePair<PlcOperand, int>> list = new List<KeyValuePair<PlcOperand, int>>();
@@ -273,19 +272,19 @@ namespace WelveTia.Advanced
                 // with its own message. Only a negative result goes on to the size queries.
                 if (num == 53825)
                 {
-                    throw new NotSupportedException(StringResources.GetString(-1445226945));
+                    throw new NotSupportedException(StringResolver.GetString(-1445226945));
                 }
                 if (num > 0)
                 {
-                    throw new NotSupportedException(string.Format(StringResources.GetString(-1445226848), num));
+                    throw new NotSupportedException(string.Format(StringResolver.GetString(-1445226848), num));
                 }
                 if (num == 0)
                 {
-                    throw new NotSupportedException(StringResources.GetString(-1445226753));
+                    throw new NotSupportedException(StringResolver.GetString(-1445226753));
                 }
                 foreach (ushort item in numbers)
                 {
-                    S7Operand operand = PlcOperand.DataBlock(item);
+                    PlcOperand operand = PlcOperand.DataBlock(item);
                     int? blockSize = welratorDeviceConnection.GetBlockSize(operand);
                     int? num2 = blockSize;
                     int num3 = 0;
@@ -304,7 +303,7 @@ namespace WelveTia.Advanced
             }
             // All connection work is done before the lock is taken, so the lock only covers
             // dictionary updates.
-            List<OperandAccessor> list2 = new List<OperandAccessor>(list.Count);
+            List<PlcBlockInfo> list2 = new List<PlcBlockInfo>(list.Count);
             object obj = this.syncRoot;
             lock (obj)
             {
@@ -313,10 +312,10 @@ namespace WelveTia.Advanced
                     while (enumerator.MoveNext())
                     {
                         KeyValuePair<PlcOperand, int> item2 = enumerator.Current;
-                        WelratorBlock block;
+                        SiemensBlockInfo block;
                         if (!this.blocks.TryGetValue(item2.Key, out block))
                         {
-                            block = new WelratorBlock(this, item2.Key);
+                            block = new SiemensBlockInfo(this, item2.Key);
                             this.blocks.Add(item2.Key, block);
                         }
                         // A block that is already cached gets its size updated rather than being
@@ -337,32 +336,32 @@ namespace WelveTia.Advanced
             IPDeviceEndPoint ipdeviceEndPoint = this.EndPoint as IPDeviceEndPoint;
             // Only IP endpoints on S71200 or S71500 get default slot 1. Other types and endpoint
             // kinds are left as they are.
-            if (ipdeviceEndPoint != null && (this.type == DeviceType.S71200 || this.type == DeviceType.S71500))
+            if (ipdeviceEndPoint != null && (this.type == WelratorDeviceType.S71200 || this.type == WelratorDeviceType.S71500))
             {
-                ipdeviceEndPoint.DefaultSlotNumber = 1;
+                ipdeviceEndPoint.SetSlot(1);
             }
         }
 
         private void Initialize()
         {
             this.syncRoot = new object();
-            this.blocks = new Dictionary<PlcOperand, WelratorBlock>();
+            this.blocks = new Dictionary<PlcOperand, SiemensBlockInfo>();
         }
 
         /// <summary>
-        /// One WelratorBlock per data-block operand, read and written only under syncRoot.
+        /// One SiemensBlockInfo per data-block operand, read and written only under syncRoot.
         /// </summary>
-        private Dictionary<PlcOperand, WelratorBlock> blocks;
+        private Dictionary<PlcOperand, SiemensBlockInfo> blocks;
 
-        private ChannelType channelType;
+        private WelratorChannelType channelType;
 
-        private ConnectionOptions options;
+        private WelratorDeviceOptions options;
 
         /// <summary>
         /// Per-device lock that keeps both block methods from updating the dictionary at once.
         /// </summary>
         private object syncRoot;
 
-        private DeviceType type;
+        private WelratorDeviceType type;
     }
 }

@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PlcAccess;
 
 namespace WelveTia.Advanced
 {
@@ -17,7 +16,7 @@ namespace WelveTia.Advanced
 	{
 		public SiemensDeviceConnection(SiemensDevice device) : base(device)
 		{
-			Logger.LogCreation<SiemensDeviceConnection>();
+			PlcTrace.TraceEnter<SiemensDeviceConnection>();
 		}
 		#region Methods
 
@@ -27,7 +26,7 @@ namespace WelveTia.Advanced
 		/// </summary>
 		internal int? GetBlockSize(PlcOperand operand)
 		{
-			Guard2.EnsureNotNull(operand, nameof(operand), false);
+			ArgumentGuard.ValidateNotNull(operand, nameof(operand), false);
 			DenyIfIsDisposed();
 			DenyIfFaulted();
 
@@ -75,16 +74,16 @@ namespace WelveTia.Advanced
 			}
 
 			var status = new PlcStatus();
-			status.Merge(PlcStatusCode.General);
+			status.SetCode(PlcStatusCode.General);
 			return status;
 		}
 
-		internal DeviceInfo GetDeviceInfo()
+		internal IPlcDeviceInfo GetDeviceInfo()
 		{
 			DenyIfIsDisposed();
 			DenyIfFaulted();
 
-			ConnectionSettings info = null;
+			IPlcDeviceInfo info = null;
 
 			using (new PlcSession(this))
 			{
@@ -94,35 +93,35 @@ namespace WelveTia.Advanced
 			return info;
 		}
 
-		protected override DeviceConnectionBase CreateChannel()
+		protected override PlcDeviceConnectionChannel CreateChannel()
 		{
-			Logger.LogDebugFormat<SiemensDeviceConnection>(StringResources.GetString(-1445226701));
+			PlcTrace.LogVerbose(StringResolver.GetString(-1445226701));
 			// Invoke and GetConnectFailure act only when Channel is a WelratorDeviceSession, so the
 			// channel created here must stay that type.
 			return new WelratorDeviceSession(this);
 		}
 
-		protected sealed override DataNode CreateNode(DynamicPlcObject instance)
+		protected PlcDataNode CreateNode(PlcObject instance)
 		{
-			return new PlcDataSet(instance);
+			return new PlcNode(instance);
 		}
 
-		protected sealed override DataNode CreateNode(PlcType type)
+		protected sealed override PlcDataNode CreateNode(PlcType type)
 		{
-			return new PlcDataHolder(type);
+			return new TypeNode(type);
 		}
 
-		protected sealed override DataNode CreateNode(PlcType type, PlcAccess.IPlcValue value)
+		protected sealed override PlcDataNode CreateNode(PlcType type, IPlcValue value)
 		{
-			return new PlcTagSet(type, value);
+			return new ValueNode(type, value);
 		}
 
 		protected override void OpenCore()
 		{
-			PacketBase endPoint = Device.EndPoint;
+			PlcDeviceEndPoint endPoint = Device.EndPoint;
 			// Checked before base.OpenCore, so a null or non-IP endpoint throws before the base
 			// open logic runs.
-			Guard2.EnsureNotNull(endPoint, nameof(Device.EndPoint), false);
+			ArgumentGuard.ValidateNotNull(endPoint, nameof(Device.EndPoint), false);
 
 			if (!(endPoint is IPDeviceEndPoint))
 			{
@@ -137,18 +136,18 @@ namespace WelveTia.Advanced
 		/// after the first batch read. Only DataBlock operands with at least two NoData nodes
 		/// qualify, and each one costs a GetBlockSize call.
 		/// </summary>
-		private IEnumerable<IEnumerable<DataNode>> GetAddressableNodes(IEnumerable<DataNode> nodes)
+		private IEnumerable<IEnumerable<PlcDataNode>> GetAddressableNodes(IEnumerable<PlcDataNode> nodes)
 		{
-			var addressing = nodes.Where(n => n.GetPlcType().Address?.Operand.Type == OperandType.DataBlock);
-			var grouped = addressing.GroupBy(n => n.GetPlcType().Address.Operand);
-			var filtered = grouped.Where(g => g.Count(n => n.Status.GetCode() == PlcStatusCode.NoData) >= 2);
+			var addressing = nodes.Where(n => n.Type.Address?.Operand.Type == PlcOperandType.DataBlock);
+			var grouped = addressing.GroupBy(n => n.Type.Address.Operand);
+			var filtered = grouped.Where(g => g.Count(n => n.Status.GetCurrentCode() == PlcStatusCode.NoData) >= 2);
 
 			if (!filtered.Any())
 			{
 				yield break;
 			}
 
-			foreach (IGrouping<PlcOperand, DataNode> group in filtered)
+			foreach (IGrouping<PlcOperand, PlcDataNode> group in filtered)
 			{
 				int? blockSize = GetBlockSize(group.Key);
 
@@ -157,7 +156,7 @@ namespace WelveTia.Advanced
 				// blockSize; with blockSize 10, byte number 12 is dropped.
 				if (blockSize.HasValue && blockSize.Value >= 0)
 				{
-					yield return group.Where(n => n.GetPlcType().Address.Offset(0, 0, n.GetPlcType().SizeInBits).ByteNumber <= blockSize);
+					yield return group.Where(n => n.Type.Address.Offset(0, 0, n.Type.SizeInBits).ByteNumber <= blockSize);
 				}
 			}
 		}
@@ -171,9 +170,9 @@ namespace WelveTia.Advanced
 		{
 			lock (SyncRoot)
 			{
-				if (State == ConnectionState.Closed || State == ConnectionState.Faulted)
+				if (State == PlcDeviceConnectionState.Closed || State == PlcDeviceConnectionState.Faulted)
 				{
-					State = ConnectionState.Opened;
+					State = PlcDeviceConnectionState.Opened;
 				}
 
 				PlcStatus result = null;
@@ -192,16 +191,16 @@ namespace WelveTia.Advanced
 					// kept, and the exception still propagates.
 					switch (State)
 					{
-						case ConnectionState.Opened:
-						case ConnectionState.Connected:
+						case PlcDeviceConnectionState.Opened:
+						case PlcDeviceConnectionState.Connected:
 						{
 							if (IsConnected)
 							{
-								State = ConnectionState.Connected;
+								State = PlcDeviceConnectionState.Connected;
 							}
 							else
 							{
-								State = ConnectionState.Faulted;
+								State = PlcDeviceConnectionState.Faulted;
 							}
 
 							break;
@@ -210,28 +209,29 @@ namespace WelveTia.Advanced
 
 					PlcStatus status = Status;
 
-					status.Merge(result);
-					status.Merge((PlcType)null);
+					if (result != null)
+					{
+						status.CopyFrom(result);
+					}
+					status.SetType(null);
 				}
 			}
 		}
 
 		/// <summary>
-		/// Updates the status kept for the node's type, not node.Status. The node's earlier code,
-		/// retry count and cycle count are merged after the result so they carry over.
+		/// Updates the status kept for the node's type, not node.Status. The node's earlier code is
+		/// merged after the result so it carries over.
 		/// </summary>
-		private void UpdateTypeStatus(DataNode node, PlcStatus result)
+		private void UpdateTypeStatus(PlcDataNode node, PlcStatus result)
 		{
 			PlcStatus before = node.Status;
-			PlcStatus after = GetStatus(node.GetPlcType());
+			PlcStatus after = GetStatus(node.Type);
 
-			after.Merge(result);
-			after.Merge(before.GetCode());
-			after.Merge(before.GetRetryCount());
-			after.Merge(before.GetCycleCount());
+			after.CopyFrom(result);
+			after.SetCode(before.GetCurrentCode());
 		}
 
-		protected override IEnumerable<object> ReadNodesCore(IEnumerable<DataNode> nodes)
+		protected override IEnumerable<object> ReadNodesCore(IEnumerable<PlcDataNode> nodes)
 		{
 			// CanReadAllAtOnce is true for any count other than one and for a lone Bool array of
 			// positive Length; only a single node of another kind goes to ReadSingleNode.
@@ -239,7 +239,7 @@ namespace WelveTia.Advanced
 			{
 				ReadMultipleNodes(nodes);
 
-				foreach (IEnumerable<DataNode> group in GetAddressableNodes(nodes))
+				foreach (IEnumerable<PlcDataNode> group in GetAddressableNodes(nodes))
 				{
 					ReadMultipleNodes(group);
 				}
@@ -251,15 +251,15 @@ namespace WelveTia.Advanced
 
 			PlcStatus status = Status;
 
-			if (status.GetCode() > PlcStatusCode.Uninitialized)
+			if (status.GetCurrentCode() > PlcStatusCode.NoError)
 			{
-				status.Merge(PlcStatusCode.NoError);
+				status.SetCode(PlcStatusCode.NoError);
 			}
 
-			return nodes.Select(n => n.GetSourceObject());
+			return nodes.Select(n => n.Value);
 		}
 
-		private bool CanReadAllAtOnce(IEnumerable<DataNode> nodes)
+		private bool CanReadAllAtOnce(IEnumerable<PlcDataNode> nodes)
 		{
 			bool canReadAtOnce = nodes.Count() == 1;
 
@@ -269,9 +269,9 @@ namespace WelveTia.Advanced
 				//	method. See also SiemensDeviceConnection.ReadSingleNode
 				var node = nodes.FirstOrDefault();
 
-				if (node.GetPlcType().TypeCode == PlcAccess.PlcTypeCode.Bool)
+				if (node.Type.TypeCode == PlcTypeCode.Bool)
 				{
-					if (node.GetPlcType().IsArray && node.GetPlcType().Length > 0)
+					if (node.Type.IsArray && node.Type.Length > 0)
 					{
 						canReadAtOnce = false;
 					}
@@ -281,15 +281,15 @@ namespace WelveTia.Advanced
 			return !canReadAtOnce;
 		}
 
-		private void ReadSingleNode(IEnumerable<DataNode> nodes)
+		private void ReadSingleNode(IEnumerable<PlcDataNode> nodes)
 		{
 			// Reached only with exactly one node. An array whose Length is zero or negative is
 			// skipped with no device call.
-			DataNode node = nodes.FirstOrDefault();
+			PlcDataNode node = nodes.FirstOrDefault();
 
 			// Special handling for loose bits. If the bit is inside an array we need to use a different method
 			// See also SiemensDeviceConnection.CanReadAllAtOnce
-			if (!node.GetPlcType().IsArray || node.GetPlcType().Length > 0)
+			if (!node.Type.IsArray || node.Type.Length > 0)
 			{
 				Invoke(c =>
 				{
@@ -300,11 +300,11 @@ namespace WelveTia.Advanced
 			}
 		}
 
-		private void ReadMultipleNodes(IEnumerable<DataNode> nodes)
+		private void ReadMultipleNodes(IEnumerable<PlcDataNode> nodes)
 		{
 			// One ReadTags call covers all nodes, and its shared status updates every node's type
 			// status; empty input makes no call.
-			DataNode[] array = nodes.ToArray();
+			PlcDataNode[] array = nodes.ToArray();
 
 			if (array.Length > 0)
 			{
@@ -322,7 +322,7 @@ namespace WelveTia.Advanced
 			}
 		}
 
-		protected override void WriteNodesCore(IEnumerable<DataNode> nodes)
+		protected override void WriteNodesCore(IEnumerable<PlcDataNode> nodes)
 		{
 			// Runs before any write, so one over-long string aborts the whole write with nothing
 			// sent.
@@ -339,9 +339,9 @@ namespace WelveTia.Advanced
 
 			PlcStatus status = Status;
 
-			if (status.GetCode() > PlcStatusCode.Uninitialized)
+			if (status.GetCurrentCode() > PlcStatusCode.NoError)
 			{
-				status.Merge(PlcStatusCode.NoError);
+				status.SetCode(PlcStatusCode.NoError);
 			}
 		}
 
@@ -349,15 +349,15 @@ namespace WelveTia.Advanced
 		/// Walks each node's hierarchy so nested STRING members are checked too; a non-array STRING
 		/// of Length 10 holding a 12-character value throws.
 		/// </summary>
-		private static void DenyStringsLongerThanLength(IEnumerable<DataNode> nodes)
+		private static void DenyStringsLongerThanLength(IEnumerable<PlcDataNode> nodes)
 		{
-			foreach (DataNode node in nodes.SelectMany(n => n.GetHierarchy()))
+			foreach (PlcDataNode node in nodes.SelectMany(n => n.EnumerateDescendants()))
 			{
-				PlcType type = node.GetPlcType();
+				PlcType type = node.Type;
 
-				if (type.TypeCode == PlcAccess.PlcTypeCode.String && !type.IsArray)
+				if (type.TypeCode == PlcTypeCode.String && !type.IsArray)
 				{
-					if (node.GetSourceObject() is string s && s.Length > type.Length)
+					if (node.Value is string s && s.Length > type.Length)
 					{
 						throw new ArgumentException($"Value of length {s.Length} is too long for STRING reading " +
 							$"node at address '{type.Address}'. Maximum string length is {type.Length}.");
@@ -366,7 +366,7 @@ namespace WelveTia.Advanced
 			}
 		}
 
-		private bool CanWriteAllAtOnce(IEnumerable<DataNode> nodes)
+		private bool CanWriteAllAtOnce(IEnumerable<PlcDataNode> nodes)
 		{
 			bool canWriteAtOnce = nodes.Count() == 1;
 
@@ -376,9 +376,9 @@ namespace WelveTia.Advanced
 				//	method. See also ReadSingleNode
 				var node = nodes.FirstOrDefault();
 
-				if (node.GetPlcType().TypeCode == PlcAccess.PlcTypeCode.Bool)
+				if (node.Type.TypeCode == PlcTypeCode.Bool)
 				{
-					if (node.GetPlcType().IsArray && node.GetPlcType().Length > 0)
+					if (node.Type.IsArray && node.Type.Length > 0)
 					{
 						canWriteAtOnce = false;
 					}
@@ -388,13 +388,13 @@ namespace WelveTia.Advanced
 			return !canWriteAtOnce;
 		}
 
-		private void WriteSingleNode(IEnumerable<DataNode> nodes)
+		private void WriteSingleNode(IEnumerable<PlcDataNode> nodes)
 		{
-			DataNode node = nodes.FirstOrDefault();
+			PlcDataNode node = nodes.FirstOrDefault();
 
 			// Special handling for loose bits. If the bit is inside an array we need to use a different method.
 			// See also SiemensDeviceConnection.CanReadAllAtOnce
-			if (!node.GetPlcType().IsArray || node.GetPlcType().Length > 0)
+			if (!node.Type.IsArray || node.Type.Length > 0)
 			{
 				Invoke(c =>
 				{
@@ -405,9 +405,9 @@ namespace WelveTia.Advanced
 			}
 		}
 
-		private void WriteMultipleNodes(IEnumerable<DataNode> nodes)
+		private void WriteMultipleNodes(IEnumerable<PlcDataNode> nodes)
 		{
-			DataNode[] array = nodes.ToArray();
+			PlcDataNode[] array = nodes.ToArray();
 
 			if (array.Length > 0)
 			{
