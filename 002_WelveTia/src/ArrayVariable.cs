@@ -18,73 +18,73 @@ internal sealed class ArrayVariable<TRaw, TElement> : TypedVariable3<TRaw[], TEl
 
     public ArrayVariable(PlcTag type, TElement[] value) : base(type, value)
     {
-        PlcDataType dataType = this.GetPlcTag().GetDataType();
+        PlcDataType dataType = this.GetTag().GetDataType();
         // Each data type is matched to a buffer element type and a read routine; any unlisted type
         // throws NotSupportedException before the initial value is set.
         if (dataType == PlcDataType.Bool)
         {
-            this.ReadValuesAt<byte>(new ReadBlockAtDelegate<byte>(this.ReadBytes));
+            this.ReadValuesAt<byte>(new ReadBlockAtDelegate<byte>(this.Exchange));
         }
         else if (dataType == PlcDataType.Byte)
         {
-            this.ReadValues<byte>(new ReadBlockDelegate<byte>(this.ReadBytes));
+            this.ReadValues<byte>(new ReadBlockDelegate<byte>(this.Exchange));
         }
         else if (dataType == PlcDataType.Char)
         {
-            this.ReadValues<char>(new ReadBlockDelegate<char>(this.ReadBytes));
+            this.ReadValues<char>(new ReadBlockDelegate<char>(this.Exchange));
         }
         else if (dataType == PlcDataType.Double)
         {
-            this.ReadValues<double>(new ReadBlockDelegate<double>(this.ReadWords));
+            this.ReadValues<double>(new ReadBlockDelegate<double>(this.Exchange));
         }
         else if (dataType == PlcDataType.Int)
         {
-            this.ReadValues<short>(new ReadBlockDelegate<short>(ReadSwapped));
+            this.ReadValues<short>(new ReadBlockDelegate<short>(Exchange));
         }
         else if (dataType == PlcDataType.DInt)
         {
-            this.ReadValues<int>(new ReadBlockDelegate<int>(this.ReadWords));
+            this.ReadValues<int>(new ReadBlockDelegate<int>(this.Exchange));
         }
         else if (dataType == PlcDataType.LInt)
         {
-            this.ReadValues<long>(new ReadBlockDelegate<long>(this.ReadBytes));
+            this.ReadValues<long>(new ReadBlockDelegate<long>(this.Exchange));
         }
         else if (dataType == PlcDataType.Real)
         {
-            this.ReadValues<float>(new ReadBlockDelegate<float>(this.ReadWords));
+            this.ReadValues<float>(new ReadBlockDelegate<float>(this.Exchange));
         }
         else if (dataType == PlcDataType.LReal)
         {
-            this.ReadValues<double>(new ReadBlockDelegate<double>(ReadSwapped));
+            this.ReadValues<double>(new ReadBlockDelegate<double>(Exchange));
         }
         else if (dataType == PlcDataType.Word)
         {
-            this.ReadValues<ushort>(new ReadBlockDelegate<ushort>(this.ReadWords));
+            this.ReadValues<ushort>(new ReadBlockDelegate<ushort>(this.Exchange));
         }
         else if (dataType == PlcDataType.DWord)
         {
-            this.ReadValues<uint>(new ReadBlockDelegate<uint>(this.ReadWords));
+            this.ReadValues<uint>(new ReadBlockDelegate<uint>(this.Exchange));
         }
         else if (dataType == PlcDataType.LWord)
         {
-            this.ReadValues<ulong>(new ReadBlockDelegate<ulong>(this.ReadBytes));
+            this.ReadValues<ulong>(new ReadBlockDelegate<ulong>(this.Exchange));
         }
         else
         {
             throw new NotSupportedException();
         }
-        this.InitializeValue(value);
+        this.SetValue(value);
     }
 
     [SpecialName]
-    public override object GetDataObject()
+    public override object GetRawValue()
     {
-        return base.GetDataObject();
+        return base.GetRawValue();
     }
 
     private void ReadValues<TRawData>(ReadBlockDelegate<TRawData> read)
     {
-        PlcAddress2 address = this.GetPlcTag().Create();
+        PlcAddress2 address = this.GetTag().Create();
         TRawData[] buffer = new TRawData[this.GetCount()];
         // An area number of -1 is sent as 0, so an address with number 5 reads from block 5 and
         // one reporting -1 reads from 0.
@@ -96,7 +96,7 @@ internal sealed class ArrayVariable<TRaw, TElement> : TypedVariable3<TRaw[], TEl
 
     private void ReadValuesAt<TRawData>(ReadBlockAtDelegate<TRawData> read)
     {
-        PlcAddress2 address = this.GetPlcTag().Create();
+        PlcAddress2 address = this.GetTag().Create();
         TRawData[] buffer = new TRawData[this.GetCount()];
         // Same as ReadValues but also passes the address's bit index, so a bool array can start in
         // the middle of a byte.

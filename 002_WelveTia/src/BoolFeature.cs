@@ -58,7 +58,7 @@ internal sealed class BoolFeature : TaggedConnection<bool>
     /// <summary>
     /// A non-null type that is not a BooleanValue throws InvalidCastException at this cast.
     /// </summary>
-    protected override TypeBinding __nd8332bdeffe620964cf26429(PlcTag dataType)
+    protected override TypeBinding WithDataType(PlcTag dataType)
     {
         BoolFeature feature = new BoolFeature((BooleanValue)(object)dataType, GetLocation(), Tag());
         feature.SetLabel(GetDisplayText());

@@ -6,7 +6,6 @@
 using System;
 
 using Welrator.Advanced;
-using Welrator.Advanced.WelratorS7;
 internal sealed class ByteValueType : PlcValueType
 {
 	public static ByteValueType GetInstance()

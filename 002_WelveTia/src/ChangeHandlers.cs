@@ -5,3 +5,5 @@
 internal delegate void ValueChangedHandler<T>(object sender, ValueChangedArgs<T> e);
 
 internal delegate void ErrorEventHandler(object sender, ObjectPair e);
+
+internal delegate void DataChangedHandler(object sender, ItemChangedEventArgs e);

@@ -73,7 +73,7 @@ internal sealed class CharFeature : TaggedConnection<char>
     /// The given type is cast to CharDataType, so a non-null value of any other type throws
     /// InvalidCastException.
     /// </summary>
-    protected override TypeBinding __nd8332bdeffe620964cf26429(PlcTag dataType)
+    protected override TypeBinding WithDataType(PlcTag dataType)
     {
         CharFeature feature = new CharFeature((CharDataType)(object)dataType, GetLocation(), Tag());
         feature.SetLabel(GetDisplayText());

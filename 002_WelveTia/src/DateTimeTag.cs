@@ -56,7 +56,7 @@ sealed class DateTimeTag : TaggedConnection<DateTime>
 		return tag;
 	}
 
-	protected override TypeBinding Rebind(PlcTag e)
+	protected override TypeBinding WithDataType(PlcTag e)
 	{
 		DateTimeTag tag = new DateTimeTag((DateTimeTag2)e, GetLocation(), Tag());
 		tag.SetLabel(GetDisplayText());

@@ -26,4 +26,3 @@ internal delegate ValueTask AsyncSessionHandler(ConnectionEventArgs e, Cancellat
 [Preserve]
 internal delegate Exception ExceptionFactory(LicenseManager manager, CheckResult result);
 
-internal delegate void DataChangedHandler(object sender, ItemChangedEventArgs e);

@@ -26,7 +26,7 @@ internal sealed class DoubleVariable2 : ShapedArray<double>
 		result.SetLabel(this.GetDisplayText());
 		return result;
 	}
-	protected override TypeBinding CreateFromType(PlcTag oType)
+	protected override TypeBinding WithDataType(PlcTag oType)
 	{
 		DoubleVariable2 result = new DoubleVariable2((DoubleArray)oType, this.GetLocation());
 		result.SetLabel(this.GetDisplayText());

@@ -34,7 +34,7 @@ internal sealed class DurationTag : TaggedConnection<TimeSpan>
         return result;
     }
 
-    protected override TypeBinding __nd8332bdeffe620964cf26429( PlcTag type ) {
+    protected override TypeBinding WithDataType( PlcTag type ) {
         var result = new DurationTag( (TimeValue)type, GetLocation(), Tag() );
         result.SetLabel( GetDisplayText() );
         return result;

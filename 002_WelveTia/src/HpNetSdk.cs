@@ -89,6 +89,18 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
     }
 
     /// <summary>
+    /// The data type of an attributed member: its field or property type placed at the address its
+    /// PlcAddressAttribute names.
+    /// </summary>
+    internal static PlcTag GetMemberType(MemberInfo member)
+    {
+        var attribute = member.GetAttribute2<PlcAddressAttribute>(false);
+        var property = member as PropertyInfo;
+        Type memberType = property != null ? property.PropertyType : ((FieldInfo)member).FieldType;
+        return PlcTag.Create(memberType, (PlcValue2)attribute.GetAddress());
+    }
+
+    /// <summary>
     /// Builds accessors for every instance field or property of a subclass, public or not, that
     /// carries PlcAddressAttribute. Members declared on DynamicRecord itself are skipped, so the
     /// base class's own properties never become record members. The sequence is lazy, so reflection
@@ -113,7 +125,7 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
                 continue;
             }
 
-            var memberType = DynamicRecord.cub(member);
+            var memberType = DynamicRecord.GetMemberType(member);
             var property = member as PropertyInfo;
             if (property != null)
             {
@@ -653,14 +665,14 @@ internal sealed class Ipv4Address : BlockAddress, IEquatable<Ipv4Address>, IComp
     }
 
     /// <summary>
-    /// Passes the text to BlockAddress.dnd and rejects any result whose kind is not DataBlock with
+    /// Passes the text to BlockAddress.Parse and rejects any result whose kind is not DataBlock with
     /// a FormatException, so only data-block text converts.
     /// </summary>
     [DebuggerStepThrough]
     public static implicit operator Ipv4Address(string value)
     {
-        var address = BlockAddress.dnd(value);
-        if (address.dnn() != BlockKind.DataBlock)
+        var address = BlockAddress.Parse(value);
+        if (address.GetKind() != BlockKind.DataBlock)
         {
             throw new FormatException(StringTable.aqh(1156724687));
         }
@@ -793,7 +805,7 @@ internal sealed class RealValue : PlcValueType
 
 /// <summary>
 /// A 64-bit integer variable whose value defaults to 0. The address overloads convert through
-/// DeviceVariable.dvn, and every constructor ends in one of the two base constructors.
+/// Int64DataType.Create43, and every constructor ends in one of the two base constructors.
 /// </summary>
 internal sealed class Int64Value : TypedVariable2<long>
 {
@@ -802,17 +814,17 @@ internal sealed class Int64Value : TypedVariable2<long>
     {
     }
 
-    public Int64Value(DeviceVariable variable)
+    public Int64Value(Int64DataType variable)
         : this(variable, 0L)
     {
     }
 
     public Int64Value(PlcValue2 address, Int64 value)
-        : this(DeviceVariable.dvn(address), value)
+        : this(Int64DataType.Create43(address), value)
     {
     }
 
-    public Int64Value(DeviceVariable variable, Int64 value)
+    public Int64Value(Int64DataType variable, Int64 value)
         : base(variable, value)
     {
     }
@@ -822,29 +834,29 @@ internal sealed class Int64Value : TypedVariable2<long>
     {
     }
 
-    public Int64Value(DeviceVariable variable, TrimmedName name)
+    public Int64Value(Int64DataType variable, TrimmedName name)
         : this(variable, name, 0L)
     {
     }
 
     public Int64Value(PlcValue2 address, TrimmedName name, Int64 value)
-        : this(DeviceVariable.dvn(address), name, value)
+        : this(Int64DataType.Create43(address), name, value)
     {
     }
 
-    public Int64Value(DeviceVariable variable, TrimmedName name, Int64 value)
+    public Int64Value(Int64DataType variable, TrimmedName name, Int64 value)
         : base(variable, name, value)
     {
     }
 
     /// <summary>
     /// Casting through object makes the conversion of Type a run-time check, which throws
-    /// InvalidCastException if Type is not a DeviceVariable. The value read is handed to
+    /// InvalidCastException if Type is not a Int64DataType. The value read is handed to
     /// AttachConnection, and the result is whatever GetInitialValue then returns.
     /// </summary>
     protected override long ReadFromDevice(PlcDeviceConnection connection)
     {
-        AttachConnection(connection.ReadInt64((DeviceVariable)(object)Type));
+        AttachConnection(connection.ReadInt64((Int64DataType)(object)Type));
         return GetInitialValue();
     }
 
@@ -862,7 +874,7 @@ internal sealed class Int64Value : TypedVariable2<long>
     /// </summary>
     protected override void WriteToDevice(PlcDeviceConnection connection, long value)
     {
-        connection.WriteInt64((DeviceVariable)(object)Type, value);
+        connection.WriteInt64((Int64DataType)(object)Type, value);
         AttachConnection(value);
     }
 }

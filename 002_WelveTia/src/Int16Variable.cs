@@ -26,7 +26,7 @@ internal sealed class Int16Variable : ShapedArray<short>
 		result.SetLabel(this.GetDisplayText());
 		return result;
 	}
-	protected override TypeBinding CreateFromType(PlcTag oType)
+	protected override TypeBinding WithDataType(PlcTag oType)
 	{
 		Int16Variable result = new Int16Variable((Int16Array)oType, this.GetLocation());
 		result.SetLabel(this.GetDisplayText());

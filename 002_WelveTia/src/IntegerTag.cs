@@ -48,7 +48,7 @@ sealed class IntegerTag : TaggedConnection<int>
 		return tag;
 	}
 
-	protected override TypeBinding Rebind(PlcTag e)
+	protected override TypeBinding WithDataType(PlcTag e)
 	{
 		IntegerTag tag = new IntegerTag((IntVariable)e, GetLocation(), Tag());
 		tag.SetLabel(GetDisplayText());

@@ -209,7 +209,7 @@ internal interface IPlcInfo
 
 	bool IsOnline();
 
-	bool IsRetain();
+	bool HasUnit();
 
 	bool IsArray();
 
@@ -233,7 +233,7 @@ internal interface IPlcInfo
 
 	string GetSymbol();
 
-	string GetPath();
+	string GetTooltip();
 
 	DateTime? GetTimestamp();
 }

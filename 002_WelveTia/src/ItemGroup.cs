@@ -24,11 +24,11 @@ internal sealed class ItemGroup : ObjectEntry, IPlcTagContainer, IHasStatus, ISu
     }
 
     public IEnumerable<TagAccessor2> GetItems() {
-        return TagAccessor2.czg( GetDataType() );
+        return TagAccessor2.CreateAll( GetDataType() );
     }
 
     public IEnumerable<FilterItem> GetChildren() {
-        return FilterItem.doc( GetDataType(), GetValue() );
+        return FilterItem.CreateAll( GetDataType(), GetValue() );
     }
 
     protected override ScopeNode CreateChildNode( DynamicRecord record, DataItemBase item ) {

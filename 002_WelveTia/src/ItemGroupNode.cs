@@ -4,7 +4,6 @@
  * as further ItemGroupNode instances.
  */
 using Welrator.Advanced;
-using Welrator.Advanced.WelratorS7;
 
 internal sealed class ItemGroupNode : PropertyBinding, IPlcTagContainer, IHasStatus, global::System.ComponentModel.ISupportInitialize
 {
@@ -24,12 +23,12 @@ internal sealed class ItemGroupNode : PropertyBinding, IPlcTagContainer, IHasSta
 
 	public System.Collections.Generic.IEnumerable<TagAccessor2> GetItems()
 	{
-		return TagAccessor2.Create(this.GetDataType());
+		return TagAccessor2.CreateAll(this.GetDataType());
 	}
 
 	public System.Collections.Generic.IEnumerable<FilterItem> GetChildren()
 	{
-		return FilterItem.Create(this.GetDataType(), this.GetValue());
+		return FilterItem.CreateAll(this.GetDataType(), this.GetValue());
 	}
 
 	protected override ScopeNode CreateItem(IPlcNode node)

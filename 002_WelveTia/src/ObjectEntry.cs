@@ -32,12 +32,12 @@ internal class ObjectEntry : SourceTag
 		}
 	}
 	[SpecialName]
-	public override bool CanRead()
+	public override bool IsEnabled()
 	{
 		return this.exSymbol.IsEnabled();
 	}
 	[SpecialName]
-	public override bool CanWrite()
+	public override bool IsVisible()
 	{
 		return this.exSymbol.IsCached();
 	}

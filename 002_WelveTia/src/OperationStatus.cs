@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.Net.Sockets;
 using System.Threading;
 using Welrator.Advanced;
-using Welrator.Advanced.WelratorS7;
 internal sealed class OperationStatus : IHasStatus, global::System.ComponentModel.ISupportInitialize
 {
 	public OperationStatus()

@@ -118,7 +118,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 			{
 				pendingValues = new T0[num];
 			}
-			Array.Copy(base.GetStoredValue(), pendingValues, num);
+			Array.Copy(base.GetCurrentValue(), pendingValues, num);
 		}
 	}
 
@@ -127,7 +127,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 		base.OnEndInit();
 		int num = GetCount();
 		bool flag = false;
-		T0[] array = base.GetStoredValue();
+		T0[] array = base.GetCurrentValue();
 		for (int i = 0; i < num; i++)
 		{
 			// Stops at the first differing element; with no difference, nothing is validated or
@@ -153,13 +153,13 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 		}
 	}
 
-	protected override T0[] GetStoredValue()
+	protected override T0[] GetCurrentValue()
 	{
 		if (IsInitializing())
 		{
 			return pendingValues;
 		}
-		return base.GetStoredValue();
+		return base.GetCurrentValue();
 	}
 
 	protected override T0[] ReadFromDevice(Welrator.Advanced.PlcDeviceConnection e)

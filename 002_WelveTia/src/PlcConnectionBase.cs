@@ -129,7 +129,7 @@ internal abstract class PlcConnectionBase : IDisposable
             }
         }
         this.syncLock = new object();
-        TraceLog.LogCreated<PlcConnectionBase>(Array.Empty<object>());
+        TraceLog.TraceConstruction<PlcConnectionBase>(Array.Empty<object>());
     }
 
     public string GetEffectiveAddress()
@@ -210,7 +210,7 @@ internal abstract class PlcConnectionBase : IDisposable
     public OperationStatus Open()
     {
         this.ThrowIfDisposed();
-        TraceLog.LogInfo<PlcConnectionBase>(StringTable.Get(1156721999), Array.Empty<object>());
+        TraceLog.TraceCall<PlcConnectionBase>(StringTable.Get(1156721999), Array.Empty<object>());
         // The watchdog is stopped before the lock is taken, so it is not running while OpenCore
         // works; only a successful Shutdown starts it again.
         if (this.watchDog != null)
@@ -226,7 +226,7 @@ internal abstract class PlcConnectionBase : IDisposable
     public OperationStatus Close()
     {
         this.ThrowIfDisposed();
-        TraceLog.LogInfo<PlcConnectionBase>(StringTable.Get(1156722043), Array.Empty<object>());
+        TraceLog.TraceCall<PlcConnectionBase>(StringTable.Get(1156722043), Array.Empty<object>());
         lock (this.syncLock)
         {
             return this.CloseCore();
@@ -285,7 +285,7 @@ internal abstract class PlcConnectionBase : IDisposable
     public OperationStatus Shutdown()
     {
         this.ThrowIfDisposed();
-        TraceLog.LogInfo<PlcConnectionBase>(StringTable.Get(1156721938), Array.Empty<object>());
+        TraceLog.TraceCall<PlcConnectionBase>(StringTable.Get(1156721938), Array.Empty<object>());
         lock (this.syncLock)
         {
             OperationStatus result = this.ConnectCore();

@@ -92,7 +92,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
         BlockAddress parentSubAreaType = descriptor.Container() as BlockAddress;
 
         // When the container is not already an address, the width comes from the data type. A
-        // block address whose kind is not BlockKind.yn then gets a zero-offset address of that
+        // block address whose kind is not BlockKind.Unknown then gets a zero-offset address of that
         // width; any other container leaves firstAddress null.
         if (imgOffsetType == null)
         {
@@ -100,7 +100,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
             // Object maps to Byte, so an object placed on such a block gets a byte-wide address at
             // offset 0.
-            if (parentSubAreaType != null && parentSubAreaType.dnn() != BlockKind.yn)
+            if (parentSubAreaType != null && parentSubAreaType.GetKind() != BlockKind.Unknown)
             {
                 if (rawType == PlcRawType.Bit)
                 {
@@ -153,7 +153,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
         else
         {
             PlcDataType pt = descriptor.DataType();
-            // GetSizeOf throws for Vold, so a descriptor of that type fails here.
+            // GetSizeOf throws for Empty, so a descriptor of that type fails here.
             itemsPerByte = GetSizeOf(pt, false);
             stepOverBytes = GetSizeOf(pt, true);
         }
@@ -248,7 +248,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     /// <summary>
     /// Maps a data type to the access width used to read it. Byte, Char, DateTimeLong, String and
-    /// Object all read byte-wise, and Vold or any unlisted value throws ArgumentException.
+    /// Object all read byte-wise, and Empty or any unlisted value throws ArgumentException.
     /// </summary>
     public static PlcRawType ToRawType(PlcDataType dataType)
     {
@@ -339,14 +339,14 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     /// <summary>
     /// Counts the raw widths whose bit size is at most the data type's bit size. It then returns
-    /// that many values taken from the start of the PlcRawType declaration order. Vold skips the
+    /// that many values taken from the start of the PlcRawType declaration order. Empty skips the
     /// count and yields an empty array, since GetSizeOf would throw for it.
     /// </summary>
     public static PlcRawType[] GetCompatibleRawTypes(PlcDataType dataType)
     {
         int typeCount = 0;
         PlcRawType[] plcRawTypes = new PlcRawType[0];
-        if (dataType != PlcDataType.Vold)
+        if (dataType != PlcDataType.Empty)
         {
             int byteCount = GetSizeOf(dataType, false);
 
@@ -381,7 +381,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// </summary>
     public static Type ToClrType(PlcDataType dataType)
     {
-        if (dataType == PlcDataType.Vold)
+        if (dataType == PlcDataType.Empty)
         {
             return typeof(void);
         }
@@ -525,7 +525,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     public static bool IsCompatible(PlcDataType dataType, PlcRawType plcRawType)
     {
-        // A raw width is compatible when its bit size does not exceed the data type's. Vold throws
+        // A raw width is compatible when its bit size does not exceed the data type's. Empty throws
         // here through ToRawType.
         int maxSizeForType = GetSizeOf(dataType, false);
         return GetSizeOf(plcRawType, false) <= maxSizeForType;
@@ -605,7 +605,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     /// <summary>
     /// A tag needs no relocation when it has an address, or its container is a block address of
-    /// kind BlockKind.abd, and no child occupies any bits. Objects ignore the address part and
+    /// kind BlockKind.DataBlock, and no child occupies any bits. Objects ignore the address part and
     /// depend only on their children, so a childless object is addressable. WithSource returns the
     /// tag unchanged when this is true, and GetChild(int, int, int) requires it.
     /// </summary>
@@ -622,7 +622,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
             BlockAddress parentSubAreaType = descriptor.Container() as BlockAddress;
             if (parentSubAreaType != null)
             {
-                directOffsetType = parentSubAreaType.dnn() == BlockKind.abd;
+                directOffsetType = parentSubAreaType.GetKind() == BlockKind.DataBlock;
             }
         }
 
@@ -792,7 +792,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// tag's width is derived from the source, and the children are laid out from the start of the
     /// source. A new tag is then built with the same data type, CLR type, length and layout, and
     /// its parent is set to this tag. The source must be an address or a block address of kind
-    /// BlockKind.abd, or CreateRawData throws.
+    /// BlockKind.DataBlock, or CreateRawData throws.
     /// </summary>
     public PlcTag WithSource(PlcValue2 source)
     {
@@ -986,7 +986,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     /// <summary>
     /// Converts a container into an address whose width matches tagType. An existing address keeps
     /// its area and byte offset but is rebuilt at the new width. A block address of kind
-    /// BlockKind.abd yields a zero-offset address, and anything else, including null, throws
+    /// BlockKind.DataBlock yields a zero-offset address, and anything else, including null, throws
     /// ArgumentException.
     /// </summary>
     internal static PlcAddress2 CreateRawData(PlcValue2 parentKey, PlcDataType tagType)
@@ -1045,7 +1045,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
                 }
             }
         }
-        else if (parentSubAreaType != null && parentSubAreaType.dnn() == BlockKind.abd)
+        else if (parentSubAreaType != null && parentSubAreaType.GetKind() == BlockKind.DataBlock)
         {
             //Create ImgOffset Type based on subarea
             if (plcRawType == PlcRawType.Bit)
@@ -1260,7 +1260,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
     public static PlcTag CreateDefault(PlcDataType dataType)
     {
-        // ToClrType throws for unlisted data types, and Vold yields typeof(void).
+        // ToClrType throws for unlisted data types, and Empty yields typeof(void).
         System.Type type = ToClrType(dataType);
         return Create(dataType, type);
     }
@@ -1428,6 +1428,15 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
         return Create(dataType, type, source, name, size, layout, tags as IEnumerable<IPlcNode>);
     }
 
+    /// <summary>
+    /// Every Create overload ends here: the descriptor is looked up in the registry, and a tag of
+    /// the matching subclass is built only when none is registered for it.
+    /// </summary>
+    public static PlcTag Create(PlcDataType dataType, System.Type type, PlcValue2 source, TrimmedName name, int size, ArrayLayout layout, IEnumerable<IPlcNode> tags)
+    {
+        return GetOrCreate(new TagDescriptor(dataType, type, source, name, size, layout, tags), CreateTag<PlcTag>);
+    }
+
     #endregion
 
     #region privateStatic
@@ -1532,7 +1541,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
         {
             if (tagDescriptor.Length() == -1)
             {
-                return new DeviceVariable(tagDescriptor) as T;
+                return new Int64DataType(tagDescriptor) as T;
             }
             return new Int64ArrayTag(tagDescriptor) as T;
         }

@@ -31,7 +31,7 @@ internal sealed class RealVariable : ShapedArray<float>
         return variable;
     }
 
-    protected override TypeBinding CreateForType(PlcTag type)
+    protected override TypeBinding WithDataType(PlcTag type)
     {
         RealVariable variable = new RealVariable((RealArray)type, this.GetLocation());
         variable.SetLabel(this.GetDisplayText());

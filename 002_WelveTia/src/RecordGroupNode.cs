@@ -4,7 +4,6 @@
  * item.
  */
 using Welrator.Advanced;
-using Welrator.Advanced.WelratorS7;
 
 internal sealed class RecordGroupNode : SourceTag, IPlcTagContainer, IHasStatus, global::System.ComponentModel.ISupportInitialize
 {
@@ -24,15 +23,15 @@ internal sealed class RecordGroupNode : SourceTag, IPlcTagContainer, IHasStatus,
 
 	public System.Collections.Generic.IEnumerable<TagAccessor2> GetItems()
 	{
-		return TagAccessor2.Create(this.GetDataType());
+		return TagAccessor2.CreateAll(this.GetDataType());
 	}
 
 	public System.Collections.Generic.IEnumerable<FilterItem> GetChildren()
 	{
-		return FilterItem.Create(this.GetDataType(), this.GetValue());
+		return FilterItem.CreateAll(this.GetDataType(), this.GetValue());
 	}
 
-	protected override ScopeNode CreateInstance(DynamicRecord record, DataItemBase item)
+	protected override ScopeNode CreateChildNode(DynamicRecord record, DataItemBase item)
 	{
 		// Both the record and the item must be non-null; the instance returned is an ItemGroup
 		// built from them.

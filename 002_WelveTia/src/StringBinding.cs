@@ -13,9 +13,9 @@ internal sealed class StringBinding<T0, T1>: TypedVariable3<T0, T1>
 	public StringBinding(PlcTag pTag, T1 pValue)
 		: base(pTag, pValue)
 	{
-		if (dof().GetDataType() == PlcDataType.String)
+		if (GetTag().GetDataType() == PlcDataType.String)
 		{
-			ReadRaw<string>(new ReadDelegate<string>(btz));
+			ReadRaw<string>(new ReadDelegate<string>(Exchange));
 		}
 		else
 		{
@@ -30,24 +30,24 @@ internal sealed class StringBinding<T0, T1>: TypedVariable3<T0, T1>
 
 	#region Methods, new
 
-	public override object GetValue()
+	public override object GetRawValue()
 	{
-		return base.GetValue();
+		return base.GetRawValue();
 	}
 
-	public override void SetValue(object value)
+	public override void SetRawValue(object value)
 	{
-		if (dof().GetDataType() == PlcDataType.String)
+		if (GetTag().GetDataType() == PlcDataType.String)
 		{
 			string dataInsert = (string)value;
 			WriteRaw<string>(
-				new WriteDelegate<string>(btz),
+				new WriteDelegate<string>(Exchange),
 				dataInsert);
 		}
 
 		// The constructor accepts only string types, so for a node that constructs successfully
 		// the write above always runs before the stored value changes.
-		base.SetValue(value);
+		base.SetRawValue(value);
 	}
 
 	#endregion // Methods, new
@@ -58,7 +58,7 @@ internal sealed class StringBinding<T0, T1>: TypedVariable3<T0, T1>
 		WriteDelegate<TRawData> aWriteDelegate,
 		TRawData rawData)
 	{
-		PlcAddress2 address = dof().Create();
+		PlcAddress2 address = GetTag().Create();
 		TRawData value = rawData;
 
 		// An area number of -1 is sent as 0.
@@ -71,7 +71,7 @@ internal sealed class StringBinding<T0, T1>: TypedVariable3<T0, T1>
 
 	private void ReadRaw<TRawData>(ReadDelegate<TRawData> aReadDelegate)
 	{
-		PlcAddress2 address = dof().Create();
+		PlcAddress2 address = GetTag().Create();
 		TRawData value = default(TRawData);
 
 		aReadDelegate(

@@ -87,7 +87,7 @@ internal sealed class StringTag : TaggedConnection<String> {
   }
   #endregion Public methods
 
-  protected override TypeBinding CreateCopy(PlcTag type) {
+  protected override TypeBinding WithDataType(PlcTag type) {
     StringTag item = new StringTag((StringValue)type, GetLocation(), Tag());
     item.SetLabel(GetDisplayText());
     return item;

@@ -79,7 +79,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 	/// base.
 	/// </summary>
 	public StringVariable(PlcValue2 address, TrimmedName name, string value, int length)
-		: this(StringValue.Create32(address, ClampLength(value, length)), name, value ?? string.Empty)
+		: this(StringValue.Create33(address, ClampLength(value, length)), name, value ?? string.Empty)
 	{
 	}
 

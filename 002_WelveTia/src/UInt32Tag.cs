@@ -30,7 +30,7 @@ internal sealed class UInt32Tag : ShapedArray<uint>
         return result;
     }
 
-    protected override TypeBinding __nd8332bdeffe620964cf26429(PlcTag type)
+    protected override TypeBinding WithDataType(PlcTag type)
     {
         UInt32Tag result = new UInt32Tag((DWordArray)type, GetLocation());
         result.SetLabel(GetDisplayText());

@@ -79,7 +79,7 @@ internal sealed class UintScopeNode: TaggedConnection<uint>
 
 	#region Methods, override
 
-	protected override TypeBinding __nd8332bdeffe620964cf26429(PlcTag pType)
+	protected override TypeBinding WithDataType(PlcTag pType)
 	{
 		var node = new UintScopeNode(
 			(DWordValueType)pType,

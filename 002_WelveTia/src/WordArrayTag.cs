@@ -34,7 +34,7 @@ internal sealed class WordArrayTag : ShapedArray<ushort>
 		return tag;
 	}
 
-	protected override TypeBinding CreateCopy(PlcTag type)
+	protected override TypeBinding WithDataType(PlcTag type)
 	{
 		// The copy wraps the given type but keeps this tag's location and label.
 		WordArrayTag tag = new WordArrayTag((WordArray)type, this.GetLocation());

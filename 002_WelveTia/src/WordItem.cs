@@ -64,7 +64,7 @@ internal sealed class WordItem : TaggedConnection<UInt16> {
     return item;
   }
 
-  protected override TypeBinding CreateCopy(PlcTag type) {
+  protected override TypeBinding WithDataType(PlcTag type) {
     // The label is set after construction, because no constructor takes it.
     WordItem item = new WordItem((WordTag2)type, GetLocation(), Tag());
     item.SetLabel(GetDisplayText());

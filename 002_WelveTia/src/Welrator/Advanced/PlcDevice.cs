@@ -61,7 +61,7 @@ namespace Welrator.Advanced
             this.objects = new NamedItemCollection();
             this.types = new NodeCollection();
             this.values = new NamedItemCollection2();
-            TraceLog.LogConstructor<PlcDevice>(new object[] { });
+            TraceLog.TraceConstruction<PlcDevice>(new object[] { });
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Welrator.Advanced
             // Subscribes to the end point's state changes so that a change there discards the
             // cached connection.
             this.endPoint.AddStateChanged(HandleEndPointChanged);
-            TraceLog.LogConstructor<PlcDevice>(new object[] { endPoint });
+            TraceLog.TraceConstruction<PlcDevice>(new object[] { endPoint });
         }
 
         #endregion
@@ -174,7 +174,7 @@ namespace Welrator.Advanced
         #region Methods Public
         public PlcDeviceConnection CreateConnection()
         {
-            TraceLog.LogInfo<PlcDevice>(StringTable.GetString(1156722127), new object[] { });
+            TraceLog.TraceCall<PlcDevice>(StringTable.GetString(1156722127), new object[] { });
             // Passing true means this overload always builds a fresh connection through
             // CreateConnectionCore.
             return this.CreateConnection(true);
@@ -182,7 +182,7 @@ namespace Welrator.Advanced
 
         public PlcDeviceConnection CreateConnection(bool createNew)
         {
-            TraceLog.LogInfo<PlcDevice>(StringTable.GetString(1156722127), new object[] { });
+            TraceLog.TraceCall<PlcDevice>(StringTable.GetString(1156722127), new object[] { });
             // The connection is reused only when the caller passed false and the cached one
             // exists, is not disposed and is not Faulted. For example, false with a Faulted
             // connection still yields a new one.

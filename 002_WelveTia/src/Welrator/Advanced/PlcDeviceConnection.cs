@@ -264,6 +264,16 @@ namespace Welrator.Advanced
             WriteNodes(values.Select(value => CreateNode(value.Type, value)).ToArray());
         }
 
+        public T[] ReadValues<T>(PlcValue2 address, int count)
+        {
+            return (T[])ReadValues(new PlcTag[] { PlcTag.Create<T>(address, count) })[0];
+        }
+
+        public void WriteValues<T>(PlcValue2 address, T[] values)
+        {
+            Write(PlcTag.Create<T>(address, values.Length), values);
+        }
+
         public T ReadValue<T>(PlcValue2 address)
         {
             return (T)ReadValues(new PlcTag[] { PlcTag.Create<T>(address) })[0];
@@ -316,6 +326,71 @@ namespace Welrator.Advanced
         public void WriteS5Time(string address, TimeSpan value) { Write(PlcDataType.S5Time, address, value); }
         public void WriteTime(string address, TimeSpan value) { Write(PlcDataType.Time, address, value); }
         public void WriteTimeOfDay(string address, TimeSpan value) { Write(PlcDataType.TimeOfDay, address, value); }
+
+        // Typed overloads: the value types read and write themselves through these, each by its own type.
+        public bool ReadBoolean(BooleanValue type) { return (bool)ReadValues(new PlcTag[] { type })[0]; }
+        public bool[] ReadBoolean(BoolVector type) { return (bool[])ReadValues(new PlcTag[] { type })[0]; }
+        public byte ReadByte(ByteValueType type) { return (byte)ReadValues(new PlcTag[] { type })[0]; }
+        public byte[] ReadByte(ByteArrayValue type) { return (byte[])ReadValues(new PlcTag[] { type })[0]; }
+        public char ReadChar(CharDataType type) { return (char)ReadValues(new PlcTag[] { type })[0]; }
+        public char[] ReadChar(CharVector type) { return (char[])ReadValues(new PlcTag[] { type })[0]; }
+        public DateTime ReadDate(DateTagType type) { return (DateTime)ReadValues(new PlcTag[] { type })[0]; }
+        public DateTime ReadDateTime(DateTimeTag2 type) { return (DateTime)ReadValues(new PlcTag[] { type })[0]; }
+        public DateTime ReadDateTimeLong(DateTimeLongValue type) { return (DateTime)ReadValues(new PlcTag[] { type })[0]; }
+        public double ReadDouble(RealValue type) { return (double)ReadValues(new PlcTag[] { type })[0]; }
+        public double[] ReadDouble(DoubleArray type) { return (double[])ReadValues(new PlcTag[] { type })[0]; }
+        public short ReadInt16(Int16DataType type) { return (short)ReadValues(new PlcTag[] { type })[0]; }
+        public short[] ReadInt16(Int16Array type) { return (short[])ReadValues(new PlcTag[] { type })[0]; }
+        public int ReadInt32(IntVariable type) { return (int)ReadValues(new PlcTag[] { type })[0]; }
+        public int[] ReadInt32(IntArrayVariable type) { return (int[])ReadValues(new PlcTag[] { type })[0]; }
+        public long ReadInt64(Int64DataType type) { return (long)ReadValues(new PlcTag[] { type })[0]; }
+        public long[] ReadInt64(Int64ArrayTag type) { return (long[])ReadValues(new PlcTag[] { type })[0]; }
+        public double ReadLReal(RealDataType type) { return (double)ReadValues(new PlcTag[] { type })[0]; }
+        public double[] ReadLReal(DoubleArrayVariable type) { return (double[])ReadValues(new PlcTag[] { type })[0]; }
+        public float ReadReal(RealValueType type) { return (float)ReadValues(new PlcTag[] { type })[0]; }
+        public float[] ReadReal(RealArray type) { return (float[])ReadValues(new PlcTag[] { type })[0]; }
+        public TimeSpan ReadS5Time(S5TimeType type) { return (TimeSpan)ReadValues(new PlcTag[] { type })[0]; }
+        public string ReadString(StringValue type) { return (string)ReadValues(new PlcTag[] { type })[0]; }
+        public TimeSpan ReadTime(TimeValue type) { return (TimeSpan)ReadValues(new PlcTag[] { type })[0]; }
+        public TimeSpan ReadTimeOfDay(TimeOfDayValueType type) { return (TimeSpan)ReadValues(new PlcTag[] { type })[0]; }
+        public ushort ReadUInt16(WordTag2 type) { return (ushort)ReadValues(new PlcTag[] { type })[0]; }
+        public ushort[] ReadUInt16(WordArray type) { return (ushort[])ReadValues(new PlcTag[] { type })[0]; }
+        public uint ReadUInt32(DWordValueType type) { return (uint)ReadValues(new PlcTag[] { type })[0]; }
+        public uint[] ReadUInt32(DWordArray type) { return (uint[])ReadValues(new PlcTag[] { type })[0]; }
+        public ulong ReadUInt64(LWordType type) { return (ulong)ReadValues(new PlcTag[] { type })[0]; }
+        public ulong[] ReadUInt64(WordVector type) { return (ulong[])ReadValues(new PlcTag[] { type })[0]; }
+
+        public void WriteBoolean(BooleanValue type, bool value) { Write(type, value); }
+        public void WriteBoolean(BoolVector type, bool[] value) { Write(type, value); }
+        public void WriteByte(ByteValueType type, byte value) { Write(type, value); }
+        public void WriteByte(ByteArrayValue type, byte[] value) { Write(type, value); }
+        public void WriteChar(CharDataType type, char value) { Write(type, value); }
+        public void WriteChar(CharVector type, char[] value) { Write(type, value); }
+        public void WriteDate(DateTagType type, DateTime value) { Write(type, value); }
+        public void WriteDateTime(DateTimeTag2 type, DateTime value) { Write(type, value); }
+        public void WriteDateTimeLong(DateTimeLongValue type, DateTime value) { Write(type, value); }
+        public void WriteDouble(RealValue type, double value) { Write(type, value); }
+        public void WriteDouble(DoubleArray type, double[] value) { Write(type, value); }
+        public void WriteInt16(Int16DataType type, short value) { Write(type, value); }
+        public void WriteInt16(Int16Array type, short[] value) { Write(type, value); }
+        public void WriteInt32(IntVariable type, int value) { Write(type, value); }
+        public void WriteInt32(IntArrayVariable type, int[] value) { Write(type, value); }
+        public void WriteInt64(Int64DataType type, long value) { Write(type, value); }
+        public void WriteInt64(Int64ArrayTag type, long[] value) { Write(type, value); }
+        public void WriteLReal(RealDataType type, double value) { Write(type, value); }
+        public void WriteLReal(DoubleArrayVariable type, double[] value) { Write(type, value); }
+        public void WriteReal(RealValueType type, float value) { Write(type, value); }
+        public void WriteReal(RealArray type, float[] value) { Write(type, value); }
+        public void WriteS5Time(S5TimeType type, TimeSpan value) { Write(type, value); }
+        public void WriteString(StringValue type, string value) { Write(type, value); }
+        public void WriteTime(TimeValue type, TimeSpan value) { Write(type, value); }
+        public void WriteTimeOfDay(TimeOfDayValueType type, TimeSpan value) { Write(type, value); }
+        public void WriteUInt16(WordTag2 type, ushort value) { Write(type, value); }
+        public void WriteUInt16(WordArray type, ushort[] value) { Write(type, value); }
+        public void WriteUInt32(DWordValueType type, uint value) { Write(type, value); }
+        public void WriteUInt32(DWordArray type, uint[] value) { Write(type, value); }
+        public void WriteUInt64(LWordType type, ulong value) { Write(type, value); }
+        public void WriteUInt64(WordVector type, ulong[] value) { Write(type, value); }
 
         /// <summary>
         /// A string is written with its own length as the declared one.
@@ -414,6 +489,13 @@ namespace Welrator.Advanced
         private object Read(PlcDataType dataType, string address, int count)
         {
             return ReadValues(new PlcTag[] { PlcTag.Create(dataType, address, count) })[0];
+        }
+
+        private void Write(PlcTag type, object value)
+        {
+            var node = CreateNode(type);
+            node.SetValue(value);
+            WriteNodes(new ScopeNode[] { node });
         }
 
         private void Write(PlcDataType dataType, string address, object value)
