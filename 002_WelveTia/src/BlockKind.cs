@@ -1,7 +1,8 @@
 /*
  * The memory area of an operand. The COM operand casts it by number to PlcOperandType, so the
  * eight areas take that order; the local data area follows them. The short names are the ones the
- * address code uses for the same areas (DB, T, C, CT for the counter that address checks name).
+ * address code uses for the same areas (DB, T, C). CT is the kind that PlcAddress2 refuses for
+ * every address; no area of the counters parses to it, so counter addresses are accepted.
  */
 internal enum BlockKind
 {
@@ -18,6 +19,6 @@ internal enum BlockKind
     Data = DataBlock,
     DB = DataBlock,
     C = Counter,
-    CT = Counter,
+    CT = 9,
     T = Timer
 }

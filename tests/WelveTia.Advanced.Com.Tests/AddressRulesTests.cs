@@ -19,6 +19,7 @@ namespace WelveTia.Advanced.Com.Tests
             Assert.True(new PlcAddress2(db1, PlcRawType.Bit, 4, 1).CompareTo(new PlcAddress2(db1, PlcRawType.Bit, 4, 5)) < 0);
             Assert.Equal(byte4, new PlcAddress2(BlockKind.DataBlock, 1, PlcRawType.Byte, 4));
             Assert.Equal(1, byte4.GetAreaNumber());
+            Assert.Same(BlockAddress.GetCounter(), new PlcAddress2(BlockAddress.GetCounter(), PlcRawType.Word, 3).GetArea());
         }
 
         [Theory]
