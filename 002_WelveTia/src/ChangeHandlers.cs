@@ -1,5 +1,5 @@
 /*
- * Synchronous handlers for value changes and error events (moved out of Delegates.cs, whose
+ * Synchronous handlers for data changes, value changes and error events (moved out of Delegates.cs, whose
  * licence delegate does not compile yet).
  */
 internal delegate void ValueChangedHandler<T>(object sender, ValueChangedArgs<T> e);

@@ -1,7 +1,7 @@
 /*
  * Declares internal callback shapes. The asynchronous handlers return ValueTask, take a
  * CancellationToken, and cover errors, received data, plain events, connected clients and
- * sessions. The synchronous handlers cover licence exception creation and data changes; the value
+ * sessions. The synchronous handler covers licence exception creation; the data change, value
  * change and error event handlers stand in ChangeHandlers.cs.
  */
 using System;
