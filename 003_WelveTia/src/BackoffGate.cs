@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 using System.Diagnostics;
 
@@ -45,7 +46,7 @@ internal sealed class BackoffGate : PlcRuleBase
         sw = Stopwatch.StartNew();
     }
 
-    public override RuleResult Execute( LicenseContext repo )
+    public override RuleResult GetLicenseStatus( LicenseContext repo )
     {
         var result = RuleResult.NoError;
 
@@ -57,7 +58,7 @@ internal sealed class BackoffGate : PlcRuleBase
 
             if ( IsTimeoutReached() )
             {
-                result = base.Execute( repo );
+                result = base.GetLicenseStatus( repo );
 
                 // Deadlines reset only on success, so a failing base rule is retried on every
                 // following call.

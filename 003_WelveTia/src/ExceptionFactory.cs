@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 
 #pragma warning disable 1591

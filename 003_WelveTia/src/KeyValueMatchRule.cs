@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -29,7 +30,7 @@ internal sealed class KeyValueMatchRule : PlcRuleBase {
 	/// <summary>
 	/// Evaluates the rule.
 	/// </summary>
-	public override RuleResult Evaluate(LicenseContext context) {
+	public override RuleResult GetLicenseStatus(LicenseContext context) {
 		// An empty entry list matches every context; otherwise every entry must match, and the
 		// first failure stops the check.
 		if (entries.Length == 0 || entries.All(entry => MatchEntry(context, entry))) {

@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Diagnostics;
 using System;
 using WelveTia.Advanced;

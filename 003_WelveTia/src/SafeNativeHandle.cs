@@ -26,8 +26,8 @@ internal sealed class SafeNativeHandle : SafeHandleZeroOrMinusOneIsInvalid
     [SecurityCritical]
     protected override bool ReleaseHandle()
     {
-        // Already closed counts as released; otherwise FreeUpHandle's result is returned, and
+        // Already closed counts as released; otherwise RegistryApi.CloseRegistryKey's result is returned, and
         // false signals a failed release.
-        return IsClosed || NativeMethods.FreeUpHandle(this);
+        return IsClosed || RegistryApi.CloseRegistryKey(this);
     }
 }
