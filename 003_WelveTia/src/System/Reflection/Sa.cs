@@ -1,3 +1,4 @@
+using System.Reflection;
 using System;
 using System.Collections.Generic;
 using WelveTia.Advanced;
@@ -16,67 +17,67 @@ internal sealed class DefaultPlcDataSource : LicenseRecord {
 	/// <summary>
 	/// Gets the byte length.
 	/// </summary>
-	public override long ByteLength {
-		// This source holds no data, so its length is zero and Chunks yields nothing.
-		get { return 0L; }
+	public override long GetCounter() {
+		// This source holds no data, so its length is zero and GetRawChunks yields nothing.
+		return 0L;
 	}
 
 	/// <summary>
 	/// Gets the read-only flag.
 	/// </summary>
-	public override bool IsReadOnly {
-		get { return false; }
+	public override bool IsSteady() {
+		return false;
 	}
 
 	/// <summary>
 	/// Gets the enabled flag.
 	/// </summary>
-	public override bool IsEnabled {
+	public override bool IsOnline() {
 		// Disabled and unavailable, so callers never treat this source as real license data.
-		get { return false; }
+		return false;
 	}
 
 	/// <summary>
 	/// Gets the label.
 	/// </summary>
-	public override string Label {
-		get { return string.Empty; }
+	public override string GetSourceLabel() {
+		return string.Empty;
 	}
 
 	/// <summary>
 	/// Gets the timestamp of the last update.
 	/// </summary>
-	public override DateTime LastUpdated {
-		get { return DateTime.MinValue; }
+	public override DateTime GetTimestamp() {
+		return DateTime.MinValue;
 	}
 
 	/// <summary>
 	/// Gets the data type.
 	/// </summary>
-	public override MetadataBase DataType {
+	public override MetadataBase GetKind() {
 		// No data type is described; callers must handle null here.
-		get { return null; }
+		return null;
 	}
 
 	/// <summary>
 	/// Gets the access flags.
 	/// </summary>
-	public override PlcAccessFlags Access {
+	public override PlcAccessFlags GetStatusFlags() {
 		// Keeps the inherited flags and always adds Restricted.
-		get { return base.Access | PlcAccessFlags.Restricted; }
+		return base.GetStatusFlags() | PlcAccessFlags.Restricted;
 	}
 
 	/// <summary>
 	/// Gets the data chunks.
 	/// </summary>
-	public override IEnumerable<byte[]> Chunks() {
+	public override IEnumerable<byte[]> GetRawChunks() {
 		return Array.Empty<byte[]>();
 	}
 
 	/// <summary>
 	/// Determines whether the source is available.
 	/// </summary>
-	public override bool IsAvailable() {
+	public override bool IsLocal() {
 		return false;
 	}
 }
