@@ -21,8 +21,8 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ThrowReturnedException(this LicenseContext @this, Func<LicenseContext, Exception> use)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
-        ArgumentGuard.NotNull(use, StringResolver.GetString(1596903502), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(use, StringResolver.GetString(1596903502), false);
 
         // The callback decides the outcome. A null result means no error, and the method returns
         // normally.
@@ -41,7 +41,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ShowEvaluationDialog(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         if (@this.IsEvaluation())
         {
@@ -56,7 +56,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ShowExpiredDialog(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         if (@this.IsExpired())
         {
@@ -71,7 +71,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ShowSupportExpiredDialog(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         if (@this.IsSupportExpired())
         {
@@ -86,7 +86,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ShowAllDialogs(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         // Each check is independent, so a license that is both evaluation and expired shows two
         // dialogs, in this order.
@@ -104,7 +104,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ThrowEvaluationError(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         if (@this.IsEvaluation())
         {
@@ -119,7 +119,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ThrowExpiredError(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         if (@this.IsExpired())
         {
@@ -134,7 +134,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ThrowSupportExpiredError(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         if (@this.IsSupportExpired())
         {
@@ -149,7 +149,7 @@ internal static class LicenseExtensions
     [DebuggerHidden]
     public static void ThrowAllErrors(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         // The checks run in this order, so an evaluation license is reported before expiry or
         // support expiry.
@@ -169,7 +169,7 @@ internal static class LicenseExtensions
     /// </returns>
     public static string GetFirstLicenseKey(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         // OfType skips null records and records that are not LicenseEntry. With no entry at all,
         // the result is null.
@@ -185,7 +185,7 @@ internal static class LicenseExtensions
     /// </returns>
     public static string GetFirstLicenseOwner(this LicenseContext @this)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         return @this.GetRecords().OfType<LicenseEntry>().FirstOrDefault()?.GetOwner();
     }
@@ -202,7 +202,7 @@ internal static class LicenseExtensions
     /// </exception>
     public static void ActivateLicense(this LicenseContext @this, string text)
     {
-        ArgumentGuard.NotNull(@this, StringResolver.GetString(1596903484), false);
+        ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
         var entry = @this.GetRecords().OfType<LicenseEntry>().FirstOrDefault();
 
