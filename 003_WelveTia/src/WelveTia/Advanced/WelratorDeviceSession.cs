@@ -1,0 +1,422 @@
+/*
+ * The channel of a SiemensDeviceConnection: one TCP connection to the S7 device on which the
+ * ISO-on-TCP transport (Rfc1006Connection2) runs the connection request, followed by the S7
+ * communication set-up and then one job and one reply per read or write, built as the device
+ * session of the COM part builds them. Every call returns a PlcStatus; a failure keeps its
+ * exception and socket code in it.
+ */
+using System;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using PlcAccess;
+
+namespace WelveTia.Advanced
+{
+    internal sealed class WelratorDeviceSession : PlcDeviceConnectionChannel
+    {
+        private readonly SiemensDeviceConnection connection;
+
+        private TcpClient client;
+
+        private Rfc1006Connection2 transport;
+
+        private int pduSize;
+
+        private int pduReference;
+
+        private readonly PlcStatus portStatus = new PlcStatus();
+
+        public WelratorDeviceSession(SiemensDeviceConnection connection) : base(connection)
+        {
+            this.connection = connection;
+        }
+
+        public override bool IsConnected
+        {
+            get { return this.transport != null && this.client != null && this.client.Connected; }
+        }
+
+        /// <summary>
+        /// The status of the last connect attempt.
+        /// </summary>
+        public PlcStatus GetPort()
+        {
+            return this.portStatus;
+        }
+
+        protected override PlcStatus OpenCore()
+        {
+            return new PlcStatus();
+        }
+
+        /// <summary>
+        /// Connects to the end point's address and port, runs the connection request with the
+        /// local TSAP 01 00 and the remote TSAP 01, rack * 32 + slot, and negotiates the PDU size.
+        /// </summary>
+        protected override PlcStatus ConnectCore()
+        {
+            PlcStatus status = this.Run(() =>
+            {
+                this.CloseTransport();
+                IPDeviceEndPoint endPoint = (IPDeviceEndPoint)this.connection.Device.EndPoint;
+                TcpClient tcp = new TcpClient();
+                try
+                {
+                    tcp.Connect(endPoint.Address, endPoint.Port);
+                    tcp.NoDelay = true;
+                    Rfc1006Connection2 frames = new Rfc1006Connection2(tcp.GetStream(), 1024);
+                    PacketBuffers options = new PacketBuffers();
+                    options.SetRequestBuffer(new byte[] { 0x01, 0x00 });
+                    options.SetResponseBuffer(new byte[] { 0x01, (byte)(endPoint.Rack * 32 + endPoint.Slot) });
+                    options.SetSessionId(1);
+                    frames.Connect(options);
+                    this.client = tcp;
+                    this.transport = frames;
+                }
+                catch
+                {
+                    tcp.Close();
+                    throw;
+                }
+
+                // Communication set-up: one job each way and the PDU size asked for.
+                byte[] parameter = new byte[8];
+                parameter[0] = 0xF0;
+                BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(2), 1);
+                BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(4), 1);
+                BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(6), 480);
+                byte[][] reply = this.Exchange(parameter, Array.Empty<byte>());
+                if (reply[0].Length < 8 || reply[0][0] != 0xF0)
+                {
+                    return PlcStatusCode.General;
+                }
+                this.pduSize = BinaryPrimitives.ReadUInt16BigEndian(reply[0].AsSpan(6));
+                return PlcStatusCode.NoError;
+            });
+            this.portStatus.CopyFrom(status);
+            return status;
+        }
+
+        protected override PlcStatus CloseCore()
+        {
+            this.CloseTransport();
+            return new PlcStatus();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            this.CloseTransport();
+            base.Dispose(disposing);
+        }
+
+        public PlcStatus ReadTag(PlcDataNode node)
+        {
+            return this.ReadTags(new[] { node });
+        }
+
+        public PlcStatus ReadTags(PlcDataNode[] nodes)
+        {
+            return this.Run(() =>
+            {
+                foreach (PlcDataNode node in nodes)
+                {
+                    PlcType type = node.Type;
+                    byte[] data = new byte[Math.Max(1, (type.SizeInBits + 7) / 8)];
+                    PlcStatusCode code = this.Transfer(0x04, type, data);
+                    if (code != PlcStatusCode.NoError)
+                    {
+                        return code;
+                    }
+                    object value;
+                    if (!TryDecode(type, data, out value))
+                    {
+                        return PlcStatusCode.TypeNotSupported;
+                    }
+                    node.Value = value;
+                }
+                return PlcStatusCode.NoError;
+            });
+        }
+
+        public PlcStatus WriteTag(PlcDataNode node)
+        {
+            return this.WriteTags(new[] { node });
+        }
+
+        public PlcStatus WriteTags(PlcDataNode[] nodes)
+        {
+            return this.Run(() =>
+            {
+                foreach (PlcDataNode node in nodes)
+                {
+                    byte[] data;
+                    if (!TryEncode(node.Type, node.Value, out data))
+                    {
+                        return PlcStatusCode.TypeNotSupported;
+                    }
+                    PlcStatusCode code = this.Transfer(0x05, node.Type, data);
+                    if (code != PlcStatusCode.NoError)
+                    {
+                        return code;
+                    }
+                }
+                return PlcStatusCode.NoError;
+            });
+        }
+
+        /// <summary>
+        /// The block functions are user-data jobs that the session does not build: the size stays
+        /// unknown, and the block list answers with the count that SiemensDevice.GetBlocksCore
+        /// reports as not supported.
+        /// </summary>
+        public PlcStatus ReadBlockSize(PlcOperand operand, out int? size)
+        {
+            size = null;
+            return ToStatus(PlcStatusCode.TypeNotSupported);
+        }
+
+        public PlcStatus ReadBlockNumbers(List<ushort> numbers, out int count)
+        {
+            count = 53825;
+            return ToStatus(PlcStatusCode.TypeNotSupported);
+        }
+
+        public PlcStatus ReadDeviceInfo(PlcDevice device, out IPlcDeviceInfo info)
+        {
+            info = null;
+            return ToStatus(PlcStatusCode.TypeNotSupported);
+        }
+
+        /// <summary>
+        /// One read (04) or write (05) job for one item: specification 12 0A 10, transport size
+        /// (01 bit, 02 byte), count, block number, area code and the 24-bit bit address.
+        /// </summary>
+        private PlcStatusCode Transfer(byte function, PlcType type, byte[] data)
+        {
+            PlcAddress address = type.Address;
+            bool bit = type.TypeCode == PlcTypeCode.Bool && !type.IsArray;
+            byte[] parameter = new byte[14];
+            parameter[0] = function;
+            parameter[1] = 1;
+            parameter[2] = 0x12;
+            parameter[3] = 0x0A;
+            parameter[4] = 0x10;
+            parameter[5] = (byte)(bit ? 0x01 : 0x02);
+            BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(6), (ushort)(bit ? 1 : data.Length));
+            BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(8), (ushort)(address.Operand.Type == PlcOperandType.DataBlock ? address.Operand.Number : 0));
+            parameter[10] = ToAreaCode(address.Operand.Type);
+            int bitAddress = address.ByteNumber * 8 + (bit ? Math.Max(0, address.BitNumber) : 0);
+            parameter[11] = (byte)(bitAddress >> 16);
+            parameter[12] = (byte)(bitAddress >> 8);
+            parameter[13] = (byte)bitAddress;
+            byte[] payload = Array.Empty<byte>();
+            if (function == 0x05)
+            {
+                payload = new byte[4 + data.Length];
+                payload[1] = (byte)(bit ? 0x03 : 0x04);
+                BinaryPrimitives.WriteUInt16BigEndian(payload.AsSpan(2), (ushort)(bit ? 1 : data.Length * 8));
+                Array.Copy(data, 0, payload, 4, data.Length);
+            }
+            byte[][] reply = this.Exchange(parameter, payload);
+            byte[] answer = reply[1];
+            if (answer.Length < 1)
+            {
+                return PlcStatusCode.General;
+            }
+            if (answer[0] != 0xFF)
+            {
+                return answer[0] == 0x0A ? PlcStatusCode.BlockNotFound : answer[0] == 0x05 ? PlcStatusCode.RangeError : PlcStatusCode.BadDataType;
+            }
+            if (function == 0x04)
+            {
+                int length = answer.Length < 4 ? 0 : BinaryPrimitives.ReadUInt16BigEndian(answer.AsSpan(2));
+                // Transport sizes 3 and 4 count the length in bits, the others in bytes.
+                if (answer[1] == 0x04)
+                {
+                    length /= 8;
+                }
+                if (length != data.Length || answer.Length < 4 + length)
+                {
+                    return PlcStatusCode.BadDataCount;
+                }
+                Array.Copy(answer, 4, data, 0, length);
+            }
+            return PlcStatusCode.NoError;
+        }
+
+        private static byte ToAreaCode(PlcOperandType type)
+        {
+            switch (type)
+            {
+                case PlcOperandType.DataBlock:
+                    return 0x84;
+                case PlcOperandType.Input:
+                    return 0x81;
+                case PlcOperandType.Output:
+                    return 0x82;
+                case PlcOperandType.Flag:
+                    return 0x83;
+                case PlcOperandType.Counter:
+                    return 0x1C;
+                case PlcOperandType.Timer:
+                    return 0x1D;
+                default:
+                    return 0x80;
+            }
+        }
+
+        private static bool TryDecode(PlcType type, byte[] data, out object value)
+        {
+            value = null;
+            if (type.IsArray)
+            {
+                return false;
+            }
+            switch (type.TypeCode)
+            {
+                case PlcTypeCode.Bool: value = data[0] != 0; return true;
+                case PlcTypeCode.Byte: value = data[0]; return true;
+                case PlcTypeCode.Char: value = (char)data[0]; return true;
+                case PlcTypeCode.Int: value = BinaryPrimitives.ReadInt16BigEndian(data); return true;
+                case PlcTypeCode.Word: value = BinaryPrimitives.ReadUInt16BigEndian(data); return true;
+                case PlcTypeCode.DInt: value = BinaryPrimitives.ReadInt32BigEndian(data); return true;
+                case PlcTypeCode.DWord: value = BinaryPrimitives.ReadUInt32BigEndian(data); return true;
+                case PlcTypeCode.LInt: value = BinaryPrimitives.ReadInt64BigEndian(data); return true;
+                case PlcTypeCode.LWord: value = BinaryPrimitives.ReadUInt64BigEndian(data); return true;
+                case PlcTypeCode.Real: value = BitConverter.ToSingle(BitConverter.GetBytes(BinaryPrimitives.ReadInt32BigEndian(data)), 0); return true;
+                case PlcTypeCode.LReal: value = BitConverter.Int64BitsToDouble(BinaryPrimitives.ReadInt64BigEndian(data)); return true;
+                default: return false;
+            }
+        }
+
+        private static bool TryEncode(PlcType type, object value, out byte[] data)
+        {
+            data = new byte[Math.Max(1, (type.SizeInBits + 7) / 8)];
+            if (type.IsArray || value == null)
+            {
+                return false;
+            }
+            switch (type.TypeCode)
+            {
+                case PlcTypeCode.Bool: data[0] = (byte)(Convert.ToBoolean(value) ? 1 : 0); return true;
+                case PlcTypeCode.Byte: data[0] = Convert.ToByte(value); return true;
+                case PlcTypeCode.Char: data[0] = (byte)Convert.ToChar(value); return true;
+                case PlcTypeCode.Int: BinaryPrimitives.WriteInt16BigEndian(data, Convert.ToInt16(value)); return true;
+                case PlcTypeCode.Word: BinaryPrimitives.WriteUInt16BigEndian(data, Convert.ToUInt16(value)); return true;
+                case PlcTypeCode.DInt: BinaryPrimitives.WriteInt32BigEndian(data, Convert.ToInt32(value)); return true;
+                case PlcTypeCode.DWord: BinaryPrimitives.WriteUInt32BigEndian(data, Convert.ToUInt32(value)); return true;
+                case PlcTypeCode.LInt: BinaryPrimitives.WriteInt64BigEndian(data, Convert.ToInt64(value)); return true;
+                case PlcTypeCode.LWord: BinaryPrimitives.WriteUInt64BigEndian(data, Convert.ToUInt64(value)); return true;
+                case PlcTypeCode.Real: BinaryPrimitives.WriteInt32BigEndian(data, BitConverter.ToInt32(BitConverter.GetBytes(Convert.ToSingle(value)), 0)); return true;
+                case PlcTypeCode.LReal: BinaryPrimitives.WriteInt64BigEndian(data, BitConverter.DoubleToInt64Bits(Convert.ToDouble(value))); return true;
+                default: return false;
+            }
+        }
+
+        /// <summary>
+        /// Sends one job (header 32 01, reserved, reference, parameter and data lengths) and reads
+        /// its reply; returns the reply's parameter and data. The reply header adds the error class
+        /// and code.
+        /// </summary>
+        private byte[][] Exchange(byte[] parameter, byte[] data)
+        {
+            if (this.transport == null)
+            {
+                throw new InvalidOperationException();
+            }
+            this.pduReference = (this.pduReference + 1) & 0xFFFF;
+            byte[] request = new byte[10 + parameter.Length + data.Length];
+            request[0] = 0x32;
+            request[1] = 0x01;
+            BinaryPrimitives.WriteUInt16BigEndian(request.AsSpan(4), (ushort)this.pduReference);
+            BinaryPrimitives.WriteUInt16BigEndian(request.AsSpan(6), (ushort)parameter.Length);
+            BinaryPrimitives.WriteUInt16BigEndian(request.AsSpan(8), (ushort)data.Length);
+            Array.Copy(parameter, 0, request, 10, parameter.Length);
+            Array.Copy(data, 0, request, 10 + parameter.Length, data.Length);
+            this.transport.Write(request, true);
+
+            MemoryStream message = new MemoryStream();
+            byte[] buffer = new byte[Math.Max(this.pduSize, 1024)];
+            while (true)
+            {
+                KindedValue chunk = this.transport.Read(buffer);
+                if (chunk.Kind() == ValueKind.Closed)
+                {
+                    throw new IOException();
+                }
+                message.Write(buffer, 0, chunk.Value());
+                if (chunk.IsComplete())
+                {
+                    break;
+                }
+            }
+            byte[] reply = message.ToArray();
+            if (reply.Length < 12 || reply[0] != 0x32 || reply[1] != 0x03 || reply[10] != 0 || reply[11] != 0)
+            {
+                throw new IOException();
+            }
+            int parameterLength = BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(6));
+            int dataLength = BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(8));
+            byte[][] result = new byte[][] { new byte[parameterLength], new byte[dataLength] };
+            Array.Copy(reply, 12, result[0], 0, parameterLength);
+            Array.Copy(reply, 12 + parameterLength, result[1], 0, dataLength);
+            return result;
+        }
+
+        /// <summary>
+        /// Runs one call and turns its exceptions into a status: a socket failure gives SocketError
+        /// with its code, a missing connection ReferenceNotOpen, any other failure General. A failed
+        /// call drops the transport.
+        /// </summary>
+        private PlcStatus Run(Func<PlcStatusCode> call)
+        {
+            PlcStatus status = new PlcStatus();
+            lock (this.SyncRoot)
+            {
+                try
+                {
+                    status.SetCode(call());
+                }
+                catch (Exception exception) when (!(exception is OutOfMemoryException))
+                {
+                    status.SetInnerException(exception);
+                    SocketException socketException = (exception as SocketException) ?? (exception.InnerException as SocketException);
+                    if (socketException != null)
+                    {
+                        status.SetSocketCode((int)socketException.SocketErrorCode);
+                        status.SetCode(PlcStatusCode.SocketError);
+                    }
+                    else
+                    {
+                        status.SetCode(exception is InvalidOperationException ? PlcStatusCode.ReferenceNotOpen : PlcStatusCode.General);
+                    }
+                    this.CloseTransport();
+                }
+            }
+            return status;
+        }
+
+        private static PlcStatus ToStatus(PlcStatusCode code)
+        {
+            PlcStatus status = new PlcStatus();
+            status.SetCode(code);
+            return status;
+        }
+
+        private void CloseTransport()
+        {
+            if (this.transport != null)
+            {
+                this.transport.Dispose();
+                this.transport = null;
+            }
+            if (this.client != null)
+            {
+                this.client.Close();
+                this.client = null;
+            }
+        }
+    }
+}
