@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Converts the items of an <see cref="IEnumerable"/> to <see cref="IEnumerable{T}"/>.
+/// 提供将 <see cref="IEnumerable"/> 的实现转换为 <see cref="IEnumerable{T}"/> 的实现功能。
 /// </summary>
 internal static class EnumerableExtensions
 {
