@@ -1,71 +1,132 @@
+/*
+ * Base for a typed PLC variable that keeps a local value and moves it to and from a device. Every
+ * change goes through the Value setter, which validates the value, stores it through
+ * SetStoredValue and raises the typed then the untyped Changed events; GetValueCore and SetValueCore
+ * also end by assigning Value, so device reads and writes raise the same events. Between BeginInit
+ * and the matching final EndInit, assignments are queued in pendingValue and applied once at the
+ * end. ReadCore and WriteCore flag the operation in progress for IsReading and IsWriting.
+ */
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
+using PlcAccess;
 
 namespace WelveTia.Advanced
 {
-    /// <summary>
-    /// Base of a typed value at a PLC address that keeps a local value and moves it to and from a
-    /// device. Every change goes through the Value setter, which validates the value and raises the
-    /// Changed events. Between BeginInit and the matching EndInit an assignment is queued and
-    /// applied once at the end. Reads and writes go through GetValueCore and SetValueCore.
-    /// </summary>
-    public abstract class PlcValue<T> : IPlcValue<T>, IPlcValue, IPlcSymbol, IPlcEntity, IPlcStatusProvider, IPlcRelocatable<IPlcValue>, IPlcRelocatable, ISupportInitialize
+    public abstract class PlcValue<T0> : IPlcValue<T0>, IPlcValue, IPlcStatusProvider, IPlcEntity, IPlcSymbol, IPlcRelocatable<IPlcValue>, IPlcRelocatable, ISupportInitialize
     {
+        /// <summary>
+        /// Handlers for the untyped Changed event, which always fires after the typed Changed
+        /// handlers.
+        /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private ValueChangedEventHandler changed;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ValueChangedEventHandler<T> changedTyped;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private string description;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private bool hasPendingValue;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private int initCount;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PlcName name;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private T pendingValue;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ValueChangedEventArgs<T> pendingChanged;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PlcStatus status;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private object tag;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private PlcType type;
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private T value;
 
         /// <summary>
-        /// The value takes its name from the type and its starting value from the type's
-        /// DefaultValue when that is a T, otherwise default(T).
+        /// This and pendingChanging hold the event arguments that NotifyValueChanged stores during
+        /// initialization; z fires and clears them.
+        /// </summary>
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private ValueChangedEventArgs pendingChanged;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private ValueChangedEventHandler<T0> changing;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private ValueChangedEventArgs<T0> pendingChanging;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private string description;
+
+        /// <summary>
+        /// Set when an assignment is queued during initialization; only then does EndInit apply
+        /// pendingValue.
+        /// </summary>
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool hasPendingValue;
+
+        /// <summary>
+        /// Nesting depth of BeginInit calls, changed with Interlocked; EndInit does its work only
+        /// when this returns to zero.
+        /// </summary>
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private int initCount;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool isReading;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool isInitializing;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private bool isWriting;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private PlcName name;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private T0 pendingValue;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private PlcStatus status;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private object tag;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private PlcType type;
+
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private T0 value;
+
+        protected abstract IPlcValue RelocateCore(PlcAddress address);
+
+        /// <summary>
+        /// The variable takes its name from the type, and its starting value from the type's
+        /// DefaultValue when that is a T0, otherwise default(T0).
         /// </summary>
         protected PlcValue(PlcType type)
         {
-            ArgumentGuard.ValidateNotNull(type, nameof(type), false);
+            Guard2.EnsureNotNull(type, StringResources.GetString(-1445220127), false);
             this.type = type;
             this.name = type.Name;
-            this.value = type.DefaultValue is T ? (T) type.DefaultValue : default(T);
-            this.status = new PlcStatus();
+            if (type.DefaultValue is T0)
+                this.value = (T0)type.DefaultValue;
+            else
+                this.value = default(T0);
+            status = new PlcStatus();
         }
 
-        protected PlcValue(PlcType type, T value) : this(type)
+        /// <summary>
+        /// Runs the type-only constructor first, so name and status are set, then replaces the
+        /// default value with the given one without raising events.
+        /// </summary>
+        protected PlcValue(PlcType type, T0 value)
+            : this(type)
         {
             this.value = value;
         }
 
-        protected PlcValue(PlcType type, PlcName name, T value) : this(type, value)
+        protected PlcValue(PlcType type, PlcName name)
+            : this(type, name, default(T0))
         {
-            ArgumentGuard.ValidateNotNull(name, nameof(name), false);
+        }
+
+        /// <summary>
+        /// The name must be non-null here, unlike the shorter forms that inherit the type's name.
+        /// </summary>
+        protected PlcValue(PlcType type, PlcName name, T0 value)
+            : this(type, value)
+        {
+            Guard2.EnsureNotNull(name, StringResources.GetString(-1445222829), false);
             this.name = name;
         }
 
-        public event ValueChangedEventHandler<T> Changed
+        public event ValueChangedEventHandler<T0> Changed
         {
-            add { this.changedTyped += value; }
-            remove { this.changedTyped -= value; }
+            add { this.changing += value; }
+            remove { this.changing -= value; }
         }
 
         event ValueChangedEventHandler IPlcValue.Changed
@@ -87,10 +148,10 @@ namespace WelveTia.Advanced
 
         public PlcStatus Status
         {
-            get { return this.status; }
+            get { return status; }
         }
 
-        public object Tag
+        public virtual object Tag
         {
             get { return this.tag; }
             set { this.tag = value; }
@@ -101,276 +162,389 @@ namespace WelveTia.Advanced
             get { return this.type; }
         }
 
-        protected bool IsInitializing
-        {
-            get { return this.initCount > 0; }
-        }
-
-        /// <summary>
-        /// An equal value is a no-op; a different one must pass ValidateValue before it is stored
-        /// and announced. During initialization the value is only queued.
-        /// </summary>
-        public virtual T Value
+        public virtual T0 Value
         {
             get
             {
-                return this.value;
+                return GetStoredValue();
             }
+            // Outside initialization an equal value is a no-op, so no events fire; a different
+            // value must be non-null and pass ValidateValue before it is stored and announced.
+            // During initialization the value is only queued, unless it already equals both the
+            // current and the queued value. For example, with current 5 and nothing queued yet,
+            // assigning 5 still queues it when default(T0) differs from 5.
             set
             {
-                if (this.IsInitializing)
+                T0 oldValue = this.value;
+                T0 queuedValue = pendingValue;
+                if (isInitializing)
                 {
-                    this.pendingValue = value;
-                    this.hasPendingValue = true;
-                    return;
+                    if (!object.Equals(oldValue, value) || !object.Equals(queuedValue, value))
+                    {
+                        pendingValue = value;
+                        this.hasPendingValue = true;
+                        return;
+                    }
                 }
-                T oldValue = this.value;
-                if (!object.Equals(oldValue, value))
+                else if (!object.Equals(oldValue, value))
                 {
-                    this.ValidateValue(value);
-                    this.value = value;
-                    this.OnChanged(oldValue, value);
+                    Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
+                    ValidateValue(value);
+                    SetStoredValue(value);
+                    NotifyValueChanged(oldValue, value);
                 }
             }
         }
 
         object IPlcValue.Value
         {
-            get { return this.Value; }
-            set { this.Value = (T) value; }
+            get { return Value; }
+            // The cast throws when the object cannot be cast to T0.
+            set { Value = (T0)value; }
         }
 
-        public static explicit operator T(PlcValue<T> value)
+        internal bool IsReading()
         {
-            return value == null ? default(T) : value.Value;
+            return isReading;
         }
 
-        void ISupportInitialize.BeginInit()
+        internal bool IsWriting()
         {
-            Interlocked.Increment(ref this.initCount);
+            return this.isWriting;
+        }
+
+        protected bool IsInitializing()
+        {
+            return isInitializing;
         }
 
         /// <summary>
-        /// The queued value is applied once the outermost EndInit is reached; its change is kept
-        /// as pending and raised by z (or dropped by y), as a session does after its lock.
+        /// A null variable converts to default(T0) instead of throwing.
+        /// </summary>
+        public static explicit operator T0(PlcValue<T0> variable)
+        {
+            if (variable == null)
+                return default(T0);
+            return variable.Value;
+        }
+
+        /// <summary>
+        /// OnBeginInit runs before the counter rises, so an override sees the state as it was
+        /// before this call; nested calls simply deepen the count.
+        /// </summary>
+        void ISupportInitialize.BeginInit()
+        {
+            OnBeginInit();
+            Interlocked.Increment(ref initCount);
+            isInitializing = true;
+        }
+
+        /// <summary>
+        /// Only the outermost EndInit applies the queued value, checked and validated as in the
+        /// setter. isInitializing is cleared only in the finally block, so NotifyValueChanged still
+        /// sees initialization here and stores the events as pending instead of raising them;
+        /// OnEndInit also runs in that state. The flags are reset even when validation or OnEndInit
+        /// throws.
         /// </summary>
         void ISupportInitialize.EndInit()
         {
-            if (Interlocked.Decrement(ref this.initCount) == 0 && this.hasPendingValue)
+            if (Interlocked.Decrement(ref initCount) == 0)
             {
-                this.hasPendingValue = false;
-                T oldValue = this.value;
-                if (!object.Equals(oldValue, this.pendingValue))
+                try
                 {
-                    this.ValidateValue(this.pendingValue);
-                    this.value = this.pendingValue;
-                    this.pendingChanged = new ValueChangedEventArgs<T>(oldValue, this.pendingValue);
+                    if (this.hasPendingValue)
+                    {
+                        T0 oldValue = this.value;
+                        if (!object.Equals(oldValue, pendingValue))
+                        {
+                            Guard2.EnsureNotNull(pendingValue, StringResources.GetString(-1445218812), false);
+                            ValidateValue(pendingValue);
+                            SetStoredValue(pendingValue);
+                            NotifyValueChanged(oldValue, pendingValue);
+                        }
+                    }
+                    OnEndInit();
+                }
+                finally
+                {
+                    this.hasPendingValue = false;
+                    isInitializing = false;
                 }
             }
         }
 
         /// <summary>
-        /// Raises the change kept by EndInit.
+        /// Opens a fresh connection from the device for each call and reads through ReadCore.
         /// </summary>
-        internal void z()
+        public T0 GetValue(IPlcDevice device)
         {
-            ValueChangedEventArgs<T> e = this.pendingChanged;
-            this.pendingChanged = null;
-            if (e != null)
-            {
-                this.OnChanged(e.OldValue, e.NewValue);
-            }
-        }
-
-        /// <summary>
-        /// Drops the change kept by EndInit.
-        /// </summary>
-        internal void y()
-        {
-            this.pendingChanged = null;
-        }
-
-        /// <summary>
-        /// Reads through a connection that the device hands out (a new one when none is open).
-        /// </summary>
-        public T GetValue(IPlcDevice device)
-        {
-            ArgumentGuard.ValidateNotNull(device, nameof(device), false);
-            return this.GetValue(device.CreateConnection(false));
+            Guard2.EnsureNotNull(device, StringResources.GetString(-1445220118), false);
+            return this.ReadCore(device.CreateConnection(false));
         }
 
         object IPlcValue.GetValue(IPlcDevice device)
         {
-            return this.GetValue(device);
+            return GetValue(device);
         }
 
-        public T GetValue(PlcDeviceConnection connection)
+        public T0 GetValue(PlcDeviceConnection connection)
         {
-            ArgumentGuard.ValidateNotNull(connection, nameof(connection), false);
-            return this.GetValueCore(connection);
+            return this.ReadCore(connection);
         }
 
         object IPlcValue.GetValue(PlcDeviceConnection connection)
         {
-            return this.GetValue(connection);
-        }
-
-        public void SetValue(IPlcDevice device)
-        {
-            this.SetValue(device, this.Value);
-        }
-
-        public void SetValue(IPlcDevice device, T value)
-        {
-            ArgumentGuard.ValidateNotNull(device, nameof(device), false);
-            this.SetValue(device.CreateConnection(false), value);
-        }
-
-        void IPlcValue.SetValue(IPlcDevice device, object value)
-        {
-            this.SetValue(device, (T) value);
-        }
-
-        public void SetValue(PlcDeviceConnection connection)
-        {
-            this.SetValue(connection, this.Value);
-        }
-
-        public void SetValue(PlcDeviceConnection connection, T value)
-        {
-            ArgumentGuard.ValidateNotNull(connection, nameof(connection), false);
-            this.ValidateValue(value);
-            this.SetValueCore(connection, value);
-        }
-
-        void IPlcValue.SetValue(PlcDeviceConnection connection, object value)
-        {
-            this.SetValue(connection, (T) value);
+            return GetValue(connection);
         }
 
         /// <summary>
-        /// Null is valid for class types; otherwise the runtime type must be the type's
-        /// FrameworkType or a subclass of it.
+        /// A null value counts as valid for class types; otherwise the runtime type must be exactly
+        /// the type's FrameworkType or a subclass of it, and implementing an interface is not
+        /// enough.
         /// </summary>
         public virtual bool IsValidType(object value)
         {
-            if (value == null)
-            {
-                return !typeof(T).IsValueType;
-            }
-            return value is T;
-        }
-
-        public virtual bool IsValidValue(object value)
-        {
-            return value != null && this.IsValidType(value);
-        }
-
-        public void ValidateValue(object value)
-        {
-            if (!this.IsValidValue(value))
-            {
-                throw new ArgumentOutOfRangeException(nameof(value));
-            }
-        }
-
-        public IPlcValue Relocate(int operandNumber)
-        {
-            return this.Relocate(operandNumber, 0);
-        }
-
-        public IPlcValue Relocate(int operandNumber, int byteNumber)
-        {
-            return this.Relocate(operandNumber, byteNumber, 0);
+            if (value == null && Type.IsClass)
+                return true;
+            return value.GetType() == this.type.FrameworkType || value.GetType().IsSubclassOf(Type.FrameworkType);
         }
 
         /// <summary>
-        /// Only a value whose type has an absolute address can move; the new address is the old
-        /// one shifted by the offsets.
+        /// Rejects null outright, so ValidateValue never accepts null even where IsValidType would.
         /// </summary>
-        public IPlcValue Relocate(int operandNumber, int byteNumber, int bitNumber)
+        public virtual bool IsValidValue(object value)
+        {
+            return value != null && IsValidType(value);
+        }
+
+        public IPlcValue Relocate(int numberOffset)
+        {
+            return Relocate(numberOffset, 0);
+        }
+
+        IPlcRelocatable IPlcRelocatable.Relocate(int numberOffset)
+        {
+            return Relocate(numberOffset);
+        }
+
+        public IPlcValue Relocate(int numberOffset, int byteOffset)
+        {
+            return Relocate(numberOffset, byteOffset, 0);
+        }
+
+        IPlcRelocatable IPlcRelocatable.Relocate(int numberOffset, int byteOffset)
+        {
+            return Relocate(numberOffset, byteOffset);
+        }
+
+        /// <summary>
+        /// Only variables whose type has an absolute address can move; the new address is the old
+        /// one shifted by the number, byte and bit offsets, and RelocateCore builds the copy.
+        /// The shorter overloads pass zero for the offsets they omit.
+        /// </summary>
+        public IPlcValue Relocate(int numberOffset, int byteOffset, int bitOffset)
         {
             if (!this.type.IsAbsolute)
-            {
                 throw new InvalidOperationException();
-            }
-            return this.RelocateCore(this.type.Address.Offset(operandNumber, byteNumber, bitNumber));
+            return RelocateCore(this.type.Address.Offset(numberOffset, byteOffset, bitOffset));
         }
 
+        IPlcRelocatable IPlcRelocatable.Relocate(int numberOffset, int byteOffset, int bitOffset)
+        {
+            return Relocate(numberOffset, byteOffset, bitOffset);
+        }
+
+        /// <summary>
+        /// The target must have the same raw type as the current address, so a byte variable cannot
+        /// be moved to a word address.
+        /// </summary>
         public IPlcValue Relocate(PlcAddress address)
         {
-            ArgumentGuard.ValidateNotNull(address, nameof(address), false);
-            return this.RelocateCore(address);
-        }
-
-        IPlcRelocatable IPlcRelocatable.Relocate(int operandNumber)
-        {
-            return this.Relocate(operandNumber);
-        }
-
-        IPlcRelocatable IPlcRelocatable.Relocate(int operandNumber, int byteNumber)
-        {
-            return this.Relocate(operandNumber, byteNumber);
-        }
-
-        IPlcRelocatable IPlcRelocatable.Relocate(int operandNumber, int byteNumber, int bitNumber)
-        {
-            return this.Relocate(operandNumber, byteNumber, bitNumber);
+            Guard2.EnsureNotNull(address, StringResources.GetString(-1445218745), false);
+            if (this.type.Address.RawType != address.RawType)
+                throw new ArgumentException(StringResources.GetString(-1445227297));
+            return RelocateCore(address);
         }
 
         IPlcRelocatable IPlcRelocatable.Relocate(PlcAddress address)
         {
-            return this.Relocate(address);
+            return Relocate(address);
         }
 
+        /// <summary>
+        /// Writes the current local Value through a new connection from the device.
+        /// </summary>
+        public void SetValue(IPlcDevice device)
+        {
+            SetValue(device, Value);
+        }
+
+        public void SetValue(IPlcDevice device, T0 value)
+        {
+            Guard2.EnsureNotNull(device, StringResources.GetString(-1445220118), false);
+            this.WriteCore(device.CreateConnection(false), value);
+        }
+
+        void IPlcValue.SetValue(IPlcDevice device, object value)
+        {
+            SetValue(device, (T0)value);
+        }
+
+        public void SetValue(PlcDeviceConnection connection)
+        {
+            this.WriteCore(connection, Value);
+        }
+
+        public void SetValue(PlcDeviceConnection connection, T0 value)
+        {
+            this.WriteCore(connection, value);
+        }
+
+        void IPlcValue.SetValue(PlcDeviceConnection connection, object value)
+        {
+            SetValue(connection, (T0)value);
+        }
+
+        /// <summary>
+        /// A null value prints as a resource placeholder; when the variable's name equals its
+        /// type's name the format uses the type's Identity, otherwise the type's ToString.
+        /// </summary>
         public override string ToString()
         {
+            object text = Value;
+            if (text == null)
+                text = StringResources.GetString(-1445219930);
             if (this.type.Name == this.name)
+                return string.Format(StringResources.GetString(-1445216868), this.type.Identity, this.name, text);
+            return string.Format(StringResources.GetString(-1445216854), this.type.ToString(), this.name, text);
+        }
+
+        public void ValidateValue(object value)
+        {
+            if (!IsValidValue(value))
+                throw new ArgumentException(StringResources.GetString(-1445219977), StringResources.GetString(-1445227195));
+        }
+
+        internal void y()
+        {
+            this.pendingChanging = null;
+            this.pendingChanged = null;
+        }
+
+        /// <summary>
+        /// Both stored arguments are taken and cleared before any handler runs, so events a handler
+        /// queues are kept for the next call rather than wiped; the typed Changed always fires before
+        /// the untyped one.
+        /// </summary>
+        internal void z()
+        {
+            ValueChangedEventArgs<T0> changingArgs = this.pendingChanging;
+            ValueChangedEventArgs changedArgs = this.pendingChanged;
+            this.y();
+            if (changingArgs != null)
+                RaiseChanging(changingArgs);
+            if (changedArgs != null)
+                RaiseChanged(changedArgs);
+        }
+
+        protected virtual void OnBeginInit()
+        {
+        }
+
+        protected virtual void OnEndInit()
+        {
+        }
+
+        protected virtual T0 GetStoredValue()
+        {
+            return this.value;
+        }
+
+        /// <summary>
+        /// Assigns the reading through the Value setter, so a changed reading is validated and
+        /// raises events before it is returned. During initialization the setter only queues it, so
+        /// the returned Value is still the stored one.
+        /// </summary>
+        protected virtual T0 GetValueCore(PlcDeviceConnection connection)
+        {
+            Guard2.EnsureNotNull(connection, StringResources.GetString(-1445220103), false);
+            Value = (T0)connection.ReadValue(this.type);
+            return Value;
+        }
+
+        protected virtual void RaiseChanging(ValueChangedEventArgs<T0> e)
+        {
+            this.changing?.Invoke(this, e);
+        }
+
+        protected virtual void RaiseChanged(ValueChangedEventArgs e)
+        {
+            this.changed?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// During initialization the argument pair is stored rather than raised, replacing any
+        /// earlier pending pair, so only the latest change is kept until z.
+        /// </summary>
+        protected virtual void NotifyValueChanged(T0 oldValue, T0 newValue)
+        {
+            if (isInitializing)
             {
-                return string.Format("{0} = {1}", this.type.Identity, this.Value);
+                this.pendingChanging = new ValueChangedEventArgs<T0>(oldValue, newValue);
+                this.pendingChanged = new ValueChangedEventArgs(oldValue, newValue);
+                return;
             }
-            return string.Format("{0} [{1}] = {2}", this.type, this.name, this.Value);
+            RaiseChanging(new ValueChangedEventArgs<T0>(oldValue, newValue));
+            RaiseChanged(new ValueChangedEventArgs(oldValue, newValue));
         }
 
-        protected abstract T GetValueCore(PlcDeviceConnection connection);
-
-        protected abstract IPlcValue RelocateCore(PlcAddress address);
-
-        protected abstract void SetValueCore(PlcDeviceConnection connection, T value);
-
-        protected virtual void OnChanged(T oldValue, T newValue)
+        protected virtual void SetStoredValue(T0 value)
         {
-            this.changedTyped?.Invoke(this, new ValueChangedEventArgs<T>(oldValue, newValue));
-            this.changed?.Invoke(this, new ValueChangedEventArgs(oldValue, newValue));
+            this.value = value;
         }
-    }
 
-    /// <summary>
-    /// Old and new value of a change.
-    /// </summary>
-    public class ValueChangedEventArgs : EventArgs
-    {
-        public ValueChangedEventArgs(object oldValue, object newValue)
+        /// <summary>
+        /// The value is validated before the write, and the local Value is updated only after
+        /// WriteValue returns, so a write that throws leaves the local value and events untouched.
+        /// </summary>
+        protected virtual void SetValueCore(PlcDeviceConnection connection, T0 value)
         {
-            this.OldValue = oldValue;
-            this.NewValue = newValue;
+            Guard2.EnsureNotNull(connection, StringResources.GetString(-1445220103), false);
+            ValidateValue(value);
+            connection.WriteValue(this.type, value);
+            Value = value;
         }
 
-        public object NewValue { get; }
-
-        public object OldValue { get; }
-    }
-
-    public class ValueChangedEventArgs<T> : EventArgs
-    {
-        public ValueChangedEventArgs(T oldValue, T newValue)
+        /// <summary>
+        /// The finally block resets the flag even when the read throws.
+        /// </summary>
+        private T0 ReadCore(PlcDeviceConnection connection)
         {
-            this.OldValue = oldValue;
-            this.NewValue = newValue;
+            try
+            {
+                isReading = true;
+                return GetValueCore(connection);
+            }
+            finally
+            {
+                isReading = false;
+            }
         }
 
-        public T NewValue { get; }
-
-        public T OldValue { get; }
+        /// <summary>
+        /// As in ReadCore, the flag is reset even when the write throws.
+        /// </summary>
+        private void WriteCore(PlcDeviceConnection connection, T0 value)
+        {
+            try
+            {
+                this.isWriting = true;
+                SetValueCore(connection, value);
+            }
+            finally
+            {
+                this.isWriting = false;
+            }
+        }
     }
 }
