@@ -9,10 +9,20 @@
 //   write    parameter 05, item count, items; data: per item 00, transport size, length (2),
 //            bytes (fill byte as above); answer data: one return code per item
 //   item     12 0A 10, transport size, count (2), data block number (2), area, address (3)
+//   block size    parameter 20, area, block number (2); answer data: return code, 09, length
+//                 (2), the block's size in bytes (2)
+//   block list    parameter 21, area; answer data: return code, 09, length (2), the numbers of
+//                 the blocks held (2 each, ascending)
+//   identification parameter 22, field; answer data: return code, 09, length (2), the field:
+//                 1 the clock (8 bytes, DATE_AND_TIME: BCD year, month, day, hour, minute,
+//                 second, milliseconds in three digits, weekday), 2 to 9 texts (Latin-1): 2
+//                 copyright, 3 name, 4 module name, 5 module serial, 6 module type, 7 memory
+//                 card serial, 8 location, 9 plant id
 // Areas: 81 inputs, 82 outputs, 83 flags, 84 data blocks, 1C counters, 1D timers. For inputs,
 // outputs, flags and data blocks the address is byte * 8 + bit; for counters and timers it is
 // the counter or timer number (2 bytes each). Return codes: FF done, 0A area or data block not
-// held, 05 address out of range, 06 transport size not supported, 07 data length does not match.
+// held (or identification field not set), 05 address out of range, 06 transport size not
+// supported, 07 data length does not match.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,6 +45,7 @@ namespace PlcStandIn
         private readonly object sync = new object();
         private readonly Dictionary<int, byte[]> areas = new Dictionary<int, byte[]>();
         private readonly Dictionary<int, byte[]> dataBlocks = new Dictionary<int, byte[]>();
+        private readonly Dictionary<int, string> identification = new Dictionary<int, string>();
 
         public PlcMemory(IDictionary<int, int> dataBlockSizes)
         {
@@ -96,6 +107,18 @@ namespace PlcStandIn
                         answerParameter = new byte[] { 0x05, parameter[1] };
                         answerData = this.Write(parameter, data);
                         break;
+                    case 0x20:
+                        answerParameter = new byte[] { 0x20 };
+                        answerData = this.BlockSize(parameter);
+                        break;
+                    case 0x21:
+                        answerParameter = new byte[] { 0x21 };
+                        answerData = this.BlockList(parameter);
+                        break;
+                    case 0x22:
+                        answerParameter = new byte[] { 0x22 };
+                        answerData = this.Identification(parameter);
+                        break;
                     default:
                         // A function the stand-in does not serve.
                         answerParameter = new byte[0];
@@ -120,6 +143,95 @@ namespace PlcStandIn
             Array.Copy(answerParameter, 0, answer, 12, answerParameter.Length);
             Array.Copy(answerData, 0, answer, 12 + answerParameter.Length, answerData.Length);
             return answer;
+        }
+
+        /// <summary>Sets identification field 2 to 9 (see the top of this file); null clears it.</summary>
+        public void SetIdentification(int field, string text)
+        {
+            lock (this.sync)
+            {
+                if (text == null)
+                {
+                    this.identification.Remove(field);
+                }
+                else
+                {
+                    this.identification[field] = text;
+                }
+            }
+        }
+
+        private byte[] BlockSize(byte[] parameter)
+        {
+            byte[] block;
+
+            if (parameter.Length < 4 || parameter[1] != 0x84 || !this.dataBlocks.TryGetValue((parameter[2] << 8) | parameter[3], out block))
+            {
+                return new byte[] { NotHeld, 0, 0, 0 };
+            }
+
+            return Answer(new byte[] { (byte)(block.Length >> 8), (byte)block.Length });
+        }
+
+        private byte[] BlockList(byte[] parameter)
+        {
+            if (parameter.Length < 2 || parameter[1] != 0x84)
+            {
+                return new byte[] { NotHeld, 0, 0, 0 };
+            }
+
+            var numbers = new List<int>(this.dataBlocks.Keys);
+            numbers.Sort();
+            var bytes = new byte[numbers.Count * 2];
+
+            for (int i = 0; i < numbers.Count; i++)
+            {
+                bytes[i * 2] = (byte)(numbers[i] >> 8);
+                bytes[i * 2 + 1] = (byte)numbers[i];
+            }
+
+            return Answer(bytes);
+        }
+
+        private byte[] Identification(byte[] parameter)
+        {
+            string text;
+
+            if (parameter.Length >= 2 && parameter[1] == 1)
+            {
+                return Answer(Clock(DateTime.Now));
+            }
+
+            if (parameter.Length < 2 || !this.identification.TryGetValue(parameter[1], out text))
+            {
+                return new byte[] { NotHeld, 0, 0, 0 };
+            }
+
+            return Answer(System.Text.Encoding.GetEncoding(28591).GetBytes(text));
+        }
+
+        /// <summary>Return code FF, transport size 09 (length in bytes), length and the bytes.</summary>
+        private static byte[] Answer(byte[] bytes)
+        {
+            var answer = new byte[4 + bytes.Length];
+            answer[0] = Done;
+            answer[1] = 0x09;
+            answer[2] = (byte)(bytes.Length >> 8);
+            answer[3] = (byte)bytes.Length;
+            Array.Copy(bytes, 0, answer, 4, bytes.Length);
+            return answer;
+        }
+
+        /// <summary>The clock as a DATE_AND_TIME value (the top of this file).</summary>
+        private static byte[] Clock(DateTime now)
+        {
+            Func<int, byte> bcd = value => (byte)(((value / 10) << 4) | (value % 10));
+            int milliseconds = now.Millisecond;
+            return new byte[]
+            {
+                bcd(now.Year % 100), bcd(now.Month), bcd(now.Day), bcd(now.Hour), bcd(now.Minute), bcd(now.Second),
+                bcd(milliseconds / 10), (byte)(((milliseconds % 10) << 4) | ((int)now.DayOfWeek + 1)),
+            };
         }
 
         /// <summary>Echoes the set-up, with the message size cut to 960 bytes at most.</summary>

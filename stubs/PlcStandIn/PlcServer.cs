@@ -41,6 +41,16 @@ namespace PlcStandIn
         /// <summary>The port the stand-in listens on, once started.</summary>
         public int Port { get; private set; }
 
+        /// <summary>
+        /// Sets an identification text the stand-in reports (field 2 copyright, 3 name, 4 module
+        /// name, 5 module serial, 6 module type, 7 memory card serial, 8 location, 9 plant id);
+        /// null clears it. Field 1 is the stand-in's clock.
+        /// </summary>
+        public void SetIdentification(int field, string text)
+        {
+            this.memory.SetIdentification(field, text);
+        }
+
         /// <summary>Starts listening on 127.0.0.1 at the port; 0 takes a free one.</summary>
         public void Start(int port)
         {

@@ -2,14 +2,15 @@
  * The channel of a SiemensDeviceConnection: one TCP connection to the S7 device on which the
  * ISO-on-TCP transport (Rfc1006Connection2) runs the connection request, followed by the S7
  * communication set-up and then one job and one reply per read or write, built as the device
- * session of the COM part builds them. Every call returns a PlcStatus; a failure keeps its
- * exception and socket code in it.
+ * session of the COM part builds them, and per block size, block list or identification field.
+ * Every call returns a PlcStatus; a failure keeps its exception and socket code in it.
  */
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Text;
 using PlcAccess;
 
 namespace WelveTia.Advanced
@@ -167,26 +168,137 @@ namespace WelveTia.Advanced
         }
 
         /// <summary>
-        /// The block functions are user-data jobs that the session does not build: the size stays
-        /// unknown, and the block list answers with the count that SiemensDevice.GetBlocksCore
-        /// reports as not supported.
+        /// The size in bytes of one block: job 20 with the block's area code and number. A block
+        /// the device does not hold (return code 0A) leaves the size null; a refused job leaves
+        /// its status code (negative) in the size, as SiemensDevice.GetBlocksCore reads it.
         /// </summary>
         public PlcStatus ReadBlockSize(PlcOperand operand, out int? size)
         {
-            size = null;
-            return ToStatus(PlcStatusCode.TypeNotSupported);
+            int? result = null;
+            PlcStatus status = this.Run(() =>
+            {
+                byte[] parameter = new byte[4];
+                parameter[0] = 0x20;
+                parameter[1] = ToAreaCode(operand.Type);
+                BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(2), (ushort)operand.Number);
+                byte[] answer;
+                int refusal;
+                PlcStatusCode code = this.Query(parameter, out answer, out refusal);
+                if (code == PlcStatusCode.BlockNotFound)
+                {
+                    return PlcStatusCode.NoError;
+                }
+                if (code == PlcStatusCode.NoError && answer.Length < 2)
+                {
+                    code = PlcStatusCode.BadDataCount;
+                }
+                result = code == PlcStatusCode.NoError ? BinaryPrimitives.ReadUInt16BigEndian(answer) : (int)code;
+                return code;
+            });
+            size = result;
+            return status;
         }
 
+        /// <summary>
+        /// The numbers of the data blocks the device holds: job 21 with the area code of data
+        /// blocks; the answer holds one number (2) after the other. The count stays -1 when the
+        /// list is read (or no answer came); a device that refuses the job leaves its refusal code
+        /// in it, which SiemensDevice.GetBlocksCore reports as not supported.
+        /// </summary>
         public PlcStatus ReadBlockNumbers(List<ushort> numbers, out int count)
         {
-            count = 53825;
-            return ToStatus(PlcStatusCode.TypeNotSupported);
+            int result = -1;
+            PlcStatus status = this.Run(() =>
+            {
+                byte[] answer;
+                int refusal;
+                PlcStatusCode code = this.Query(new byte[] { 0x21, ToAreaCode(PlcOperandType.DataBlock) }, out answer, out refusal);
+                if (code != PlcStatusCode.NoError)
+                {
+                    result = refusal;
+                    return code;
+                }
+                for (int index = 0; index + 1 < answer.Length; index += 2)
+                {
+                    numbers.Add(BinaryPrimitives.ReadUInt16BigEndian(answer.AsSpan(index)));
+                }
+                return PlcStatusCode.NoError;
+            });
+            count = result;
+            return status;
         }
 
+        /// <summary>
+        /// The identification, one job 22 per field (the field's number after the function): 1
+        /// the time (8 bytes, as a DATE_AND_TIME value), then the texts 2 copyright, 3 name,
+        /// 4 module name, 5 module serial, 6 module type, 7 memory card serial, 8 location and
+        /// 9 plant id. A field is set only when its own read succeeds; the status is that of the
+        /// last read.
+        /// </summary>
         public PlcStatus ReadDeviceInfo(PlcDevice device, out IPlcDeviceInfo info)
         {
-            info = null;
-            return ToStatus(PlcStatusCode.TypeNotSupported);
+            SiemensDeviceInfo result = new SiemensDeviceInfo(device);
+            Encoding text = Encoding.GetEncoding(28591);
+            this.ReadInfoField(1, value => result.SetTime(PlcDateTime.GetDateTime(value)));
+            this.ReadInfoField(2, value => result.SetCopyright(text.GetString(value)));
+            this.ReadInfoField(3, value => result.SetName(text.GetString(value)));
+            this.ReadInfoField(4, value => result.SetModuleName(text.GetString(value)));
+            this.ReadInfoField(5, value => result.SetModuleSerial(text.GetString(value)));
+            this.ReadInfoField(6, value => result.SetModuleType(text.GetString(value)));
+            this.ReadInfoField(7, value => result.SetMemoryCardSerial(text.GetString(value)));
+            this.ReadInfoField(8, value => result.SetLocation(text.GetString(value)));
+            PlcStatus status = this.ReadInfoField(9, value => result.SetPlantId(text.GetString(value)));
+            info = result;
+            return status;
+        }
+
+        private PlcStatus ReadInfoField(byte field, Action<byte[]> store)
+        {
+            return this.Run(() =>
+            {
+                byte[] answer;
+                int refusal;
+                PlcStatusCode code = this.Query(new byte[] { 0x22, field }, out answer, out refusal);
+                if (code == PlcStatusCode.NoError)
+                {
+                    store(answer);
+                }
+                return code;
+            });
+        }
+
+        /// <summary>
+        /// One job of the block and identification functions. Its answer data is laid out as a
+        /// read answer's: return code, transport size (09, the length in bytes), length (2) and the
+        /// bytes. The refusal is the error class and code of an answer that refuses the function
+        /// (class * 256 + code), or else a return code other than FF.
+        /// </summary>
+        private PlcStatusCode Query(byte[] parameter, out byte[] answer, out int refusal)
+        {
+            answer = null;
+            byte[][] reply = this.Exchange(parameter, Array.Empty<byte>(), out refusal);
+            if (refusal != 0)
+            {
+                return PlcStatusCode.TypeNotSupported;
+            }
+            byte[] data = reply[1];
+            if (data.Length < 1)
+            {
+                return PlcStatusCode.General;
+            }
+            if (data[0] != 0xFF)
+            {
+                refusal = data[0];
+                return ToStatusCode(data[0]);
+            }
+            int length = data.Length < 4 ? -1 : BinaryPrimitives.ReadUInt16BigEndian(data.AsSpan(2));
+            if (length < 0 || data.Length < 4 + length)
+            {
+                return PlcStatusCode.BadDataCount;
+            }
+            answer = new byte[length];
+            Array.Copy(data, 4, answer, 0, length);
+            return PlcStatusCode.NoError;
         }
 
         /// <summary>
@@ -227,7 +339,7 @@ namespace WelveTia.Advanced
             }
             if (answer[0] != 0xFF)
             {
-                return answer[0] == 0x0A ? PlcStatusCode.BlockNotFound : answer[0] == 0x05 ? PlcStatusCode.RangeError : PlcStatusCode.BadDataType;
+                return ToStatusCode(answer[0]);
             }
             if (function == 0x04)
             {
@@ -244,6 +356,11 @@ namespace WelveTia.Advanced
                 Array.Copy(answer, 4, data, 0, length);
             }
             return PlcStatusCode.NoError;
+        }
+
+        private static PlcStatusCode ToStatusCode(byte returnCode)
+        {
+            return returnCode == 0x0A ? PlcStatusCode.BlockNotFound : returnCode == 0x05 ? PlcStatusCode.RangeError : PlcStatusCode.BadDataType;
         }
 
         private static byte ToAreaCode(PlcOperandType type)
@@ -315,12 +432,23 @@ namespace WelveTia.Advanced
             }
         }
 
+        private byte[][] Exchange(byte[] parameter, byte[] data)
+        {
+            int error;
+            byte[][] result = this.Exchange(parameter, data, out error);
+            if (error != 0)
+            {
+                throw new IOException();
+            }
+            return result;
+        }
+
         /// <summary>
         /// Sends one job (header 32 01, reserved, reference, parameter and data lengths) and reads
         /// its reply; returns the reply's parameter and data. The reply header adds the error class
-        /// and code.
+        /// and code, returned in error (class * 256 + code).
         /// </summary>
-        private byte[][] Exchange(byte[] parameter, byte[] data)
+        private byte[][] Exchange(byte[] parameter, byte[] data, out int error)
         {
             if (this.transport == null)
             {
@@ -353,10 +481,11 @@ namespace WelveTia.Advanced
                 }
             }
             byte[] reply = message.ToArray();
-            if (reply.Length < 12 || reply[0] != 0x32 || reply[1] != 0x03 || reply[10] != 0 || reply[11] != 0)
+            if (reply.Length < 12 || reply[0] != 0x32 || reply[1] != 0x03)
             {
                 throw new IOException();
             }
+            error = (reply[10] << 8) | reply[11];
             int parameterLength = BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(6));
             int dataLength = BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(8));
             byte[][] result = new byte[][] { new byte[parameterLength], new byte[dataLength] };
@@ -395,13 +524,6 @@ namespace WelveTia.Advanced
                     this.CloseTransport();
                 }
             }
-            return status;
-        }
-
-        private static PlcStatus ToStatus(PlcStatusCode code)
-        {
-            PlcStatus status = new PlcStatus();
-            status.SetCode(code);
             return status;
         }
 
