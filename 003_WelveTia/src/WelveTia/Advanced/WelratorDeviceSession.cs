@@ -124,7 +124,7 @@ namespace WelveTia.Advanced
                 foreach (PlcDataNode node in nodes)
                 {
                     PlcType type = node.Type;
-                    byte[] data = new byte[Math.Max(1, (type.SizeInBits + 7) / 8)];
+                    byte[] data = new byte[GetByteCount(type)];
                     PlcStatusCode code = this.Transfer(0x04, type, data);
                     if (code != PlcStatusCode.NoError)
                     {
@@ -135,7 +135,16 @@ namespace WelveTia.Advanced
                     {
                         return PlcStatusCode.TypeNotSupported;
                     }
-                    node.Value = value;
+                    // Arrays are filled in place, as the virtual device fills them.
+                    Array target = node.Value as Array;
+                    if (type.IsArray && target != null)
+                    {
+                        Array.Copy((Array)value, target, Math.Min(((Array)value).Length, target.Length));
+                    }
+                    else
+                    {
+                        node.Value = value;
+                    }
                 }
                 return PlcStatusCode.NoError;
             });
@@ -152,12 +161,25 @@ namespace WelveTia.Advanced
             {
                 foreach (PlcDataNode node in nodes)
                 {
-                    byte[] data;
-                    if (!TryEncode(node.Type, node.Value, out data))
+                    PlcType type = node.Type;
+                    byte[] data = new byte[GetByteCount(type)];
+                    PlcStatusCode code;
+                    // The bits of a bit array share their bytes with others, and a string's first
+                    // byte holds the length the device declares: both are read first and kept.
+                    if (type.IsArray ? type.TypeCode == PlcTypeCode.Bool : type.TypeCode == PlcTypeCode.String)
                     {
-                        return PlcStatusCode.TypeNotSupported;
+                        code = this.Transfer(0x04, type, data);
+                        if (code != PlcStatusCode.NoError)
+                        {
+                            return code;
+                        }
                     }
-                    PlcStatusCode code = this.Transfer(0x05, node.Type, data);
+                    code = TryEncode(type, node.Value, data);
+                    if (code != PlcStatusCode.NoError)
+                    {
+                        return code;
+                    }
+                    code = this.Transfer(0x05, type, data);
                     if (code != PlcStatusCode.NoError)
                     {
                         return code;
@@ -384,52 +406,78 @@ namespace WelveTia.Advanced
             }
         }
 
-        private static bool TryDecode(PlcType type, byte[] data, out object value)
+        /// <summary>
+        /// A single bit travels as one byte; a bit array covers the bytes from its first bit to its
+        /// last; any other type takes its own size.
+        /// </summary>
+        private static int GetByteCount(PlcType type)
         {
-            value = null;
-            if (type.IsArray)
+            if (type.TypeCode == PlcTypeCode.Bool && type.IsArray)
             {
-                return false;
+                return (Math.Max(0, type.Address.BitNumber) + type.Length + 7) / 8;
             }
-            switch (type.TypeCode)
-            {
-                case PlcTypeCode.Bool: value = data[0] != 0; return true;
-                case PlcTypeCode.Byte: value = data[0]; return true;
-                case PlcTypeCode.Char: value = (char)data[0]; return true;
-                case PlcTypeCode.Int: value = BinaryPrimitives.ReadInt16BigEndian(data); return true;
-                case PlcTypeCode.Word: value = BinaryPrimitives.ReadUInt16BigEndian(data); return true;
-                case PlcTypeCode.DInt: value = BinaryPrimitives.ReadInt32BigEndian(data); return true;
-                case PlcTypeCode.DWord: value = BinaryPrimitives.ReadUInt32BigEndian(data); return true;
-                case PlcTypeCode.LInt: value = BinaryPrimitives.ReadInt64BigEndian(data); return true;
-                case PlcTypeCode.LWord: value = BinaryPrimitives.ReadUInt64BigEndian(data); return true;
-                case PlcTypeCode.Real: value = BitConverter.ToSingle(BitConverter.GetBytes(BinaryPrimitives.ReadInt32BigEndian(data)), 0); return true;
-                case PlcTypeCode.LReal: value = BitConverter.Int64BitsToDouble(BinaryPrimitives.ReadInt64BigEndian(data)); return true;
-                default: return false;
-            }
+            return Math.Max(1, (type.SizeInBits + 7) / 8);
         }
 
-        private static bool TryEncode(PlcType type, object value, out byte[] data)
+        /// <summary>
+        /// The bytes stand at the type's byte number in a buffer that the core's reader decodes, as
+        /// the virtual device reads its memory. A single bit comes as 0 or 1.
+        /// </summary>
+        private static bool TryDecode(PlcType type, byte[] data, out object value)
         {
-            data = new byte[Math.Max(1, (type.SizeInBits + 7) / 8)];
-            if (type.IsArray || value == null)
+            if (type.TypeCode == PlcTypeCode.Bool && !type.IsArray)
             {
-                return false;
+                value = data[0] != 0;
+                return true;
             }
-            switch (type.TypeCode)
+            value = new PlcDataReader(ToMemory(type, data)).ReadPlcValue(type);
+            return value != null;
+        }
+
+        /// <summary>
+        /// The core's writer encodes the value over the bytes in data, as the virtual device writes
+        /// its memory; a string keeps the first byte it had. A value of the wrong type is refused
+        /// as the virtual device refuses it.
+        /// </summary>
+        private static PlcStatusCode TryEncode(PlcType type, object value, byte[] data)
+        {
+            if (value == null)
             {
-                case PlcTypeCode.Bool: data[0] = (byte)(Convert.ToBoolean(value) ? 1 : 0); return true;
-                case PlcTypeCode.Byte: data[0] = Convert.ToByte(value); return true;
-                case PlcTypeCode.Char: data[0] = (byte)Convert.ToChar(value); return true;
-                case PlcTypeCode.Int: BinaryPrimitives.WriteInt16BigEndian(data, Convert.ToInt16(value)); return true;
-                case PlcTypeCode.Word: BinaryPrimitives.WriteUInt16BigEndian(data, Convert.ToUInt16(value)); return true;
-                case PlcTypeCode.DInt: BinaryPrimitives.WriteInt32BigEndian(data, Convert.ToInt32(value)); return true;
-                case PlcTypeCode.DWord: BinaryPrimitives.WriteUInt32BigEndian(data, Convert.ToUInt32(value)); return true;
-                case PlcTypeCode.LInt: BinaryPrimitives.WriteInt64BigEndian(data, Convert.ToInt64(value)); return true;
-                case PlcTypeCode.LWord: BinaryPrimitives.WriteUInt64BigEndian(data, Convert.ToUInt64(value)); return true;
-                case PlcTypeCode.Real: BinaryPrimitives.WriteInt32BigEndian(data, BitConverter.ToInt32(BitConverter.GetBytes(Convert.ToSingle(value)), 0)); return true;
-                case PlcTypeCode.LReal: BinaryPrimitives.WriteInt64BigEndian(data, BitConverter.DoubleToInt64Bits(Convert.ToDouble(value))); return true;
-                default: return false;
+                return PlcStatusCode.TypeNotSupported;
             }
+            if (type.TypeCode == PlcTypeCode.Bool && !type.IsArray)
+            {
+                data[0] = (byte)(Convert.ToBoolean(value) ? 1 : 0);
+                return PlcStatusCode.NoError;
+            }
+            MemoryStream memory = ToMemory(type, data);
+            byte first = data[0];
+            try
+            {
+                new PlcWriter(memory).WriteValue(type, value);
+            }
+            catch (InvalidCastException)
+            {
+                return PlcStatusCode.BadDataType;
+            }
+            catch (ArgumentException)
+            {
+                return PlcStatusCode.RangeError;
+            }
+            Array.Copy(memory.GetBuffer(), type.Address.ByteNumber, data, 0, data.Length);
+            if (type.TypeCode == PlcTypeCode.String && !type.IsArray)
+            {
+                data[0] = first;
+            }
+            return PlcStatusCode.NoError;
+        }
+
+        private static MemoryStream ToMemory(PlcType type, byte[] data)
+        {
+            MemoryStream memory = new MemoryStream();
+            memory.SetLength(type.Address.ByteNumber + data.Length);
+            Array.Copy(data, 0, memory.GetBuffer(), type.Address.ByteNumber, data.Length);
+            return memory;
         }
 
         private byte[][] Exchange(byte[] parameter, byte[] data)
