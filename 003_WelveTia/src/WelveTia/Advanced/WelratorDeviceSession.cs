@@ -237,7 +237,7 @@ namespace WelveTia.Advanced
                 PlcStatusCode code = this.Query(new byte[] { 0x21, ToAreaCode(PlcOperandType.DataBlock) }, out answer, out refusal);
                 if (code != PlcStatusCode.NoError)
                 {
-                    result = refusal;
+                    result = refusal != 0 ? refusal : result;
                     return code;
                 }
                 for (int index = 0; index + 1 < answer.Length; index += 2)
