@@ -20,7 +20,8 @@
 //                 card serial, 8 location, 9 plant id
 // Areas: 81 inputs, 82 outputs, 83 flags, 84 data blocks, 1C counters, 1D timers. For inputs,
 // outputs, flags and data blocks the address is byte * 8 + bit; for counters and timers it is
-// the counter or timer number (2 bytes each). Return codes: FF done, 0A area or data block not
+// the counter or timer number (2 bytes each), or that number * 8 with the count in bytes when the
+// transport size is 02 (byte). Return codes: FF done, 0A area or data block not
 // held (or identification field not set), 05 address out of range, 06 transport size not
 // supported, 07 data length does not match.
 using System;
@@ -366,8 +367,11 @@ namespace PlcStandIn
 
             if (item.IsCounterOrTimer)
             {
-                offset = item.Address * 2;
-                length = item.Count * 2;
+                // Counted in counters or timers (transport size 1C or 1D), or in bytes from the
+                // bit address number * 8 (transport size 02), as the parts' sessions send them.
+                bool bytes = item.TransportSize == 0x02;
+                offset = (bytes ? item.Address >> 3 : item.Address) * 2;
+                length = bytes ? item.Count : item.Count * 2;
             }
             else if (item.TransportSize == Bit)
             {
