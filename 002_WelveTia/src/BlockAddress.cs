@@ -241,7 +241,15 @@ internal class BlockAddress : PlcValue2, IEquatable<BlockAddress>, IComparable<B
 
     public override string ToString()
     {
-        string text = DataTypeMapper.ToName(this.kind);
+        return ToString(NativeStandard.Secondary);
+    }
+
+    /// <summary>
+    /// The area's name in the given notation, followed by the number of a data block.
+    /// </summary>
+    public string ToString(NativeStandard standard)
+    {
+        string text = DataTypeMapper.ToName(this.kind, standard);
         return this.number == -1 ? text : text + this.number;
     }
 }

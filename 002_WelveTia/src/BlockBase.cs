@@ -50,12 +50,6 @@ internal abstract class BlockBase {
   public abstract void Load();
 
   /// <summary>
-  ///  Called by the device each time it hands out this block again from its cache; a block that
-  ///  keeps what it read from the device may drop it here. The base keeps everything.
-  /// </summary>
-  public virtual void addWriteLockObjects() { }
-
-  /// <summary>
   ///  Returns the PLC device.
   /// </summary>
   public IPlcDevice2 GetDevice() { return _device; }

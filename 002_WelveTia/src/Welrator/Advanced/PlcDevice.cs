@@ -211,7 +211,7 @@ namespace Welrator.Advanced
                     block = this.blocks[operand];
                     // This is called only when a cached block is handed out, not when a block is
                     // newly created.
-                    block.addWriteLockObjects();
+                    block.Load();
                 }
                 else
                 {

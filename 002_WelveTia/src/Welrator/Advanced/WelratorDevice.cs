@@ -190,7 +190,7 @@ namespace Welrator.Advanced
 
         /// <summary>
         /// Only data blocks are accepted. The lookup and the insert happen together under syncRoot,
-        /// so two threads asking for the same operand share one BlockSizeInfo; InitializeLicenseFor
+        /// so two threads asking for the same operand share one BlockSizeInfo; Load
         /// runs outside the lock on every call, whether the block is cached or new.
         /// </summary>
         protected override BlockBase GetBlockCore(BlockAddress operand)
@@ -213,7 +213,7 @@ namespace Welrator.Advanced
                 }
             }
 
-            block.InitializeLicenseFor();
+            block.Load();
             return block;
         }
 
