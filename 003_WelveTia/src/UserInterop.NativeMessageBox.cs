@@ -31,6 +31,7 @@ static partial class UserInterop
         {
             Abort = 3,
             Retry = 4,
+            Ignore = 5,
         }
     }
 }

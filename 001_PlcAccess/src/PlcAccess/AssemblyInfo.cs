@@ -40,9 +40,9 @@ namespace PlcAccess
                 var attr = AttributeExtensions.GetFirstAttributeOfType(assembly, type);
                 if (attr != null)
                 {
-                    this._commitTimestampAccessor = PropertyAccessors.GetInstanceProperty<DateTime>(attr, StringResources.GetString(-1445202510)).Q();
-                    this._commitHashAccessor = PropertyAccessors.GetInstanceProperty<string>(attr, StringResources.GetString(-1445202494)).Q();
-                    this._tagVersionAccessor = PropertyAccessors.GetInstanceProperty<int>(attr, StringResources.GetString(-1445202480)).Q();
+                    this._commitTimestampAccessor = PropertyAccessors.GetInstanceProperty<DateTime>(attr, StringResources.GetString(-1445202510)).Getter();
+                    this._commitHashAccessor = PropertyAccessors.GetInstanceProperty<string>(attr, StringResources.GetString(-1445202494)).Getter();
+                    this._tagVersionAccessor = PropertyAccessors.GetInstanceProperty<int>(attr, StringResources.GetString(-1445202480)).Getter();
                 }
             }
         }

@@ -521,18 +521,6 @@ namespace PlcAccess
 		private global::System.Reflection.FieldInfo field;
 	}
 
-	[global::System.Reflection.Preserve]
-	internal sealed class VariableItemList : ReadOnlyCollection<TagBase>
-	{
-		/// <summary>
-		/// ReadOnlyCollection wraps the given list without copying, so later changes made through
-		/// the original list show up here; a null list throws ArgumentNullException.
-		/// </summary>
-		public VariableItemList(global::System.Collections.Generic.IList<TagBase> items) : base(items)
-		{
-		}
-	}
-
 	/// <summary>
 	/// Each preset spans three decimal orders of magnitude from its first bound to its second, and
 	/// each preset's first bound is ten times the previous one: tiny 10 ms to 9.99 s, short 100 ms

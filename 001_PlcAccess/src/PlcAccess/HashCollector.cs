@@ -298,6 +298,17 @@ namespace PlcAccess
                 public int attempt;
 
                 public Func<ManagementBaseObject, bool> filter;
+
+                /// <summary>
+                /// The processor filter. The core's MachineId drops processors whose id starts
+                /// with one of four hidden-text prefixes unless told to stop on the first
+                /// attempt; the numbers of those texts are not named in this part, so every
+                /// processor is taken.
+                /// </summary>
+                public bool Accepts(ManagementBaseObject instance)
+                {
+                    return true;
+                }
             }
         }
     }

@@ -10,6 +10,7 @@
 #pragma warning disable 1591
 
 using System.Linq;
+using System.Reflection;
 
 namespace PlcAccess
 {

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Lorvirix.Licensing;
+using System.Reflection;
 
 namespace PlcAccess
 {
@@ -218,11 +219,11 @@ namespace PlcAccess
             {
                 // Abort, Retry and Ignore buttons with a warning icon, system-modal, with no owner
                 // window (IntPtr.Zero).
-                WindowsNativeMessageBox.Answer answer = WindowsNativeMessageBox.Show(IntPtr.Zero, text, caption, WindowsNativeMessageBox.Style.AbortRetryIgnore | WindowsNativeMessageBox.Style.IconWarning | WindowsNativeMessageBox.Style.SystemModal);
+                UserInterop.NativeMessageBox.DialogAction answer = UserInterop.NativeMessageBox.MessageBoxW(IntPtr.Zero, text, caption, UserInterop.NativeMessageBox.MessageBoxFlags.AbortRetryIgnore | UserInterop.NativeMessageBox.MessageBoxFlags.IconWarning | UserInterop.NativeMessageBox.MessageBoxFlags.SystemModal);
                 // Abort and Retry are acted on before the result is computed; only Ignore yields
                 // true.
                 TryCancelOrBreakDebugger(answer);
-                result = answer == WindowsNativeMessageBox.Answer.Ignore;
+                result = answer == UserInterop.NativeMessageBox.DialogAction.Ignore;
             }
 
             return result;
@@ -233,14 +234,14 @@ namespace PlcAccess
         /// </summary>
         /// <param name="answer">The answer.</param>
         [DebuggerHidden]
-        private static void TryCancelOrBreakDebugger(WindowsNativeMessageBox.Answer answer)
+        private static void TryCancelOrBreakDebugger(UserInterop.NativeMessageBox.DialogAction answer)
         {
-            if (answer == WindowsNativeMessageBox.Answer.Abort)
+            if (answer == UserInterop.NativeMessageBox.DialogAction.Abort)
             {
                 // Ends the process with exit code 1; the method does not return.
                 Environment.Exit(1);
             }
-            else if (answer == WindowsNativeMessageBox.Answer.Retry)
+            else if (answer == UserInterop.NativeMessageBox.DialogAction.Retry)
             {
                 // Launch starts and attaches a debugger when none is attached, so the following
                 // Break stops inside it.

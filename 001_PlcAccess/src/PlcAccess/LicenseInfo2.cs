@@ -8,6 +8,7 @@ using System;
 using System.Diagnostics;
 using WelveTia;
 using Lorvirix;
+using System.Reflection;
 
 namespace PlcAccess
 {

@@ -8,6 +8,7 @@ namespace PlcAccess {
 	using System;
 	using System.Diagnostics;
 	using WelveTia;
+	using System.Reflection;
 	[Preserve]
 	internal sealed class LicenseInfo3 : ILicenseInfo {
 

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 namespace PlcAccess
 {
     [Preserve]

@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using WelveTia.Advanced;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace PlcAccess
 {

@@ -6,6 +6,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
+using System.Reflection;
 
 namespace PlcAccess
 {

@@ -148,7 +148,7 @@ namespace WelveTia.Advanced.MatLab
             // The licence description, identity texts and GUID all come from the default info and
             // from resource strings looked up by number; Guid.Parse throws FormatException if that
             // text is not a GUID.
-            var info = LicenseInfo.CreateDefault();
+            var info = PlcAccess.LicenseInfo.CreateDefault();
             info.SetMaxRuntime((short)30);
             var code = new LicenseInfo2(0, StringResources.GetString(-1445218717), StringResources.GetString(-1445218685));
             var license = new PlcAccess.License(
