@@ -3,30 +3,14 @@
  * Deserialize is the entry for licence data, CreateDefault and CreateTemplate give the built-in data.
  */
 using System;
-using System.CodeDom.Compiler;
-using System.ComponentModel;
-using System.Linq;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Json;
-using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using WelveTia.Advanced;
-using System.Diagnostics;
+using System.Linq;
 using System.IO;
-using System.Security.Cryptography;
-using System.Security.Permissions;
-using System.Diagnostics.CodeAnalysis;
-using System.Resources;
 using System.Runtime.Serialization;
 using System.Globalization;
-using System.Net.NetworkInformation;
-using System.Security.Cryptography.X509Certificates;
-using System.Linq.Expressions;
-using Lorvirix.Licensing;
-using System.Buffers;
 
 namespace PlcAccess
 {
