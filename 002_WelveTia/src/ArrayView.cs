@@ -11,6 +11,18 @@ internal sealed class ArrayView : PlcArrayTag<double, LRealTag>
 	{
 	}
 
+	public ArrayView(PlcValue2 source, int length) : this(DoubleArray.Create21(source, length))
+	{
+	}
+
+	public ArrayView(PlcValue2 source, params double[] values) : this(DoubleArray.Create21(source, values.Length), values)
+	{
+	}
+
+	public ArrayView(DoubleArray type, params double[] values) : base((VariableBase)type, values)
+	{
+	}
+
 	public ArrayView(PlcValue2 source, TrimmedName name, int length) : base((VariableBase)DoubleArray.Create21(source, length), name, Array.Empty<double>())
 	{
 	}

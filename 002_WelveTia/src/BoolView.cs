@@ -11,6 +11,18 @@ internal sealed class BoolView : PlcArrayTag<bool, BoolTag>
 	{
 	}
 
+	public BoolView(PlcValue2 source, int length) : this(BoolVector.Create11(source, length))
+	{
+	}
+
+	public BoolView(PlcValue2 source, params bool[] values) : this(BoolVector.Create11(source, values.Length), values)
+	{
+	}
+
+	public BoolView(BoolVector type, params bool[] values) : base((VariableBase)type, values)
+	{
+	}
+
 	public BoolView(PlcValue2 source, TrimmedName name, int length) : base((VariableBase)BoolVector.Create11(source, length), name, Array.Empty<bool>())
 	{
 	}

@@ -11,6 +11,18 @@ internal sealed class CharArrayValueHandle : PlcArrayTag<char, CharTag>
 	{
 	}
 
+	public CharArrayValueHandle(PlcValue2 source, int length) : this(CharVector.Create9(source, length))
+	{
+	}
+
+	public CharArrayValueHandle(PlcValue2 source, params char[] values) : this(CharVector.Create9(source, values.Length), values)
+	{
+	}
+
+	public CharArrayValueHandle(CharVector type, params char[] values) : base((VariableBase)type, values)
+	{
+	}
+
 	public CharArrayValueHandle(PlcValue2 source, TrimmedName name, int length) : base((VariableBase)CharVector.Create9(source, length), name, Array.Empty<char>())
 	{
 	}

@@ -11,6 +11,18 @@ internal sealed class NativeInt16Array : PlcArrayTag<short, Int16Tag>
 	{
 	}
 
+	public NativeInt16Array(PlcValue2 source, int length) : this(Int16Array.Create19(source, length))
+	{
+	}
+
+	public NativeInt16Array(PlcValue2 source, params short[] values) : this(Int16Array.Create19(source, values.Length), values)
+	{
+	}
+
+	public NativeInt16Array(Int16Array type, params short[] values) : base((VariableBase)type, values)
+	{
+	}
+
 	public NativeInt16Array(PlcValue2 source, TrimmedName name, int length) : base((VariableBase)Int16Array.Create19(source, length), name, Array.Empty<short>())
 	{
 	}

@@ -27,6 +27,14 @@ internal sealed class NativeS5Time : TypedVariable2<TimeSpan>
 	{
 	}
 
+	/// <summary>
+	/// The time base the value is coded with: bits 12 and 13 of its S5Time word.
+	/// </summary>
+	public WelveTia.Advanced.PlcS5TimeOrigin GetOrigin()
+	{
+		return (WelveTia.Advanced.PlcS5TimeOrigin)(FromTimeSpan(GetInitialValue()) >> 12 & 0x3);
+	}
+
 	public static TimeSpan ToTimeSpan(ushort value)
 	{
 		return WelveTia.Advanced.PlcS5Time.DecodeS5Time(value);

@@ -1,7 +1,7 @@
 /*
  * Describes one controller block for COM callers. It keeps the block data object and the device it
  * came from and builds the operand once from the block. Exists and Size are read from the block
- * data on each call, and Refresh forwards to the block data's own Refresh.
+ * data on each call, and Refresh forwards to the block data's own Load.
  */
 using System.ComponentModel;
 using System.Diagnostics;
@@ -39,7 +39,7 @@ public class PlcBlockInfo : IPlcBlockInfo
 
     public IPlcDevice Device => _device;
 
-    public bool Exists => _info.GetExists();
+    public bool Exists => _info.HasSize();
 
     public PlcOperand Operand => _operand;
 
@@ -52,7 +52,7 @@ public class PlcBlockInfo : IPlcBlockInfo
 
     public void Refresh()
     {
-        _info.Refresh();
+        _info.Load();
     }
 
     public override string ToString()

@@ -50,7 +50,7 @@ public class PlcDeviceInfo : IPlcDeviceInfo
 
     public bool HasMemoryCardSerial => info.IsOnline();
 
-    public bool HasModuleName => info.HasModuleName();
+    public bool HasModuleName => info.HasUnit();
 
     public bool HasModuleSerial => info.IsArray();
 
@@ -138,7 +138,7 @@ public class PlcDeviceInfo : IPlcDeviceInfo
     {
         get
         {
-            return info.GetPlantId();
+            return info.GetTooltip();
         }
         set
         {
