@@ -51,7 +51,7 @@ internal sealed partial class WelratorSession : PlcConnectionBase
 			channelType = welratorDevice.ChannelType;
 			options = welratorDevice.Options;
 		}
-		TraceLog.Trace<WelratorSession>();
+		TraceLog.TraceConstruction<WelratorSession>(Array.Empty<object>());
 	}
 
 	public ChannelKind GetChannelType()

@@ -20,19 +20,19 @@ namespace Welrator.Advanced
         {
             type = PlcFamily.S7300_400;
             Initialize();
-            TraceLog.LogConstructor<WelratorDevice>(Array.Empty<object>());
+            TraceLog.TraceConstruction<WelratorDevice>(Array.Empty<object>());
         }
 
         public WelratorDevice(string addressOrHostName)
             : this(addressOrHostName, 0)
         {
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { addressOrHostName });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { addressOrHostName });
         }
 
         public WelratorDevice(string addressOrHostName, int rack)
             : this(addressOrHostName, rack, 2)
         {
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { addressOrHostName, rack });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { addressOrHostName, rack });
         }
 
         /// <summary>
@@ -67,19 +67,19 @@ namespace Welrator.Advanced
                 endPoint.Slot = slot;
 
             EndPoint = endPoint;
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { addressOrHostName, rack, slot });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { addressOrHostName, rack, slot });
         }
 
         public WelratorDevice(string addressOrHostName, PlcFamily type)
             : this(addressOrHostName, type, 0)
         {
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { addressOrHostName, type });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { addressOrHostName, type });
         }
 
         public WelratorDevice(string addressOrHostName, PlcFamily type, int rack)
             : this(addressOrHostName, type, rack, 2)
         {
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { addressOrHostName, type, rack });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { addressOrHostName, type, rack });
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Welrator.Advanced
         {
             this.type = type;
             AdjustEndPoint();
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { addressOrHostName, rack, slot });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { addressOrHostName, rack, slot });
         }
 
         public WelratorDevice(NetworkChannelBase endPoint)
@@ -100,7 +100,7 @@ namespace Welrator.Advanced
         {
             type = PlcFamily.S7300_400;
             Initialize();
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { endPoint });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { endPoint });
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Welrator.Advanced
             this.type = type;
             AdjustEndPoint();
             Initialize();
-            TraceLog.LogConstructor<WelratorDevice>(new object[] { endPoint, type });
+            TraceLog.TraceConstruction<WelratorDevice>(new object[] { endPoint, type });
         }
 
         public ChannelKind ChannelType
@@ -184,7 +184,7 @@ namespace Welrator.Advanced
 
         protected override PlcDeviceConnection CreateConnectionCore()
         {
-            TraceLog.LogInfo<WelratorDevice>(StringTable.Get(1156710650), Array.Empty<object>());
+            TraceLog.TraceCall<WelratorDevice>(StringTable.Get(1156710650), Array.Empty<object>());
             return new WelratorDeviceConnection(this);
         }
 
@@ -250,7 +250,7 @@ namespace Welrator.Advanced
 
                 foreach (var number in numbers)
                 {
-                    var operand = BlockAddress.ForDataBlock(number);
+                    var operand = BlockAddress.GetDataBlock(number);
                     // Sends one request per block number. A null size skips the block, and a
                     // negative size becomes a CommunicationException carrying that value as an
                     // ErrorCode2.

@@ -18,7 +18,7 @@ namespace Welrator.Advanced
         public WelratorDeviceConnection(WelratorDevice device)
             : base(device)
         {
-            TraceLog.LogConstructor<WelratorDeviceConnection>(Array.Empty<object>());
+            TraceLog.TraceConstruction<WelratorDeviceConnection>(Array.Empty<object>());
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Welrator.Advanced
 
         protected override PlcConnectionBase CreateChannel()
         {
-            TraceLog.LogInfo<WelratorDeviceConnection>(StringTable.Get(1156712383), Array.Empty<object>());
+            TraceLog.TraceCall<WelratorDeviceConnection>(StringTable.Get(1156712383), Array.Empty<object>());
             return new WelratorSession(this);
         }
 
