@@ -917,27 +917,6 @@ internal sealed class UShortTag : PlcTypedValue<ushort>
 	}
 }
 
-internal sealed class NodeEventArgs : EventArgs
-{
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private LicenseFlags node;
-
-	public NodeEventArgs(LicenseFlags node)
-	{
-		this.Node(node);
-	}
-
-	public LicenseFlags Node()
-	{
-		return this.node;
-	}
-
-	public void Node(LicenseFlags node)
-	{
-		this.node = node;
-	}
-}
-
 internal sealed class ConfigConstants
 {
 	public ConfigConstants()

@@ -91,9 +91,9 @@ internal sealed class BackoffGate : PlcRuleBase
         {
             var now = sw.ElapsedMilliseconds;
 
-            // A null context or R() true gives one hour; otherwise 30 minutes plus a 23-call
+            // A null context or IsStale() true gives one hour; otherwise 30 minutes plus a 23-call
             // threshold.
-            if ( repo?.R() ?? true )
+            if ( repo?.IsStale() ?? true )
             {
                 minutesNextPath = now + 60L * 60L * 1000L;
             }

@@ -35,9 +35,9 @@ internal sealed class BuildInfo
             var attribute = assembly.GetAttributeOfType(attributeType);
             if (attribute != null)
             {
-                buildTimeAccessor = PropertyAccessorFactory.CreateInstancePropertyAccessor<DateTime>(attribute, StringResolver.GetString(1596900530)).c();
-                buildIdAccessor = PropertyAccessorFactory.CreateInstancePropertyAccessor<string>(attribute, StringResolver.GetString(1596900546)).c();
-                buildNumberAccessor = PropertyAccessorFactory.CreateInstancePropertyAccessor<int>(attribute, StringResolver.GetString(1596900572)).c();
+                buildTimeAccessor = PropertyAccessorFactory.CreateInstancePropertyAccessor<DateTime>(attribute, StringResolver.GetString(1596900530)).GetGetter();
+                buildIdAccessor = PropertyAccessorFactory.CreateInstancePropertyAccessor<string>(attribute, StringResolver.GetString(1596900546)).GetGetter();
+                buildNumberAccessor = PropertyAccessorFactory.CreateInstancePropertyAccessor<int>(attribute, StringResolver.GetString(1596900572)).GetGetter();
             }
         }
     }

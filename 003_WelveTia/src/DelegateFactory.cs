@@ -65,6 +65,13 @@ internal static partial class DelegateFactory {
         return DelegateFactory.CreateDelegate<TDelegate>(null, method);
     }
 
+    /// <summary>
+    /// A null target gives a static or open instance delegate.
+    /// </summary>
+    internal static TDelegate CreateDelegate<TDelegate>(object target, MethodInfo method) where TDelegate : Delegate {
+        return (TDelegate) Delegate.CreateDelegate(typeof(TDelegate), target, method);
+    }
+
     private static IEnumerable<Type> GetParameterTypes<TDelegate>() where TDelegate : Delegate {
         // Lazy sequence. Each caller enumerates it again with ToArray, Any, First or Skip.
         return typeof(TDelegate).GetMethod(StringResolver.GetString(1596900324)).GetParameters().Select(p => new { p, p.ParameterType }).Select(entry => entry.ParameterType);

@@ -44,7 +44,7 @@ internal sealed class KeyValueMatchRule : PlcRuleBase {
 		object actual;
 
 		// A key missing from the context is a mismatch even when the expected value is null.
-		if (!context.Z().TryGetValue(entry.Key, out actual)) {
+		if (!context.GetExtendedAttributes().TryGetValue(entry.Key, out actual)) {
 			return false;
 		} else {
 			// A null expected value only requires the key to exist, whatever its actual value.

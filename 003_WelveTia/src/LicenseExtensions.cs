@@ -43,7 +43,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        if (@this.IsEvaluation())
+        if (@this.IsSteady())
         {
             ShowDialog(@this, LicenseExtensionsResources.EvaluationNote, LicenseExtensionsResources.EvaluationSolution);
         }
@@ -58,7 +58,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        if (@this.IsExpired())
+        if (@this.IsRestricted())
         {
             ShowDialog(@this, LicenseExtensionsResources.ExpiredNote, LicenseExtensionsResources.ExpiredSolution);
         }
@@ -73,7 +73,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        if (@this.IsSupportExpired())
+        if (@this.IsExpired())
         {
             ShowDialog(@this, LicenseExtensionsResources.SupportExpiredNote, LicenseExtensionsResources.SupportExpiredSolution);
         }
@@ -106,7 +106,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        if (@this.IsEvaluation())
+        if (@this.IsSteady())
         {
             ThrowError(@this, LicenseExtensionsResources.EvaluationNote, LicenseExtensionsResources.EvaluationSolution);
         }
@@ -121,7 +121,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        if (@this.IsExpired())
+        if (@this.IsRestricted())
         {
             ThrowError(@this, LicenseExtensionsResources.ExpiredNote, LicenseExtensionsResources.ExpiredSolution);
         }
@@ -136,7 +136,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        if (@this.IsSupportExpired())
+        if (@this.IsExpired())
         {
             ThrowError(@this, LicenseExtensionsResources.SupportExpiredNote, LicenseExtensionsResources.SupportExpiredSolution);
         }
@@ -173,7 +173,7 @@ internal static class LicenseExtensions
 
         // OfType skips null records and records that are not LicenseEntry. With no entry at all,
         // the result is null.
-        return @this.GetRecords().OfType<LicenseEntry>().FirstOrDefault()?.GetKey();
+        return @this.GetLinkLayer().OfType<LicenseEntry>().FirstOrDefault()?.GetKey();
     }
 
     /// <summary>
@@ -187,7 +187,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        return @this.GetRecords().OfType<LicenseEntry>().FirstOrDefault()?.GetOwner();
+        return @this.GetLinkLayer().OfType<LicenseEntry>().FirstOrDefault()?.GetOwner();
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ internal static class LicenseExtensions
     {
         ArgumentGuard.ValidateNotNull(@this, StringResolver.GetString(1596903484), false);
 
-        var entry = @this.GetRecords().OfType<LicenseEntry>().FirstOrDefault();
+        var entry = @this.GetLinkLayer().OfType<LicenseEntry>().FirstOrDefault();
 
         // A null or empty key deactivates the entry instead of being validated.
         if (string.IsNullOrEmpty(text))
@@ -238,7 +238,7 @@ internal static class LicenseExtensions
     {
         var runner = new DialogRunner
         {
-            licenseKey = string.Format(CultureInfo.InvariantCulture, LicenseExtensionsResources.Title, @this.GetLicensee()),
+            licenseKey = string.Format(CultureInfo.InvariantCulture, LicenseExtensionsResources.Title, @this.GetDescription()),
             messageText = BuildMessage(@this, text, solution)
         };
 
@@ -309,7 +309,7 @@ internal static class LicenseExtensions
         var contact = LicenseExtensionsResources.ContactByLorvirix;
 
         // OEM licenses get the OEM support text and contact instead of the defaults.
-        if (license.GetLicenseMode() == LicenseMode.Oem)
+        if (license.GetInternalState() == LicenseMode.Oem)
         {
             support = StringResolver.GetString(1596903867);
 
@@ -319,7 +319,7 @@ internal static class LicenseExtensions
         // The solution text is itself a format string, taking the licensee as {0} and the support
         // text as {1}. The outer Message receives the note, the formatted solution and the
         // contact.
-        return string.Format(CultureInfo.InvariantCulture, LicenseExtensionsResources.Message, text, string.Format(CultureInfo.InvariantCulture, solution, license.GetLicensee(), support), contact);
+        return string.Format(CultureInfo.InvariantCulture, LicenseExtensionsResources.Message, text, string.Format(CultureInfo.InvariantCulture, solution, license.GetDescription(), support), contact);
     }
 
     [DebuggerHidden]

@@ -79,38 +79,38 @@ internal sealed class LicenseInfo2 : ILicenseInfo
         var license = licenseFactory();
         // A missing licence or one with no features leaves every field as it was, so an instance
         // that was never refreshed keeps its defaults: no dates, not evaluation, not expired.
-        if (license == null || license.GetFeatures().Count == 0)
+        if (license == null || license.GetLinkLayer().Count == 0)
         {
             return;
         }
 
-        SetLicenseType(license.GetLicenseType());
-        SetIsEvaluation(license.IsEvaluation());
-        SetIsExpired(license.IsExpired());
-        SetIsSupportExpired(license.IsSupportExpired());
+        SetLicenseType(license.GetResolvedIdentity());
+        SetIsEvaluation(license.IsSteady());
+        SetIsExpired(license.IsRestricted());
+        SetIsSupportExpired(license.IsExpired());
 
         // The expiry date is always reassigned here, so a value from an earlier Refresh never
         // survives into a licence that has no expiry date.
-        if (license.HasExpiryDate())
+        if (license.HasTimestamp())
         {
-            SetExpiryDate(license.GetExpiryDate());
+            SetExpiryDate(license.GetStartTime());
         }
         else
         {
             SetExpiryDate(null);
         }
 
-        if (this.ExpiryDate == null && license.IsLimitedInVersion())
+        if (this.ExpiryDate == null && license.IsLimitedLow())
         {
             // A licence without an expiry date but limited in version gets an expiry date counted
             // from today's local date, so each Refresh moves it forward. For example, 30 valid
             // days read on the 1st gives the 31st.
-            SetExpiryDate(DateTime.Now.Date.AddDays(license.GetVersionValidDays()));
+            SetExpiryDate(DateTime.Now.Date.AddDays(license.GetTopDelta()));
         }
 
-        if (license.IsSupportExpirable())
+        if (license.HasDateStamp())
         {
-            DateTime supportDate = license.GetSupportExpiryDate();
+            DateTime supportDate = license.GetTimestamp();
             // Only the date part is kept, so the time of day of the support expiry is dropped.
             SetSupportExpiryDate(supportDate.Date);
         }
@@ -142,7 +142,7 @@ internal sealed class LicenseInfo2 : ILicenseInfo
 
         internal LicenseContext GetDefaultLicense()
         {
-            return LicenseContext.Current;
+            return WelveTia.Advanced.Licenser.Context;
         }
     }
 }

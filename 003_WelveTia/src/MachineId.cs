@@ -10,6 +10,7 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Management.Infrastructure;
+using WelveTia.Advanced;
 
 /// <summary>
 /// Builds and caches hardware IDs for licensing, checks a given ID against them, and reports the OS
@@ -1043,12 +1044,12 @@ internal static class MachineId
 
             var buffer = builder.BuildBuffer();
 
-            using (DeviceHandle device = DeviceHandle.f(StringResolver.GetString(1596901262), default(DeviceOpenMode)))
+            using (DeviceHandle device = DeviceHandle.Open(StringResolver.GetString(1596901262), default(DeviceOpenMode)))
             {
                 var gi = GCHandle.Alloc(buffer, GCHandleType.Pinned);
                 try
                 {
-                    if (device.C96tOz0RBk4jleTnihBvt(RequestCode, gi.AddrOfPinnedObject()) < 0)
+                    if (device.IoControlPointer(RequestCode, gi.AddrOfPinnedObject()) < 0)
                         throw new Win32Exception();
                 }
                 finally

@@ -190,7 +190,7 @@ namespace Lorvirix {
 				try {
 					await pulse().ConfigureAwait(false);
 
-				} catch (Exception ex) when (ExceptionExtensions.ShouldCatch(ex)) { }
+				} catch (Exception ex) when (global::PlcAccess.ExceptionExtensions.FailFastOnOutOfMemory(ex)) { }
 			} while (true);
 		}
 	}

@@ -24,7 +24,7 @@ namespace Lorvirix.Licensing {
 		internal static ResourceManager ResourceManager {
 			get {
 				if (resourceMan == null) {
-					resourceMan = ResourceManagerFactory.CreateScopedResourceManager<LicenseExtensionsResources>(NamespaceRoot.b(), StringResolver.GetString(1596907420));
+					resourceMan = ResourceManagerFactory.CreateScopedResourceManager<LicenseExtensionsResources>(NamespaceRoot.GetSecondaryText(), StringResolver.GetString(1596907420));
 				}
 				return resourceMan;
 			}
@@ -94,7 +94,7 @@ namespace Lorvirix.Licensing {
 		internal static ResourceManager ResourceManager {
 			get {
 				if (resourceMan == null) {
-					resourceMan = ResourceManagerFactory.CreateScopedResourceManager<LicenseValidatorResources>(NamespaceRoot.b(), StringResolver.GetString(1596907022));
+					resourceMan = ResourceManagerFactory.CreateScopedResourceManager<LicenseValidatorResources>(NamespaceRoot.GetSecondaryText(), StringResolver.GetString(1596907022));
 				}
 				return resourceMan;
 			}

@@ -87,7 +87,7 @@ namespace WelveTia.Advanced
       {
         return Console.WindowWidth;
       }
-      catch (Exception ex) when (ExceptionExtensions.ShouldCatch(ex))
+      catch (Exception ex) when (global::PlcAccess.ExceptionExtensions.FailFastOnOutOfMemory(ex))
       {
         return 80;
       }
@@ -102,7 +102,7 @@ namespace WelveTia.Advanced
       {
         return Console.WindowHeight;
       }
-      catch (Exception ex) when (ExceptionExtensions.ShouldCatch(ex))
+      catch (Exception ex) when (global::PlcAccess.ExceptionExtensions.FailFastOnOutOfMemory(ex))
       {
         return 25;
       }
@@ -221,7 +221,7 @@ namespace WelveTia.Advanced
       {
         Console.Title = title;
       }
-      catch (Exception ex) when (ExceptionExtensions.ShouldCatch(ex))
+      catch (Exception ex) when (global::PlcAccess.ExceptionExtensions.FailFastOnOutOfMemory(ex))
       {
         return false;
       }

@@ -10,13 +10,13 @@ using System.Text;
 using Microsoft.Win32;
 
 [System.Reflection.Preserve]
-internal sealed partial class ActivationLicense : LicenseStatusBase
+internal sealed partial class LicenseEntry : LicenseRecord
 {
     private readonly Guid _licenseeUuid;
     private readonly byte[] _valueBytes;
     private readonly string _licenseContentText;
-    private readonly LicenseData? _initialData;
-    private readonly LicenseStore _store;
+    private readonly LicenseFeature? _initialData;
+    private readonly IFilterableStore _store;
     private readonly string _storeLabel;
     private readonly bool _disregardSystemClock;
     private readonly RSAParameters _rsaParameters;
@@ -24,14 +24,14 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     private LicensePayload _data;
     private RSA _rsa;
     private DateTime? _firstRunDate;
-    private LicenseFlags? _evaluated;
-    private StateBag _state;
+    private PlcAccessFlags? _evaluated;
+    private DictionaryMetadata _state;
     private string _key;
     private bool _keyIsTemp;
     private bool _installed;
     private EventHandler<NodeEventArgs> _statusChanged;
 
-    public ActivationLicense(Guid licenseeUuid, string value, string contentText = null, LicenseData? initialData = null, LicenseStore store = null, string storeLabel = null, bool disregardSystemClock = false)
+    public LicenseEntry(Guid licenseeUuid, string value, string contentText = null, LicenseFeature? initialData = null, IFilterableStore store = null, string storeLabel = null, bool disregardSystemClock = false)
         : this(licenseeUuid, Convert.FromBase64String(value), contentText, initialData, store, storeLabel, disregardSystemClock)
     {
     }
@@ -40,11 +40,11 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     /// Supplying both initialData and contentText is rejected, because construction loads exactly
     /// one default source.
     /// </summary>
-    public ActivationLicense(Guid licenseeUuid = default(Guid), byte[] value = null, string contentText = null, LicenseData? initialData = null, LicenseStore store = null, string storeLabel = null, bool disregardSystemClock = false)
+    public LicenseEntry(Guid licenseeUuid = default(Guid), byte[] value = null, string contentText = null, LicenseFeature? initialData = null, IFilterableStore store = null, string storeLabel = null, bool disregardSystemClock = false)
     {
         if (initialData.HasValue && contentText != null)
         {
-            throw new ArgumentException(ResourceStrings2.GetString(-1955390912));
+            throw new ArgumentException(StringResolver.GetString(-1955390912));
         }
 
         _licenseeUuid = licenseeUuid;
@@ -61,7 +61,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         _rsaParameters = new RSAParameters { Exponent = _exponent, Modulus = value };
 
         // Runs last, because SetKey and SetLicenseFile read the fields assigned above.
-        ApplyDefaultSource();
+        Deactivate();
     }
 
     private static readonly byte[] _exponent = { 0x01, 0x00, 0x01 };
@@ -110,13 +110,13 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
             return 0;
     }
 
-    public override short GetGracePenalty() => HasGraceLimit() ? (short)1 : (short)0;
+    public override short GetBaseLevel() => HasRange() ? (short)1 : (short)0;
 
     /// <summary>
     /// Whole minutes since the stopwatch started, capped at short.MaxValue. For example, 125000 ms
     /// gives 2.
     /// </summary>
-    public override short GetElapsedMinutes() => HasElapsedLimit() ? (short)Math.Min((long)short.MaxValue, _timer.ElapsedMilliseconds / 60000L) : (short)0;
+    public override short GetMidLevel() => IsLimitedHigh() ? (short)Math.Min((long)short.MaxValue, _timer.ElapsedMilliseconds / 60000L) : (short)0;
 
     public short GetRemainingDaysPenalty()
     {
@@ -130,9 +130,9 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     /// Days are counted inclusively from the first-run date. The same calendar day gives 1 and the
     /// next day gives 2. The result is clamped to the range 1 to short.MaxValue.
     /// </summary>
-    public override short GetDaysSinceFirstRun()
+    public override short GetTopLevel()
     {
-        if (!HasFirstRunDate())
+        if (!IsLimitedLow())
             return 0;
 
         // _firstRunDate is always set whenever HasFirstRunDate is true, because ResetEvaluation
@@ -142,86 +142,86 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         return (short)Math.Max(1, Math.Min((long)short.MaxValue, days));
     }
 
-    public override DateTime GetExpirationDate()
+    public override DateTime GetStartTime()
     {
-        var dt = _data.Info().GetExpiryDate();
+        var dt = _data.Info().GetExpiresOn();
         // A missing expiry date is reported as DateTime.MaxValue, so comparisons treat the license
         // as never expiring.
         return dt.HasValue ? dt.GetValueOrDefault() : DateTime.MaxValue;
     }
 
-    public override DateTime GetServerDate() => _data.ServerDate();
+    public override DateTime GetUpdatedTime() => _data.ServerDate();
 
-    public override DateTime GetLocalDate() => DateTime.Now;
+    public override DateTime GetLastChangeTime() => DateTime.Now;
 
-    public string GetLicenseKey() => _licenseContentText;
+    public string GetOwner() => _licenseContentText;
 
-    public override bool HasExpirationDate() => _data.Info().GetExpiryDate().HasValue;
+    public override bool HasTimestamp() => _data.Info().GetExpiresOn().HasValue;
 
-    public override bool HasRenewalDate() => _data.Info().GetIsEvaluation().HasValue;
+    public bool HasRenewalDate() => _data.Info().GetIsEvaluation().HasValue;
 
-    public override bool HasSupportDate() => _data.Info().GetIsSubscription().HasValue;
+    public bool HasSupportDate() => _data.Info().GetIsSubscription().HasValue;
 
-    public override bool HasSignature() => _data.Info().GetMachineCode() != null;
+    public override bool HasRawData() => _data.Info().GetMachineCode() != null;
 
     public bool HasCountLimit() => _data.Info().GetMaxCumulativeRuntime().HasValue;
 
-    public override bool HasGraceLimit() => _data.Info().GetMaxInstances().HasValue;
+    public override bool HasRange() => _data.Info().GetMaxInstances().HasValue;
 
     public bool HasBoundLimit() => _data.Info().GetMaxExecutions().HasValue;
 
-    public override bool HasElapsedLimit() => _data.Info().GetMaxRuntime().HasValue;
+    public override bool IsLimitedHigh() => _data.Info().GetMaxRuntime().HasValue;
 
     public bool HasRemainingDaysLimit() => _data.Info().GetMaxUniqueUsageDays().HasValue;
 
-    public override bool HasFirstRunDate() => _data.Info().GetMaxUsageDays().HasValue;
+    public override bool IsLimitedLow() => _data.Info().GetMaxUsageDays().HasValue;
 
     public bool HasMaxLimit() => _data.Info().GetNumberOfUsers().HasValue;
 
-    public override bool HasPaidUntil() => _data.Info().GetSupportExpiryDate().HasValue;
+    public override bool HasDateStamp() => _data.Info().GetSupportExpiryDate().HasValue;
 
     public bool HasPayloadBytes() => _data.Info().GetProperties() != null;
 
-    public override long GetStoredValue() => _data.StoredValue();
+    public override long GetCounter() => _data.StoredValue();
 
     /// <summary>
     /// Only these six flags block. Missing, InvalidSignature, GraceLimitExceeded and Notice alone
     /// do not block.
     /// </summary>
-    public override bool IsBlocked()
+    public override bool IsRestricted()
     {
         var flags = GetStatusFlags();
-        return (flags & LicenseFlags.Expired) == LicenseFlags.Expired
-            || (flags & LicenseFlags.ElapsedLimitExceeded) == LicenseFlags.ElapsedLimitExceeded
-            || (flags & LicenseFlags.CountLimitExceeded) == LicenseFlags.CountLimitExceeded
-            || (flags & LicenseFlags.FirstRunLimitExceeded) == LicenseFlags.FirstRunLimitExceeded
-            || (flags & LicenseFlags.RemainingDaysExceeded) == LicenseFlags.RemainingDaysExceeded
-            || (flags & LicenseFlags.BoundLimitExceeded) == LicenseFlags.BoundLimitExceeded;
+        return (flags & PlcAccessFlags.Expired) == PlcAccessFlags.Expired
+            || (flags & PlcAccessFlags.ElapsedLimitExceeded) == PlcAccessFlags.ElapsedLimitExceeded
+            || (flags & PlcAccessFlags.CountLimitExceeded) == PlcAccessFlags.CountLimitExceeded
+            || (flags & PlcAccessFlags.FirstRunLimitExceeded) == PlcAccessFlags.FirstRunLimitExceeded
+            || (flags & PlcAccessFlags.RemainingDaysExceeded) == PlcAccessFlags.RemainingDaysExceeded
+            || (flags & PlcAccessFlags.BoundLimitExceeded) == PlcAccessFlags.BoundLimitExceeded;
     }
 
     /// <summary>
     /// With no explicit evaluation setting, a license counts as valid when it carries at least one
     /// time or usage limit.
     /// </summary>
-    public override bool IsValid()
+    public override bool IsSteady()
     {
         var evaluation = _data.Info().GetIsEvaluation();
         if (!evaluation.HasValue)
-            return HasElapsedLimit() || HasCountLimit() || HasExpirationDate() || HasFirstRunDate() || HasRemainingDaysLimit() || HasBoundLimit();
+            return IsLimitedHigh() || HasCountLimit() || HasTimestamp() || IsLimitedLow() || HasRemainingDaysLimit() || HasBoundLimit();
 
         return evaluation.GetValueOrDefault();
     }
 
-    public override bool IsRenewable() => _data.Info().GetIsSubscription().GetValueOrDefault();
+    public override bool IsOnline() => _data.Info().GetIsSubscription().GetValueOrDefault();
 
     /// <summary>
     /// The Notice bit is ignored here. Any other flag makes the license count as flagged.
     /// </summary>
-    public override bool IsNotFlagged() => (GetStatusFlags() & ~LicenseFlags.Notice) == 0;
+    public override bool HasLinkedState() => (GetStatusFlags() & ~PlcAccessFlags.Notice) == 0;
 
-    public override byte[] GetSignatureBytes() => _data.Info().GetMachineCode();
+    public override byte[] GetRawBytes() => _data.Info().GetMachineCode();
 
-    public override string GetSignatureText() => _data.Info().GetMachineCode() != null ? Convert.ToBase64String(_data.Info().GetMachineCode()) : null;
+    public override string GetRawText() => _data.Info().GetMachineCode() != null ? Convert.ToBase64String(_data.Info().GetMachineCode()) : null;
 
     /// <summary>
     /// Each unset limit reads as short.MaxValue, so the matching Remaining value stays large.
@@ -230,21 +230,21 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
 
     public short GetBoundLimit() => _data.Info().GetMaxExecutions() ?? short.MaxValue;
 
-    public override short GetGraceLimit() => _data.Info().GetMaxInstances() ?? short.MaxValue;
+    public override short GetBaseLimit() => _data.Info().GetMaxInstances() ?? short.MaxValue;
 
-    public override short GetElapsedLimit() => _data.Info().GetMaxRuntime() ?? short.MaxValue;
+    public override short GetMidLimit() => _data.Info().GetMaxRuntime() ?? short.MaxValue;
 
     public short GetRemainingDaysLimit() => _data.Info().GetMaxUniqueUsageDays() ?? short.MaxValue;
 
-    public override short GetFirstRunLimit() => _data.Info().GetMaxUsageDays() ?? short.MaxValue;
+    public override short GetTopLimit() => _data.Info().GetMaxUsageDays() ?? short.MaxValue;
 
-    public override IReadOnlyDictionary<string, object> GetCustomData() => throw new NotSupportedException();
+    public override IReadOnlyDictionary<string, object> GetAttributes() => throw new NotSupportedException();
 
-    public override string GetStoreLabel() => _storeLabel;
+    public override string GetSourceLabel() => _storeLabel;
 
     public short GetMaxLimit() => _data.Info().GetNumberOfUsers() ?? short.MaxValue;
 
-    public override IReadOnlyDictionary<string, object> GetExtraData() => throw new NotSupportedException();
+    public override IReadOnlyDictionary<string, object> GetExtendedAttributes() => throw new NotSupportedException();
 
     public Guid GetProductId() => _licenseeUuid;
 
@@ -256,68 +256,68 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
 
     public short GetRemainingBound() => (short)Math.Max(0, GetBoundLimit() - GetBoundLimitPenalty());
 
-    public override short GetRemainingGrace() => (short)Math.Max(0, GetGraceLimit() - GetGracePenalty());
+    public override short GetLevelDelta() => (short)Math.Max(0, GetBaseLimit() - GetBaseLevel());
 
-    public override short GetRemainingElapsed() => (short)Math.Max(0, GetElapsedLimit() - GetElapsedMinutes());
+    public override short GetMidDelta() => (short)Math.Max(0, GetMidLimit() - GetMidLevel());
 
     public short GetRemainingDays() => (short)Math.Max(0, GetRemainingDaysLimit() - GetRemainingDaysPenalty());
 
     /// <summary>
     /// For example, a first-run limit of 30 with 4 days since first run leaves 26.
     /// </summary>
-    public override short GetRemainingFirstRun() => (short)Math.Max(0, GetFirstRunLimit() - GetDaysSinceFirstRun());
+    public override short GetTopDelta() => (short)Math.Max(0, GetTopLimit() - GetTopLevel());
 
-    public override string GetStateText()
+    public override string GetDescription()
     {
-        lock (SyncRoot())
+        lock (GetSyncRoot())
         {
-            return _state.GetText();
+            return _state.GetOwner();
         }
     }
 
-    public override LicenseFlags GetStatusFlags() => Evaluate();
+    public override PlcAccessFlags GetStatusFlags() => Evaluate();
 
-    public LicenseStore GetStore() => _store;
+    public IFilterableStore GetStore() => _store;
 
-    public override DateTime GetSupportDate()
+    public override DateTime GetTimestamp()
     {
         var dt = _data.Info().GetSupportExpiryDate();
         return dt.HasValue ? dt.GetValueOrDefault() : DateTime.MaxValue;
     }
 
-    public override bool IsStateSet()
+    public override bool IsPending()
     {
-        lock (SyncRoot())
+        lock (GetSyncRoot())
         {
-            return _state.IsSet();
+            return _state.GetFlag();
         }
     }
 
-    public override LicenseState GetState() => _state;
+    public override MetadataBase GetKind() => _state;
 
     public byte[] GetModulusBytes() => _valueBytes;
 
-    public string GetKeyOrNull() => _keyIsTemp ? null : _key;
+    public string GetKey() => _keyIsTemp ? null : _key;
 
     public bool IsInstalled() => _installed;
 
-    public override int GetStateCount() => _state.GetCount();
+    public override int GetRevision() => _state.GetLimit();
 
     /// <summary>
     /// Returns the first candidate that is unflagged and has at least quantity first-run days left.
     /// Failing that, it returns the last unflagged candidate, or null. An empty array yields null.
     /// </summary>
-    public static ActivationLicense FindBestMatch(ActivationLicense license, LicenseData[] candidates, int quantity)
+    public static LicenseEntry FindBestMatch(LicenseEntry license, LicenseFeature[] candidates, int quantity)
     {
-        ActivationLicense fallback = null;
+        LicenseEntry fallback = null;
         foreach (var candidate in candidates)
         {
             // Each candidate gets a throwaway instance with no store, so nothing is saved and no
             // key is installed.
-            var other = new ActivationLicense(license._licenseeUuid, license._valueBytes, null, candidate, null, null, license._disregardSystemClock);
-            if (other.IsNotFlagged())
+            var other = new LicenseEntry(license._licenseeUuid, license._valueBytes, null, candidate, null, null, license._disregardSystemClock);
+            if (other.HasLinkedState())
             {
-                if (other.GetRemainingFirstRun() >= quantity)
+                if (other.GetTopDelta() >= quantity)
                     return other;
                 fallback = other;
             }
@@ -329,20 +329,20 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     /// <summary>
     /// Property values are stored as strings. A duplicate key would make Dictionary.Add throw.
     /// </summary>
-    static StateBag ToView(LicenseInfo info)
+    static DictionaryMetadata ToView(LicenseInfo info)
     {
         var dic = new Dictionary<string, string>();
         foreach (var pair in info.GetProperties())
             dic.Add(pair.Key, pair.Value?.ToString());
 
-        return new StateBag(dic);
+        return new DictionaryMetadata(dic);
     }
 
     /// <summary>
     /// Decode failures and product-id mismatches leave an empty payload rather than throwing. Only
     /// a failed save propagates an error.
     /// </summary>
-    public void SetKey(string key, bool save, bool install)
+    public void Activate(string key, bool save, bool install)
     {
         // The previous key state is captured so a failed save can restore it exactly before
         // rethrowing.
@@ -407,10 +407,10 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     /// A license file cannot be saved, so its key is marked temporary. SaveToStore refuses it and
     /// GetKeyOrNull hides it.
     /// </summary>
-    internal void SetLicenseFile(LicenseData data)
+    internal void SetLicenseFile(LicenseFeature data)
     {
         if (data.License() == null || data.VersionText() == null)
-            throw new ArgumentException(ResourceStrings2.GetString(-1955390479));
+            throw new ArgumentException(StringResolver.GetString(-1955390479));
 
         _data = LicensePayload.Create(data.License(), 0L, data.IssueDate());
         _key = data.VersionText();
@@ -430,7 +430,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         ReferenceTemporaryRsa();
         try
         {
-            _store.DeleteKey(_keyValidator);
+            _store.RemoveWhere(_keyValidator);
             _installed = false;
         }
         finally
@@ -439,18 +439,18 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         }
     }
 
-    public LicenseFlags GetStatusForKey(string key)
+    public PlcAccessFlags ValidateKey(string key)
     {
         // Checks a key without touching this instance, its store or its listeners.
-        return new ActivationLicense(_licenseeUuid, _valueBytes, key, null, null, null, _disregardSystemClock).GetStatusFlags();
+        return new LicenseEntry(_licenseeUuid, _valueBytes, key, null, null, null, _disregardSystemClock).GetStatusFlags();
     }
 
-    public override IEnumerable<byte[]> GetAllSignatures() => DeviceKind.GetSignatures();
+    public override IEnumerable<byte[]> GetRawChunks() => MachineId.GetMachineIds();
 
-    public override bool HasEntryAt(int no)
+    public override bool HasFlag(int no)
     {
         if (no < 1)
-            throw new ArgumentOutOfRangeException(ResourceStrings2.GetString(-1955390687));
+            throw new ArgumentOutOfRangeException(StringResolver.GetString(-1955390687));
 
         // Entries are numbered from 1. Numbers past the end of the feature bits read as false.
         no--;
@@ -460,11 +460,11 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         return _data.Info().GetFeatureBits()[no];
     }
 
-    public override bool IsSignatureInvalid()
+    public override bool IsLocal()
     {
         try
         {
-            return DeviceKind.VerifySignature(GetSignatureBytes());
+            return MachineId.MatchesAnyId(GetRawBytes());
         }
         catch
         {
@@ -483,7 +483,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         {
             // Takes the first stored key that passes VerifyKey. An empty store yields null and
             // returns false.
-            key = _store.FindKeys(_keyValidator).FirstOrDefault();
+            key = _store.FindAll(_keyValidator).FirstOrDefault();
         }
         finally
         {
@@ -493,20 +493,20 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         if (key != null)
         {
             // A key loaded from the store is marked installed without being saved again.
-            SetKey(key, false, true);
+            Activate(key, false, true);
             return true;
         }
 
         return false;
     }
 
-    public override void ResetState()
+    public override void Refresh()
     {
-        base.ResetState();
+        base.Refresh();
         Evaluate();
     }
 
-    public void ApplyDefaultSource()
+    public void Deactivate()
     {
         if (_initialData.HasValue)
         {
@@ -514,7 +514,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
             return;
         }
 
-        SetKey(_licenseContentText, false, false);
+        Activate(_licenseContentText, false, false);
     }
 
     public void SaveToStore()
@@ -523,14 +523,14 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
             throw new InvalidOperationException();
         // Saving requires a decoded payload and a non-temporary key.
         if (_data.IsMissing())
-            throw new InvalidOperationException(ResourceStrings2.GetString(-1955390694));
+            throw new InvalidOperationException(StringResolver.GetString(-1955390694));
         if (_keyIsTemp)
-            throw new InvalidOperationException(ResourceStrings2.GetString(-1955390609));
+            throw new InvalidOperationException(StringResolver.GetString(-1955390609));
 
         ReferenceTemporaryRsa();
         try
         {
-            _store.SaveKey(_keyValidator, _key, _storeLabel);
+            _store.ReplaceMatching(_keyValidator, _key, _storeLabel);
             _installed = true;
         }
         finally
@@ -564,38 +564,38 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     /// Flags only accumulate. The result is ORed into earlier results, so a flag never clears until
     /// ResetEvaluation nulls _evaluated.
     /// </summary>
-    private LicenseFlags Evaluate()
+    private PlcAccessFlags Evaluate()
     {
-        LicenseFlags evalution = 0;
+        PlcAccessFlags evalution = 0;
         if (_data.IsMissing())
-            evalution |= LicenseFlags.Missing;
+            evalution |= PlcAccessFlags.Missing;
 
-        if (HasSignature() && !IsSignatureInvalid())
-            evalution |= LicenseFlags.InvalidSignature;
+        if (HasRawData() && !IsLocal())
+            evalution |= PlcAccessFlags.InvalidSignature;
 
-        if (HasExpirationDate())
+        if (HasTimestamp())
         {
-            if (GetCurrentUtcTime() > GetExpirationDate().ToUniversalTime())
-                evalution |= LicenseFlags.Expired;
+            if (GetCurrentUtcTime() > GetStartTime().ToUniversalTime())
+                evalution |= PlcAccessFlags.Expired;
         }
 
         if (HasBoundLimit() && GetBoundLimitPenalty() > GetBoundLimit())
-            evalution |= LicenseFlags.BoundLimitExceeded;
+            evalution |= PlcAccessFlags.BoundLimitExceeded;
 
-        if (HasGraceLimit() && GetGracePenalty() > GetGraceLimit())
-            evalution |= LicenseFlags.GraceLimitExceeded;
+        if (HasRange() && GetBaseLevel() > GetBaseLimit())
+            evalution |= PlcAccessFlags.GraceLimitExceeded;
 
-        if (HasElapsedLimit() && GetElapsedMinutes() >= GetElapsedLimit())
-            evalution |= LicenseFlags.ElapsedLimitExceeded;
+        if (IsLimitedHigh() && GetMidLevel() >= GetMidLimit())
+            evalution |= PlcAccessFlags.ElapsedLimitExceeded;
 
         if (HasCountLimit() && GetCountLimitPenalty() >= GetCountLimit())
-            evalution |= LicenseFlags.CountLimitExceeded;
+            evalution |= PlcAccessFlags.CountLimitExceeded;
 
-        if (HasFirstRunDate() && GetDaysSinceFirstRun() > GetFirstRunLimit())
-            evalution |= LicenseFlags.FirstRunLimitExceeded;
+        if (IsLimitedLow() && GetTopLevel() > GetTopLimit())
+            evalution |= PlcAccessFlags.FirstRunLimitExceeded;
 
         if (HasRemainingDaysLimit() && GetRemainingDaysPenalty() > GetRemainingDaysLimit())
-            evalution |= LicenseFlags.RemainingDaysExceeded;
+            evalution |= PlcAccessFlags.RemainingDaysExceeded;
 
         // Listeners may add flags through the event args, and those flags are merged in after the
         // built-in checks.
@@ -608,7 +608,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         _evaluated = evalutionAfter;
         // The change event fires on the first evaluation and whenever new flags appear.
         if (!evalutionBefore.HasValue || evalutionBefore.Value != evalutionAfter)
-            RaiseEvaluationChanged(EventArgs.Empty);
+            OnStateChanged(EventArgs.Empty);
 
         return evalutionAfter;
     }
@@ -619,7 +619,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
     /// </summary>
     private void ResetEvaluation()
     {
-        if (HasFirstRunDate())
+        if (IsLimitedLow())
             _firstRunDate = ReadFirstRunDate();
         else
             _firstRunDate = null;
@@ -627,8 +627,8 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         _state = ToView(_data.Info());
         _evaluated = null;
 
-        ResetState();
-        RaisePropertyChanged(EventArgs.Empty);
+        Refresh();
+        OnChanged(EventArgs.Empty);
     }
 
     /// <summary>
@@ -644,7 +644,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
             byte[] crc;
             // A SHA-256 of the key plus a fixed suffix names the storage slot, so each key gets
             // its own date.
-            using (var hash = AesHmacCipher.CreateSha256())
+            using (var hash = AesHmacCipher.sha256Factory())
             {
                 var rgb = Encoding.UTF8.GetBytes(_key);
                 hash.TransformBlock(rgb, 0, rgb.Length, rgb, 0);
@@ -657,7 +657,7 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
             {
                 // The first 16 hash bytes form the GUID used in the registry path.
                 var what = new Guid(crc.Take(16).ToArray());
-                var where = string.Concat(ResourceStrings2.GetString(-1955390652), what.ToString(ResourceStrings2.GetString(-1955384073), CultureInfo.InvariantCulture), ResourceStrings2.GetString(-1955391318));
+                var where = string.Concat(StringResolver.GetString(-1955390652), what.ToString(StringResolver.GetString(-1955384073), CultureInfo.InvariantCulture), StringResolver.GetString(-1955391318));
 
                 try
                 {
@@ -693,9 +693,9 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
             }
             else
             {
-                var prefix = ResourceStrings2.GetString(-1955391341);
-                var suffix = ResourceStrings2.GetString(-1955391354);
-                var who = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), ResourceStrings2.GetString(-1955391238));
+                var prefix = StringResolver.GetString(-1955391341);
+                var suffix = StringResolver.GetString(-1955391354);
+                var who = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), StringResolver.GetString(-1955391238));
                 // The file name is the full hash in hex between a fixed prefix and a fixed suffix.
                 var name = string.Concat(prefix, string.Concat(crc.Select(HexFormatterCache.hexFormatter ?? (HexFormatterCache.hexFormatter = new Func<byte, string>(HexFormatterCache.Instance.FormatByte)))), suffix);
                 var k = Path.Combine(who, name);
@@ -839,6 +839,8 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
         public HexFormatterCache()
         {
         }
+
+        internal string FormatByte(byte value) => value.ToString("X2", CultureInfo.InvariantCulture);
     }
 
     [System.Reflection.Preserve]
@@ -851,6 +853,121 @@ internal sealed partial class ActivationLicense : LicenseStatusBase
 
         private LicensePayload()
         {
+        }
+
+        public LicenseInfo Info() => _info;
+
+        /// <summary>
+        /// True only for the empty placeholder, which Evaluate reports as Missing.
+        /// </summary>
+        public bool IsMissing() => _missing;
+
+        public long StoredValue() => _storedValue;
+
+        public DateTime ServerDate() => _serverDate;
+
+        public static LicensePayload Empty()
+        {
+            return new LicensePayload { _missing = true, _storedValue = 0L, _info = new LicenseInfo(), _serverDate = DateTime.UtcNow };
+        }
+
+        public static LicensePayload Create(LicenseInfo info, long storedValue, DateTime serverDate)
+        {
+            return new LicensePayload { _info = info, _storedValue = storedValue, _serverDate = serverDate };
+        }
+
+        /// <summary>
+        /// A key is Base32 text of one 0x00 byte, the 16 product id bytes, the payload and an
+        /// RSA signature (SHA-512, PKCS#1 v1.5) over everything before it, as long as the modulus.
+        /// Anything else leaves both outputs null.
+        /// </summary>
+        public static void DecodeRaw(RSAParameters parameters, RSA rsa, ref string key, out ArraySegment<byte>? productId, out ArraySegment<byte>? payload)
+        {
+            productId = null;
+            payload = null;
+            ArgumentGuard.ValidateNotNull(rsa, nameof(rsa), false);
+
+            var decoded = DecodeBase32(ref key);
+            if (decoded == null)
+                return;
+
+            var signatureLength = parameters.Modulus.Length;
+            if (decoded.Length < 17 + signatureLength || decoded[0] != 0x00)
+                return;
+
+            var signature = new byte[signatureLength];
+            Array.Copy(decoded, decoded.Length - signatureLength, signature, 0, signatureLength);
+            if (!rsa.VerifyData(decoded, 0, decoded.Length - signatureLength, signature, HashAlgorithmName.SHA512, RSASignaturePadding.Pkcs1))
+                return;
+
+            productId = new ArraySegment<byte>(decoded, 1, 16);
+            payload = new ArraySegment<byte>(decoded, 17, decoded.Length - (17 + signatureLength));
+        }
+
+        public static Guid ReadProductId(ArraySegment<byte> segment)
+        {
+            var bytes = new byte[segment.Count];
+            Array.Copy(segment.Array, segment.Offset, bytes, 0, segment.Count);
+            return new Guid(bytes);
+        }
+
+        /// <summary>
+        /// The payload is unmasked with the modulus bytes from index 17 on, then read as the
+        /// licence's JSON.
+        /// </summary>
+        public static void Decode(RSAParameters parameters, RSA rsa, ref string key, out LicensePayload data, out Guid productId)
+        {
+            data = null;
+            productId = default(Guid);
+            DecodeRaw(parameters, rsa, ref key, out var productIdBytes, out var payloadBytes);
+            if (productIdBytes == null || payloadBytes == null)
+                return;
+
+            var payload = payloadBytes.Value;
+            var modulus = parameters.Modulus;
+            for (var i = 0; i < payload.Count; i++)
+                payload.Array[payload.Offset + i] ^= modulus[(i + 17) % modulus.Length];
+
+            var info = LicenseInfo.Deserialize(payload, out var storedValue, out var serverDate);
+            data = Create(info, storedValue, serverDate);
+            productId = ReadProductId(productIdBytes.Value);
+        }
+
+        /// <summary>
+        /// Base32 (A-Z, 2-7, upper-cased first, five bits a character, low-order first). Any other
+        /// character throws.
+        /// </summary>
+        private static byte[] DecodeBase32(ref string text)
+        {
+            if (text == null)
+                return null;
+
+            text = text.ToUpperInvariant();
+            var accumulator = 0;
+            using (var output = new MemoryStream())
+            {
+                for (var index = 0; index < text.Length; index++)
+                {
+                    var character = text[index];
+                    int digit;
+                    if ('A' <= character && character <= 'Z')
+                        digit = character - 'A';
+                    else if ('2' <= character && character <= '7')
+                        digit = character - '2' + 26;
+                    else
+                        throw new ArgumentException(null, nameof(text));
+
+                    var bitOffset = index * 5 % 8;
+                    accumulator |= (digit & ((1 << (8 - bitOffset)) - 1)) << bitOffset;
+                    if (bitOffset + 5 >= 8)
+                    {
+                        output.WriteByte((byte)accumulator);
+                        accumulator = digit >> (8 - bitOffset);
+                    }
+                }
+
+                return output.ToArray();
+            }
         }
     }
 }

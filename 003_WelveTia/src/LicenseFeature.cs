@@ -7,7 +7,7 @@ using System.Globalization;
 /// assembly of T.
 /// </summary>
 [System.Reflection.Preserve]
-internal struct LicenseData
+internal struct LicenseFeature
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly LicenseInfo license;
@@ -18,7 +18,7 @@ internal struct LicenseData
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private readonly string versionText;
 
-    public LicenseData(LicenseInfo license, DateTime issueDate, string versionText)
+    public LicenseFeature(LicenseInfo license, DateTime issueDate, string versionText)
     {
         this.license = license;
         this.issueDate = issueDate;
@@ -43,31 +43,31 @@ internal struct LicenseData
     /// <summary>
     /// The issue date is the assembly timestamp when present, otherwise the current time.
     /// </summary>
-    public static LicenseData Create<T>(LicenseInfo license)
+    public static LicenseFeature g<T>(LicenseInfo license)
     {
-        Guard.NotNull(license, ResourceStrings2.GetString(-1955391256), false);
+        ArgumentGuard.ValidateNotNull(license, StringResolver.GetString(-1955391256), false);
 
-        var assemblyInfo = new AssemblyInfoProvider(typeof(T).Assembly);
-        DateTime issueDate = assemblyInfo.GetTimestamp() ?? DateTime.Now;
+        var assemblyInfo = new BuildInfo(typeof(T).Assembly);
+        DateTime issueDate = assemblyInfo.GetBuildTime() ?? DateTime.Now;
 
         // An expiry is set only when the licence has none and the assembly has a real timestamp.
         // For example, a timestamp of 10 Jan yields an expiry of 10 Jul. Note that this mutates
         // the passed licence.
-        if (!license.GetExpiryDate().HasValue && assemblyInfo.GetTimestamp().HasValue)
+        if (!license.GetExpiresOn().HasValue && assemblyInfo.GetBuildTime().HasValue)
         {
-            license.SetExpiryDate(issueDate.AddMonths(6));
+            license.SetExpiresOn(issueDate.AddMonths(6));
         }
 
-        string versionText = assemblyInfo.GetText();
+        string versionText = assemblyInfo.GetBuildId();
         // Without version text, the prefix and number are concatenated. A null number contributes
         // an empty string.
         if (versionText == null)
         {
-            string prefix = assemblyInfo.GetPrefix();
-            int? number = assemblyInfo.GetNumber();
+            string prefix = assemblyInfo.GetProduct();
+            int? number = assemblyInfo.GetBuildNumber();
             versionText = prefix + number?.ToString(CultureInfo.InvariantCulture);
         }
 
-        return new LicenseData(license, issueDate, versionText);
+        return new LicenseFeature(license, issueDate, versionText);
     }
 }
