@@ -15,6 +15,9 @@ using PlcAccess;
 
 namespace WelveTia.Advanced.MatLab
 {
+    using LicenseExtensions = PlcAccess.LicenseExtensions;
+    using LicenseInfo2 = PlcAccess.LicenseInfo2;
+
     /// <summary>
     /// Licenser.
     /// </summary>
