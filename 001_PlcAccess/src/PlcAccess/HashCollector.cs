@@ -5,6 +5,7 @@ using System.Linq;
 using System.Management;
 using System.Security.Cryptography;
 using System.Text;
+using WelveTia.Advanced;
 
 namespace PlcAccess
 {
@@ -84,11 +85,11 @@ namespace PlcAccess
 
         static byte[][] CollectHashes(bool extended, StringBuilder report)
         {
-            PlcPacket[] source = WmiHashSource.CombineHashes(extended, report);
+            Packet[] source = WmiHashSource.CombineHashes(extended, report);
             List<byte[]> list = [];
-            foreach (PlcPacket packet in source)
+            foreach (Packet packet in source)
             {
-                list.Add(packet.ToBytes());
+                list.Add(packet.Serialize());
             }
             return list.ToArray();
         }
@@ -126,9 +127,9 @@ namespace PlcAccess
 
         static partial class WmiHashSource
         {
-            public static PlcPacket[] CombineHashes(bool extended, StringBuilder report)
+            public static Packet[] CombineHashes(bool extended, StringBuilder report)
             {
-                List<PlcPacket> list = [];
+                List<Packet> list = [];
                 SHA256 sha256 = AuthenticatedCipher.Sha256Factory.Invoke();
                 try
                 {
@@ -146,7 +147,7 @@ namespace PlcAccess
                                 {
                                     array[i] = (byte)(primary[i] ^ secondary[i] ^ tertiary[i]);
                                 }
-                                list.Add(new PlcPacket(array, 0, Platform.Windows));
+                                list.Add(new Packet(array, 0, MachineId.IdSourceKind.Wmi));
                             }
                         }
                     }
