@@ -70,17 +70,17 @@ internal static class LicenseManager2 {
 	/// <summary>
 	/// Created once, when the class is first used, and shared by every static member below.
 	/// </summary>
-	internal static readonly LicenseManager Instance = CreateLicenseManager();
+	internal static readonly LicenseContext Instance = CreateLicenseManager();
 	public static WelveTia.ILicenseInfo GetLicenseInfo() {
-		return Instance.GetLazy();
+		return Instance.GetLazyRoot();
 	}
 
 	public static string GetLicenseString() {
-		return LicenseExtensions.GetFirstProductName(Instance);
+		return LicenseExtensions.GetFirstLicenseKey(Instance);
 	}
 
 	public static void SetLicenseKey(string key) {
-		LicenseExtensions.RemoveFeature(Instance, key);
+		LicenseExtensions.ActivateLicense(Instance, key);
 	}
 
 	/// <summary>
@@ -89,54 +89,54 @@ internal static class LicenseManager2 {
 	/// </summary>
 	[System.Diagnostics.Conditional("DEBUG")]
 	public static void Activate() {
-		LicenseExtensions.NotifyEvaluation(Instance);
+		LicenseExtensions.ShowEvaluationDialog(Instance);
 	}
 	[System.Diagnostics.Conditional("DEBUG")]
 	public static void Release() {
-		LicenseExtensions.NotifyExpiry(Instance);
+		LicenseExtensions.ShowExpiredDialog(Instance);
 	}
 	[System.Diagnostics.Conditional("DEBUG")]
 	public static void Reset() {
-		LicenseExtensions.NotifySupportExpiry(Instance);
+		LicenseExtensions.ShowSupportExpiredDialog(Instance);
 	}
 	[System.Diagnostics.Conditional("DEBUG")]
 	public static void Refresh() {
-		LicenseExtensions.NotifyAll(Instance);
+		LicenseExtensions.ShowAllDialogs(Instance);
 	}
 	/// <summary>
 	/// Unlike the DEBUG-only notify methods above, these four message methods run in every build.
 	/// </summary>
 	public static void Verify() {
-		LicenseExtensions.ShowEvaluationMessage(Instance);
+		LicenseExtensions.ThrowEvaluationError(Instance);
 	}
 
 	public static void Validate() {
-		LicenseExtensions.ShowExpiryMessage(Instance);
+		LicenseExtensions.ThrowExpiredError(Instance);
 	}
 
 	public static void Check() {
-		LicenseExtensions.ShowSupportMessage(Instance);
+		LicenseExtensions.ThrowSupportExpiredError(Instance);
 	}
 
 	public static void Unlock() {
-		LicenseExtensions.ShowAllMessages(Instance);
+		LicenseExtensions.ThrowAllErrors(Instance);
 	}
 
 	/// <summary>
 	/// Captures the target and failures in a builder whose CreateException is handed to
 	/// ThrowIfUnlicensed as the way to build the exception.
 	/// </summary>
-	internal static void RegisterWithException<T>(T target, ArgumentTag[] failures) {
+	internal static void RegisterWithException<T>(T target, PlcRuleBase[] failures) {
 		LicenseManager2.LicenseExceptionBuilder<T> builder = new LicenseManager2.LicenseExceptionBuilder<T>();
 		builder.Target = target;
 		builder.Failures = failures;
 		// Puts one more failure tag ahead of the caller's tags by building a new array, so the
 		// caller's array is left as it was. A null failures array makes Concat throw
 		// ArgumentNullException.
-		builder.Failures = System.Linq.Enumerable.ToArray<ArgumentTag>(System.Linq.Enumerable.Concat<ArgumentTag>((System.Collections.Generic.IEnumerable<ArgumentTag>)(new ArgumentTag[] {
-			LicenseFailureProvider.bsr()
-		}), (System.Collections.Generic.IEnumerable<ArgumentTag>)builder.Failures));
-		LicenseExtensions.ThrowIfUnlicensed(Instance, new System.Func<LicenseManager, System.Exception>(builder.CreateException));
+		builder.Failures = System.Linq.Enumerable.ToArray<PlcRuleBase>(System.Linq.Enumerable.Concat<PlcRuleBase>((System.Collections.Generic.IEnumerable<PlcRuleBase>)(new PlcRuleBase[] {
+			ValidatorProvider.GetValidator()
+		}), (System.Collections.Generic.IEnumerable<PlcRuleBase>)builder.Failures));
+		LicenseExtensions.ThrowReturnedException(Instance, new System.Func<LicenseContext, System.Exception>(builder.CreateException));
 	}
 
 	/// <summary>
@@ -144,12 +144,12 @@ internal static class LicenseManager2 {
 	/// that holds PlcAddressFactory, after the runtime limit of 30 set below has been applied to
 	/// that info.
 	/// </summary>
-	private static LicenseManager CreateLicenseManager() {
-		LicenseInfo2 info = LicenseInfo2.CreateDefault();
+	private static LicenseContext CreateLicenseManager() {
+		LicenseInfo info = LicenseInfo.CreateDefault();
 		info.SetMaxRuntime(new System.Nullable<short>((short)30));
-		LicenseEntry entry = new LicenseEntry(0, StringTable.aqh(1156718889), StringTable.aqh(1156718788));
-		LicenseDescriptor descriptor = new LicenseDescriptor(System.Guid.Parse(StringTable.aqh(1156718729)), StringTable.aqh(1156718678), (string)null, new System.Nullable<LicenseInfo3>(LicenseInfo3.FromAssembly<WelveTia.Advanced.Com.PlcAddressFactory>(info)), (IStringFilter)null, StringTable.aqh(1156718988), (LicenseKind)1, false);
-		return new LicenseManager(entry, typeof(LicenseManager2).Assembly, new StateProviderBase[] {
+		LicenseType entry = new LicenseType(0, StringTable.aqh(1156718889), StringTable.aqh(1156718788));
+		LicenseEntry descriptor = new LicenseEntry(System.Guid.Parse(StringTable.aqh(1156718729)), StringTable.aqh(1156718678), (string)null, new System.Nullable<LicenseFeature>(LicenseFeature.g<WelveTia.Advanced.Com.PlcAddressFactory>(info)), (IFilterableStore)null, StringTable.aqh(1156718988), false);
+		return new LicenseContext(entry, typeof(LicenseManager2).Assembly, new LicenseRecord[] {
 			descriptor
 		});
 	}
@@ -160,18 +160,18 @@ internal static class LicenseManager2 {
 	/// </summary>
 	private sealed class LicenseExceptionBuilder<T0> {
 		public T0 Target;
-		public ArgumentTag[] Failures;
+		public PlcRuleBase[] Failures;
 		public ExceptionFactory cachedCallback;
 		public LicenseExceptionBuilder() {
 		}
-		internal System.Exception CreateException(LicenseManager manager) {
+		internal System.Exception CreateException(LicenseContext manager) {
 			// The ExceptionFactory delegate is made on first use and then reused through the
 			// null-coalescing assignment.
-			return LicenseManager2.Instance.Validate(cachedCallback ?? (cachedCallback = new ExceptionFactory(BuildException)), Failures);
+			return LicenseManager2.Instance.BuildError(cachedCallback ?? (cachedCallback = new ExceptionFactory(BuildException)), Failures);
 		}
 
-		internal System.Exception BuildException(LicenseManager manager, CheckResult result) {
-			string message = ArgumentTag.dud(manager, result);
+		internal System.Exception BuildException(LicenseContext manager, RuleResult result) {
+			string message = PlcRuleBase.GetErrorMessage(manager, result);
 			return new System.ComponentModel.LicenseException(typeof(T0), (object)Target, message);
 		}
 	}

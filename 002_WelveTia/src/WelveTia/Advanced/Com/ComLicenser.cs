@@ -73,7 +73,7 @@ public class ComLicenser : IComLicenser
 
     void IComLicenser.LoadLicenseKey(string filePath)
     {
-        ArgumentGuard.RequireNonEmpty(filePath, StringTable.GetString(1156719058));
+        ArgumentGuard.ValidateNotEmpty(filePath, StringTable.GetString(1156719058));
 
         // Relative paths resolve against the process's current directory.
         filePath = Path.GetFullPath(filePath);
