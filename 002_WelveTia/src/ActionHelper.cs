@@ -213,7 +213,7 @@ internal static class ActionHelper
         {
             return uint16Array.ClearPending;
         }
-        var uint32Variable = variable as UInt32Variable;
+        var uint32Variable = variable as DWordTag;
         if (uint32Variable != null)
         {
             return uint32Variable.ClearPending;
@@ -377,7 +377,7 @@ internal static class ActionHelper
         {
             return uint16Array.FlushPending;
         }
-        var uint32Variable = variable as UInt32Variable;
+        var uint32Variable = variable as DWordTag;
         if (uint32Variable != null)
         {
             return uint32Variable.FlushPending;

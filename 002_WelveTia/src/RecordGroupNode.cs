@@ -11,6 +11,16 @@ internal sealed class RecordGroupNode : SourceTag, IPlcTagContainer, IHasStatus,
 	{
 	}
 
+	/// <summary>
+	/// The area (block) of the record's address, by which the connection groups records.
+	/// </summary>
+	public BlockAddress Operand => GetDataType().Create().GetArea();
+
+	/// <summary>
+	/// The byte number of the record's address within its area.
+	/// </summary>
+	public int Offset => GetDataType().Create().GetByteOffset();
+
 	public void SetChildren(System.Collections.Generic.IEnumerable<TagAccessor2> items)
 	{
 		ResultWriter.WriteStatus((IPlcTagContainer)this, items);

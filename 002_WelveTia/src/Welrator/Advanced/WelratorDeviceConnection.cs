@@ -368,13 +368,13 @@ namespace Welrator.Advanced
         }
 
         /// <summary>
-        /// Checks each node's AdjacentNodes, not the nodes themselves. For a non-array String type,
+        /// Checks each node and all its descendants, so nested strings are checked too. For a non-array String type,
         /// GetArrayLength is the declared length: "ABCDEF" against length 4 throws with 6 and 4 in
         /// the message, while null values pass.
         /// </summary>
         static void DenyStringsLongerThanLength(IEnumerable<ScopeNode> nodes)
         {
-            var strings = nodes.SelectMany(node => node.AdjacentNodes);
+            var strings = nodes.SelectMany(node => node.EnumerateDescendants());
 
             foreach (var node in strings)
             {
@@ -427,7 +427,7 @@ namespace Welrator.Advanced
                 Invoke(channel =>
                 {
                     ScopeNode[] allNodes = { node };
-                    var status = channel.Write(allNodes);
+                    var status = channel.ReadConvertedItems(allNodes);
 
                     UpdateTypeStatus(node, status);
                     return status;
@@ -443,7 +443,7 @@ namespace Welrator.Advanced
             {
                 Invoke(channel =>
                 {
-                    var status = channel.Write(array);
+                    var status = channel.ReadConvertedItems(array);
 
                     foreach (var node in array)
                         UpdateTypeStatus(node, status);
