@@ -508,6 +508,194 @@ internal sealed class DeviceSession
 		return WriteBytes(area, number, offset + 1, data);
 	}
 
+	/// <summary>
+	/// The size in bytes of one block: job 20 with the block's area code and number. A block the
+	/// device does not hold leaves the size null; a refused job leaves its result (negative) in it.
+	/// </summary>
+	public int ReadBlockSize(char area, uint number, out int? size)
+	{
+		int? found = null;
+		int code = Run(() =>
+		{
+			byte[] parameter = new byte[4];
+			parameter[0] = 0x20;
+			parameter[1] = ToAreaCode(area);
+			BinaryPrimitives.WriteUInt16BigEndian(parameter.AsSpan(2), (ushort)number);
+			byte[] answer;
+			int refusal;
+			int result = Query(parameter, out answer, out refusal);
+			if (result == (int)ErrorCode2.InvalidAddress)
+			{
+				return (int)ErrorCode2.Success;
+			}
+			if (result == (int)ErrorCode2.Success && answer.Length < 2)
+			{
+				result = (int)ErrorCode2.InvalidResponse;
+			}
+			found = result == (int)ErrorCode2.Success ? BinaryPrimitives.ReadUInt16BigEndian(answer) : result;
+			return result;
+		});
+		size = found;
+		return code;
+	}
+
+	/// <summary>
+	/// The numbers of the data blocks: job 21 with the area code of data blocks, the answer one
+	/// number (2 bytes) after the other. The count stays -1 when the list is read; a device that
+	/// refuses the job leaves its refusal in it.
+	/// </summary>
+	public int ReadBlockNumbers(System.Collections.Generic.List<ushort> numbers, out int count)
+	{
+		int listed = -1;
+		int code = Run(() =>
+		{
+			byte[] answer;
+			int refusal;
+			int result = Query(new byte[] { 0x21, ToAreaCode('D') }, out answer, out refusal);
+			if (result != (int)ErrorCode2.Success)
+			{
+				listed = refusal != 0 ? refusal : listed;
+				return result;
+			}
+			for (int index = 0; index + 1 < answer.Length; index += 2)
+			{
+				numbers.Add(BinaryPrimitives.ReadUInt16BigEndian(answer.AsSpan(index)));
+			}
+			return result;
+		});
+		count = listed;
+		return code;
+	}
+
+	/// <summary>
+	/// Identification field 1, the time, as a DATE_AND_TIME value: job 22.
+	/// </summary>
+	public int ReadInfoTime(ref DateTime value)
+	{
+		byte[] answer = null;
+		int code = ReadInfoField(1, out answer);
+		if (code == (int)ErrorCode2.Success)
+		{
+			value = DateTimeVariable2.FromBytes(answer);
+		}
+		return code;
+	}
+
+	/// <summary>
+	/// Identification text field 2 to 9 (copyright, name, module name, module serial, module type,
+	/// memory card serial, location, plant id): job 22.
+	/// </summary>
+	public int ReadInfoText(byte field, ref string value)
+	{
+		byte[] answer = null;
+		int code = ReadInfoField(field, out answer);
+		if (code == (int)ErrorCode2.Success)
+		{
+			value = Encoding.GetEncoding(28591).GetString(answer);
+		}
+		return code;
+	}
+
+	private int ReadInfoField(byte field, out byte[] answer)
+	{
+		byte[] result = null;
+		int code = Run(() =>
+		{
+			int refusal;
+			return Query(new byte[] { 0x22, field }, out result, out refusal);
+		});
+		answer = result;
+		return code;
+	}
+
+	/// <summary>
+	/// One job of the block and identification functions; its answer data is laid out as a read
+	/// answer's: return code, transport size, length (2) and the bytes.
+	/// </summary>
+	private int Query(byte[] parameter, out byte[] answer, out int refusal)
+	{
+		answer = null;
+		Reply reply = Exchange(parameter, Array.Empty<byte>(), out refusal);
+		if (refusal != 0)
+		{
+			return (int)ErrorCode2.NotSupported;
+		}
+		if (reply.Data.Length < 1)
+		{
+			return (int)ErrorCode2.InvalidResponse;
+		}
+		if (reply.Data[0] != 0xFF)
+		{
+			refusal = reply.Data[0];
+			return ToResult(reply.Data[0]);
+		}
+		int length = reply.Data.Length < 4 ? -1 : BinaryPrimitives.ReadUInt16BigEndian(reply.Data.AsSpan(2));
+		if (length < 0 || reply.Data.Length < 4 + length)
+		{
+			return (int)ErrorCode2.InvalidResponse;
+		}
+		answer = new byte[length];
+		Array.Copy(reply.Data, 4, answer, 0, length);
+		return (int)ErrorCode2.Success;
+	}
+
+	/// <summary>
+	/// Reads or writes count tag items, each at its tag's address: a FilterItem writes the payload
+	/// it holds, any other item reads State.Tag bytes into its payload. The items keep their values
+	/// in the machine's byte order, the device in big-endian order, so each element is turned.
+	/// A Bool goes as one bit. An item's result is 0 once done, else the failing code; the batch
+	/// returns Success, or the code of the first item that failed.
+	/// </summary>
+	public int ExecuteRawBatch(ByteCodec[] items, uint count)
+	{
+		int first = (int)ErrorCode2.Success;
+		for (int i = 0; i < count; i++)
+		{
+			ByteCodec item = items[i];
+			FilterItem writer = item as FilterItem;
+			PlcTag tag = writer != null ? writer.GetTag() : ((TagAccessor2)item).GetTag();
+			PlcAddress2 address = tag.Create();
+			char area = DataTypeMapper.ToChar(address.GetAreaType());
+			uint number = (uint)(address.GetAreaNumber() == -1 ? 0 : address.GetAreaNumber());
+			uint offset = (uint)address.GetByteOffset();
+			bool bit = tag.GetDataType() == PlcDataType.Bool;
+			int width = bit ? 1 : ByteCodec.PCDtSize[item.State.Flags];
+			int result;
+			if (writer != null)
+			{
+				byte[] data = Turn((byte[])(item.State.Data ?? Array.Empty<byte>()).Clone(), width);
+				result = bit ? Write(area, number, offset * 8 + (uint)address.GetBitIndex(), 0x01, data) : WriteBytes(area, number, offset, data);
+			}
+			else
+			{
+				byte[] data = new byte[item.State.Tag];
+				result = bit ? Read(area, number, offset * 8 + (uint)address.GetBitIndex(), 0x01, data) : ReadBytes(area, number, offset, data, data.Length);
+				if (result == (int)ErrorCode2.Success)
+				{
+					item.State.Data = Turn(data, width);
+				}
+			}
+			item.SetResult(result == (int)ErrorCode2.Success ? 0 : result);
+			if (result != (int)ErrorCode2.Success && first == (int)ErrorCode2.Success)
+			{
+				first = result;
+			}
+		}
+		return first;
+	}
+
+	private static byte[] Turn(byte[] data, int width)
+	{
+		if (width > 1 && BitConverter.IsLittleEndian)
+		{
+			for (int index = 0; index + width <= data.Length; index += width)
+			{
+				Array.Reverse(data, index, width);
+			}
+		}
+		return data;
+	}
+
 	private int ReadBytes(char area, uint number, uint offset, byte[] values, int count)
 	{
 		// Reply overhead: 12 header bytes, 2 parameter bytes and 4 bytes in front of the data.
@@ -675,6 +863,22 @@ internal sealed class DeviceSession
 	/// </summary>
 	private Reply Exchange(byte[] parameter, byte[] data)
 	{
+		int refusal;
+		Reply result = Exchange(parameter, data, out refusal);
+		if (refusal != 0)
+		{
+			throw new ProtocolIOException(ErrorCode.ErrorResponse, null, null);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// As Exchange, but an answer that refuses the job (error class and code not 0) comes back as
+	/// its refusal (class * 256 + code) with an empty reply.
+	/// </summary>
+	private Reply Exchange(byte[] parameter, byte[] data, out int refusal)
+	{
+		refusal = 0;
 		if (stream == null)
 		{
 			throw new InvalidOperationException();
@@ -697,7 +901,11 @@ internal sealed class DeviceSession
 		}
 		if (reply[10] != 0 || reply[11] != 0)
 		{
-			throw new ProtocolIOException(ErrorCode.ErrorResponse, null, null);
+			refusal = reply[10] * 256 + reply[11];
+			Reply refused = new Reply();
+			refused.Parameter = Array.Empty<byte>();
+			refused.Data = Array.Empty<byte>();
+			return refused;
 		}
 		int parameterLength = BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(6));
 		int dataLength = BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(8));

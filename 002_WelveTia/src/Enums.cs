@@ -31,6 +31,7 @@ internal enum PlcDataType
 /// </summary>
 internal enum PlcFamily
 {
+	Undefined = -1,
 	Logo = 0,
 	S7200 = 1,
 	S7300_400 = 2,

@@ -1299,7 +1299,7 @@ internal sealed partial class WelratorSession : PlcConnectionBase
 
 		internal int Execute(DeviceSession session)
 		{
-			TagWriter[] array = this.writers.ToArray();
+			ByteCodec[] array = this.writers.ToArray();
 			ErrorCode2 result = (ErrorCode2)session.ExecuteRawBatch(array, (uint)this.writers.Count);
 			// This step runs whatever the batch returned, so every container always ends with the
 			// same item array that was collected before the call.
@@ -1778,12 +1778,12 @@ internal sealed partial class WelratorSession : PlcConnectionBase
 
 		internal TimeSpan S5TimeFromRaw(ushort value)
 		{
-			return S5TimeValue.DecodeS5Time(value);
+			return NativeS5Time.ToTimeSpan(value);
 		}
 
 		internal ushort S5TimeToRaw(TimeSpan value)
 		{
-			return S5TimeValue.EncodeS5Time(value);
+			return NativeS5Time.FromTimeSpan(value);
 		}
 
 		internal TimeSpan TimeFromRaw(int value)
