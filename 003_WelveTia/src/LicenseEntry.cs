@@ -57,10 +57,10 @@ internal sealed partial class LicenseEntry : LicenseRecord
 
         _keyValidator = VerifyKey;
         // The RSA public key takes the fixed exponent 65537 and uses the value bytes as the
-        // modulus, so a null value leaves the modulus null and SetKey skips decoding.
+        // modulus, so a null value leaves the modulus null and Activate skips decoding.
         _rsaParameters = new RSAParameters { Exponent = _exponent, Modulus = value };
 
-        // Runs last, because SetKey and SetLicenseFile read the fields assigned above.
+        // Runs last, because Activate and SetLicenseFile read the fields assigned above.
         Deactivate();
     }
 
@@ -405,7 +405,7 @@ internal sealed partial class LicenseEntry : LicenseRecord
 
     /// <summary>
     /// A license file cannot be saved, so its key is marked temporary. SaveToStore refuses it and
-    /// GetKeyOrNull hides it.
+    /// GetKey hides it.
     /// </summary>
     internal void SetLicenseFile(LicenseFeature data)
     {
@@ -840,7 +840,8 @@ internal sealed partial class LicenseEntry : LicenseRecord
         {
         }
 
-        internal string FormatByte(byte value) => value.ToString("X2", CultureInfo.InvariantCulture);
+        // The byte format is a hidden text, the one 001's License reads for the same file name.
+        internal string FormatByte(byte value) => value.ToString(StringResolver.GetString(-1445225403), CultureInfo.InvariantCulture);
     }
 
     [System.Reflection.Preserve]
