@@ -225,7 +225,7 @@ public abstract class PlcDeviceConnection : IPlcDeviceConnection
     /// </summary>
     private void CheckLicense()
     {
-        LicenseManager2.RegisterWithException(this, Array.Empty<ArgumentTag>());
+        LicenseManager2.RegisterWithException(this, Array.Empty<PlcRuleBase>());
     }
 
     /// <summary>
