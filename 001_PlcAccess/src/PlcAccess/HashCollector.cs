@@ -108,7 +108,7 @@ namespace PlcAccess
                         List<byte[]> list = null;
                         foreach (byte[] candidateHash in GetCachedHashes(false))
                         {
-                            if (!result.Any(item => ByteArrayComparer.Q(item, candidateHash)))
+                            if (!result.Any(item => ArrayHelpers.AreEqual(item, candidateHash)))
                             {
                                 list ??= [.. result];
                                 list.Add(candidateHash);

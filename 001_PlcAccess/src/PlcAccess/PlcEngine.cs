@@ -460,7 +460,7 @@ namespace PlcAccess
 		private TagBase SelectActiveTag()
 		{
 			// NullTag is used when Q yields null, so activeTag is never null after selection.
-			return ByteArrayComparer.Q<TagBase>(this.tags) ?? new NullTag();
+			return ArrayHelpers.FirstOrDefaultItem(this.tags) ?? new NullTag();
 		}
 		private void HandleTagStateChanged(object sender, EventArgs e)
 		{

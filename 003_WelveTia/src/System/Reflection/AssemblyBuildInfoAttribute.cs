@@ -1,60 +1,40 @@
-using System;
+/*
+ * Assembly-level attribute holding a build timestamp, a build number and an optional build id,
+ * each marked with Preserve.
+ */
+using System.CodeDom.Compiler;
+using System.Globalization;
 
 namespace System.Reflection
 {
-	// BuildInfo looks this type up by its full name inside the assembly it inspects, so each
-	// assembly carries its own copy (001's stands in its System/Reflection/DeviceTypeCode.cs).
-	/// <summary>Holds information about the actual build of the assembly.</summary>
-	[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
-	[Preserve]
-	internal sealed class AssemblyBuildInfoAttribute : Attribute
-	{
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
+    [Preserve]
+    internal sealed class AssemblyBuildInfoAttribute : Attribute
+    {
+        [Preserve]
+        public AssemblyBuildInfoAttribute(string buildDate, int buildNumber)
+        {
+            // The text must match this exact pattern, with seven fraction digits and a literal Z,
+            // in the invariant culture, or ParseExact throws FormatException.
+            BuildDate = DateTime.ParseExact(buildDate, "yyyy'-'MM'-'dd'T'HH':'mm':'ss.fffffff'Z'",
+                CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            BuildNumber = buildNumber;
+        }
 
-		/// <summary>Initializes a new instance of the <see cref="AssemblyBuildInfoAttribute"/> class.</summary>
-		/// <param name="buildDate">The unique timestamp of the build in UTC.</param>
-		/// <param name="buildNumber">The build number of the assembly.</param>
-		[Preserve]
-		public AssemblyBuildInfoAttribute(string buildDate, int buildNumber)
-		{
-			// The "o" round-trip format with RoundtripKind keeps the string's UTC or offset kind.
-			// Any other layout makes ParseExact throw FormatException, so construction of the
-			// attribute fails.
-			BuildDate = DateTime.ParseExact(buildDate, "o", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind);
-			BuildNumber = buildNumber;
-		}
+        [Preserve]
+        public AssemblyBuildInfoAttribute(string buildDate, int buildNumber, string buildId)
+            : this(buildDate, buildNumber)
+        {
+            BuildId = buildId;
+        }
 
-		/// <summary>Initializes a new instance of the <see cref="AssemblyBuildInfoAttribute"/> class.</summary>
-		/// <param name="buildDate">The unique timestamp of the build in UTC.</param>
-		/// <param name="buildNumber">The build number of the assembly.</param>
-		/// <param name="buildId">The unique identifier of the build consisting of alphanumeric characters and underscores.</param>
-		[Preserve]
-		public AssemblyBuildInfoAttribute(string buildDate, int buildNumber, string buildId)
-			: this(buildDate, buildNumber)
-		{
-			BuildId = buildId;
-		}
+        [Preserve]
+        public DateTime BuildDate { get; }
 
-		/// <summary>Gets the unique timestamp of the build in UTC.</summary>
-		[Preserve]
-		public DateTime BuildDate
-		{
-			get;
-		}
+        [Preserve]
+        public int BuildNumber { get; }
 
-		/// <summary>Gets the build number of the assembly.</summary>
-		[Preserve]
-		public int BuildNumber
-		{
-			get;
-		}
-
-		/// <summary>Gets the unique identifier of the build consisting of alphanumeric characters and underscores.</summary>
-		[Preserve]
-		public string BuildId
-		{
-			// Null when the two-argument constructor was used.
-			get;
-		}
-
-	}
+        [Preserve]
+        public string BuildId { get; }
+    }
 }
