@@ -27,14 +27,14 @@ internal sealed class NativeCallbackHandle : IDisposable
         this.hookType = hookType;
         this.callback = callback;
 
-        uint threadId = ConsoleHelper2.NativeConsole.GetCurrentThreadId();
+        uint threadId = PlcAccess.ConsoleHost.NativeMethods.GetCurrentThreadId();
 
         // The delegate is kept in a readonly field so that it stays reachable for as long as the
         // native hook may call it.
         this.hookProc = new HandleResolver(this.HookProc);
         // The hook is installed only on the calling thread. A zero handle means installation
         // failed, and Dispose then does nothing.
-        this.hookHandle = WindowHelper.UserNative.SetWindowsHookEx(this.hookType, this.hookProc, IntPtr.Zero, threadId);
+        this.hookHandle = PlcAccess.NativeMethods.User32Imports.SetWindowsHookEx(this.hookType, this.hookProc, IntPtr.Zero, threadId);
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ internal sealed class NativeCallbackHandle : IDisposable
             // progress.
             this.callback = null;
 
-            WindowHelper.UserNative.UnhookWindowsHookEx(this.hookHandle);
+            PlcAccess.NativeMethods.User32Imports.UnhookWindowsHookEx(this.hookHandle);
             this.hookHandle = IntPtr.Zero;
         }
     }
@@ -111,6 +111,6 @@ internal sealed class NativeCallbackHandle : IDisposable
 
         // After Release the handle is zero, so CallNextHookEx receives IntPtr.Zero on the call
         // that triggered the callback.
-        return WindowHelper.UserNative.CallNextHookEx(this.hookHandle, code, wParam, lParam);
+        return PlcAccess.NativeMethods.User32Imports.CallNextHookEx(this.hookHandle, code, wParam, lParam);
     }
 }

@@ -41,7 +41,7 @@ namespace PlcAccess {
 			/// native pointer does not keep it alive.
 			/// </summary>
 			[DllImport("user32.dll", EntryPoint = "SetWindowsHookEx", SetLastError = true)]
-			public static extern IntPtr SetWindowsHookEx(NativeHandle hookType, CallbackDelegate procedure, IntPtr module, uint threadId);
+			public static extern IntPtr SetWindowsHookEx(HookType hookType, HandleResolver procedure, IntPtr module, uint threadId);
 
 			[DllImport("user32.dll", EntryPoint = "UnhookWindowsHookEx", SetLastError = true)]
 			public static extern bool UnhookWindowsHookEx(IntPtr hook);
