@@ -10,9 +10,9 @@ namespace WelveTia.Advanced.Tests
     {
         private const string Modulus = "1Bm3Y8of900X4BERj18Y/QhUziEuS8oZ25zh37BiO6o=";
 
-        private static LicenseEntry Evaluation(Action<LicenseInfo> limits)
+        private static LicenseEntry Evaluation(Action<global::LicenseInfo> limits)
         {
-            var info = new LicenseInfo();
+            var info = new global::LicenseInfo();
             limits(info);
             return new LicenseEntry(Guid.Parse("F1FC03CD-6135-47B4-804E-05A595487275"), Modulus, null, new LicenseFeature(info, DateTime.UtcNow, "1"));
         }

@@ -36,7 +36,7 @@ namespace WelveTia.Advanced
         internal void EnsureLicense()
         {
             long? terminateTicks = default(long?);
-            ah licenses = null;
+            LicenseContext licenses = null;
 
             long currentTicks = this.sw.ElapsedMilliseconds;
             if (this.nextLicenseUpdate.HasValue)
@@ -44,7 +44,7 @@ namespace WelveTia.Advanced
             // Refreshes only when no update is scheduled yet or the scheduled time has passed.
             // Otherwise the cached fields keep their previous values.
             if (!(currentTicks < terminateTicks.GetValueOrDefault() && terminateTicks.HasValue))
-                licenses = di.afc();
+                licenses = Licenser.Context;
             // The random interval is 7 to 28 whole minutes, because the upper bound of Random.Next
             // is exclusive. For example, 7 gives 7 * 60 * 1000 = 420000 ms.
             long nextUpdateAt = this.rnd.Next(7, 29) * 60L * 1000L;
@@ -56,28 +56,28 @@ namespace WelveTia.Advanced
             // the first load.
             if (licenses != null)
             {
-                if (licenses.rd(4))
+                if (licenses.HasFlag(4))
                     this.licenseType = LicenseType.LogoS7200;
                 else this.licenseType = LicenseType.Standard;
 
-                if (licenses.rm())
-                    this.expiryDate = licenses.ri();
+                if (licenses.HasTimestamp())
+                    this.expiryDate = licenses.GetStartTime();
                 else this.expiryDate = null;
 
-                if (licenses.rr())
-                    this.supportExpiryDate = licenses.sg().Date;
+                if (licenses.HasDateStamp())
+                    this.supportExpiryDate = licenses.GetTimestamp().Date;
                 else this.supportExpiryDate = null;
 
-                this.isEvaluation = licenses.rs();
-                this.isExpired = licenses.rt();
-                this.isSupportExpired = licenses.rv();
+                this.isEvaluation = licenses.IsSteady();
+                this.isExpired = licenses.IsRestricted();
+                this.isSupportExpired = licenses.IsExpired();
 
                 // An evaluation licence without its own expiry date gets one derived from today's
                 // local date plus a day count. For example, a count of 30 means midnight 30 days
                 // from today.
                 if (this.expiryDate == null && this.isEvaluation)
                 {
-                    this.expiryDate = DateTime.Now.Date.AddDays(licenses.sd());
+                    this.expiryDate = DateTime.Now.Date.AddDays(licenses.GetTopDelta());
                 }
             }
         }

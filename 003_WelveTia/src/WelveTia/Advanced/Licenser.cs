@@ -93,7 +93,7 @@ namespace WelveTia.Advanced {
         private static LicenseContext CreateContext() {
             var info = global::LicenseInfo.CreateDefault();
             info.SetMaxRuntime((short)30);
-            var type = new LicenseType(0, "0E2AB3AC9BE98FBC125BB4AD65A44302014C208A", "SN100129");
+            var type = new global::LicenseType(0, "0E2AB3AC9BE98FBC125BB4AD65A44302014C208A", "SN100129");
             var entry = new LicenseEntry(Guid.Parse("F1FC03CD-6135-47B4-804E-05A595487275"), "1Bm3Y8of900X4BERj18Y/QhUziEuS8oZ25zh37BiO6o=", null, LicenseFeature.g<PlcException>(info), null, "Ip/Fmsk58VPCPOsY6mW1nAGHwvr987ztfVX+jE949RM=", false);
             return new LicenseContext(type, typeof(Licenser).Assembly, new LicenseRecord[] { entry });
         }
