@@ -84,7 +84,7 @@ namespace PlcAccess
             // Validators run in a fixed order: the default provider, then the caller's, then those
             // from GetDefaultValidators. A null readers array makes Concat throw
             // ArgumentNullException.
-            readers = new LicenseValidator[] { ValidatorProvider.GetDefault() }
+            readers = new LicenseValidator[] { LicenseValidator.GetDefault() }
                 .Concat(readers)
                 .Concat(GetDefaultValidators())
                 .ToArray();
