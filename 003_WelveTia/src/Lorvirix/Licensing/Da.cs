@@ -44,6 +44,14 @@ namespace Lorvirix.Licensing {
 			get { return ResourceManager.GetString(StringResolver.GetString(1596907467), resourceCulture); }
 		}
 
+		internal static string DebuggerDetectedAndSubscriptionExpiredNote {
+			get { return ResourceManager.GetString("DebuggerDetectedAndSubscriptionExpiredNote", resourceCulture); }
+		}
+
+		internal static string DebuggerDetectedAndSubscriptionExpiredSolution {
+			get { return ResourceManager.GetString("DebuggerDetectedAndSubscriptionExpiredSolution", resourceCulture); }
+		}
+
 		internal static string EvaluationNote {
 			get { return ResourceManager.GetString(StringResolver.GetString(1596907484), resourceCulture); }
 		}
@@ -116,6 +124,10 @@ namespace Lorvirix.Licensing {
 
 		internal static string LicenseIsExpired_InEvaluation {
 			get { return ResourceManager.GetString(StringResolver.GetString(1596907089), resourceCulture); }
+		}
+
+		internal static string LicenseIsExpired_InSubscription {
+			get { return ResourceManager.GetString("LicenseIsExpired_InSubscription", resourceCulture); }
 		}
 
 		internal static string LicenseIsInvalid {
