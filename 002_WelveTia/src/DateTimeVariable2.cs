@@ -66,17 +66,17 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 		// Only two year digits are stored: 1995 gives 95 and 2024 gives 24.
 		if (oValue.Year < 2000)
 		{
-			bytes[0] = BcdConverter.ToBcd(oValue.Year - 1900);
+			bytes[0] = BcdConverter.GetBcd(oValue.Year - 1900);
 		}
 		else
 		{
-			bytes[0] = BcdConverter.ToBcd(oValue.Year - 2000);
+			bytes[0] = BcdConverter.GetBcd(oValue.Year - 2000);
 		}
-		bytes[1] = BcdConverter.ToBcd(oValue.Month);
-		bytes[2] = BcdConverter.ToBcd(oValue.Day);
-		bytes[3] = BcdConverter.ToBcd(oValue.Hour);
-		bytes[4] = BcdConverter.ToBcd(oValue.Minute);
-		bytes[5] = BcdConverter.ToBcd(oValue.Second);
+		bytes[1] = BcdConverter.GetBcd(oValue.Month);
+		bytes[2] = BcdConverter.GetBcd(oValue.Day);
+		bytes[3] = BcdConverter.GetBcd(oValue.Hour);
+		bytes[4] = BcdConverter.GetBcd(oValue.Minute);
+		bytes[5] = BcdConverter.GetBcd(oValue.Second);
 		// Milliseconds are split into decimal digits: 473 gives byte 6 = 0x47 (hundreds and tens)
 		// and a high nibble of 3 in byte 7.
 		int iMillisecond = oValue.Millisecond;
@@ -92,7 +92,7 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 	public static DateTime FromBytes(byte[] bytes)
 	{
 		ArgumentGuard.ValidateInRange<int>(bytes.Length, nameof(bytes), 8, int.MaxValue);
-		int iYear = BcdConverter.BcdByteToInt(bytes[0]);
+		int iYear = BcdConverter.ToInt32(bytes[0]);
 		// Two-digit years below 90 are read as 20xx and the rest as 19xx, so 24 gives 2024 and 95
 		// gives 1995.
 		if (iYear < 90)
@@ -103,11 +103,11 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 		{
 			iYear += 1900;
 		}
-		int iMonth = BcdConverter.BcdByteToInt(bytes[1]);
-		int iDay = BcdConverter.BcdByteToInt(bytes[2]);
-		int iHour = BcdConverter.BcdByteToInt(bytes[3]);
-		int iMinute = BcdConverter.BcdByteToInt(bytes[4]);
-		int iSecond = BcdConverter.BcdByteToInt(bytes[5]);
+		int iMonth = BcdConverter.ToInt32(bytes[1]);
+		int iDay = BcdConverter.ToInt32(bytes[2]);
+		int iHour = BcdConverter.ToInt32(bytes[3]);
+		int iMinute = BcdConverter.ToInt32(bytes[4]);
+		int iSecond = BcdConverter.ToInt32(bytes[5]);
 		// Rebuilds milliseconds from the three nibbles written by ToBytes; the weekday nibble is
 		// not read back.
 		int iHundreds = ((bytes[6] & 0xF0) >> 4) * 100;

@@ -15,6 +15,6 @@ internal static class DelegateParameterTypes
         return typeof(TDelegate).GetMethod(ResourceStrings2.GetString(-1955393518)).
             GetParameters().
             Select(e => new Pair<ParameterInfo, Type>(e, e.ParameterType)).
-            Select(e => e.GetSecond());
+            Select(e => e.Second());
     }
 }

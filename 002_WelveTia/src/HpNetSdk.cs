@@ -94,7 +94,7 @@ internal sealed partial class DynamicRecord : INamed, ITyped, IPlcIndexable2<Dyn
     /// </summary>
     internal static PlcTag GetMemberType(MemberInfo member)
     {
-        var attribute = member.GetAttribute2<PlcAddressAttribute>(false);
+        var attribute = member.GetAttributeOfInherit<PlcAddressAttribute>(false);
         var property = member as PropertyInfo;
         Type memberType = property != null ? property.PropertyType : ((FieldInfo)member).FieldType;
         return PlcTag.Create(memberType, (PlcValue2)attribute.GetAddress());

@@ -273,7 +273,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
             return PlcRawType.LWord;
         }
 
-        throw new ArgumentException(ResourceStrings.GetResourceString11());
+        throw new ArgumentException(ResourceStrings.GetLocalizedText11());
     }
 
     /// <summary>
@@ -446,7 +446,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
             return typeof(DynamicRecord);
         }
 
-        throw new ArgumentException(ResourceStrings.GetResourceString11());
+        throw new ArgumentException(ResourceStrings.GetLocalizedText11());
     }
 
     /// <summary>
@@ -520,7 +520,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
             return PlcDataType.Object;
         }
 
-        throw new ArgumentException(ResourceStrings.GetResourceString06());
+        throw new ArgumentException(ResourceStrings.GetLocalizedText6());
     }
 
     public static bool IsCompatible(PlcDataType dataType, PlcRawType plcRawType)
@@ -873,7 +873,7 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
     {
         if (!IsDirectlyAddressable())
         {
-            throw new InvalidOperationException(ResourceStrings.GetResourceString03());
+            throw new InvalidOperationException(ResourceStrings.GetLocalizedText3());
         }
 
         return GetChild(firstAddress.Offset(index, byteOffset, bitOffset));
@@ -894,12 +894,12 @@ internal abstract partial class PlcTag : INamed, ITyped, IPlcIndexable2<PlcTag>,
 
         if (IsDirectlyAddressable() && parent == null && descriptor.DataType() == PlcDataType.Object)
         {
-            throw new InvalidOperationException(ResourceStrings.GetResourceString02());
+            throw new InvalidOperationException(ResourceStrings.GetLocalizedText2());
         }
 
         if (rawType != address.GetDataType())
         {
-            throw new ArgumentException(ResourceStrings.GetResourceString01());
+            throw new ArgumentException(ResourceStrings.GetLocalizedText1());
         }
 
         TagDescriptor t = descriptor;

@@ -9,7 +9,7 @@ internal static class SocketConfigurer
     public static void ConfigureSocket(Socket socket, RetryOptions options, bool resetOnClose)
     {
         socket.NoDelay = true;
-        SocketExtensions.ResetKeepAlive(socket);
+        SocketExtensions.ClearTcpKeepAlive(socket);
         if (resetOnClose)
         {
             try
@@ -22,14 +22,14 @@ internal static class SocketConfigurer
             {
             }
         }
-        // Without options, keep-alive stays as ResetKeepAlive left it.
+        // Without options, keep-alive stays as ClearTcpKeepAlive left it.
         if (options == null)
         {
             return;
         }
         try
         {
-            SocketExtensions.SetKeepAliveValues(socket, options.GetEnabled(), options.GetFirstLimit(), options.GetSecondLimit(), options.GetThirdLimit());
+            SocketExtensions.SetTcpKeepAlive(socket, options.GetEnabled(), options.GetFirstLimit(), options.GetSecondLimit(), options.GetThirdLimit());
         }
         catch (SocketException)
         {

@@ -192,11 +192,11 @@ internal sealed class TagDescriptor
         {
             if (elementType.GetElementType().IsArray)
             {
-                throw new System.ArgumentException(ResourceStrings.GetResourceString07());
+                throw new System.ArgumentException(ResourceStrings.GetLocalizedText7());
             }
             if (elementType.GetArrayRank() > 1)
             {
-                throw new System.ArgumentException(ResourceStrings.GetResourceString08());
+                throw new System.ArgumentException(ResourceStrings.GetLocalizedText8());
             }
             elementType = elementType.GetElementType();
         }
@@ -241,7 +241,7 @@ internal sealed class TagDescriptor
                 // data type.
                 if (PlcTag.GetSizeOf(address.GetDataType(), false) > size)
                 {
-                    throw new System.ArgumentException(ResourceStrings.GetResourceString05());
+                    throw new System.ArgumentException(ResourceStrings.GetLocalizedText5());
                 }
             }
         }

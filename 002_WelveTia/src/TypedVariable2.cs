@@ -373,7 +373,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         // indexed.
         if (!this.type.IsDirectlyAddressable())
         {
-            throw new InvalidOperationException(ResourceStrings.GetResourceString03());
+            throw new InvalidOperationException(ResourceStrings.GetLocalizedText3());
         }
         return this.CreateView(this.type.Create().Offset(index, index2, index3));
     }
