@@ -23,13 +23,13 @@ namespace WelveTia.Advanced.Com
         /// <summary>
         /// Initializes a new instance of the <see cref="SiemensDevice" /> class.
         /// </summary>
-        public SiemensDevice(): base(new WelveTia.Advanced.SiemensDevice()) { }
+        public SiemensDevice(): base(new Welrator.Advanced.WelratorDevice()) { }
         
         /// <summary>
         /// Initializes a new instance of the <see cref="SiemensDevice" /> class to interacts with a S7 device.
         /// </summary>
         /// <param name="e">A <see cref="PlcDeviceEndPoint" /> object that identifies the end point where the PLC device is located.</param>
-        internal SiemensDevice(PlcDeviceEndPoint e): base(new WelveTia.Advanced.SiemensDevice(e.sd))
+        internal SiemensDevice(PlcDeviceEndPoint e): base(new Welrator.Advanced.WelratorDevice(e.InnerEndPoint()))
         {
             // The end point is kept on the wrapper so that the EndPoint property can hand back the
             // same object the caller passed in.
@@ -41,7 +41,7 @@ namespace WelveTia.Advanced.Com
         /// </summary>
         /// <param name="e">A <see cref="PlcDeviceEndPoint" /> object that identifies the end point where the PLC device is located.</param>
         /// <param name="as">The type of the S7 family device.</param>
-        internal SiemensDevice(PlcDeviceEndPoint e, SiemensDeviceType @as): base(new WelveTia.Advanced.SiemensDevice(e.sd, (WelveTia.Advanced.SiemensDeviceType)@as))
+        internal SiemensDevice(PlcDeviceEndPoint e, SiemensDeviceType @as): base(new Welrator.Advanced.WelratorDevice(e.InnerEndPoint(), (PlcFamily)@as))
         {
             // The type was already given to the inner device's constructor. Assigning it again
             // here sets it through the Type property as well.
@@ -56,11 +56,11 @@ namespace WelveTia.Advanced.Com
         /// </summary>
         public SiemensChannelType ChannelType
         {
-            // The cast depends on every constructor of this class passing an
-            // WelveTia.Advanced.SiemensDevice to the base. Any other inner type would throw
+            // The cast depends on every constructor of this class passing a
+            // Welrator.Advanced.WelratorDevice to the base. Any other inner type would throw
             // InvalidCastException here.
-            get { return (SiemensChannelType)((WelveTia.Advanced.SiemensDevice)this.sf).ChannelType; }
-            set { ((WelveTia.Advanced.SiemensDevice)this.sf).ChannelType = (WelveTia.Advanced.SiemensChannelType)value; }
+            get { return (SiemensChannelType)((Welrator.Advanced.WelratorDevice)this.GetWelratorDevice()).ChannelType; }
+            set { ((Welrator.Advanced.WelratorDevice)this.GetWelratorDevice()).ChannelType = (ChannelKind)value; }
         }
 
         /// <summary>
@@ -70,8 +70,8 @@ namespace WelveTia.Advanced.Com
         {
             // The values are converted by number, not by name. For example, S7300_400 is 2 in both
             // enums only while the declaration order matches.
-            get { return (SiemensDeviceType)((WelveTia.Advanced.SiemensDevice)this.sf).Type; }
-            set { ((WelveTia.Advanced.SiemensDevice)this.sf).Type = (WelveTia.Advanced.SiemensDeviceType)value; }
+            get { return (SiemensDeviceType)((Welrator.Advanced.WelratorDevice)this.GetWelratorDevice()).Type; }
+            set { ((Welrator.Advanced.WelratorDevice)this.GetWelratorDevice()).Type = (PlcFamily)value; }
         }
 
         /// <summary>
@@ -81,9 +81,9 @@ namespace WelveTia.Advanced.Com
         public override PlcDeviceConnection CreateConnection(bool createNew = true)
         {
             // The inner connection is wrapped together with this device, so the wrapper can report
-            // which device it belongs to. The cast assumes the inner device always returns an
-            // WelveTia.Advanced.SiemensDeviceConnection.
-            return new SiemensDeviceConnection((WelveTia.Advanced.SiemensDeviceConnection)this.sf.CreateConnection(createNew), this);
+            // which device it belongs to. The cast assumes the inner device always returns a
+            // Welrator.Advanced.WelratorDeviceConnection.
+            return new SiemensDeviceConnection((Welrator.Advanced.WelratorDeviceConnection)this.GetWelratorDevice().CreateConnection(createNew), this);
         }
     }
 }

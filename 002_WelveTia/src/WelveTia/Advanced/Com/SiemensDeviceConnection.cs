@@ -15,7 +15,7 @@ namespace WelveTia.Advanced.Com
     public class SiemensDeviceConnection : PlcDeviceConnection, ISiemensDeviceConnection
     {
 
-        internal SiemensDeviceConnection(WelveTia.Advanced.SiemensDeviceConnection connection, SiemensDevice device) : base(connection, device)
+        internal SiemensDeviceConnection(Welrator.Advanced.WelratorDeviceConnection connection, SiemensDevice device) : base(connection, device)
         { }
 
         ~SiemensDeviceConnection()
