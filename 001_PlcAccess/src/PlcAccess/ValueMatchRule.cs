@@ -3,6 +3,7 @@
  * always valid, and any one missing feature gives MissingFeature.
  */
 using System.Linq;
+using System.Reflection;
 
 namespace PlcAccess
 {
