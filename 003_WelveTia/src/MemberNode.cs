@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Security.Principal;
 
-internal sealed class MemberNode : global::WelveTia.Advanced.PlcTypeMemberNode, IPlcNode, global::WelveTia.Advanced.IPlcStatusProvider, global::System.ComponentModel.ISupportInitialize
+internal sealed class MemberNode : global::WelveTia.Advanced.PlcTypeMemberNode, IBlockSource, global::WelveTia.Advanced.IPlcStatusProvider, global::System.ComponentModel.ISupportInitialize
 {
  /// <summary>
  /// Node for a member inside a type; child nodes it creates are also member nodes.
@@ -14,13 +14,13 @@ internal sealed class MemberNode : global::WelveTia.Advanced.PlcTypeMemberNode, 
  /// Pushes results of finished readers back into this node.
  /// </summary>
  public void SetChildren(global::System.Collections.Generic.IEnumerable<PlcReader> readers) { PlcResultApplier.ApplyReadResults(this, readers); }
- public void SetSymbols(global::System.Collections.Generic.IEnumerable<PlcValue2> values) { PlcResultApplier.ApplyFeedbackStatuses(this, values); }
+ public void SetSymbols(global::System.Collections.Generic.IEnumerable<PlcVariable2> values) { PlcResultApplier.ApplyFeedbackStatuses(this, values); }
  /// <summary>
  /// Readers and values come from the node's current type and value, so they are recomputed on each
  /// call.
  /// </summary>
  public global::System.Collections.Generic.IEnumerable<PlcReader> GetChildren() => PlcReader.EnumerateTypeReaders(this.Type);
- public global::System.Collections.Generic.IEnumerable<PlcValue2> GetSymbols() => PlcValue2.CreateValues(this.Type, this.Value);
+ public global::System.Collections.Generic.IEnumerable<PlcVariable2> GetSymbols() => PlcVariable2.CreateValues(this.Type, this.Value);
  /// <summary>
  /// Rejects a null member info before building the child node.
  /// </summary>

@@ -5,7 +5,7 @@ using WelveTia.Advanced;
 /// <summary>
 /// Represents a member of this database as a node.
 /// </summary>
-internal sealed class PlcMemberNode : PlcObjectMemberNode, IPlcNode, IPlcStatusProvider, ISupportInitialize {
+internal sealed class PlcMemberNode : PlcObjectMemberNode, IBlockSource, IPlcStatusProvider, ISupportInitialize {
 
 	/// <summary>
 	/// The constructor.
@@ -24,7 +24,7 @@ internal sealed class PlcMemberNode : PlcObjectMemberNode, IPlcNode, IPlcStatusP
 	/// <summary>
 	/// Applies the specified values.
 	/// </summary>
-	public void SetSymbols(IEnumerable<PlcValue2> updates) {
+	public void SetSymbols(IEnumerable<PlcVariable2> updates) {
 		PlcResultApplier.ApplyFeedbackStatuses(this, updates);
 	}
 
@@ -39,10 +39,10 @@ internal sealed class PlcMemberNode : PlcObjectMemberNode, IPlcNode, IPlcStatusP
 	/// <summary>
 	/// Gets the values.
 	/// </summary>
-	public IEnumerable<PlcValue2> GetSymbols() {
+	public IEnumerable<PlcVariable2> GetSymbols() {
 		// Values depend on both Type and Value of this member, so an unset Value affects every
 		// result.
-		return PlcValue2.CreateValues(Type, Value);
+		return PlcVariable2.CreateValues(Type, Value);
 	}
 
 	/// <summary>

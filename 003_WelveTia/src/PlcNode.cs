@@ -5,7 +5,7 @@ using WelveTia.Advanced;
 /// <summary>
 /// Represents this database as a node.
 /// </summary>
-internal sealed class PlcNode : PlcObjectNode, IPlcNode, IPlcStatusProvider, ISupportInitialize {
+internal sealed class PlcNode : PlcObjectNode, IBlockSource, IPlcStatusProvider, ISupportInitialize {
 
 	/// <summary>
 	/// The constructor.
@@ -24,7 +24,7 @@ internal sealed class PlcNode : PlcObjectNode, IPlcNode, IPlcStatusProvider, ISu
 	/// <summary>
 	/// Applies the specified values.
 	/// </summary>
-	public void SetSymbols(IEnumerable<PlcValue2> updates) {
+	public void SetSymbols(IEnumerable<PlcVariable2> updates) {
 		PlcResultApplier.ApplyFeedbackStatuses(this, updates);
 	}
 
@@ -40,10 +40,10 @@ internal sealed class PlcNode : PlcObjectNode, IPlcNode, IPlcStatusProvider, ISu
 	/// <summary>
 	/// Gets the values.
 	/// </summary>
-	public IEnumerable<PlcValue2> GetSymbols() {
+	public IEnumerable<PlcVariable2> GetSymbols() {
 		// Values are built from both Type and the current Value; both must be set before this is
 		// called.
-		return PlcValue2.CreateValues(Type, Value);
+		return PlcVariable2.CreateValues(Type, Value);
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ internal static class PlcResultApplier
     /// Merges the readers' results into the node's value and status. The node's value is always
     /// written back, even when every reader failed, in which case the previous value stays.
     /// </summary>
-    public static void ApplyReadResults(IPlcNode node, System.Collections.Generic.IEnumerable<PlcReader> readers)
+    public static void ApplyReadResults(IBlockSource node, System.Collections.Generic.IEnumerable<PlcReader> readers)
     {
         Array chunk, target;
         PlcStatus status;
@@ -90,12 +90,12 @@ internal static class PlcResultApplier
     /// Folds per-value success codes and data types into the node status. The node value is left
     /// untouched.
     /// </summary>
-    public static void ApplyFeedbackStatuses(IPlcNode node, System.Collections.Generic.IEnumerable<PlcValue2> values)
+    public static void ApplyFeedbackStatuses(IBlockSource node, System.Collections.Generic.IEnumerable<PlcVariable2> values)
     {
         _ = node.Type;
         PlcStatus status=node.Status;
         status.SetCode(PlcStatusCode.NoError);
-        foreach (PlcValue2 value in values)
+        foreach (PlcVariable2 value in values)
         {
             if (!value.IsSuccess())
             {

@@ -1,8 +1,8 @@
 /// <summary>
 /// Base for values whose stored object is a TRaw; the typed accessors cast to and from the object
-/// slot held by PlcValue2.
+/// slot held by PlcVariable2.
 /// </summary>
-internal abstract class TypedPlcValue<TValue, TRaw> : PlcValue2 {
+internal abstract class TypedPlcValue<TValue, TRaw> : PlcVariable2 {
     protected TypedPlcValue(WelveTia.Advanced.PlcType type, TRaw value) : base(type, (object)value) {
     }
     public virtual TRaw GetValue2() {

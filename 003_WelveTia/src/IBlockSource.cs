@@ -8,7 +8,7 @@ using WelveTia.Advanced;
 /// <summary>
 /// Tree node holding a value, child readers and symbol entries.
 /// </summary>
-interface IPlcNode : IPlcStatusProvider, ISupportInitialize
+interface IBlockSource : IPlcStatusProvider, ISupportInitialize
 {
     PlcType Type { get; }
     object Value { get; set; }
@@ -16,7 +16,7 @@ interface IPlcNode : IPlcStatusProvider, ISupportInitialize
     /// Replaces the children; GetChildren returns what was last set.
     /// </summary>
     void SetChildren( IEnumerable<PlcReader> children );
-    void SetSymbols( IEnumerable<PlcValue2> symbols );
+    void SetSymbols( IEnumerable<PlcVariable2> symbols );
     IEnumerable<PlcReader> GetChildren();
-    IEnumerable<PlcValue2> GetSymbols();
+    IEnumerable<PlcVariable2> GetSymbols();
 }
