@@ -3,7 +3,6 @@
  * display label of the original.
  */
 using Welrator.Advanced;
-using Welrator.Advanced.WelratorS7;
 
 internal sealed class WordArrayTag : ShapedArray<ushort>
 {
