@@ -15,6 +15,12 @@ internal sealed class ByteArrayValue : VariableBase
 		return new byte[GetArrayLength()];
 	}
 
+	public static ByteArrayValue Create(int length)
+	{
+		ArgumentGuard.ValidateInRange<int>(length, nameof(length), 0, 65535);
+		return (ByteArrayValue)PlcTag.Create(PlcDataType.Byte, typeof(byte), length);
+	}
+
 	public static ByteArrayValue Create27(PlcValue2 source, int length)
 	{
 		ArgumentGuard.ValidateInRange<int>(length, nameof(length), 0, 65535);
