@@ -1,7 +1,7 @@
 /*
  * Tag of a TimeSpan value whose type is a TimeValue. It carries an extra TimeSpan, warn, which
  * defaults to zero and is passed to the base class. All constructors end in the last one, which
- * checks warn against TimeValue.MinValue and TimeValue.buy.
+ * checks warn against TimeValue.MinValue and TimeValue.MaxValue.
  */
 using System;
 
@@ -18,7 +18,7 @@ internal sealed class DurationTag : TaggedConnection<TimeSpan>
     public DurationTag( TimeValue type, TrimmedName address, TimeSpan warn ) : base( (PlcTag)type, address, warn ) {
         // The base constructor has already run when this check throws ArgumentOutOfRangeException;
         // values equal to either bound are accepted.
-        if( warn < TimeValue.MinValue || warn > TimeValue.buy )
+        if( warn < TimeValue.MinValue || warn > TimeValue.MaxValue )
             throw new ArgumentOutOfRangeException(Prompt.InMsgResultBeOfRange);
     }
 

@@ -1,5 +1,5 @@
 /*
- * Named texts that NodeCollection and UInt16ArrayTag read, written from their calls.
+ * Named texts that NodeCollection, UInt16ArrayTag and DurationTag read, written from their calls.
  */
 /// <summary>
 /// Typed access to the texts in Prompt.resx.
@@ -27,4 +27,6 @@ internal static class Prompt
     internal static string IndexedMemoryAddrOf => ResourceManager.GetString("IndexedMemoryAddrOf", Culture);
 
     internal static string PoolCannotBeModified => ResourceManager.GetString("PoolCannotBeModified", Culture);
+
+    internal static string InMsgResultBeOfRange => ResourceManager.GetString("InMsgResultBeOfRange", Culture);
 }
