@@ -3,9 +3,9 @@
  * PlcStatus holds a status code, a socket error code, an exception and a data type. It turns them
  * into message text and a cached PlcException, and notifies subscribers only when a value really
  * changes. Between BeginInit and EndInit its setters only stage pending values, which the
- * Effective getters expose and EndInit commits with one change notice. UnspecifiedPacket reports
- * no address family, and PlcDWordArray reads and writes whole arrays through a
- * PlcDeviceConnection, mirroring the results into its own Value buffer.
+ * Effective getters expose and EndInit commits with one change notice. PlcDWordArray reads and
+ * writes whole arrays through a PlcDeviceConnection, mirroring the results into its own Value
+ * buffer.
  */
 using System;
 using System.Threading;
@@ -573,21 +573,6 @@ namespace PlcAccess
 		}
 	}
 
-	internal sealed class UnspecifiedPacket : PacketBase
-	{
-		public UnspecifiedPacket()
-		{
-		}
-
-		public override global::System.Net.Sockets.AddressFamily AddressFamily
-		{
-			get
-			{
-				return global::System.Net.Sockets.AddressFamily.Unspecified;
-			}
-		}
-	}
-	
 				internal sealed class PlcDWordArray : PlcArray<uint, PlcUInt32Tag>
 				{
 					public PlcDWordArray(PlcUInt32ArrayType type)
