@@ -1,7 +1,8 @@
 /*
  * A date-time variable packs values into eight decimal-coded bytes through BcdConverter, beside
- * reflection and enum helpers and an address regex built from resource fragments. (The ISO
- * connection that opened this file, Rfc1006Connection2, now stands in Rfc1006Connection.cs.)
+ * an address regex built from resource fragments. (The ISO connection that opened this file,
+ * Rfc1006Connection2, now stands in Rfc1006Connection.cs; the reflection and enum helpers stand in
+ * their own files.)
  */
 using System;
 using System.Buffers;
@@ -240,19 +241,6 @@ namespace PlcAccess
         }
     }
 
-
-    internal static class EnumExtensions
-    {
-        /// <summary>
-        /// Returns the name of the enum member for this value. Enum.GetName returns null when the
-        /// value matches no defined member, such as a combination of flags.
-        /// </summary>
-        public static string GetEnumName(this Enum value)
-        {
-            Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
-            return Enum.GetName(value.GetType(), value);
-        }
-    }
 
     /// <summary>
     /// A compiled regex for controller addresses, assembled from resource fragments. The chosen
