@@ -236,6 +236,11 @@ internal abstract partial class NotifyDataErrorBase : Component, IDataErrorInfo,
         public NotifyDataErrorBase Sender;
 
         public PropertyChangedEventArgs Args;
+
+        public void Raise()
+        {
+            Handler(Sender, Args);
+        }
     }
 
     private sealed partial class PropertyChangingRaiser
@@ -245,5 +250,10 @@ internal abstract partial class NotifyDataErrorBase : Component, IDataErrorInfo,
         public NotifyDataErrorBase Sender;
 
         public PropertyChangingEventArgs Args;
+
+        public void Raise()
+        {
+            Handler(Sender, Args);
+        }
     }
 }
