@@ -15,7 +15,7 @@ internal sealed partial class ReadOnlyKeyedCollection<T0, T1> : IList<T1>, IColl
     /// </summary>
     public ReadOnlyKeyedCollection(KeyedCollection<T0, T1> collection)
     {
-        Guard.NotNull(collection, ResourceStrings2.GetString(-1955390048), false);
+        ArgumentGuard.ValidateNotNull(collection, ResourceStrings2.GetString(-1955390048), false);
         this.items = collection;
     }
 
@@ -44,6 +44,19 @@ internal sealed partial class ReadOnlyKeyedCollection<T0, T1> : IList<T1>, IColl
     public bool IsReadOnlyValue()
     {
         return true;
+    }
+
+    public bool IsSynchronizedValue()
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// The wrapped collection's lock object, so callers lock the same object as its owner.
+    /// </summary>
+    public object SyncRootValue()
+    {
+        return ((ICollection)items).SyncRoot;
     }
 
     /// <summary>
