@@ -1,6 +1,6 @@
 /*
  * Exposes product details from a string key/value table, with one lookup key per property. Missing
- * keys give null, except that Company falls back to Product and Author falls back to Culture.
+ * keys give null, except that DisplayName falls back to Product and Author falls back to Culture.
  * The flag and integer readers parse their text and fall back to false and 1. The table passed in
  * is kept by reference, so later changes to it show through.
  */
@@ -34,14 +34,14 @@ internal sealed class ConfigValues : ProductInfo
     }
 
     [SpecialName]
-    public override string Company()
+    public override string DisplayName()
     {
         if (values.TryGetValue(StringTable.Get(1156714474), out var value))
         {
             return value;
         }
 
-        // A missing company falls back to the product value, which may itself be null.
+        // A missing display name falls back to the product value, which may itself be null.
         return Product();
     }
 
