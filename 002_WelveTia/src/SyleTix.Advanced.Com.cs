@@ -2,7 +2,7 @@
  * Supplies support types for controller access (the timer-driven worker and the channel buffers
  * stand in PeriodicWorker.cs and NetworkChannelBase.cs, the raw-size codes in RawTypeConverter.cs). A batch scope holds a connection's lock
  * while its tags are grouped. The rest are typed tags and block addresses (the LWORD address stands in LWordTag.cs).
- * DeviceBatch (the batch scope) stands in DeviceBatch.cs.
+ * DeviceBatch (the batch scope) stands in DeviceBatch.cs, ServiceLocator in ServiceLocator.cs.
  */
 using System;
 using System.Collections.Generic;
@@ -109,18 +109,6 @@ internal static class Accessors
 		{
 			GetSetter()(target, value);
 		}
-	}
-}
-internal sealed class ServiceLocator
-{
-	/// <summary>
-	/// Created once when the type initializes and then shared by all callers.
-	/// </summary>
-	private static readonly ArgumentTag defaultService = new ServiceImplementation();
-
-	public static ArgumentTag GetDefaultService()
-	{
-		return defaultService;
 	}
 }
 /// <summary>
