@@ -1,7 +1,7 @@
 /*
  * Lists the named values of an enum type T. The constructor rejects any type that is not an enum
  * and collects the enum's constant fields once; enumeration then walks that collection through
- * EnumValueEnumerator.
+ * EnumValuesEnumerator.
  */
 using System;
 using System.Collections;
@@ -53,7 +53,7 @@ namespace PlcAccess
 
 		public IEnumerator<T> GetEnumerator()
 		{
-			return new EnumValueEnumerator<T>(this);
+			return new EnumValuesEnumerator<T>(this);
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

@@ -3,8 +3,9 @@
  * time-span variable keeps every stored value inside inclusive limits taken from PlcTimeType, and
  * it reads and writes through a PlcDeviceConnection. An endpoint stands in for an IP-based one but
  * carries a trimmed host name as its effective address. An unsigned 32-bit array tag can rebuild
- * itself against an absolute target. Two keyed collections index items by their PlcType or field
- * value, and the first also keeps each DataNode's owner in step with membership.
+ * itself against an absolute target. A keyed collection indexes DataNode items by their PlcType
+ * and keeps each one's owner in step with membership (the one keyed by field value stands in
+ * FieldBindingCollection.cs).
  */
 namespace PlcAccess
 {
@@ -289,30 +290,6 @@ namespace PlcAccess
             base.SetItem(index, item);
             if (owner != null)
                 item.SetOwner(owner);
-        }
-    }
-
-    /// <summary>
-    /// Items are keyed by EnumItem.Value, so two fields with equal values cannot both be added. The
-    /// second AddField throws ArgumentException from KeyedCollection.
-    /// </summary>
-    internal sealed class FieldBindingCollection<T> : KeyedCollection<T, EnumItem<T>> where T : new()
-    {
-        internal FieldBindingCollection() { }
-
-        internal EnumItem<T> AddField(System.Reflection.FieldInfo field)
-        {
-            // The reflected field is wrapped in a new EnumItem, which is both added and returned
-            // to the caller.
-            var item = new EnumItem<T>(field);
-            base.Add(item);
-            return item;
-        }
-
-        protected override T GetKeyForItem(EnumItem<T> item)
-        {
-            Guard2.EnsureNotNull(item, StringResources.GetString(-1445216964), false);
-            return item.Value;
         }
     }
 }
