@@ -1,8 +1,8 @@
 /*
  * Wraps Win32 console calls through the nested NativeMethods P/Invoke declarations: attaching to
  * the parent's console when the process has none, freeing the console, and reading the OEM code
- * page. NativeMethods also exposes LoadLibraryW, which NativeLibraryLoader uses to load libraries
- * on Windows.
+ * page. NativeMethods also exposes LoadLibraryW, which ModuleLoader uses to load libraries on
+ * Windows.
  */
 using System;
 using System.ComponentModel;
