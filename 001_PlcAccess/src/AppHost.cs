@@ -39,21 +39,24 @@ internal abstract class AppHost
     /// <exception cref="InvalidOperationException">The thread already created an instance before.</exception>
     protected AppHost()
     {
-        // The first instance created in the process becomes the common instance. Later instances,
-        // from any thread, leave it unchanged.
-        if (AppHost.GetCurrent() == null)
-        {
-            AppHost.Register(this);
-        }
-
         Int32 tid = Thread.CurrentThread.ManagedThreadId;
-        // Each managed thread may create only one instance. A second construction on the same
-        // thread throws InvalidOperationException.
-        if (AppHost.__instances.ContainsKey(tid))
+        lock (AppHost.__instances)
         {
-            throw new InvalidOperationException();
+            // The first instance created in the process becomes the common instance. Later instances,
+            // from any thread, leave it unchanged.
+            if (AppHost.GetCurrent() == null)
+            {
+                AppHost.Register(this);
+            }
+
+            // Each managed thread may create only one instance. A second construction on the same
+            // thread throws InvalidOperationException.
+            if (AppHost.__instances.ContainsKey(tid))
+            {
+                throw new InvalidOperationException();
+            }
+            AppHost.__instances.Add(tid, this);
         }
-        AppHost.__instances.Add(tid, this);
         this.shareableProperties = new Dictionary<String, Object>();
     }
 
@@ -75,9 +78,12 @@ internal abstract class AppHost
     {
         // Unlike GetCurrent, this looks up the instance by the calling thread's id.
         Int32 tid = Thread.CurrentThread.ManagedThreadId;
-        if (!AppHost.__instances.ContainsKey(tid))
-            return null;
-        return AppHost.__instances[tid];
+        lock (AppHost.__instances)
+        {
+            if (!AppHost.__instances.ContainsKey(tid))
+                return null;
+            return AppHost.__instances[tid];
+        }
     }
 
     /// <summary>
