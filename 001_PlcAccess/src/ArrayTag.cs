@@ -80,7 +80,7 @@ internal sealed class ArrayTag<T0, T1> : TypedValueBase<T0[], T1[]>
 
     public override object GetArrayValue()
     {
-        return base.GetArrayValue();
+        return m_Value;
     }
 
 
