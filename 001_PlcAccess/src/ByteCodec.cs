@@ -104,9 +104,8 @@ internal static class ByteCodec
 
     public static System.TimeSpan ReadTimeSpanSigned(byte[] buffer, int offset)
     {
-        // The sign is dropped, so a stored -1500 gives the same 1.5 seconds as +1500. Math.Abs
-        // throws OverflowException for int.MinValue.
-        return System.TimeSpan.FromMilliseconds((double)System.Math.Abs(ReadInt32BigEndian(buffer, offset)));
+        // The sign is kept, so a stored -1500 gives minus 1.5 seconds.
+        return System.TimeSpan.FromMilliseconds((double)ReadInt32BigEndian(buffer, offset));
     }
 
     public static System.TimeSpan ReadTimeSpanUnsigned(byte[] buffer, int offset)
