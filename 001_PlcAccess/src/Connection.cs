@@ -626,8 +626,8 @@ internal class Connection : Address, IEquatable<Connection>, IComparable<Connect
 
     /// <summary>
     /// Deltas add to the current values, with a missing bit counted as 0. Overflow carries upward:
-    /// bit 6 plus 3 gives bit 1 of the next byte, and byte 65534 plus 4 gives byte 2 of the next
-    /// block number.
+    /// bit 6 plus 3 gives bit 1 of the next byte, and in a data block byte 65534 plus 4 gives byte
+    /// 2 of the next block number.
     /// </summary>
     public Connection Advance(int numberDelta, int byteDelta, int bitDelta)
     {
@@ -640,7 +640,7 @@ internal class Connection : Address, IEquatable<Connection>, IComparable<Connect
         }
         // Negative results are not borrowed back; the range checks below reject a negative byte
         // or, for bit addresses, a negative bit.
-        for (; byteIndex > 65535; byteIndex -= 65536)
+        for (; block.GetAreaKind() == AreaKind.DataBlock && byteIndex > 65535; byteIndex -= 65536)
         {
             number++;
         }
