@@ -854,12 +854,12 @@ internal sealed class DataAlignment
 
     private Connection AlignToSize(Connection parAddress)
     {
-        // Pads by the remainder itself rather than the gap up to the boundary; with size 4 and
-        // offset 5 the result is 6.
+        // Pads by the gap up to the next boundary; with size 4 and
+        // offset 5 the result is 8.
         int rest = parAddress.asl() % GetAlignmentSize();
         if (rest != 0)
         {
-            parAddress = parAddress.ask(0, rest);
+            parAddress = parAddress.ask(0, GetAlignmentSize() - rest);
         }
         return parAddress;
     }
