@@ -1,7 +1,7 @@
 /*
  * Wraps a trimmed, non-empty name that the tags use as an address, compared without regard to
  * case. Parse rejects null and blank text with FormatException and also backs the implicit
- * conversion from string, while TryParse screens only null and empty strings. Comparison, equality
+ * conversion from string, while TryParse returns false for that same text. Comparison, equality
  * and hashing all use ordinal case-insensitive rules, so the identifier works as a dictionary key.
  * Serialization stores the name under one resource key that both the constructor and GetObjectData
  * use.
@@ -115,9 +115,9 @@ namespace PlcAccess
         public static bool TryParse(string name, out PlcIdentifier result)
         {
             result = null;
-            // Only null and empty are screened here; other text, including whitespace, goes to the
+            // Null, empty and whitespace-only text are screened here; other text goes to the
             // constructor and its guard.
-            if (!string.IsNullOrEmpty(name))
+            if (!string.IsNullOrEmpty(name) && name.Trim().Length != 0)
             {
                 result = new PlcIdentifier(name);
             }
