@@ -18,6 +18,8 @@ namespace PlcAccess {
 
 		private static AppHost current;
 
+		private static readonly object registryLock = new object();
+
 		private readonly string name;
 
 		private readonly object stateObject;
@@ -29,18 +31,20 @@ namespace PlcAccess {
 		protected abstract int GetExitCode();
 
 		protected AppHost() {
-			// Only the first host ever constructed becomes the current instance; later ones are
-			// only registered for their thread.
-			if (GetInstance() == null) {
-				SetInstance(this);
+			lock (registryLock) {
+				// Only the first host ever constructed becomes the current instance; later ones are
+				// only registered for their thread.
+				if (GetInstance() == null) {
+					SetInstance(this);
+				}
+				int threadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
+				// The registry is keyed by managed thread id and no code here removes entries, so
+				// constructing a second host on the same thread throws InvalidOperationException.
+				if (instancesByThread.ContainsKey(threadId)) {
+					throw new System.InvalidOperationException();
+				}
+				instancesByThread.Add(threadId, this);
 			}
-			int threadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
-			// The registry is keyed by managed thread id and no code here removes entries, so
-			// constructing a second host on the same thread throws InvalidOperationException.
-			if (instancesByThread.ContainsKey(threadId)) {
-				throw new System.InvalidOperationException();
-			}
-			instancesByThread.Add(threadId, this);
 			values = new System.Collections.Generic.Dictionary<string, object>();
 		}
 
@@ -52,8 +56,10 @@ namespace PlcAccess {
 
 		public static AppHost GetCurrentThreadInstance() {
 			int threadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
-			if (instancesByThread.ContainsKey(threadId)) {
-				return instancesByThread[threadId];
+			lock (registryLock) {
+				if (instancesByThread.ContainsKey(threadId)) {
+					return instancesByThread[threadId];
+				}
 			}
 			return null;
 		}
