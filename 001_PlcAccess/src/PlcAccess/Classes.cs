@@ -24,7 +24,7 @@ namespace PlcAccess
 	/// Each instance owns its member collection and object type, so two instances of one subclass
 	/// share only the cached reflection results.
 	/// </summary>
-	internal sealed class DynamicPlcObject : IChangeNotifier, IHasPlcType, IKeyedValue<DynamicPlcObject>, IRelocatable, INotifyPropertyChanged, IDynamicMetaObjectProvider
+	internal class DynamicPlcObject : IChangeNotifier, IHasPlcType, IKeyedValue<DynamicPlcObject>, IRelocatable, INotifyPropertyChanged, IDynamicMetaObjectProvider
 	{
 		/// <summary>
 		/// Routes `dynamic` member access (obj.Foo) to the string-keyed indexer, so dynamic code
@@ -754,7 +754,7 @@ namespace PlcAccess
 		/// </summary>
 		private void Dispose(bool disposing)
 		{
-			if (disposing && hookHandle != IntPtr.Zero)
+			if (hookHandle != IntPtr.Zero)
 			{
 				handler = null;
 				NativeMethods.User32Imports.UnhookWindowsHookEx(hookHandle);
