@@ -89,7 +89,7 @@ namespace PlcAccess
 					this.parent.children.Remove(this);
 				}
 				this.parent = value;
-				if (this.parent != null && !this.parent.children.Contains(this))
+				if (this.parent != null && !this.parent.GetChildren().Contains(this))
 				{
 					this.parent.children.Add(this);
 				}
