@@ -372,7 +372,7 @@ internal abstract class DeviceConnectionBase : IDisposable
     /// </summary>
     protected virtual void ReleaseResources(bool disposing)
     {
-        if (disposing)
+        if (disposing && !disposed)
         {
             watchDog?.Dispose();
             watchDog = null;
