@@ -31,9 +31,9 @@ namespace PlcAccess
 
             info = new ConnectionSettings(this);
             Assembly assembly = Assembly.GetExecutingAssembly();
-            Assembly fallbackAssembly = Assembly.GetExecutingAssembly();
+            Assembly fallbackAssembly = Assembly.GetEntryAssembly();
             AssemblyCopyrightAttribute copyright = AttributeExtensions.GetAttribute<AssemblyCopyrightAttribute>(assembly);
-            if (copyright == null)
+            if (copyright == null && fallbackAssembly != null)
                 copyright = AttributeExtensions.GetAttribute<AssemblyCopyrightAttribute>(fallbackAssembly);
             if (copyright != null)
                 info.SetHost(copyright.Copyright);
