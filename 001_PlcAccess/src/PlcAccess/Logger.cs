@@ -121,7 +121,7 @@ namespace PlcAccess
 				Write(level, "SC: ");
 				Write(level, exception.StackTrace);
 
-				for(var parent = exception.InnerException; parent != null; parent = parent.InnerException)
+				if(exception.InnerException is Exception parent)
 				{
 					LogException(parent);
 				}
