@@ -289,6 +289,7 @@ namespace PlcAccess
             PlcBinaryReader cip = CreateReader(group.GetFirst(), group.GetThird());
             group.GetFourth().AsParallel().ForAll(delegate (Triple<Int32, Int32, IGrouping<Int32, DataNode>> k)
             {
+                lock (cip)
                 foreach (DataNode i in k.Third())
                 {
                     // Each node is handled on its own. ArgumentException and its subclasses become
@@ -353,6 +354,7 @@ namespace PlcAccess
             PlcWriter cip = CreateWriter(group.GetFirst(), group.GetThird());
             group.GetFourth().AsParallel().AsOrdered().ForAll(delegate (Triple<Int32, Int32, IGrouping<Int32, DataNode>> k)
             {
+                lock (cip)
                 foreach (DataNode i in k.Third())
                 {
                     try
