@@ -392,6 +392,7 @@ namespace PlcAccess
 				}
 
 				previousAct.Cancel();
+				previousAct.Release();
 			}
 			catch ( Exception ex ) when ( ExceptionExtensions.FailFastOnOutOfMemory( ex ) )
 			{
