@@ -1,7 +1,7 @@
 /*
  * Wraps user32 calls for a window's bounds, through a Rectangle, and for sending it messages; each
  * wrapper passes its arguments straight to a nested import and returns the native result
- * unchanged.
+ * unchanged. GetWindowRect turns the native right and bottom edges into width and height.
  */
 using System;
 using System.Drawing;
@@ -11,7 +11,13 @@ using System.Security;
 namespace PlcAccess {
 	[SuppressUnmanagedCodeSecurity]
 	internal static class NativeMethods {
-		public static bool GetWindowRect(IntPtr handle, ref Rectangle bounds) => NativeMethods.User32Imports.GetWindowRect(handle, ref bounds);
+		public static bool GetWindowRect(IntPtr handle, ref Rectangle bounds) {
+			bool result = NativeMethods.User32Imports.GetWindowRect(handle, ref bounds);
+			if (result) {
+				bounds = Rectangle.FromLTRB(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+			}
+			return result;
+		}
 		public static bool MoveWindowRect(IntPtr handle, Rectangle bounds, bool repaint) => NativeMethods.User32Imports.MoveWindow(handle, bounds.X, bounds.Y, bounds.Width, bounds.Height, repaint);
 		/// <summary>
 		/// Reinterprets message as uint under unchecked, so a negative value wraps instead of
