@@ -235,12 +235,16 @@ namespace PlcAccess
         protected void ClearAllErrors()
         {
             // Comparing the count before and after Clear means PropertyChanged is raised only when
-            // there were errors to remove, so clearing an empty set raises nothing. Only one
-            // property name is signalled here, whereas SetError signals three.
+            // there were errors to remove, so clearing an empty set raises nothing. The same three
+            // property names that SetError signals are signalled here.
             var count = this.validations.Count;
             this.validations.Clear();
             if (this.validations.Count != count)
+            {
                 this.RaisePropertyChanged(StringResources.GetString(-1445227618));
+                this.RaisePropertyChanged(StringResources.GetString(-1445227614));
+                this.RaisePropertyChanged(StringResources.GetString(-1445227598));
+            }
         }
 
         /// <summary>
