@@ -215,10 +215,10 @@ namespace PlcAccess
 		public override bool ReadBoolean()
 		{
 			byte value = 0;
-			// A new byte is fetched with ReadByte when bitIndex is -1 or a multiple of 7; ReadByte
+			// A new byte is fetched with ReadByte when bitIndex is -1 or 7 modulo 8; ReadByte
 			// resets bitIndex to -1, so the increment below then makes it 0. For any other
 			// bitIndex the current byte is only peeked, which leaves the stream where it is.
-			value = ((this.bitIndex != -1 && this.bitIndex % 7 != 0) ? ((byte)base.PeekChar()) : this.ReadByte());
+			value = ((this.bitIndex != -1 && this.bitIndex % 8 != 7) ? ((byte)base.PeekChar()) : this.ReadByte());
 			int bit = 1;
 			PlcBinaryReader reader = this;
 			int next = reader.bitIndex + 1;
