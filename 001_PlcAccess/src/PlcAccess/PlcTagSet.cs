@@ -30,7 +30,7 @@ namespace PlcAccess
 
         public IEnumerable<PlcTag2> GetTags()
         {
-            return PlcTag2.Create(GetPlcType());
+            return PlcTag2.CreateAll(GetPlcType());
         }
 
         public IEnumerable<PlcVariable2> GetItemsWithMapping()
