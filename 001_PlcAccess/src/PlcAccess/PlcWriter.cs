@@ -243,29 +243,25 @@ namespace PlcAccess
 		}
 		/// <summary>
 		/// Read-modify-write of one bit through the stream: fetches the byte at the current
-		/// position, sets or clears one bit and writes the byte back, leaving the position one byte
-		/// further on. This path uses the stream even when buffer is set, and it leaves bitIndex at
+		/// position, sets or clears one bit and writes the byte back, leaving the position on that
+		/// byte until the run passes its bit 7, then one byte further on. This path uses the stream
+		/// even when buffer is set, and it leaves bitIndex at
 		/// its advanced value instead of resetting it.
 		/// </summary>
 		public override void Write(bool value)
 		{
 			byte b = 0;
-			// With bitIndex at -1 (no run) or a multiple of 7, the byte is taken with ReadByte and
-			// the stream is stepped back one byte, so the write-back below lands on the byte just
-			// read.
-			if (this.bitIndex == -1 || this.bitIndex % 7 == 0)
+			// With bitIndex at -1 (no run) the run starts at bit 0. The byte is taken with ReadByte
+			// and the stream is stepped back one byte, so the write-back below lands on the byte
+			// just read.
+			if (this.bitIndex == -1)
 			{
-				b = this.reader.ReadByte();
-				base.BaseStream.Seek(-1L, System.IO.SeekOrigin.Current);
+				this.bitIndex = 0;
 			}
-			else
-			{
-				// Otherwise the byte is the reader's PeekChar result cast to byte.
-				b = (byte)this.reader.PeekChar();
-			}
-			// bitIndex is advanced before the mask is built, so the mask uses the incremented
-			// index: from -1 the mask is bit 0, and from 3 it is bit 4.
-			this.bitIndex++;
+			b = this.reader.ReadByte();
+			base.BaseStream.Seek(-1L, System.IO.SeekOrigin.Current);
+			// The mask is built from the current index and bitIndex is advanced afterwards: from
+			// -1 the mask is bit 0, and from 3 it is bit 3.
 			int num2 = 1 << this.bitIndex % 8;
 			if (value)
 			{
@@ -278,6 +274,12 @@ namespace PlcAccess
 			// base.Write calls BinaryWriter's own byte writer rather than this class's Write(byte)
 			// override, so bitIndex is not reset to -1 and the run carries on.
 			base.Write(b);
+			this.bitIndex++;
+			// Until the run passes bit 7 the position goes back to the same byte for the next bit.
+			if (this.bitIndex % 8 != 0)
+			{
+				base.BaseStream.Seek(-1L, System.IO.SeekOrigin.Current);
+			}
 		}
 		/// <summary>
 		/// Sets or clears one bit at a byte offset plus a bit number, keeping the byte's other
@@ -288,9 +290,9 @@ namespace PlcAccess
 			this.bitIndex = bit;
 			if (this.buffer == null)
 			{
-				// Stream mode seeks to the offset byte and hands over to Write(bool), which
+				// Stream mode seeks to the byte holding the bit and hands over to Write(bool), which
 				// applies its own bitIndex arithmetic starting from the bit given here.
-				base.BaseStream.Seek(offset, System.IO.SeekOrigin.Begin);
+				base.BaseStream.Seek(offset + this.bitIndex / 8, System.IO.SeekOrigin.Begin);
 				this.Write(value);
 				return;
 			}
@@ -311,7 +313,7 @@ namespace PlcAccess
 		}
 		/// <summary>
 		/// Writes each value through Write(bool) in order, so in stream mode every call reads,
-		/// modifies and writes back one byte and moves the position on by one; an empty array
+		/// modifies and writes back the byte holding its bit, moving on after bit 7; an empty array
 		/// writes nothing.
 		/// </summary>
 		public void WriteBools(bool[] values)
@@ -331,7 +333,7 @@ namespace PlcAccess
 			this.bitIndex = bit;
 			if (this.buffer == null)
 			{
-				base.BaseStream.Seek(offset, System.IO.SeekOrigin.Begin);
+				base.BaseStream.Seek(offset + this.bitIndex / 8, System.IO.SeekOrigin.Begin);
 				this.WriteBools(values);
 				return;
 			}
