@@ -142,7 +142,9 @@ namespace PlcAccess
                             System.Reflection.MethodInfo;
                     if (method != null
                         && method.ReturnType ==
-                        typeof(ResourceManager))
+                        typeof(ResourceManager)
+                        && method.GetParameters().Length == 0
+                        && !method.ContainsGenericParameters)
                     {
                         manager = method.Invoke(null, null) as
                             ResourceManager;
