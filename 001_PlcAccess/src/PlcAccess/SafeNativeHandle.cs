@@ -1,6 +1,6 @@
 /*
  * Owns a native handle, treats 0 and -1 as invalid, and releases it through
- * RegistryServiceHelper.TryCloseKey. The parameterless constructor owns a handle that is set
+ * RegistryServiceHelper.TryCloseKeyHandle. The parameterless constructor owns a handle that is set
  * later. Passing ownsHandle as false leaves the handle unreleased by this wrapper.
  */
 using System;
@@ -29,12 +29,14 @@ namespace PlcAccess
 		[SecurityCritical]
 		protected override bool ReleaseHandle()
 		{
-			// An already closed handle reports success without being closed again.
-			if (base.IsClosed)
+			// An invalid handle reports success without being closed.
+			if (base.IsInvalid)
 			{
 				return true;
 			}
-			return RegistryServiceHelper.TryCloseKey(this);
+			// The raw handle is passed: the runtime has already marked this wrapper closed, so
+			// handing the wrapper itself to the native call would fail.
+			return RegistryServiceHelper.TryCloseKeyHandle(handle);
 		}
     }
 }
