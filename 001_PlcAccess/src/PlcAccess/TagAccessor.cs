@@ -360,10 +360,15 @@ namespace PlcAccess
 			{
 				string text = (string)Value;
 				int length =(int) ((uint) text.Length);
-				// Text longer than the buffer minus its length byte is cut to fit.
+				// Text longer than the buffer minus its length byte, or longer than the length byte
+				// can count, is cut to fit.
 				if ((long)length > (long) Buffer.Length - 1L)
 				{
 					length = Buffer.Length - 1;
+				}
+				if (length > Byte.MaxValue)
+				{
+					length = Byte.MaxValue;
 				}
 				// The length counts characters. Example: a 20-byte buffer holding "HELLO" gets 5
 				// at index 0 and uses 6 bytes.
