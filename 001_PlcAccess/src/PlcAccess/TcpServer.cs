@@ -488,8 +488,14 @@ namespace PlcAccess
             {
                 try
                 {
-                    await client.StopAsync().ConfigureAwait(false);
-                    client.Dispose();
+                    try
+                    {
+                        await client.StopAsync().ConfigureAwait(false);
+                    }
+                    finally
+                    {
+                        client.Dispose();
+                    }
                 }
                 catch (Exception ex) when (ExceptionExtensions.FailFastOnOutOfMemory(ex))
                 {
