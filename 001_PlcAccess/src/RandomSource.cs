@@ -47,7 +47,7 @@ internal sealed class RandomSource
         {
             // Range rules, including whether the bounds are inclusive, are left to
             // RandomExtensions.
-            return RandomExtensions.Next(_rnd);
+            return RandomExtensions.NextByte(_rnd);
         }
     }
     /// <summary>
@@ -59,7 +59,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.Next(_rnd, maxv);
+            return RandomExtensions.NextByte(_rnd, maxv);
         }
     }
     /// <summary>
@@ -72,7 +72,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.Next(_rnd, minv, maxv);
+            return RandomExtensions.NextByte(_rnd, minv, maxv);
         }
     }
     /// <summary>
@@ -83,7 +83,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.NextShort(_rnd);
+            return RandomExtensions.NextInt16(_rnd);
         }
     }
     /// <summary>
@@ -95,7 +95,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.Next(_rnd, maxv);
+            return RandomExtensions.NextInt16(_rnd, maxv);
         }
     }
     /// <summary>
@@ -108,7 +108,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.Next(_rnd, minv, maxv);
+            return RandomExtensions.NextInt16(_rnd, minv, maxv);
         }
     }
     /// <summary>
@@ -119,7 +119,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.NextInt(_rnd);
+            return RandomExtensions.NextInt32(_rnd);
         }
     }
     /// <summary>
@@ -131,7 +131,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.Next(_rnd, maxv);
+            return RandomExtensions.NextInt32(_rnd, maxv);
         }
     }
     /// <summary>
@@ -144,7 +144,7 @@ internal sealed class RandomSource
     {
         lock (_async)
         {
-            return RandomExtensions.Next(_rnd, minv, maxv);
+            return RandomExtensions.NextInt32(_rnd, minv, maxv);
         }
     }
     /// <summary>
@@ -156,7 +156,7 @@ internal sealed class RandomSource
         lock (_async)
         {
             // Held under the same lock because the extension draws from the shared instance.
-            return RandomExtensions.NextLong(_rnd);
+            return RandomExtensions.NextInt64(_rnd);
         }
     }
     /// <summary>
@@ -168,7 +168,7 @@ internal sealed class RandomSource
         lock (_async)
         {
             // Held under the same lock because the extension draws from the shared instance.
-            return RandomExtensions.NextFloat(_rnd);
+            return RandomExtensions.NextSingle(_rnd);
         }
     }
 }
