@@ -100,9 +100,9 @@ internal sealed class TagName : Address, IEquatable<TagName>, IComparable<TagNam
     public static bool TryParse(string alias, out TagName pt)
     {
         pt = null;
-        // Unlike Parse, this checks only for null or empty before constructing, and it never
-        // throws FormatException.
-        if (!string.IsNullOrEmpty(alias))
+        // Unlike Parse, this never throws FormatException; null, empty and whitespace-only input
+        // return false.
+        if (alias != null && alias.Trim().Length != 0)
             pt = new TagName(alias);
         return pt != null;
     }
@@ -131,7 +131,7 @@ internal sealed class TagName : Address, IEquatable<TagName>, IComparable<TagNam
 
     public override int GetHashCode()
     {
-        return GetText().GetHashCode();
+        return StringComparer.OrdinalIgnoreCase.GetHashCode(GetText());
     }
 
     [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
