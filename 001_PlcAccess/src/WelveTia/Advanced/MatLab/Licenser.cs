@@ -248,7 +248,7 @@ namespace WelveTia.Advanced.MatLab
                 }
                 try
                 {
-                    result = (T)propertyInfo.GetValue(result, null);
+                    result = propertyInfo.GetValue(result, null);
                 }
                 catch (System.Reflection.TargetInvocationException e)
                 {
@@ -331,7 +331,7 @@ namespace WelveTia.Advanced.MatLab
                 {
                     throw new MissingMemberException(instance.GetType().Name, propertyName);
                 }
-                result = (T)propertyInfo.GetValue(result, null);
+                result = propertyInfo.GetValue(result, null);
             }
             propertyName = names[names.Length - 1];
             propertyInfo = result.GetType().GetProperty(propertyName);
@@ -352,7 +352,10 @@ namespace WelveTia.Advanced.MatLab
                 }
                 else
                 {
-                    propertyInfo.SetValue(result, Convert.ChangeType(value, propertyInfo.PropertyType), null);
+                    var targetType = Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType;
+                    propertyInfo.SetValue(result, targetType.IsEnum
+                        ? Enum.ToObject(targetType, Convert.ChangeType(value, Enum.GetUnderlyingType(targetType)))
+                        : Convert.ChangeType(value, targetType), null);
                 }
             }
             catch (System.Reflection.TargetInvocationException e)
