@@ -79,7 +79,7 @@ namespace WelveTia.Advanced.MatLab
                 // The change check compares against both the stored value and the pending value,
                 // so during initialization a value equal to the current one still becomes pending
                 // once a different value was pending.
-                if ( object.Equals( oldValue, value ) == false || object.Equals( newValue, value ) == false )
+                if ( object.Equals( oldValue, value ) == false || ( hasPendingChanges && object.Equals( newValue, value ) == false ) )
                 {
                     // While initializing, assignments are only recorded; validation and the
                     // Changed event are deferred to EndInit.
