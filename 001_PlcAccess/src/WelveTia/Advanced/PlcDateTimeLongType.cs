@@ -22,15 +22,22 @@ namespace WelveTia.Advanced
         public static readonly DateTime MinValue = new DateTime(1970, 1, 1);
 
         private static volatile PlcDateTimeLongType relative;
+        private static readonly object relativeSync = new object();
 
         public static PlcDateTimeLongType Relative
         {
             get
             {
-                // There is no lock here: the getter fills the volatile field on first read, and
+                // The getter fills the volatile field on first read under a lock, and
                 // volatile makes the stored reference visible to other threads.
                 if (relative == null)
-                    relative = (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime));
+                {
+                    lock (relativeSync)
+                    {
+                        if (relative == null)
+                            relative = (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime));
+                    }
+                }
                 return relative;
             }
         }
