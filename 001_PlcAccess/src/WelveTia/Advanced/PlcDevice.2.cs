@@ -111,10 +111,13 @@ namespace WelveTia.Advanced
             ErrorLogger.LogCall<PlcDevice>( StringResolver.GetString( 1496446990 ) );
             // A new connection is made when one is requested explicitly or when the cached one is
             // missing, disposed or broken; otherwise the cached one is returned and shared.
-            createNew = createNew || connection == null || connection.IsDisposed == true || connection.State == ConnectionState.Broken;
-            if ( createNew == true )
-                connection = CreateConnectionCore();
-            return connection;
+            lock ( syncRoot )
+            {
+                createNew = createNew || connection == null || connection.IsDisposed == true || connection.State == ConnectionState.Broken;
+                if ( createNew == true )
+                    connection = CreateConnectionCore();
+                return connection;
+            }
         }
 
         protected abstract PlcDeviceConnection CreateConnectionCore();
