@@ -118,12 +118,15 @@ namespace WelveTia.Advanced
             // The cache is reused only when the caller allows it and the cached connection exists
             // and is not disposed; for example, createNew false with a disposed connection still
             // builds a new one.
-            createNew = createNew || connection == null || connection.IsDisposed || connection.State == ConnectionState.Disposed;
+            lock (syncRoot)
+            {
+                createNew = createNew || connection == null || connection.IsDisposed || connection.State == ConnectionState.Disposed;
 
-            if (createNew)
-                connection = CreateConnectionCore();
+                if (createNew)
+                    connection = CreateConnectionCore();
 
-            return connection;
+                return connection;
+            }
         }
 
         protected abstract PlcDeviceConnection CreateConnectionCore();
