@@ -193,7 +193,7 @@ namespace WelveTia.Advanced
         {
             var message = PlcStatus.GetText(code, socketCode, type);
             if (inner != null)
-                message = String.Format("{0}{2}{1}", message, Environment.NewLine, inner.Message);
+                message = String.Format("{0}{1}{2}", message, Environment.NewLine, inner.Message);
             return message;
         }
 
