@@ -497,22 +497,28 @@ namespace WelveTia.Advanced
 			yield return PlcOperand.PeripheryOutput;
 			yield return PlcOperand.Flag;
 
-			// The lock stays held while the caller handles each cached data block. Only blocks
-			// requested so far appear, in dictionary order.
+			// The cached data blocks are copied under the lock and yielded after it is released.
+			// Only blocks requested so far appear, in dictionary order.
+			PlcDataBlockOperand[] blocks;
 			lock (syncRoot)
 			{
-				foreach (var area in PlcOperand.dataBlocks.Values)
-				{
-					yield return area;
-				}
+				blocks = PlcOperand.dataBlocks.Values.ToArray();
 			}
 
+			foreach (var area in blocks)
+			{
+				yield return area;
+			}
+
+			PlcOperand[] types;
 			lock (syncRoot)
 			{
-				foreach (var area in PlcOperand.userDefinedTypes.Values)
-				{
-					yield return area;
-				}
+				types = PlcOperand.userDefinedTypes.Values.ToArray();
+			}
+
+			foreach (var area in types)
+			{
+				yield return area;
 			}
 
 			yield return PlcOperand.Counter;
