@@ -300,18 +300,23 @@ sealed class PackedBinaryWriter : BinaryWriter
     public override void Write(bool value)
     {
         byte a = 0;
-        if (_bitOffset == -1 || _bitOffset % 7 == 0)
+        if (_bitOffset == -1)
+            _bitOffset = 0;
+        else if (_bitOffset >= 8)
+        {
+            this.BaseStream.Seek(_bitOffset / 8, SeekOrigin.Current);
+            _bitOffset %= 8;
+        }
         {
             // ReadByte advances the stream by one byte. The Seek moves it back so that base.Write
             // replaces the same byte instead of the next one.
             a = _reader.ReadByte();
             this.BaseStream.Seek(-1, SeekOrigin.Current);
         }
-        else a = (byte)_reader.PeekChar();
 
         // The shift picks a bit from 0 to 7 within the byte. For example, a bit offset of 9 gives
         // 9 % 8 = 1, so the mask is 1 << 1 = 0x02.
-        int bitIdx = 1 << (++_bitOffset % 8);
+        int bitIdx = 1 << (_bitOffset % 8);
         if (value)
             a = (byte)(a | bitIdx);
         else
@@ -320,6 +325,11 @@ sealed class PackedBinaryWriter : BinaryWriter
         // base.Write(byte) writes to the stream and advances the position by one byte. It does not
         // go through the override below, which would reset _bitOffset.
         base.Write(a);
+        // The stream stays on the same byte until its last bit has been written.
+        if (++_bitOffset < 8)
+            this.BaseStream.Seek(-1, SeekOrigin.Current);
+        else
+            _bitOffset = 0;
     }
 
     /// <summary>
@@ -345,7 +355,7 @@ sealed class PackedBinaryWriter : BinaryWriter
             // with bit offset 11 addresses byte 5.
             int idx = offset + _bitOffset / 8;
             byte b = _buffer[idx];
-            int bitIdx = 1 << (++_bitOffset % 8);
+            int bitIdx = 1 << (_bitOffset++ % 8);
             if (value)
                 b = (byte)(b | bitIdx);
             else
