@@ -116,7 +116,7 @@ internal sealed class AlignmentRule {
     private AccessContext AlignSimple(AccessContext address) {
         int remainder = address.GetByteNumber() % this.GetAlignment();
         if (remainder != 0) {
-            address = address.Offset(0, remainder);
+            address = address.Offset(0, this.GetAlignment() - remainder);
         }
         return address;
     }
