@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Text;
 using System.Threading;
 
 internal abstract class ApplicationHost
@@ -38,9 +39,12 @@ internal abstract class ApplicationHost
 	public static ApplicationHost GetThreadInstance()
 	{
 		int managedThreadId = Thread.CurrentThread.ManagedThreadId;
-		if (instancesByThread.ContainsKey(managedThreadId))
+		lock (instancesByThread)
 		{
-			return instancesByThread[managedThreadId];
+			if (instancesByThread.ContainsKey(managedThreadId))
+			{
+				return instancesByThread[managedThreadId];
+			}
 		}
 		return null;
 	}
@@ -123,8 +127,33 @@ internal abstract class ApplicationHost
 	public static Process StartProcess(string[] args)
 	{
 		// Without a current host's path, this process's own executable is started; the arguments
-		// are joined with tabs, so "a" and "b c" become one string with a tab between them.
-		return Process.Start(GetExecutablePath() ?? Process.GetCurrentProcess().MainModule.FileName, string.Join("\t", args));
+		// are quoted where needed and joined with tabs, so "a" and "b c" stay two separate arguments.
+		return Process.Start(GetExecutablePath() ?? Process.GetCurrentProcess().MainModule.FileName, string.Join("\t", Array.ConvertAll(args, QuoteArgument)));
+	}
+
+	private static string QuoteArgument(string arg)
+	{
+		arg = arg ?? string.Empty;
+		if (arg.Length > 0 && arg.IndexOfAny(new[] { ' ', '\t', '\n', '\v', '"' }) < 0)
+		{
+			return arg;
+		}
+		StringBuilder sb = new StringBuilder("\"");
+		int backslashes = 0;
+		foreach (char c in arg)
+		{
+			if (c == '\\')
+			{
+				backslashes++;
+				continue;
+			}
+			sb.Append('\\', c == '"' ? backslashes * 2 + 1 : backslashes);
+			backslashes = 0;
+			sb.Append(c);
+		}
+		sb.Append('\\', backslashes * 2);
+		sb.Append('"');
+		return sb.ToString();
 	}
 
 	protected abstract int GetExitCode();
@@ -132,16 +161,19 @@ internal abstract class ApplicationHost
 	protected ApplicationHost()
 	{
 		// Only the first host ever constructed becomes current; later hosts leave it unchanged.
-		if (GetCurrent() == null)
-		{
-			SetCurrent(this);
-		}
 		int managedThreadId = Thread.CurrentThread.ManagedThreadId;
-		if (instancesByThread.ContainsKey(managedThreadId))
+		lock (instancesByThread)
 		{
-			throw new InvalidOperationException();
+			if (GetCurrent() == null)
+			{
+				SetCurrent(this);
+			}
+			if (instancesByThread.ContainsKey(managedThreadId))
+			{
+				throw new InvalidOperationException();
+			}
+			instancesByThread.Add(managedThreadId, this);
 		}
-		instancesByThread.Add(managedThreadId, this);
 		values = new Dictionary<string, object>();
 	}
 
