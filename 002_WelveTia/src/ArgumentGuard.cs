@@ -19,7 +19,10 @@ internal static class ArgumentGuard
         // 1 and 2 is rejected.
         if (!Enum.IsDefined(value.GetType(), value))
         {
-            throw new InvalidEnumArgumentException(paramName, (int)(object)value, value.GetType());
+            int intValue = Enum.GetUnderlyingType(value.GetType()) == typeof(ulong)
+                ? unchecked((int)Convert.ToUInt64(value, CultureInfo.InvariantCulture))
+                : unchecked((int)Convert.ToInt64(value, CultureInfo.InvariantCulture));
+            throw new InvalidEnumArgumentException(paramName, intValue, value.GetType());
         }
     }
 
