@@ -189,10 +189,10 @@ internal sealed class ArrayValueAdapter<T0, T1> : ValueProvider<T0[], T1>
         if (ValueType == DataType.S5Time)
             return (T1)(object)ReadValue<ushort, TimeSpan>(ReadValues, x => S5TimeValue.DecodeS5Time(x[0]));
 
-        // Math.Abs drops the sign, so a negative duration comes back positive. Math.Abs throws
-        // OverflowException for int.MinValue.
+        // The raw value is a signed millisecond count, so a negative value gives a negative
+        // duration.
         if (ValueType == DataType.Time)
-            return (T1)(object)ReadValue<int, TimeSpan>(GetData, x => TimeSpan.FromMilliseconds((double)Math.Abs(x[0])));
+            return (T1)(object)ReadValue<int, TimeSpan>(GetData, x => TimeSpan.FromMilliseconds((double)x[0]));
 
         // The raw value is milliseconds since midnight. For example, 3600000 gives one hour.
         if (ValueType == DataType.TimeOfDay)
