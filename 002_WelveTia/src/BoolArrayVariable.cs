@@ -10,7 +10,7 @@ internal sealed class BoolArrayVariable : ArrayTagBase<bool, NativeBooleanHandle
 	{
 	}
 
-	public BoolArrayVariable(Address address, int length) : this(BoolArrayAddress.Create(address, length))
+	public BoolArrayVariable(Address address, int length) : this(BoolArrayAddress.Create(address, length), new bool[length])
 	{
 	}
 
