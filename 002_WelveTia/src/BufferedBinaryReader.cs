@@ -23,7 +23,15 @@ internal sealed class BufferedBinaryReader : BinaryReader
         MemoryStream memoryStream = stream as MemoryStream;
         // GetBuffer returns the whole internal array, which can be longer than the stream's data,
         // so offsets are not limited to the stream length in buffer mode.
-        _buffer = memoryStream != null ? memoryStream.GetBuffer() : null;
+        try
+        {
+            _buffer = memoryStream != null ? memoryStream.GetBuffer() : null;
+        }
+        catch (UnauthorizedAccessException)
+        {
+            // A memory stream whose buffer is not exposed is read through the stream instead.
+            _buffer = null;
+        }
     }
 
     #region Value
@@ -172,18 +180,24 @@ internal sealed class BufferedBinaryReader : BinaryReader
     /// </summary>
     public override bool ReadBoolean()
     {
-        byte value;
-        // A new byte is loaded when no bit has been read yet or when the index is a multiple of 7;
-        // otherwise the current byte is peeked so the stream position stays put.
-        if (_bitIndex == -1 || _bitIndex % 7 == 0)
-            value = ReadByte();
-        else
-            value = (byte)base.PeekChar();
+        // A cursor of -1 starts on bit 0 of the byte at the current position; whole bytes ahead of
+        // the cursor are skipped, and the stream steps back over the byte until its last bit is
+        // read so the position stays on it.
+        if (_bitIndex == -1)
+            _bitIndex = 0;
+        if (_bitIndex >= 8)
+            BaseStream.Seek(_bitIndex / 8, SeekOrigin.Current);
+        _bitIndex %= 8;
+        int read = BaseStream.ReadByte();
+        if (read == -1)
+            throw new EndOfStreamException();
+        byte value = (byte)read;
+        if (_bitIndex < 7 && BaseStream.CanSeek)
+            BaseStream.Seek(-1, SeekOrigin.Current);
 
-        // Incremented before the mask is built, so the first bit read after a reset of -1 is bit
-        // 0.
-        _bitIndex++;
-        int mask = 1 << _bitIndex % 8;
+        // The cursor holds the next bit to read.
+        int mask = 1 << _bitIndex;
+        _bitIndex = (_bitIndex + 1) % 8;
         return (value & mask) == mask;
     }
 
@@ -629,9 +643,9 @@ internal sealed class BufferedBinaryReader : BinaryReader
         else
         {
             result = new double[count];
-            // Elements are stepped by the size of DataType.Double, while ReadDoubleArray on the
-            // stream path steps 8 bytes per element via ReadDouble.
-            int size = Address2.GetTypeSize(DataType.Double);
+            // Elements are stepped by 8 bytes, as ReadDoubleArray on the stream path steps 8 bytes
+            // per element via ReadDouble.
+            int size = 8;
             for (int i = 0; i < count; i++)
                 result[i] = NetworkByteCodec.ReadDouble(_buffer, offset + i * size);
         }
@@ -1086,7 +1100,14 @@ internal sealed class BufferedBinaryReader : BinaryReader
             ReadByte();
             byte length = ReadByte();
             byte[] bytes = new byte[length];
-            Read(bytes, 0, length);
+            int read = 0;
+            while (read < length)
+            {
+                int n = Read(bytes, read, length - read);
+                if (n == 0)
+                    throw new EndOfStreamException();
+                read += n;
+            }
             char[] chars = new char[length];
             for (int i = 0; i < length; i++)
                 chars[i] = (char)bytes[i];
@@ -1571,7 +1592,10 @@ internal sealed class BufferedBinaryReader : BinaryReader
         int result;
         if (_buffer == null)
         {
-            result = base.Read(buffer, index, count);
+            byte[] bytes = new byte[count];
+            result = base.Read(bytes, 0, count);
+            for (int i = 0; i < result; i++)
+                buffer[index + i] = (char)bytes[i];
         }
         else
         {
