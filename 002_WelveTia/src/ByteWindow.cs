@@ -50,6 +50,9 @@ internal sealed class ByteWindow {
 		}
 		// Only a lower address moves the base down; a higher address leaves it where it is.
 		if (baseAddress == (PlcAddress2)null || baseAddress > address) {
+			if (baseAddress != (PlcAddress2)null) {
+				size = System.Math.Max(size, endAddress.GetByteOffset() - address.GetByteOffset());
+			}
 			baseAddress = address;
 		}
 		// The size only grows, and it is capped so that the base offset plus the size stays within
