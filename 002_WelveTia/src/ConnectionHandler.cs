@@ -11,6 +11,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -88,6 +89,7 @@ internal sealed class ConnectionHandler : MessageSender
         // only if some tasks remain when the loop ends, and the last task to finish releases it.
         long activeCount = 0L;
         SemaphoreSlim? semaphore = null;
+        ExceptionDispatchInfo? acceptError = null;
         try
         {
             // Stopping the listener on cancellation makes a pending AcceptSocketAsync fail, which
@@ -101,8 +103,13 @@ internal sealed class ConnectionHandler : MessageSender
                     {
                         clientSocket = await listener.AcceptSocketAsync().ConfigureAwait(false);
                     }
-                    catch (Exception ex) when (cancellation.IsCancellationRequested && ex.FailFastIfOutOfMemory())
+                    catch (Exception ex) when (ex.FailFastIfOutOfMemory())
                     {
+                        if (!cancellation.IsCancellationRequested)
+                        {
+                            acceptError = ExceptionDispatchInfo.Capture(ex);
+                            CancellationExtensions.CancelQuietly(cancellation);
+                        }
                         break;
                     }
 
@@ -246,6 +253,7 @@ internal sealed class ConnectionHandler : MessageSender
             if (connection == null)
             {
                 cancellationToken.ThrowIfCancellationRequested();
+                acceptError?.Throw();
                 throw new InvalidOperationException();
             }
 
