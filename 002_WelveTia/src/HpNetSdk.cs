@@ -898,11 +898,19 @@ internal sealed class DateTimeLongValue : PlcValueType
 
     public static readonly DateTime unixEpoch = new DateTime(1970, 1, 1);
 
+    private static readonly object syncRoot = new object();
+
     public static DateTimeLongValue GetInstance()
     {
         if (instance == null)
         {
-            instance = (DateTimeLongValue)PlcTag.Create(PlcDataType.DateTimeLong, typeof(DateTime));
+            lock (syncRoot)
+            {
+                if (instance == null)
+                {
+                    instance = (DateTimeLongValue)PlcTag.Create(PlcDataType.DateTimeLong, typeof(DateTime));
+                }
+            }
         }
 
         return instance;
