@@ -79,7 +79,7 @@ internal abstract class HostContext : ApplicationHost
             // With no build details the null is returned unchanged, so callers of this override
             // must handle a null path.
             if (buildInfo != null)
-                filePath = Path.GetFullPath(buildInfo.GetAssembly().CodeBase);
+                filePath = Path.GetFullPath(buildInfo.GetAssembly().Location);
         }
         return filePath;
     }
