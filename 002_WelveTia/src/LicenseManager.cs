@@ -824,7 +824,15 @@ internal static class NativeMethods
 	{
 		// Fills outsideArea in place through the ref parameter. It returns false when the native
 		// call fails.
-		return User32Imports.GetWindowRect(handle, ref outsideArea);
+		bool result = User32Imports.GetWindowRect(handle, ref outsideArea);
+		if (result)
+		{
+			// The native call writes right and bottom where Width and Height are stored.
+			outsideArea.Width -= outsideArea.X;
+			outsideArea.Height -= outsideArea.Y;
+		}
+
+		return result;
 	}
 
 	/// <summary>
