@@ -209,12 +209,13 @@ internal static class Log
 			Emit(报告方法, ResourceStrings2.GetString(-1955388488));
 			Emit(报告方法, exception.StackTrace);
 			Exception innerException;
-			// Inner exceptions are always logged at Info, whatever level the outer one used, and
-			// LogException itself walks further inner exceptions. A chain three deep therefore
-			// logs the innermost exception twice.
+			// Inner exceptions are logged at the level the outer one used, each exactly once.
 			for (innerException = exception.InnerException; innerException != null; innerException = innerException.InnerException)
 			{
-				LogException<Exception>(innerException);
+				Emit(报告方法, ResourceStrings2.GetString(-1955388850) + innerException.GetType().Name);
+				Emit(报告方法, innerException.Message);
+				Emit(报告方法, ResourceStrings2.GetString(-1955388488));
+				Emit(报告方法, innerException.StackTrace);
 			}
 		}
 	}
