@@ -73,7 +73,7 @@ namespace Lorvirix
             for (int i = 0; i < resNames.Length; i++)
             {
                 string resName = resNames[i];
-                if (resName.EndsWith(asmName.Name + ".dll"))
+                if (resName == asmName.Name + ".dll" || resName.EndsWith("." + asmName.Name + ".dll"))
                 {
                     using (Stream stm = callingAssembly.GetManifestResourceStream(resName))
                     {
