@@ -545,12 +545,19 @@ internal partial class MessageSender : IDisposable
 		try
 		{
 			// RunContinuationsAsynchronously keeps awaiting code from running inline inside the
-			// callback. The task completes with a null result whatever exception the callback
-			// receives.
+			// callback. The task completes with a null result when the callback receives no
+			// exception, and faults with the exception it receives otherwise.
 			TaskCompletionSource<object> completion = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
-			Send(buffer, _ =>
+			Send(buffer, error =>
 			{
-				completion.SetResult(null);
+				if (error != null)
+				{
+					completion.SetException(error);
+				}
+				else
+				{
+					completion.SetResult(null);
+				}
 				return default(ValueTask);
 			});
 			return completion.Task;
