@@ -44,10 +44,6 @@ internal class ModelPropertyBinding : CompositeNode
             }
             return base.Value;
         }
-    }
-
-    public override object DataType
-    {
         set
         {
             // The variable is written first, and the base value is then always updated, even when
@@ -56,6 +52,14 @@ internal class ModelPropertyBinding : CompositeNode
             {
                 variable.WriteValue(node, value);
             }
+            base.Value = value;
+        }
+    }
+
+    public override object DataType
+    {
+        set
+        {
             base.DataType = value;
         }
     }
