@@ -36,7 +36,7 @@ internal sealed class NativeHandle : SafeHandleZeroOrMinusOneIsInvalid
     [SecurityCritical]
     protected override bool ReleaseHandle()
     {
-        if (this.IsClosed)
+        if (this.IsInvalid)
         {
             return true;
         }
