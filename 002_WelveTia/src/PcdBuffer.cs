@@ -174,9 +174,9 @@ internal class PcdBuffer
             {
                 fixed (byte* target = &buffer)
                 {
-                    // State.Size bytes are written from the first byte of the target with no check
-                    // of how much space is there. Binding a single ref variable with count above 1
-                    // writes past that variable into whatever memory follows it.
+                    // State.Size bytes are written from the first byte of the target, so with
+                    // count above 1 the target must be the first of count elements, such as the
+                    // first element of an array passed by ref.
                     CopyBytes(source, target, State.Size);
                 }
             }
@@ -185,8 +185,7 @@ internal class PcdBuffer
     }
     /// <summary>
     /// For arrays, the bind overloads only guarantee that the array length is at least count. Here
-    /// State.Size is used without checking the buffer length. A null or empty buffer gives a null
-    /// pointer in fixed and the copy writes through it.
+    /// no more than the buffer length is copied, so a null or empty buffer receives nothing.
     /// </summary>
     public unsafe int CopyFrom(byte[] buffer)
     {
@@ -196,7 +195,7 @@ internal class PcdBuffer
             {
                 fixed (byte* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length));
                 }
             }
         }
