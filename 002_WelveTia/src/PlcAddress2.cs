@@ -635,9 +635,10 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
 
     /// <summary>
     /// Returns a new address shifted by whole areas, bytes and bits, carrying bits over 7 into
-    /// bytes and bytes over 65535 into the area number. Example: Bit 10.6 plus 3 bits gives bit 9,
-    /// which carries to 11.1, and byte 65535 plus 1 in DB 5 gives byte 0 of DB 6. Carries only go
-    /// upward, so a byte result below 0 fails the range check.
+    /// bytes and, in a data block, bytes over 65535 into the block number. Example: Bit 10.6 plus 3
+    /// bits gives bit 9, which carries to 11.1, and byte 65535 plus 1 in DB 5 gives byte 0 of DB 6.
+    /// Carries only go upward, so a byte result below 0, or above 65535 in another area, fails the
+    /// range check.
     /// </summary>
     public PlcAddress2 Offset(int numberOffset, int byteOffset, int bitOffset)
     {
@@ -652,7 +653,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
         {
             bo++;
         }
-        for (; bo > 65535; bo -= 65536)
+        for (; bo > 65535 && this.plcArea.GetKind() == BlockKind.DB; bo -= 65536)
         {
             number++;
         }
@@ -710,7 +711,7 @@ class PlcAddress2 : PlcValue2, IEquatable<PlcAddress2>, IComparable<PlcAddress2>
         }
         else
         {
-            t = "{0}{1}.{4}{3}";
+            t = "{0}{1}.{2}{3}";
         }
         if (plcArea.GetKind() == BlockKind.DB && textCase == PlcAddressFormatCode.Default)
             t = "I" + t;
