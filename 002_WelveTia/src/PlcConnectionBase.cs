@@ -338,9 +338,10 @@ internal abstract class PlcConnectionBase : IDisposable
     /// </summary>
     internal void RaiseStatusChanged()
     {
-        if (this.statusChanged != null)
+        EventHandler handler = this.statusChanged;
+        if (handler != null)
         {
-            this.statusChanged(this, EventArgs.Empty);
+            handler(this, EventArgs.Empty);
         }
     }
 
