@@ -99,7 +99,7 @@ internal static class ResourceManagerLocator
 		foreach (string manifestResourceName in type.Assembly.GetManifestResourceNames())
 		{
 			// The suffix is matched case-insensitively, and the first matching resource name wins.
-			if (manifestResourceName.EndsWith(text, StringComparison.OrdinalIgnoreCase))
+			if (manifestResourceName.Equals(text, StringComparison.OrdinalIgnoreCase) || manifestResourceName.EndsWith("." + text, StringComparison.OrdinalIgnoreCase))
 			{
 				// Drops the last extension, so the base name passed to ResourceManager has no
 				// trailing extension.
