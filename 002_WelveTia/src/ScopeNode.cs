@@ -117,9 +117,9 @@ internal abstract partial class ScopeNode: IHasStatus, ISupportInitialize
 
 			if (_mParent != null)
 			{
-				if (!_mParent._mChilds.Contains(this))
+				if (!_mParent.GetChildNodes().Contains(this))
 				{
-					_mParent._mChilds.Add(this);
+					_mParent.GetChildNodes().Add(this);
 				}
 			}
 		}
