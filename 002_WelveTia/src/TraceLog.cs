@@ -133,7 +133,8 @@ internal static class TraceLog {
             TraceLog.Write(logLevel, exception.Message);
             TraceLog.Write(logLevel, "> Stack Trace:");
             TraceLog.Write(logLevel, exception.StackTrace);
-            for (System.Exception inner = exception.InnerException; inner != null; inner = inner.InnerException) {
+            System.Exception inner = exception.InnerException;
+            if (inner != null) {
                 TraceLog.LogException(inner);
             }
         }
