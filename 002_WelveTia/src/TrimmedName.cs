@@ -56,7 +56,7 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	[DebuggerStepThrough]
 	public static bool operator >(TrimmedName oLeft, TrimmedName oRight)
 	{
-		return oRight < oLeft;
+		return (object)oLeft != null && oLeft.CompareTo(oRight) > 0;
 	}
 	[DebuggerStepThrough]
 	public static bool operator >=(TrimmedName oLeft, TrimmedName oRight)
@@ -86,7 +86,7 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	public static bool TryParse(string sPlcName, out TrimmedName oResult)
 	{
 		oResult = null;
-		if (!string.IsNullOrEmpty(sPlcName))
+		if (sPlcName != null && sPlcName.Trim().Length != 0)
 		{
 			oResult = new TrimmedName(sPlcName);
 		}
@@ -114,7 +114,7 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	}
 	public override int GetHashCode()
 	{
-		return GetValue().GetHashCode();
+		return StringComparer.OrdinalIgnoreCase.GetHashCode(GetValue());
 	}
 	[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
 	public override void GetObjectData(SerializationInfo oInfo, StreamingContext oContext)
