@@ -93,14 +93,17 @@ namespace Welrator.Advanced
             Log.DebugCallWithArgs<PlcDevice>(ResourceStrings2.GetString(-1955384395), Array.Empty<object>());
             // Reuses the cached connection only if it exists, is not disposed and is not broken;
             // otherwise a new one is made and cached.
-            createNew = createNew || connection == null || connection.IsDisposed || connection.State == ConnectionState.Broken;
-
-            if (createNew)
+            lock (syncRoot)
             {
-                connection = CreateConnectionCore();
-            }
+                createNew = createNew || connection == null || connection.IsDisposed || connection.State == ConnectionState.Broken;
 
-            return connection;
+                if (createNew)
+                {
+                    connection = CreateConnectionCore();
+                }
+
+                return connection;
+            }
         }
 
         public abstract NativeDeviceInfo GetInfo();
