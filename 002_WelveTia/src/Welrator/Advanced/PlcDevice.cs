@@ -186,14 +186,17 @@ namespace Welrator.Advanced
             // The connection is reused only when the caller passed false and the cached one
             // exists, is not disposed and is not Faulted. For example, false with a Faulted
             // connection still yields a new one.
-            createNew = (createNew || ((this.connection == null || this.connection.IsDisposed != false) || this.connection.State == ConnectionState.Faulted));
-            if (createNew)
+            lock (this.syncRoot)
             {
-                // The previous connection is overwritten without being disposed, so whoever
-                // already holds it still owns it.
-                this.connection = this.CreateConnectionCore();
+                createNew = (createNew || ((this.connection == null || this.connection.IsDisposed != false) || this.connection.State == ConnectionState.Faulted));
+                if (createNew)
+                {
+                    // The previous connection is overwritten without being disposed, so whoever
+                    // already holds it still owns it.
+                    this.connection = this.CreateConnectionCore();
+                }
+                return this.connection;
             }
-            return this.connection;
         }
 
         /// <summary>Creates a new <see cref="BlockBase"/> or return the existing.</summary>
