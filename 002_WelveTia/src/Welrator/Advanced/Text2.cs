@@ -55,8 +55,8 @@ internal sealed class Text2 : PlcTypedValue<string>, IEnumerable, IEnumerable<ch
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	public char this[int index] {
 		get {
-			// The index is checked against the configured length, not the current text length.
-			Guard.InRange(index,ResourceStrings2.GetString(-1955384226),0,Type.GetLength());
+			// The index is checked against the current text length, not the configured length.
+			Guard.InRange(index,ResourceStrings2.GetString(-1955384226),0,Value.Length - 1);
 			return Value[index];
 		}
 	}
