@@ -200,8 +200,8 @@ namespace Welrator.Advanced
                 finally
                 {
                     // Runs in finally, so state and Status are settled even when the callback
-                    // throws; a connection left Working or Faulted becomes Faulted if still
-                    // connected and Closed otherwise.
+                    // throws; a connection left Working becomes Connected and one left Faulted
+                    // stays Faulted if still connected, and either becomes Closed otherwise.
                     switch (State)
                     {
                         case ConnectionState.Working:
@@ -209,7 +209,7 @@ namespace Welrator.Advanced
                             {
                                 if (IsConnected)
                                 {
-                                    State = ConnectionState.Faulted;
+                                    State = State == ConnectionState.Working ? ConnectionState.Connected : ConnectionState.Faulted;
                                 }
                                 else
                                 {
