@@ -468,6 +468,10 @@ internal sealed partial class WelratorSession : PlcConnectionBase
 	internal OperationStatus ReadItem(ScopeNode node)
 	{
 		OperationStatus result = null;
+		if (this.session == null)
+		{
+			return this.Execute(new Func<DeviceSession, int>((DeviceSession s) => (int)ErrorCode2.Failed));
+		}
 		PlcTag tag = node.GetDataType();
 		PlcDataType dataType = tag.GetDataType();
 		if (dataType == PlcDataType.Bool)
@@ -859,6 +863,10 @@ internal sealed partial class WelratorSession : PlcConnectionBase
 	internal OperationStatus ReadConverted(ScopeNode node)
 	{
 		OperationStatus result = null;
+		if (this.session == null)
+		{
+			return this.Execute(new Func<DeviceSession, int>((DeviceSession s) => (int)ErrorCode2.Failed));
+		}
 		PlcTag tag = node.GetDataType();
 		PlcDataType dataType = tag.GetDataType();
 		if (dataType == PlcDataType.Bool)
