@@ -444,11 +444,11 @@ namespace WelveTia.Advanced.Com
         public void SetValue(int index, string value)
         {
             char c = '\0';
-            if (value.Length == 0)
+            if (value?.Length == 0)
             {
                 c = ' ';
             }
-            else
+            else if (value != null)
             {
                 c = value[0];
             }
@@ -492,7 +492,7 @@ namespace WelveTia.Advanced.Com
             {
                 if (values[i] != null)
                 {
-                    array[i] = values[i][0];
+                    array[i] = values[i].Length == 0 ? ' ' : values[i][0];
                 }
             }
 
