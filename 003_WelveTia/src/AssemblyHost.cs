@@ -44,7 +44,7 @@ internal abstract class AssemblyHost : HostContext
         string path = StringExtensions.TrimOrNull(base.GetAssemblyPath());
         if (path == null && this._buildInfo != null)
         {
-            path = System.IO.Path.GetFullPath(this._buildInfo.GetAssembly().CodeBase);
+            path = System.IO.Path.GetFullPath(new Uri(this._buildInfo.GetAssembly().CodeBase).LocalPath);
         }
         return path;
     }
