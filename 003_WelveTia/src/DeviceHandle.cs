@@ -363,7 +363,11 @@ internal sealed class DeviceHandle : Stream
         {
             try
             {
-                ThrowOnError(NativeMethods.Close(this.descriptor));
+                int result = NativeMethods.Close(this.descriptor);
+                if (disposing)
+                {
+                    ThrowOnError(result);
+                }
             }
             finally
             {
