@@ -11,6 +11,7 @@ internal abstract class HostContext
     private readonly Dictionary<string, object> _store;
     private static readonly Dictionary<int, HostContext> _availableContexts = new Dictionary<int, HostContext>();
     private static HostContext _rootContext;
+    private static readonly object _contextLock = new object();
     private readonly string _product;
     private readonly object _data;
     private readonly string _configurationName;
@@ -20,19 +21,22 @@ internal abstract class HostContext
 
     protected HostContext()
     {
-        // Only the first constructed context becomes current. Later ones never replace it.
-        if (GetCurrent() == null)
+        lock (_contextLock)
         {
-            SetCurrent(this);
+            // Only the first constructed context becomes current. Later ones never replace it.
+            if (GetCurrent() == null)
+            {
+                SetCurrent(this);
+            }
+            int key = Thread.CurrentThread.ManagedThreadId;
+            // At most one context may be constructed per managed thread, and a second one throws.
+            // Current has already been set by then, even when this throws.
+            if (_availableContexts.ContainsKey(key))
+            {
+                throw new InvalidOperationException();
+            }
+            _availableContexts.Add(key, this);
         }
-        int key = Thread.CurrentThread.ManagedThreadId;
-        // At most one context may be constructed per managed thread, and a second one throws.
-        // Current has already been set by then, even when this throws.
-        if (_availableContexts.ContainsKey(key))
-        {
-            throw new InvalidOperationException();
-        }
-        _availableContexts.Add(key, this);
         this._store = new Dictionary<string, object>();
     }
 
@@ -47,9 +51,12 @@ internal abstract class HostContext
     public static HostContext GetThreadInstance()
     {
         int key = Thread.CurrentThread.ManagedThreadId;
-        if (_availableContexts.ContainsKey(key))
+        lock (_contextLock)
         {
-            return _availableContexts[key];
+            if (_availableContexts.ContainsKey(key))
+            {
+                return _availableContexts[key];
+            }
         }
         return null;
     }
@@ -106,7 +113,10 @@ internal abstract class HostContext
 
     public virtual string GetAssemblyPath()
     {
-        return System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+        using (var process = System.Diagnostics.Process.GetCurrentProcess())
+        {
+            return process.MainModule.FileName;
+        }
     }
 
     public virtual string GetProductName()
