@@ -164,14 +164,16 @@ namespace Lorvirix {
 		/// Ends the service.
 		/// </summary>
 		private void End() {
-			// Disposed outside the lock; the loop has already ended, so nothing waits on it.
-			signal.Dispose();
+			SemaphoreSlim current;
 
 			lock (syncRoot) {
+				current = signal;
 				signal = null;
 				task = null;
 				stopping = false;
 			}
+			// Disposed outside the lock; the loop has already ended, so nothing waits on it.
+			current.Dispose();
 		}
 
 		/// <summary>
