@@ -101,8 +101,8 @@ internal static class PlcBytes
 
     public static System.TimeSpan ReadTimeSpan(byte[] bytes, int pos)
     {
-        // Negative durations come back positive. -1500 gives 1.5 seconds.
-        return System.TimeSpan.FromMilliseconds((double)System.Math.Abs(ReadInt32(bytes, pos)));
+        // Signed milliseconds. -1500 gives -1.5 seconds.
+        return System.TimeSpan.FromMilliseconds((double)ReadInt32(bytes, pos));
     }
 
     public static System.TimeSpan ReadTimeOfDay(byte[] bytes, int pos)
