@@ -253,23 +253,27 @@ internal sealed class PlcDataReader : System.IO.BinaryReader
 
     public override bool ReadBoolean()
     {
-        byte data = 0;
-        // A byte is consumed when no bit is pending or when bitIndex is a multiple of 7. Otherwise
-        // the next character is peeked without advancing the stream.
-        if (bitIndex == -1 || bitIndex % 7 == 0)
+        // The bit tested is one past bitIndex, taken modulo 8 and counted from the least
+        // significant bit of the byte at the current position. ReadByte sets bitIndex back to -1,
+        // so the index is kept aside.
+        int index = bitIndex + 1;
+        byte data = this.ReadByte();
+        // The byte is passed only once its bit 7 has been read: the stream branch of ReadByte has
+        // already moved past it, the buffer branch never moves.
+        if (buffer == null)
         {
-            // ReadByte sets bitIndex back to -1, so the pre-increment below then selects bit 0 of
-            // the byte just read.
-            data = this.ReadByte();
+            if (index % 8 != 7)
+            {
+                this.BaseStream.Seek(-1, SeekOrigin.Current);
+            }
         }
-        else
+        else if (index % 8 == 7)
         {
-            data = (byte)base.PeekChar();
+            this.BaseStream.Seek(1, SeekOrigin.Current);
         }
+        bitIndex = index;
         int mask = 0x01;
-        // Pre-increment: the bit tested is one past bitIndex, taken modulo 8 and counted from the
-        // least significant bit.
-        int bitmask = mask << ((++bitIndex) % 8);
+        int bitmask = mask << (index % 8);
         return (data & bitmask) == bitmask;
     }
 
