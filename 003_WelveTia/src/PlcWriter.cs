@@ -266,16 +266,13 @@ internal sealed class PlcWriter : BinaryWriter
     public override void Write(bool value)
     {
         byte data = 0;
-        if ((bitIndex == -1) || bitIndex % 7 == 0)
+        if (bitIndex == -1)
         {
-            data = this.reader.ReadByte();
-            BaseStream.Seek(-1, SeekOrigin.Current);
+            bitIndex = 0;
         }
-        else
-        {
-            data = (byte)this.reader.PeekChar();
-        }
-        int mask = 1, shift = (++bitIndex) % 8;
+        data = this.reader.ReadByte();
+        BaseStream.Seek(-1, SeekOrigin.Current);
+        int mask = 1, shift = (bitIndex++) % 8;
         if (value == true)
         {
             data = (byte)(data | (mask << shift));
@@ -285,6 +282,10 @@ internal sealed class PlcWriter : BinaryWriter
             data = (byte)(data & ~(mask << shift));
         }
         base.Write(data);
+        if (bitIndex % 8 != 0)
+        {
+            BaseStream.Seek(-1, SeekOrigin.Current);
+        }
     }
 
     /// <summary>
