@@ -968,20 +968,21 @@ namespace WelveTia.Advanced {
         public string ToString(PlcOperandStandard standard, PlcAddressFormat format) {
             string prefix = null;
 
-            // Bit addresses get DBX in data blocks and X elsewhere, and all other raw types get B.
-            // FullQualified adds "DB." in front for data blocks.
+            // Bit addresses get DBX in data blocks and X elsewhere, and all other raw types use
+            // their raw type text. FullQualified adds "DB" with its number and "." in front for
+            // data blocks.
             if (this.RawType == PlcRawType.Bit) {
                 if (this.OperandType == PlcOperandType.DataBlock) {
-                    prefix = "DBX";
+                    prefix = "DBX{3}.{4}";
                 } else {
-                    prefix = "X";
+                    prefix = "{0}X{3}.{4}";
                 }
             } else {
-                prefix = "B";
+                prefix = "{0}{2}{3}";
             }
 
             if (this.OperandType == PlcOperandType.DataBlock && format == PlcAddressFormat.FullQualified) {
-                prefix = "DB." + prefix;
+                prefix = "DB{1}." + prefix;
             }
 
             // Absent values print as defaults: operand number -1 as 1 and bit number -1 as 0.
