@@ -208,7 +208,7 @@ namespace WelveTia.Advanced
 
             // Parent links are cleared only when the collection has an owner.
             if (owner != null) {
-                for (var i = 0; i < this.Count; i++) {
+                for (var i = this.Count - 1; i >= 0; i--) {
                     this.Items[i].Parent = null;
                 }
             }
@@ -246,8 +246,9 @@ namespace WelveTia.Advanced
 
         /// <summary><inheritdoc/></summary>
         protected override void SetItem(int index, PlcDataNode item) {
-            if (this.owner != null) { this.Items[index].Parent = null; }
+            PlcDataNode oldItem = this.Items[index];
             base.SetItem(index, item);
+            if (this.owner != null) { oldItem.Parent = null; }
             if (this.owner != null) { item.Parent = this.owner; }
         }
 
