@@ -98,13 +98,16 @@ namespace WelveTia.Advanced
             PlcTrace.TraceEnterNamed<PlcDevice>("Create");
             // The cached connection is reused only when it exists, is not closed and has not
             // faulted. Otherwise it is replaced.
-            createNew = createNew || connection is null || connection.IsClosedState() || connection.State == PlcDeviceConnectionState.Faulted;
-            if (createNew)
+            lock (objectLock)
             {
-                connection = CreateConnectionCore();
-            }
+                createNew = createNew || connection is null || connection.IsClosedState() || connection.State == PlcDeviceConnectionState.Faulted;
+                if (createNew)
+                {
+                    connection = CreateConnectionCore();
+                }
 
-            return connection;
+                return connection;
+            }
         }
         protected abstract PlcDeviceConnection CreateConnectionCore();
 
