@@ -463,12 +463,14 @@ namespace WelveTia.Advanced {
                 IEnumerable<PlcMember> members = null;
                 // The first call for a type stores its member sequence, and later calls reuse the
                 // stored entry.
-                if (memberCache.ContainsKey(type)) {
-                    members = memberCache[type];
-                }
-                else {
-                    members = GetMembersCore(type);
-                    memberCache.Add(type, members);
+                lock (memberCache) {
+                    if (memberCache.ContainsKey(type)) {
+                        members = memberCache[type];
+                    }
+                    else {
+                        members = GetMembersCore(type);
+                        memberCache.Add(type, members);
+                    }
                 }
                 foreach (PlcMember item in members) {
                     yield return item;
@@ -539,15 +541,17 @@ namespace WelveTia.Advanced {
         // 引发 MemberChanged 事件。
         protected virtual void OnMemberChanged(PlcMemberChangedEventArgs e) {
             // Handlers run synchronously on the raising thread, with this object as sender.
-            if (this.memberChanged != null) {
-                this.memberChanged(this, e);
+            PlcMemberChangedEventHandler handler = this.memberChanged;
+            if (handler != null) {
+                handler(this, e);
             }
         }
 
         // 引发 PropertyChanged 事件。
         protected virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
-            if (this.propertyChanged != null) {
-                this.propertyChanged(this, e);
+            PropertyChangedEventHandler handler = this.propertyChanged;
+            if (handler != null) {
+                handler(this, e);
             }
         }
 
