@@ -32,8 +32,8 @@ namespace WelveTia.Advanced.Tests
         [Theory]
         [InlineData(10, true, false)]
         [InlineData(9991, false, true)]
-        [InlineData(99990, false, true)]
-        [InlineData(99991, false, false)]
+        [InlineData(99900, false, true)]
+        [InlineData(99901, false, false)]
         public void S5TimeRangesIncludeBothBounds(int milliseconds, bool inTenMilliseconds, bool inOneHundredMilliseconds)
         {
             var value = TimeSpan.FromMilliseconds(milliseconds);

@@ -13,11 +13,11 @@ namespace WelveTia.Advanced
 
         /// <summary>
         /// Each range starts at one step and ends at 999 steps, the most three BCD digits can hold.
-        /// The ranges overlap. 100 ms steps run from 100 ms to 99.99 s.
+        /// The ranges overlap. 100 ms steps run from 100 ms to 99.9 s.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private static readonly Range<System.TimeSpan> oneHundredMilliseconds =
-            new Range<TimeSpan>(TimeSpan.FromMilliseconds(100), new TimeSpan(0, 0, 1, 39, 990));
+            new Range<TimeSpan>(TimeSpan.FromMilliseconds(100), TimeSpan.FromMilliseconds(999 * 100));
 
         /// <summary>
         /// 1 s steps run from 1 s to 999 s.
