@@ -171,6 +171,9 @@ namespace WelveTia.Advanced
 		public char this[int index] {
 			get {
 				ArgumentGuard.ValidateInRange<int>(index, "index", 0, this.Type.Length);
+				if (index >= this.Value.Length) {
+					throw new ArgumentOutOfRangeException("index");
+				}
 				return this.Value[index];
 			}
 		}
