@@ -212,7 +212,7 @@ namespace WelveTia.Advanced
 				{
 					// The chain of inner exceptions is walked by recursion, one block of entries
 					// for each level of nesting.
-					LogException(innerException);
+					LogExceptionAt(type, innerException);
 				}
 			}
 		}
