@@ -699,7 +699,7 @@ namespace WelveTia.Advanced
       }
       
       var newName = source.GetIdentity() as PlcName ?? source.GetName();
-      return PlcType.Of(source.GetTypeCode(), source.GetClrType(), address, newName, source.GetSize(), source.GetLayout(), source.GetMembers());
+      return PlcType.Of(source.GetTypeCode(), source.GetClrType(), address, newName, source.GetSize(), source.GetLayout(), EnumerateMembers(address, source.GetLayout(), source.GetMembers()));
     }
 
     IPlcRelocatable IPlcRelocatable.Relocate(PlcAddress address)
