@@ -272,7 +272,10 @@ namespace WelveTia.Advanced
             {
                 foreach (PlcDataNode node in dataBlock.Items)
                 {
-                    object value = accessor.ReadPlcValue(node.Type);
+                    object value;
+                    // The stream position is shared, so each positioned read runs under the lock.
+                    lock (memoriesSyncRoot)
+                        value = accessor.ReadPlcValue(node.Type);
                     // A null read leaves the node's value as it was, but its status is still
                     // copied below.
                     if (value != null)
@@ -333,7 +336,9 @@ namespace WelveTia.Advanced
                             // still written.
                             try
                             {
-                                writer.WriteValue(node.Type, node.Value);
+                                // The stream position is shared, so each positioned write runs under the lock.
+                                lock (memoriesSyncRoot)
+                                    writer.WriteValue(node.Type, node.Value);
                             }
                             catch (ArgumentException ae)
                             {
