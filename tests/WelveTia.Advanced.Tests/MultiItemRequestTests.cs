@@ -28,6 +28,18 @@ namespace WelveTia.Advanced.Tests
         }
 
         [Fact]
+        public void ReadEntryRefusesAnArrayShorterThanTheRead()
+        {
+            var entry = new IPS7RdMulti();
+            var values = new int[2];
+            Assert.Equal(-20, entry.DWord('D', 1, 4, 3, values));
+            entry.request.DataBuf = new byte[12];
+            entry.Result = 0;
+
+            Assert.Equal(-20, entry.GetData(values));
+        }
+
+        [Fact]
         public void WriteEntryKeepsTheValuesToSend()
         {
             var entry = new IPS7WrMulti();

@@ -212,6 +212,8 @@ namespace WelveTia
     
     public unsafe int GetData(byte[] Buf)
     {
+      if (request.Result == 0 && Buf.Length < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -239,6 +241,8 @@ namespace WelveTia
     }
     public unsafe int GetData(sbyte[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -265,6 +269,8 @@ namespace WelveTia
     }
     public unsafe int GetData(char[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -293,6 +299,8 @@ namespace WelveTia
     }
     public unsafe int GetData(short[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -319,6 +327,8 @@ namespace WelveTia
     }
     public unsafe int GetData(ushort[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -346,6 +356,8 @@ namespace WelveTia
     }
     public unsafe int GetData(int[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -372,6 +384,8 @@ namespace WelveTia
     }
     public unsafe int GetData(uint[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -399,6 +413,8 @@ namespace WelveTia
     }
     public unsafe int GetData(ulong[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -425,6 +441,8 @@ namespace WelveTia
     }
     public unsafe int GetData(long[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -452,6 +470,8 @@ namespace WelveTia
     }
     public unsafe int GetData(float[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
@@ -492,6 +512,8 @@ namespace WelveTia
     }
     public unsafe int GetData(double[] Buf)
     {
+      if (request.Result == 0 && Buffer.ByteLength(Buf) < request.RealDataBytes)
+        return -20;
       if (request.Result == 0)
         unsafe
         {
