@@ -741,9 +741,9 @@ namespace WelveTia.Advanced
 
         /// <summary>
         /// Adds the deltas to each part and carries overflow upward. For example, byte 10 bit 6
-        /// plus 3 bits gives bit 9, which becomes byte 11 bit 1; byte 65535 plus 2 becomes operand
-        /// number +1 and byte 1. Negative deltas are not borrowed and fail the range checks
-        /// instead.
+        /// plus 3 bits gives bit 9, which becomes byte 11 bit 1; in a data block byte 65535 plus 2
+        /// becomes operand number +1 and byte 1. Negative deltas are not borrowed and fail the
+        /// range checks instead.
         /// </summary>
         public PlcAddress Offset(int operandNumber, int byteNumber, int bitNumber)
         {
@@ -756,14 +756,13 @@ namespace WelveTia.Advanced
                 byteNumber1++;
                 bitNumber1 -= 8;
             }
-            while (byteNumber1 > 65535)
+            while (operand.Type == OperandType.DataBlock && byteNumber1 > 65535)
             {
                 operandNumber1++;
                 byteNumber1 -= 65536;
             }
             // Only data blocks have a meaningful number, so the operand range is checked only for
-            // them. For other areas a byte carry into the operand number is dropped, because the
-            // operand is reused below.
+            // them. Other areas do not carry, so a byte past 65535 fails the byte check below.
             if (operand.Type == OperandType.DataBlock)
             {
                 Guard2.EnsureInRange(operandNumber1, "operandNumber", 0, 65535);
