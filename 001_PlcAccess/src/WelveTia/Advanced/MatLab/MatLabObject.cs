@@ -198,7 +198,12 @@ namespace WelveTia.Advanced.MatLab
                 if ( value != null && value.GetType().IsArray )
                     propertyInfo.SetValue( obj, value, null );
                 else
-                    propertyInfo.SetValue( obj, Convert.ChangeType( value, propertyInfo.PropertyType ), null );
+                {
+                    Type targetType = Nullable.GetUnderlyingType( propertyInfo.PropertyType ) ?? propertyInfo.PropertyType;
+                    propertyInfo.SetValue( obj, targetType.IsEnum
+                        ? Enum.ToObject( targetType, Convert.ChangeType( value, Enum.GetUnderlyingType( targetType ) ) )
+                        : Convert.ChangeType( value, targetType ), null );
+                }
             }
             catch ( TargetInvocationException ex )
             {
