@@ -141,10 +141,9 @@ namespace WelveTia.Advanced.MatLab
             set
             {
                 object currentValue = this.value;
-                // Returns early only when the assignment matches both the stored value and the
-                // pending one; after an init cycle newValue still holds the last pending value, so
-                // matching the stored value alone does not end the assignment here.
-                if (Equals(currentValue, value) && Equals(newValue, value))
+                // Returns early when the assignment matches the stored value and, while a value is
+                // pending, also the pending one.
+                if (Equals(currentValue, value) && (!hasPendingChanges || Equals(newValue, value)))
                 {
                     return;
                 }
