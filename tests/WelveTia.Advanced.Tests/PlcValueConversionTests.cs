@@ -29,6 +29,14 @@ namespace WelveTia.Advanced.Tests
             Assert.Equal((byte) DayOfWeek.Thursday + 1, bytes[7] & 0x0F);
         }
 
+        [Fact]
+        public void NegativeTimeReadsBackWithItsSign()
+        {
+            byte[] bytes = PlcBytes.WriteTime(TimeSpan.FromMilliseconds(-1500), PlcTimePrecision.Time);
+
+            Assert.Equal(TimeSpan.FromMilliseconds(-1500), PlcBytes.ReadTimeSpan(bytes, 0));
+        }
+
         [Theory]
         [InlineData(10, true, false)]
         [InlineData(9991, false, true)]
