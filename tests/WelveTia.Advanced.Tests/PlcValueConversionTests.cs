@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using WelveTia.Advanced;
 using Xunit;
 
@@ -35,6 +36,16 @@ namespace WelveTia.Advanced.Tests
             byte[] bytes = PlcBytes.WriteTime(TimeSpan.FromMilliseconds(-1500), PlcTimePrecision.Time);
 
             Assert.Equal(TimeSpan.FromMilliseconds(-1500), PlcBytes.ReadTimeSpan(bytes, 0));
+        }
+
+        [Fact]
+        public void SuccessiveBooleanReadsTakeSuccessiveBits()
+        {
+            var memory = new MemoryStream(new byte[] { 0x02, 0x01 }, 0, 2, false, true);
+
+            bool[] bits = new PlcDataReader(memory).ReadBoolArray(10);
+
+            Assert.Equal(new[] { false, true, false, false, false, false, false, false, true, false }, bits);
         }
 
         [Theory]
