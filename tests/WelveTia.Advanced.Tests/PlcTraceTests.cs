@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using WelveTia.Advanced;
 using Xunit;
@@ -25,6 +26,26 @@ namespace WelveTia.Advanced.Tests
             }
 
             Assert.Equal(new[] { "Error: code 7" }, entries);
+        }
+
+        [Fact]
+        public void InnerExceptionIsWrittenAtTheLevelOfTheOuterOne()
+        {
+            var entries = new List<string>();
+            PlcTrace.WriteEntry = (level, message) => entries.Add(level + ": " + message);
+            PlcTrace.Level = PlcTraceLevel.Warning;
+            PlcTrace.IsEnabled = true;
+            try
+            {
+                PlcTrace.LogExceptionAt(PlcTraceLevel.Warning, new InvalidOperationException("outer", new ArgumentException("inner")));
+            }
+            finally
+            {
+                PlcTrace.IsEnabled = false;
+                PlcTrace.WriteEntry = null;
+            }
+
+            Assert.Contains("Warning: inner", entries);
         }
     }
 }
