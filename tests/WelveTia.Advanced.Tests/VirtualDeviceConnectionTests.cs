@@ -57,5 +57,39 @@ namespace WelveTia.Advanced.Tests
             connection.Dispose();
             Assert.Throws<ObjectDisposedException>(() => connection.Open());
         }
+
+        [Fact]
+        public void ClearingTheChildNodesReleasesEachOfThem()
+        {
+            var root = new Node();
+            var children = new[] { new Node(), new Node(), new Node() };
+            foreach (var child in children) root.Nodes.Add(child);
+
+            root.Nodes.Clear();
+
+            Assert.All(children, child => Assert.Null(child.Parent));
+        }
+
+        [Fact]
+        public void ReplacingAChildNodeKeepsTheOthers()
+        {
+            var root = new Node();
+            var children = new[] { new Node(), new Node() };
+            foreach (var child in children) root.Nodes.Add(child);
+            var replacement = new Node();
+
+            root.Nodes[0] = replacement;
+
+            Assert.Equal(new PlcDataNode[] { replacement, children[1] }, root.Nodes);
+            Assert.Null(children[0].Parent);
+            Assert.Same(root, replacement.Parent);
+        }
+
+        private sealed class Node : PlcDataNode
+        {
+            public override PlcType Type => null;
+
+            public override object Value { get; set; }
+        }
     }
 }
