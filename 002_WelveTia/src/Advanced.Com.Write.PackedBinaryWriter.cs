@@ -34,8 +34,15 @@ sealed class PackedBinaryWriter : BinaryWriter
         // GetBuffer returns the MemoryStream's own array, so buffer-path writes change the stream
         // contents directly. Those writes never grow the array or update Length, so an offset past
         // the array's capacity throws IndexOutOfRangeException. A MemoryStream built over an array
-        // that is not publicly visible makes GetBuffer throw UnauthorizedAccessException here.
-        _buffer = (output as MemoryStream)?.GetBuffer();
+        // that is not publicly visible is written through the stream instead.
+        try
+        {
+            _buffer = (output as MemoryStream)?.GetBuffer();
+        }
+        catch (UnauthorizedAccessException)
+        {
+            _buffer = null;
+        }
         // The reader shares the output stream so that a bit write can read the existing byte,
         // change one bit and write it back.
         _reader = new BufferedBinaryReader(output);
