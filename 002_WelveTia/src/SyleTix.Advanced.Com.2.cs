@@ -481,9 +481,8 @@ internal static class NetworkByteCodec
 
   public static TimeSpan ReadInt32Milliseconds(byte[] data, int offset)
   {
-    // The sign is dropped, so -1500 ms and 1500 ms give the same span. Math.Abs throws
-    // OverflowException for int.MinValue.
-    return TimeSpan.FromMilliseconds(Math.Abs(NetworkByteCodec.ReadInt32(data, offset)));
+    // The raw value is a signed millisecond count, so -1500 ms gives a negative span.
+    return TimeSpan.FromMilliseconds(NetworkByteCodec.ReadInt32(data, offset));
   }
 
   public static TimeSpan ReadUInt32Milliseconds(byte[] data, int offset)
@@ -598,8 +597,8 @@ internal static class NetworkByteCodec
     switch (format)
     {
       case TimeSpanFormat.Time:
-        // Fractions of a millisecond are truncated toward zero. A negative span stays negative
-        // here, but ReadInt32Milliseconds returns its absolute value.
+        // Fractions of a millisecond are truncated toward zero. A negative span stays negative,
+        // and ReadInt32Milliseconds reads it back as negative.
         return ToBytes((int)value.TotalMilliseconds);
       case TimeSpanFormat.TimeOfDay:
         // A negative span has no meaningful unsigned value, so callers should pass a time within
