@@ -223,7 +223,7 @@ internal class PcdBuffer
             {
                 fixed (sbyte* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(sbyte)));
                 }
             }
         }
@@ -255,7 +255,7 @@ internal class PcdBuffer
             {
                 fixed (char* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(char)));
                 }
             }
         }
@@ -283,7 +283,7 @@ internal class PcdBuffer
             {
                 fixed (short* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(short)));
                 }
             }
         }
@@ -311,7 +311,7 @@ internal class PcdBuffer
             {
                 fixed (ushort* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(ushort)));
                 }
             }
         }
@@ -342,7 +342,7 @@ internal class PcdBuffer
             {
                 fixed (int* target = Buf)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, Buf == null ? 0 : Buf.Length * sizeof(int)));
                 }
             }
         }
@@ -370,7 +370,7 @@ internal class PcdBuffer
             {
                 fixed (uint* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(uint)));
                 }
             }
         }
@@ -398,7 +398,7 @@ internal class PcdBuffer
             {
                 fixed (ulong* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(ulong)));
                 }
             }
         }
@@ -426,7 +426,7 @@ internal class PcdBuffer
             {
                 fixed (long* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(long)));
                 }
             }
         }
@@ -454,7 +454,7 @@ internal class PcdBuffer
             {
                 fixed (float* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(float)));
                 }
             }
         }
@@ -494,7 +494,7 @@ internal class PcdBuffer
             {
                 fixed (double* target = buffer)
                 {
-                    CopyBytes(source, target, State.Size);
+                    CopyBytes(source, target, Math.Min(State.Size, buffer == null ? 0 : buffer.Length * sizeof(double)));
                 }
             }
         }
