@@ -113,9 +113,8 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 	{
 		get
 		{
-			// The range check uses the maximum length, not the current text length, so an index
-			// past the current text still fails when the string is indexed.
-			ArgumentGuard.ValidateInRange(index, StringTable.Get(1156720697), 0, Type.GetArrayLength());
+			// The index is checked against the current text length, not the maximum length.
+			ArgumentGuard.ValidateInRange(index, StringTable.Get(1156720697), 0, GetInitialValue().Length - 1);
 			return GetInitialValue()[index];
 		}
 	}
