@@ -61,7 +61,7 @@ internal sealed class TrimmedName : PlcValue2, IEquatable<TrimmedName>, ICompara
 	[DebuggerStepThrough]
 	public static bool operator >=(TrimmedName oLeft, TrimmedName oRight)
 	{
-		return oRight <= oLeft;
+		return (object)oLeft != null && oLeft.CompareTo(oRight) >= 0;
 	}
 	[DebuggerStepThrough]
 	public static implicit operator TrimmedName(string sPlcName)
