@@ -47,5 +47,12 @@ namespace WelveTia.Advanced.Com.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => new PlcAddress2(BlockAddress.GetFlag(), PlcRawType.Bit, 0, 8));
             Assert.Throws<ArgumentOutOfRangeException>(() => BlockAddress.CreateDataBlock(65536));
         }
+
+        [Fact]
+        public void OffsetPastTheLastByteOfAnAreaOtherThanADataBlockIsRefused()
+        {
+            PlcAddress2 lastFlagByte = new PlcAddress2(BlockAddress.GetFlag(), PlcRawType.Byte, 65535);
+            Assert.Throws<ArgumentOutOfRangeException>(() => lastFlagByte.Offset(0, 1));
+        }
     }
 }
