@@ -833,7 +833,7 @@ namespace WelveTia.Advanced
             }
             if (operand.Type == OperandType.DataBlock)
             {
-                if (format == AddressFormat.NoQualifier)
+                if ((format == AddressFormat.NoQualifier) && (rawType != PlcRawType.Bit))
                 {
                     prefix = "DB" + prefix;
                 }
