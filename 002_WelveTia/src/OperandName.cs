@@ -282,24 +282,27 @@ internal class OperandName : Address, IEquatable<OperandName>, IComparable<Opera
         yield return GetWordType();
         yield return GetByteType();
 
-        // The lock stays held between yields. Other threads calling any Get method wait until the
-        // caller moves past these items or disposes the enumerator. Adding a numbered area on the
-        // same thread during this loop changes the dictionary and makes the next step throw
-        // InvalidOperationException.
+        // The numbered areas are copied under the lock and yielded after it is released.
+        NumberedType[] numbered;
         lock (syncRoot)
         {
-            foreach (NumberedType item in numberedTypes.Values)
-            {
-                yield return item;
-            }
+            numbered = numberedTypes.Values.ToArray();
         }
 
+        foreach (NumberedType item in numbered)
+        {
+            yield return item;
+        }
+
+        NumberedOtherType[] numberedOther;
         lock (syncRoot)
         {
-            foreach (NumberedOtherType item in numberedOtherTypes.Values)
-            {
-                yield return item;
-            }
+            numberedOther = numberedOtherTypes.Values.ToArray();
+        }
+
+        foreach (NumberedOtherType item in numberedOther)
+        {
+            yield return item;
         }
 
         yield return GetBoolType();
