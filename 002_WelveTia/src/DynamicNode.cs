@@ -388,8 +388,7 @@ internal sealed partial class DynamicNode : NodeBase, IDescriptor, IBindable<Dyn
 	#region Factory
 
 	/// <summary>
-	/// The cache is a plain Dictionary with no lock, so concurrent first use of two types can
-	/// corrupt it or throw on a duplicate Add.
+	/// The cache is a plain Dictionary; every lookup and Add takes a lock on it.
 	/// </summary>
 	private static Dictionary<System.Type, IEnumerable<DeviceVariable>> memberCache = new Dictionary<System.Type, IEnumerable<DeviceVariable>>();
 
@@ -406,16 +405,19 @@ internal sealed partial class DynamicNode : NodeBase, IDescriptor, IBindable<Dyn
 			(type != typeof(DynamicNode)))
 		{
 			IEnumerable<DeviceVariable> variables = null;
-			if (memberCache.ContainsKey(type))
+			lock (memberCache)
 			{
-				variables = memberCache[type];
-			}
-			else
-			{
-				variables = ReflectMembers(type);
-				// The cache holds the lazy sequence, not a list, so every enumeration reflects
-				// again and builds new member objects.
-				memberCache.Add(type, variables);
+				if (memberCache.ContainsKey(type))
+				{
+					variables = memberCache[type];
+				}
+				else
+				{
+					variables = ReflectMembers(type);
+					// The cache holds the lazy sequence, not a list, so every enumeration reflects
+					// again and builds new member objects.
+					memberCache.Add(type, variables);
+				}
 			}
 		   
 			foreach (DeviceVariable variable in variables)
