@@ -14,7 +14,7 @@ internal static class BackoffRanges
     /// <summary>
     /// Time range of non-IEC timers with 100ms base.
     /// </summary>
-    private static readonly Interval<TimeSpan> _minTimeSpanOfNonIecTimer = new Interval<TimeSpan>(new TimeSpan(0, 0, 0, 0, 100), new TimeSpan(0, 0, 1, 39, 990));
+    private static readonly Interval<TimeSpan> _minTimeSpanOfNonIecTimer = new Interval<TimeSpan>(new TimeSpan(0, 0, 0, 0, 100), new TimeSpan(0, 0, 1, 39, 900));
 
     /// <summary>
     /// Time range of non-IEC timers with 1s base.
@@ -32,13 +32,13 @@ internal static class BackoffRanges
     private static readonly Interval<TimeSpan> _minTimeSpanOfNonIecTimerWith10sBase = new Interval<TimeSpan>(new TimeSpan(0, 0, 0, 10, 0), new TimeSpan(0, 2, 46, 30, 0));
 
     /// <summary>
-    /// Returns the time range of a non-IEC timer with 100ms base (100ms to 1 minute 39.99 seconds).
+    /// Returns the time range of a non-IEC timer with 100ms base (100ms to 1 minute 39.9 seconds).
     /// </summary>
     /// <returns>Time range with 100ms base.</returns>
     public static Interval<TimeSpan> GetTinyRange()
     {
         // The TimeSpan arguments are days, hours, minutes, seconds and milliseconds, so (0, 0, 1,
-        // 39, 990) is 1 min 39.99 s. The same field is returned on every call.
+        // 39, 900) is 1 min 39.9 s. The same field is returned on every call.
         return _minTimeSpanOfNonIecTimer;
     }
 
