@@ -126,7 +126,7 @@ internal static class TraceLog {
     internal static void WriteException<T>(PlcTraceLevel logLevel, T exception) where T: System.Exception {
         // A null exception writes nothing. The type name, the message, a stack trace header and
         // the stack trace are written as four separate messages. Each inner exception in the chain
-        // is then passed to LogException, which writes at Error level whatever logLevel was.
+        // is then written the same way at the same logLevel.
         Boolean flag = (object)exception != null && TraceLog.enabled && (TraceLog.level & logLevel) == logLevel;
         if (flag) {
             TraceLog.Write(logLevel, "> Exception: " + exception.GetType().Name);
@@ -135,7 +135,7 @@ internal static class TraceLog {
             TraceLog.Write(logLevel, exception.StackTrace);
             System.Exception inner = exception.InnerException;
             if (inner != null) {
-                TraceLog.LogException(inner);
+                TraceLog.WriteException(logLevel, inner);
             }
         }
     }
