@@ -30,5 +30,25 @@ namespace WelveTia.Advanced.Com.Tests
             Assert.Equal(1, messages.Count(m => m == "innermost"));
             Assert.Equal(1, messages.Count(m => m == "middle"));
         }
+
+        [Fact]
+        public void InnerExceptionIsWrittenAtTheLevelOfTheOuterOne()
+        {
+            var entries = new List<string>();
+            TraceLog.SetListener((level, message) => entries.Add(level + ": " + message));
+            TraceLog.SetLevel(PlcTraceLevel.Warning);
+            TraceLog.SetEnabled(true);
+            try
+            {
+                TraceLog.WriteException(PlcTraceLevel.Warning, new InvalidOperationException("outer", new ArgumentException("inner")));
+            }
+            finally
+            {
+                TraceLog.SetEnabled(false);
+                TraceLog.SetListener(null);
+            }
+
+            Assert.Contains("Warning: inner", entries);
+        }
     }
 }
