@@ -62,9 +62,8 @@ internal sealed class CallbackHandle : IDisposable
 
     private void Unhook(bool disposing)
     {
-        // Only a disposing call with a live handle unhooks, and zeroing the handle makes repeat
-        // calls do nothing.
-        if (disposing && hookHandle != IntPtr.Zero)
+        // Only a live handle is unhooked, and zeroing the handle makes repeat calls do nothing.
+        if (hookHandle != IntPtr.Zero)
         {
             callback = null;
             NativeMethods.User32Imports.UnhookWindowsHookEx(hookHandle);
