@@ -29,7 +29,6 @@ internal sealed class CallbackHandle : IDisposable
 
 	~CallbackHandle()
 	{
-		// Finalizer passes false, so it never unhooks; only Release or Dispose removes the hook.
 		Release(false);
 	}
 
@@ -58,7 +57,7 @@ internal sealed class CallbackHandle : IDisposable
 	private void Release(bool disposing)
 	{
 		// Guard on the handle makes repeated Release or Dispose calls do nothing.
-		if (disposing && hookHandle != IntPtr.Zero)
+		if (hookHandle != IntPtr.Zero)
 		{
 			callback = null;
 			HookInterop.NativeMethods.UnhookWindowsHookEx(hookHandle);
