@@ -508,6 +508,7 @@ internal partial class MessageSender : IDisposable
 				_cancelScope = new CancelScope();
 			}
 			scope.Cancel();
+			scope.Release();
 		}
 		catch (Exception ex) when (ExceptionFilters.FailFastIfOutOfMemory(ex) && false)
 		{
