@@ -140,6 +140,8 @@ internal abstract partial class NotifyDataErrorBase : Component, IDataErrorInfo,
 		if (errors.Count != count)
 		{
 			RaisePropertyChanged(ResourceStrings2.GetString(-1955390139));
+			RaisePropertyChanged(ResourceStrings2.GetString(-1955390791));
+			RaisePropertyChanged(ResourceStrings2.GetString(-1955390807));
 		}
 	}
 
