@@ -76,10 +76,10 @@ internal static class ResourceManagerLocator
 			{
 				manager = propertyInfo.GetValue(null) as ResourceManager;
 			}
-			else if (memberInfo is MethodInfo methodInfo && methodInfo.ReturnType == typeof(ResourceManager))
+			else if (memberInfo is MethodInfo methodInfo && methodInfo.ReturnType == typeof(ResourceManager) && methodInfo.GetParameters().Length == 0 && !methodInfo.ContainsGenericParameters)
 			{
-				// Called with no arguments, so a static method returning ResourceManager must take
-				// no parameters or Invoke throws.
+				// Called with no arguments, so only a non-generic static method that takes no
+				// parameters is tried.
 				manager = methodInfo.Invoke(null, null) as ResourceManager;
 			}
 			// Stops at the first member that yields a non-null manager, so member order decides
