@@ -42,7 +42,8 @@ internal sealed class NativeHandle : SafeHandleZeroOrMinusOneIsInvalid
         }
 
         // The result of CloseKey is reported as the release outcome, so false marks the release as
-        // failed to the runtime.
-        return Registry.CloseKey(this);
+        // failed to the runtime. The raw handle is passed: the runtime has already marked this
+        // wrapper closed, so handing the wrapper itself to the native call would fail.
+        return Registry.CloseKey(this.handle);
     }
 }
