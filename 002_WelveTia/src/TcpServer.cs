@@ -593,8 +593,14 @@ internal sealed class TcpServer : IDisposable
         {
             try
             {
-                await client.StopAsync().ConfigureAwait(false);
-                client.Dispose();
+                try
+                {
+                    await client.StopAsync().ConfigureAwait(false);
+                }
+                finally
+                {
+                    client.Dispose();
+                }
             }
             catch (Exception exception) when (ExceptionFilters.FailFastIfOutOfMemory(exception))
             {
