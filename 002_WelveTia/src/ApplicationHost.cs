@@ -96,7 +96,10 @@ internal abstract class ApplicationHost
 
 	public virtual string GetProcessFileName()
 	{
-		return Process.GetCurrentProcess().MainModule.FileName;
+		using (Process process = Process.GetCurrentProcess())
+		{
+			return process.MainModule.FileName;
+		}
 	}
 
 	public virtual string GetName()
