@@ -6,8 +6,8 @@ namespace WelveTia.Advanced
 {
     /// <summary>
     /// Trimmed, non-empty name of a PLC entity, compared ordinally without regard to case, so it
-    /// works as a dictionary key. Parse rejects null and blank text; TryParse screens only null and
-    /// empty text.
+    /// works as a dictionary key. Parse rejects null and blank text; TryParse returns false for that
+    /// same text.
     /// </summary>
     [Serializable]
     public sealed class PlcName : PlcIdentity, IEquatable<PlcName>, IComparable<PlcName>
@@ -62,12 +62,12 @@ namespace WelveTia.Advanced
         [DebuggerStepThrough]
         public static bool operator >(PlcName left, PlcName right)
         {
-            return right < left;
+            return (object) left != null && left.CompareTo(right) > 0;
         }
         [DebuggerStepThrough]
         public static bool operator >=(PlcName left, PlcName right)
         {
-            return right <= left;
+            return (object) left != null && left.CompareTo(right) >= 0;
         }
         [DebuggerStepThrough]
         public static implicit operator PlcName(string value)
@@ -87,7 +87,7 @@ namespace WelveTia.Advanced
         public static bool TryParse(string value, out PlcName result)
         {
             result = null;
-            if (!string.IsNullOrEmpty(value))
+            if (value != null && value.Trim().Length != 0)
             {
                 result = new PlcName(value);
             }
