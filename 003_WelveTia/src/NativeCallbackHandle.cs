@@ -42,7 +42,6 @@ internal sealed class NativeCallbackHandle : IDisposable
     /// </summary>
     ~NativeCallbackHandle()
     {
-        // The finalizer path does nothing, because the unhook happens only when disposing is true.
         this.Dispose(false);
     }
 
@@ -82,7 +81,7 @@ internal sealed class NativeCallbackHandle : IDisposable
     private void Dispose(bool disposing)
     {
         // Clearing the handle to zero makes a second Release or Dispose do nothing.
-        if (disposing && this.hookHandle != IntPtr.Zero)
+        if (this.hookHandle != IntPtr.Zero)
         {
             // Clearing the callback stops HookProc from invoking it again while the unhook is in
             // progress.
