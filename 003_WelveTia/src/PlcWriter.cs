@@ -29,11 +29,17 @@ internal sealed class PlcWriter : BinaryWriter
     public PlcWriter(Stream stream) : base(stream)
     {
         // GetBuffer returns the whole internal array, including capacity past Length. Buffer-mode
-        // writes inside that capacity succeed without growing Length; writes past it throw. A
-        // MemoryStream built over a caller's array without a publicly visible buffer throws
-        // UnauthorizedAccessException here. For any other stream, buffer stays null and every
-        // method uses stream mode.
-        this.buffer = (stream as MemoryStream)?.GetBuffer();
+        // writes inside that capacity succeed without growing Length; writes past it throw. For a
+        // MemoryStream without a publicly visible buffer or any other stream, buffer stays null
+        // and every method uses stream mode.
+        try
+        {
+            this.buffer = (stream as MemoryStream)?.GetBuffer();
+        }
+        catch (UnauthorizedAccessException)
+        {
+            this.buffer = null;
+        }
         // The reader shares the writer's stream and its position. Only Write(bool) reads through
         // it.
         this.reader = new PlcDataReader(stream);
@@ -298,7 +304,7 @@ internal sealed class PlcWriter : BinaryWriter
         this.bitIndex = bitNumber;
         if (this.buffer == null)
         {
-            BaseStream.Seek(byteNumber, SeekOrigin.Begin);
+            BaseStream.Seek(byteNumber + this.bitIndex / 8, SeekOrigin.Begin);
             Write(value);
         }
         else
@@ -339,7 +345,7 @@ internal sealed class PlcWriter : BinaryWriter
         this.bitIndex = bitNumber;
         if (this.buffer == null)
         {
-            BaseStream.Seek(byteNumber, SeekOrigin.Begin);
+            BaseStream.Seek(byteNumber + this.bitIndex / 8, SeekOrigin.Begin);
             this.WriteBits(values);
         }
         else
