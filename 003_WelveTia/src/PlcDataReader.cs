@@ -20,9 +20,8 @@ internal sealed class PlcDataReader : System.IO.BinaryReader
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private byte[] buffer;
     /// <summary>
-    /// The input must be a MemoryStream with an exposable buffer, or GetBuffer throws
-    /// UnauthorizedAccessException. For a stream of any other type the cast gives null and the call
-    /// throws.
+    /// The input must be a MemoryStream; one without an exposable buffer is read through the stream.
+    /// For a stream of any other type the cast gives null and the call throws.
     /// </summary>
     public PlcDataReader(Stream input) : base(input)
     {
@@ -30,7 +29,14 @@ internal sealed class PlcDataReader : System.IO.BinaryReader
         // GetBuffer hands back the stream's own backing array, not a copy, and it can be longer
         // than the stream's Length. Offsets in the buffer branches are therefore bounded by the
         // array size, not by Length.
-        buffer = (input as MemoryStream).GetBuffer();
+        try
+        {
+            buffer = (input as MemoryStream).GetBuffer();
+        }
+        catch (UnauthorizedAccessException)
+        {
+            buffer = null;
+        }
     }
 
     /// <summary>
