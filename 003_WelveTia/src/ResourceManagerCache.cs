@@ -83,7 +83,7 @@ internal static class ResourceManagerCache {
             }
             else {
                 MethodInfo m = member as MethodInfo;
-                if (m != null && m.ReturnType == typeof(ResourceManager)) {
+                if (m != null && m.ReturnType == typeof(ResourceManager) && m.GetParameters().Length == 0 && !m.ContainsGenericParameters) {
                     resourceManager = m.Invoke(null, null) as ResourceManager;
                 }
             }
@@ -101,7 +101,7 @@ internal static class ResourceManagerCache {
 
         foreach (string manifestResource in type.Assembly.GetManifestResourceNames()) {
             // Compared case-insensitively, and the first matching resource name wins.
-            if (manifestResource.EndsWith(suffix, StringComparison.OrdinalIgnoreCase)) {
+            if (string.Equals(manifestResource, suffix, StringComparison.OrdinalIgnoreCase) || manifestResource.EndsWith("." + suffix, StringComparison.OrdinalIgnoreCase)) {
                 // Drops only the last dot-separated part, so "A.B.C" becomes "A.B".
                 string baseName = Path.GetFileNameWithoutExtension(manifestResource);
                 resourceManager = new ResourceManager(baseName, type.Assembly);
