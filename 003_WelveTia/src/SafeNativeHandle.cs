@@ -26,8 +26,9 @@ internal sealed class SafeNativeHandle : SafeHandleZeroOrMinusOneIsInvalid
     [SecurityCritical]
     protected override bool ReleaseHandle()
     {
-        // Already closed counts as released; otherwise RegistryApi.CloseRegistryKey's result is returned, and
+        // An invalid handle counts as released. Otherwise the raw handle goes to
+        // RegistryApi.CloseRegistryHandle, as the runtime has already marked this wrapper closed;
         // false signals a failed release.
-        return IsClosed || RegistryApi.CloseRegistryKey(this);
+        return IsInvalid || RegistryApi.CloseRegistryHandle(handle);
     }
 }
