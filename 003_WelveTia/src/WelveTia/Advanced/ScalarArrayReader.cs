@@ -121,9 +121,8 @@ namespace WelveTia.Advanced
         case PlcTypeCode.S5Time:
           return (TValue) (object) this.ReadAndConvert<ushort, TimeSpan>(new ReadArrayDelegate<ushort>(this.GetData), values => PlcS5Time.DecodeS5Time(values[0]));
         case PlcTypeCode.Time:
-          // The duration is a signed count of milliseconds, and its sign is dropped, so -1500 and
-          // 1500 both give 1.5 s. Math.Abs throws OverflowException for int.MinValue.
-          return (TValue) (object) this.ReadAndConvert<int, TimeSpan>(new ReadArrayDelegate<int>(this.GetData), values => TimeSpan.FromMilliseconds((double) Math.Abs(values[0])));
+          // The duration is a signed count of milliseconds, so -1500 gives -1.5 s.
+          return (TValue) (object) this.ReadAndConvert<int, TimeSpan>(new ReadArrayDelegate<int>(this.GetData), values => TimeSpan.FromMilliseconds((double) values[0]));
         case PlcTypeCode.TimeOfDay:
           // The value is milliseconds since midnight. 3600000 gives 01:00:00.
           return (TValue) (object) this.ReadAndConvert<uint, TimeSpan>(new ReadArrayDelegate<uint>(this.GetData), values => TimeSpan.FromMilliseconds((double) values[0]));
