@@ -878,8 +878,9 @@ namespace WelveTia.Advanced {
         /// </exception>
         public PlcAddress Offset(int operandNumber, int byteNumber, int bitNumber) {
             // Offsets are added first and then carried upward. Every 8 bits past 7 add one byte,
-            // and every 65536 bytes past 65535 add one operand number. For example, DB1.DBX65535.7
-            // plus one bit gives bit 8, which carries to byte 65536, which carries to DB2 byte 0.
+            // and in a data block every 65536 bytes past 65535 add one operand number. For example,
+            // DB1.DBX65535.7 plus one bit gives bit 8, which carries to byte 65536, which carries to
+            // DB2 byte 0. In other operand types a byte past 65535 fails the range check.
             var newOperandNumber = this.Operand.Number + operandNumber;
             var newByteNumber = this.ByteNumber + byteNumber;
             // A BitNumber of -1 marks an address without a bit and counts as 0 here. Bit offsets
@@ -894,12 +895,12 @@ namespace WelveTia.Advanced {
                 newBitNumber -= 8;
                 newByteNumber++;
             }
-            while (newByteNumber > MaxByteNumber) {
+            while (this.Operand.Type == PlcOperandType.DataBlock && newByteNumber > MaxByteNumber) {
                 newByteNumber -= 65536;
                 newOperandNumber++;
             }
 
-            // Only data blocks carry an operand number. For other operand types the carried number
+            // Only data blocks carry an operand number. For other operand types the operand number
             // is neither checked nor used, because the result keeps this.Operand.
             if (this.Operand.Type == PlcOperandType.DataBlock) {
                 ArgumentGuard.ValidateInRange(newOperandNumber, "operandNumber", MinOperandNumber, MaxOperandNumber);
