@@ -16,15 +16,20 @@ namespace WelveTia.Advanced
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private static volatile PlcDateTimeLongType relative;
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        private static object locker = new object();
         public static PlcDateTimeLongType Relative
         {
             get
             {
-                // There is no lock here. Two threads may both call PlcType.Of, and the last write
-                // wins. Volatile makes the stored reference visible to other threads.
-                if (relative == null)
+                // The lock serializes the first lookup, so only one thread calls PlcType.Of.
+                // Volatile makes the stored reference visible to other threads.
+                lock (locker)
                 {
-                    relative = (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime));
+                    if (relative == null)
+                    {
+                        relative = (PlcDateTimeLongType)PlcType.Of(PlcTypeCode.DateTimeLong, typeof(DateTime));
+                    }
                 }
                 return relative;
             }
