@@ -17,7 +17,10 @@ internal static class ArgumentGuard
         }
         if (!Enum.IsDefined(value.GetType(), (object) value))
         {
-            throw new InvalidEnumArgumentException(name, (int) (object) value, value.GetType());
+            int intValue = Enum.GetUnderlyingType(value.GetType()) == typeof(ulong)
+                ? unchecked((int) Convert.ToUInt64(value, CultureInfo.InvariantCulture))
+                : unchecked((int) Convert.ToInt64(value, CultureInfo.InvariantCulture));
+            throw new InvalidEnumArgumentException(name, intValue, value.GetType());
         }
     }
 
