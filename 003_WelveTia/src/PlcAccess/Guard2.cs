@@ -31,7 +31,10 @@ namespace PlcAccess
             // named member of its own is rejected.
             if (!Enum.IsDefined(value.GetType(), value))
             {
-	            throw new InvalidEnumArgumentException(name, (int)(object)value, value.GetType());
+	            int intValue = Enum.GetUnderlyingType(value.GetType()) == typeof(ulong)
+	                ? unchecked((int)Convert.ToUInt64(value, CultureInfo.InvariantCulture))
+	                : unchecked((int)Convert.ToInt64(value, CultureInfo.InvariantCulture));
+	            throw new InvalidEnumArgumentException(name, intValue, value.GetType());
             }
         }
 
