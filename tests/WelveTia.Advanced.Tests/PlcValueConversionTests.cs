@@ -60,5 +60,15 @@ namespace WelveTia.Advanced.Tests
             Assert.Equal(inTenMilliseconds, PlcS5TimeRanges.TenMilliseconds.Contains(value));
             Assert.Equal(inOneHundredMilliseconds, PlcS5TimeRanges.OneHundredMilliseconds.Contains(value));
         }
+
+        [Fact]
+        public void BitPastSevenIsWrittenIntoTheFollowingByteOfAPlainMemoryStream()
+        {
+            byte[] bytes = new byte[3];
+
+            new PlcWriter(new MemoryStream(bytes)).WriteBitAt(0, 11, true);
+
+            Assert.Equal(new byte[] { 0x00, 0x08, 0x00 }, bytes);
+        }
     }
 }
