@@ -79,13 +79,13 @@ namespace PlcAccess
         [DebuggerStepThrough]
         public static bool operator >(PlcIdentifier left, PlcIdentifier right)
         {
-            return right < left;
+            return (object)left != null && left.CompareTo(right) > 0;
         }
 
         [DebuggerStepThrough]
         public static bool operator >=(PlcIdentifier left, PlcIdentifier right)
         {
-            return right <= left;
+            return (object)left != null && left.CompareTo(right) >= 0;
         }
 
         [DebuggerStepThrough]
