@@ -163,8 +163,8 @@ namespace PlcAccess
         }
 
         /// <summary>
-        /// Takes the first manifest resource whose name ends, case-insensitively, with the type
-        /// name plus the suffix. It builds a ResourceManager over that resource without checking
+        /// Takes the first manifest resource whose name, case-insensitively, is (or ends with a dot
+        /// and) the type name plus the suffix. It builds a ResourceManager over that resource without checking
         /// the resource's contents.
         /// </summary>
         private static bool TryFindManifestResource(System.Type
@@ -177,8 +177,8 @@ namespace PlcAccess
             foreach (var resourceName in
                 type.Assembly.GetManifestResourceNames())
             {
-                if (resourceName.EndsWith(
-                    suffix,
+                if (resourceName.Equals(suffix, System.StringComparison.OrdinalIgnoreCase) || resourceName.EndsWith(
+                    "." + suffix,
                     System.StringComparison.OrdinalIgnoreCase)
                 )
                 {
