@@ -316,7 +316,11 @@ namespace PlcAccess
             {
                 try
                 {
-                    DeviceFileStream.ThrowOnError((long)DeviceFileStream.NativeMethods.Close(this.handle));
+                    int result = DeviceFileStream.NativeMethods.Close(this.handle);
+                    if (disposing)
+                    {
+                        DeviceFileStream.ThrowOnError((long)result);
+                    }
                     GC.KeepAlive(this);
                 }
                 finally
