@@ -161,7 +161,10 @@ internal abstract class AppHost
     /// <returns>Executable path.</returns>
     public virtual String GetExecutablePath()
     {
-        return Process.GetCurrentProcess().MainModule.FileName;
+        using (Process process = Process.GetCurrentProcess())
+        {
+            return process.MainModule.FileName;
+        }
     }
 
     /// <summary>
