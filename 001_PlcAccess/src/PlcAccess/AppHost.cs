@@ -103,7 +103,9 @@ namespace PlcAccess {
 		}
 
 		public virtual string ReadExecutablePath() {
-			return System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
+			using (System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess()) {
+				return process.MainModule.FileName;
+			}
 		}
 		public virtual string GetAppName() {
 			return name;
