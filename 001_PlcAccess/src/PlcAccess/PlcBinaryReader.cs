@@ -47,7 +47,15 @@ namespace PlcAccess
 		{
 			// Starts with no bit read in progress, so the first ReadBoolean fetches a fresh byte.
 			this.bitIndex = -1;
-			this.data = (input as MemoryStream).GetBuffer();
+			try
+			{
+				this.data = (input as MemoryStream).GetBuffer();
+			}
+			catch (UnauthorizedAccessException)
+			{
+				// A MemoryStream whose buffer is not exposed is read through the stream instead.
+				this.data = null;
+			}
 		}
 
 		/// <summary>
@@ -214,17 +222,26 @@ namespace PlcAccess
 		/// </summary>
 		public override bool ReadBoolean()
 		{
-			byte value = 0;
-			// A new byte is fetched with ReadByte when bitIndex is -1 or 7 modulo 8; ReadByte
-			// resets bitIndex to -1, so the increment below then makes it 0. For any other
-			// bitIndex the current byte is only peeked, which leaves the stream where it is.
-			value = ((this.bitIndex != -1 && this.bitIndex % 8 != 7) ? ((byte)base.PeekChar()) : this.ReadByte());
+			// ReadByte sets bitIndex back to -1, so the incremented index is kept aside before the
+			// byte at the current position is read.
+			int next = this.bitIndex + 1;
+			byte value = this.ReadByte();
+			// The byte is passed only once its bit 7 has been read: the stream path of ReadByte
+			// has already moved past it, the buffer path never moves.
+			if (this.data == null)
+			{
+				if (next % 8 != 7)
+				{
+					BaseStream.Seek(-1L, SeekOrigin.Current);
+				}
+			}
+			else if (next % 8 == 7)
+			{
+				BaseStream.Seek(1L, SeekOrigin.Current);
+			}
+			this.bitIndex = next;
 			int bit = 1;
-			PlcBinaryReader reader = this;
-			int next = reader.bitIndex + 1;
-			reader.bitIndex = next;
-			// Example: with bitIndex at 2 the byte is peeked, bitIndex becomes 3 and the mask is 1
-			// << 3 = 8; with bitIndex at 7 a byte is read, bitIndex goes to -1 and then 0, and the
+			// Example: with bitIndex at 2 the mask is 1 << 3 = 8; with bitIndex at 7 or -1 the
 			// mask is 1.
 			int num = bit << next % 8;
 			return (value & num) == num;
