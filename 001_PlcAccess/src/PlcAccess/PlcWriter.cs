@@ -45,10 +45,16 @@ namespace PlcAccess
 		public PlcWriter(System.IO.Stream output) : base(output)
 		{
 			// GetBuffer returns the MemoryStream's whole backing array, which can be longer than
-			// the stream's Length, and offsets index that array directly; for a MemoryStream
-			// created over a caller's array without public visibility, GetBuffer throws
-			// UnauthorizedAccessException, so construction fails.
-			this.buffer = (output is System.IO.MemoryStream stream) ? stream.GetBuffer() : null;
+			// the stream's Length, and offsets index that array directly; a MemoryStream created
+			// over a caller's array without public visibility is written through the stream.
+			try
+			{
+				this.buffer = (output is System.IO.MemoryStream stream) ? stream.GetBuffer() : null;
+			}
+			catch (System.UnauthorizedAccessException)
+			{
+				this.buffer = null;
+			}
 			this.reader = new PlcBinaryReader(output);
 		}
 		/// <summary>
