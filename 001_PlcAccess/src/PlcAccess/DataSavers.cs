@@ -524,7 +524,7 @@ namespace PlcAccess
 	/// <summary>
 	/// Each preset spans three decimal orders of magnitude from its first bound to its second, and
 	/// each preset's first bound is ten times the previous one: tiny 10 ms to 9.99 s, short 100 ms
-	/// to 99.99 s, medium 1 s to 999 s, long 10 s to 9,990 s.
+	/// to 99.9 s, medium 1 s to 999 s, long 10 s to 9,990 s.
 	/// </summary>
 	internal static class TimeoutPresets
 	{
@@ -549,10 +549,10 @@ namespace PlcAccess
 		}
 
 		/// <summary>
-		/// Ninety-nine seconds plus 990 ms gives 99,990 ms, one thousand times the 100 ms first
+		/// Ninety-nine seconds plus 900 ms gives 99,900 ms, 999 times the 100 ms first
 		/// bound.
 		/// </summary>
-		private static readonly Interval<TimeSpan> shortTimeout = new Interval<TimeSpan>(new TimeSpan(0, 0, 0, 0, 100), new TimeSpan(0, 0, 1, 39, 990));
+		private static readonly Interval<TimeSpan> shortTimeout = new Interval<TimeSpan>(new TimeSpan(0, 0, 0, 0, 100), new TimeSpan(0, 0, 1, 39, 900));
 
         private static readonly Interval<TimeSpan> mediumTimeout = new Interval<TimeSpan>(new TimeSpan(0, 0, 0, 1), new TimeSpan(0, 0, 16, 39));
 
