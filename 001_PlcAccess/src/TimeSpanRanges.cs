@@ -6,9 +6,9 @@ using System;
 /// </summary>
 internal static class TimeSpanRanges {
     /// <summary>
-    /// 100 ms up to 1 min 39.99 s.
+    /// 100 ms up to 1 min 39.9 s.
     /// </summary>
-    private static readonly S5TimeRange<TimeSpan> shortRange = new S5TimeRange<TimeSpan>(new TimeSpan(0, 0, 0, 0, 100), new TimeSpan(0, 0, 1, 39, 990));
+    private static readonly S5TimeRange<TimeSpan> shortRange = new S5TimeRange<TimeSpan>(new TimeSpan(0, 0, 0, 0, 100), new TimeSpan(0, 0, 1, 39, 900));
 
     /// <summary>
     /// 1 s up to 16 min 39 s.
