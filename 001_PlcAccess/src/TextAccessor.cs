@@ -94,6 +94,10 @@ internal sealed class TextAccessor : PlcVariable<string>, System.Collections.IEn
 		get
 		{
 			ArgumentGuard.InRange<int>((System.IComparable<int>)index, StringResolver.GetString(1496447991), 0, Type.GetLength());
+			if (index >= Value.Length)
+			{
+				throw new ArgumentOutOfRangeException("index");
+			}
 			return Value[index];
 		}
 	}
