@@ -84,8 +84,11 @@ namespace PlcAccess {
 		public char this[int index] {
 			get {
 				// The guard checks against the declared length, so an index past the current text
-				// still raises the string's IndexOutOfRangeException.
+				// is refused separately.
 				Guard2.EnsureInRange<int>(index, StringResources.GetString(-1445217027), 0, base.Type.Length);
+				if (index >= Value.Length) {
+					throw new ArgumentOutOfRangeException("index");
+				}
 				return Value[index];
 			}
 		}
