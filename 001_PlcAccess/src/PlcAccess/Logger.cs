@@ -112,8 +112,7 @@ namespace PlcAccess
 		internal static void LogExceptionAt<T>(LogLevel level, T exception) where T : Exception
 		{
 			// Writes the type name, message, stack trace and then each inner exception in the
-			// chain. The inner exceptions go through LogException, so they are logged at Info
-			// whatever level was asked for.
+			// chain, at the level that was asked for.
 			if(exception != null && enabled && (currentLevel & level) == level)
 			{
 				Write(level, "T: " + exception.GetType().Name);
@@ -123,7 +122,7 @@ namespace PlcAccess
 
 				if(exception.InnerException is Exception parent)
 				{
-					LogException(parent);
+					LogExceptionAt(level, parent);
 				}
 			}
 		}
