@@ -882,7 +882,7 @@ namespace WelveTia.Advanced
             PlcIdentifier name = meta.GetAddress() as PlcIdentifier ?? meta.GetTagName();
 
             return Of(meta.GetTypeCode(), meta.GetClrType(), (PlcTarget)address, name,
-                meta.GetElementCount(), meta.GetAccessMode(), meta.GetMembers());
+                meta.GetElementCount(), meta.GetAccessMode(), CreateAbsoluteMembers(address, meta.GetAccessMode(), meta.GetMembers()));
         }
 
         IRelocatable IRelocatable.Relocate(PlcAddress address)
