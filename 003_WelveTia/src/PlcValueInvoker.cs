@@ -52,268 +52,268 @@ internal static class PlcValueInvoker
     }
 
     /// <summary>
-    /// Maps each concrete value type to its y action. A null or unlisted value yields null, and the
+    /// Maps each concrete value type to its ClearPendingEvents action. A null or unlisted value yields null, and the
     /// caller then skips that item.
     /// </summary>
     private static Action GetFallbackAction(WelveTia.Advanced.IPlcValue value)
     {
         if (value is WelveTia.Advanced.PlcBoolean)
         {
-            return ((WelveTia.Advanced.PlcBoolean)value).y;
+            return ((WelveTia.Advanced.PlcBoolean)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcBooleanArray)
         {
-            return ((WelveTia.Advanced.PlcBooleanArray)value).y;
+            return ((WelveTia.Advanced.PlcBooleanArray)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcByte)
         {
-            return ((WelveTia.Advanced.PlcByte)value).y;
+            return ((WelveTia.Advanced.PlcByte)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcByteArray)
         {
-            return ((WelveTia.Advanced.PlcByteArray)value).y;
+            return ((WelveTia.Advanced.PlcByteArray)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcChar)
         {
-            return ((WelveTia.Advanced.PlcChar)value).y;
+            return ((WelveTia.Advanced.PlcChar)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcCharArray)
         {
-            return ((WelveTia.Advanced.PlcCharArray)value).y;
+            return ((WelveTia.Advanced.PlcCharArray)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDate)
         {
-            return ((WelveTia.Advanced.PlcDate)value).y;
+            return ((WelveTia.Advanced.PlcDate)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDateTime)
         {
-            return ((WelveTia.Advanced.PlcDateTime)value).y;
+            return ((WelveTia.Advanced.PlcDateTime)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDateTimeLong)
         {
-            return ((WelveTia.Advanced.PlcDateTimeLong)value).y;
+            return ((WelveTia.Advanced.PlcDateTimeLong)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDouble)
         {
-            return ((WelveTia.Advanced.PlcDouble)value).y;
+            return ((WelveTia.Advanced.PlcDouble)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDoubleArray)
         {
-            return ((WelveTia.Advanced.PlcDoubleArray)value).y;
+            return ((WelveTia.Advanced.PlcDoubleArray)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt16)
         {
-            return ((WelveTia.Advanced.PlcInt16)value).y;
+            return ((WelveTia.Advanced.PlcInt16)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt16Array)
         {
-            return ((WelveTia.Advanced.PlcInt16Array)value).y;
+            return ((WelveTia.Advanced.PlcInt16Array)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt32)
         {
-            return ((WelveTia.Advanced.PlcInt32)value).y;
+            return ((WelveTia.Advanced.PlcInt32)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt32Array)
         {
-            return ((WelveTia.Advanced.PlcInt32Array)value).y;
+            return ((WelveTia.Advanced.PlcInt32Array)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt64)
         {
-            return ((WelveTia.Advanced.PlcInt64)value).y;
+            return ((WelveTia.Advanced.PlcInt64)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt64Array)
         {
-            return ((WelveTia.Advanced.PlcInt64Array)value).y;
+            return ((WelveTia.Advanced.PlcInt64Array)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcReal)
         {
-            return ((WelveTia.Advanced.PlcReal)value).y;
+            return ((WelveTia.Advanced.PlcReal)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcRealArray)
         {
-            return ((WelveTia.Advanced.PlcRealArray)value).y;
+            return ((WelveTia.Advanced.PlcRealArray)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcLReal)
         {
-            return ((WelveTia.Advanced.PlcLReal)value).y;
+            return ((WelveTia.Advanced.PlcLReal)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcLRealArray)
         {
-            return ((WelveTia.Advanced.PlcLRealArray)value).y;
+            return ((WelveTia.Advanced.PlcLRealArray)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcS5Time)
         {
-            return ((WelveTia.Advanced.PlcS5Time)value).y;
+            return ((WelveTia.Advanced.PlcS5Time)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcString)
         {
-            return ((WelveTia.Advanced.PlcString)value).y;
+            return ((WelveTia.Advanced.PlcString)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcTime)
         {
-            return ((WelveTia.Advanced.PlcTime)value).y;
+            return ((WelveTia.Advanced.PlcTime)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcTimeOfDay)
         {
-            return ((WelveTia.Advanced.PlcTimeOfDay)value).y;
+            return ((WelveTia.Advanced.PlcTimeOfDay)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt16)
         {
-            return ((WelveTia.Advanced.PlcUInt16)value).y;
+            return ((WelveTia.Advanced.PlcUInt16)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt16Array)
         {
-            return ((WelveTia.Advanced.PlcUInt16Array)value).y;
+            return ((WelveTia.Advanced.PlcUInt16Array)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt32)
         {
-            return ((WelveTia.Advanced.PlcUInt32)value).y;
+            return ((WelveTia.Advanced.PlcUInt32)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt32Array)
         {
-            return ((WelveTia.Advanced.PlcUInt32Array)value).y;
+            return ((WelveTia.Advanced.PlcUInt32Array)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt64)
         {
-            return ((WelveTia.Advanced.PlcUInt64)value).y;
+            return ((WelveTia.Advanced.PlcUInt64)value).ClearPendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt64Array)
         {
-            return ((WelveTia.Advanced.PlcUInt64Array)value).y;
+            return ((WelveTia.Advanced.PlcUInt64Array)value).ClearPendingEvents;
         }
         // Reached for null and for any type not listed above.
         return null;
     }
 
     /// <summary>
-    /// Same type list as GetFallbackAction but returns z. Keep both lists in step when adding a
+    /// Same type list as GetFallbackAction but returns RaisePendingEvents. Keep both lists in step when adding a
     /// value type, or the new type is silently skipped on one path.
     /// </summary>
     private static Action GetPrimaryAction(WelveTia.Advanced.IPlcValue value)
     {
         if (value is WelveTia.Advanced.PlcBoolean)
         {
-            return ((WelveTia.Advanced.PlcBoolean)value).z;
+            return ((WelveTia.Advanced.PlcBoolean)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcBooleanArray)
         {
-            return ((WelveTia.Advanced.PlcBooleanArray)value).z;
+            return ((WelveTia.Advanced.PlcBooleanArray)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcByte)
         {
-            return ((WelveTia.Advanced.PlcByte)value).z;
+            return ((WelveTia.Advanced.PlcByte)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcByteArray)
         {
-            return ((WelveTia.Advanced.PlcByteArray)value).z;
+            return ((WelveTia.Advanced.PlcByteArray)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcChar)
         {
-            return ((WelveTia.Advanced.PlcChar)value).z;
+            return ((WelveTia.Advanced.PlcChar)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcCharArray)
         {
-            return ((WelveTia.Advanced.PlcCharArray)value).z;
+            return ((WelveTia.Advanced.PlcCharArray)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDate)
         {
-            return ((WelveTia.Advanced.PlcDate)value).z;
+            return ((WelveTia.Advanced.PlcDate)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDateTime)
         {
-            return ((WelveTia.Advanced.PlcDateTime)value).z;
+            return ((WelveTia.Advanced.PlcDateTime)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDateTimeLong)
         {
-            return ((WelveTia.Advanced.PlcDateTimeLong)value).z;
+            return ((WelveTia.Advanced.PlcDateTimeLong)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDouble)
         {
-            return ((WelveTia.Advanced.PlcDouble)value).z;
+            return ((WelveTia.Advanced.PlcDouble)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcDoubleArray)
         {
-            return ((WelveTia.Advanced.PlcDoubleArray)value).z;
+            return ((WelveTia.Advanced.PlcDoubleArray)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt16)
         {
-            return ((WelveTia.Advanced.PlcInt16)value).z;
+            return ((WelveTia.Advanced.PlcInt16)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt16Array)
         {
-            return ((WelveTia.Advanced.PlcInt16Array)value).z;
+            return ((WelveTia.Advanced.PlcInt16Array)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt32)
         {
-            return ((WelveTia.Advanced.PlcInt32)value).z;
+            return ((WelveTia.Advanced.PlcInt32)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt32Array)
         {
-            return ((WelveTia.Advanced.PlcInt32Array)value).z;
+            return ((WelveTia.Advanced.PlcInt32Array)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt64)
         {
-            return ((WelveTia.Advanced.PlcInt64)value).z;
+            return ((WelveTia.Advanced.PlcInt64)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcInt64Array)
         {
-            return ((WelveTia.Advanced.PlcInt64Array)value).z;
+            return ((WelveTia.Advanced.PlcInt64Array)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcReal)
         {
-            return ((WelveTia.Advanced.PlcReal)value).z;
+            return ((WelveTia.Advanced.PlcReal)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcRealArray)
         {
-            return ((WelveTia.Advanced.PlcRealArray)value).z;
+            return ((WelveTia.Advanced.PlcRealArray)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcLReal)
         {
-            return ((WelveTia.Advanced.PlcLReal)value).z;
+            return ((WelveTia.Advanced.PlcLReal)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcLRealArray)
         {
-            return ((WelveTia.Advanced.PlcLRealArray)value).z;
+            return ((WelveTia.Advanced.PlcLRealArray)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcS5Time)
         {
-            return ((WelveTia.Advanced.PlcS5Time)value).z;
+            return ((WelveTia.Advanced.PlcS5Time)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcString)
         {
-            return ((WelveTia.Advanced.PlcString)value).z;
+            return ((WelveTia.Advanced.PlcString)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcTime)
         {
-            return ((WelveTia.Advanced.PlcTime)value).z;
+            return ((WelveTia.Advanced.PlcTime)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcTimeOfDay)
         {
-            return ((WelveTia.Advanced.PlcTimeOfDay)value).z;
+            return ((WelveTia.Advanced.PlcTimeOfDay)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt16)
         {
-            return ((WelveTia.Advanced.PlcUInt16)value).z;
+            return ((WelveTia.Advanced.PlcUInt16)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt16Array)
         {
-            return ((WelveTia.Advanced.PlcUInt16Array)value).z;
+            return ((WelveTia.Advanced.PlcUInt16Array)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt32)
         {
-            return ((WelveTia.Advanced.PlcUInt32)value).z;
+            return ((WelveTia.Advanced.PlcUInt32)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt32Array)
         {
-            return ((WelveTia.Advanced.PlcUInt32Array)value).z;
+            return ((WelveTia.Advanced.PlcUInt32Array)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt64)
         {
-            return ((WelveTia.Advanced.PlcUInt64)value).z;
+            return ((WelveTia.Advanced.PlcUInt64)value).RaisePendingEvents;
         }
         if (value is WelveTia.Advanced.PlcUInt64Array)
         {
-            return ((WelveTia.Advanced.PlcUInt64Array)value).z;
+            return ((WelveTia.Advanced.PlcUInt64Array)value).RaisePendingEvents;
         }
         return null;
     }

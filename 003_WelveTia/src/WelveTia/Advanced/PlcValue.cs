@@ -25,7 +25,7 @@ namespace WelveTia.Advanced
 
         /// <summary>
         /// This and pendingChanging hold the event arguments that NotifyValueChanged stores during
-        /// initialization; z fires and clears them.
+        /// initialization; RaisePendingEvents fires and clears them.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private ValueChangedEventArgs pendingChanged;
@@ -425,7 +425,7 @@ namespace WelveTia.Advanced
                 throw new ArgumentException(StringResources.GetString(-1445219977), StringResources.GetString(-1445227195));
         }
 
-        internal void y()
+        internal void ClearPendingEvents()
         {
             this.pendingChanging = null;
             this.pendingChanged = null;
@@ -436,11 +436,11 @@ namespace WelveTia.Advanced
         /// queues are kept for the next call rather than wiped; the typed Changed always fires before
         /// the untyped one.
         /// </summary>
-        internal void z()
+        internal void RaisePendingEvents()
         {
             ValueChangedEventArgs<T0> changingArgs = this.pendingChanging;
             ValueChangedEventArgs changedArgs = this.pendingChanged;
-            this.y();
+            this.ClearPendingEvents();
             if (changingArgs != null)
                 RaiseChanging(changingArgs);
             if (changedArgs != null)
@@ -484,7 +484,7 @@ namespace WelveTia.Advanced
 
         /// <summary>
         /// During initialization the argument pair is stored rather than raised, replacing any
-        /// earlier pending pair, so only the latest change is kept until z.
+        /// earlier pending pair, so only the latest change is kept until RaisePendingEvents.
         /// </summary>
         protected virtual void NotifyValueChanged(T0 oldValue, T0 newValue)
         {
