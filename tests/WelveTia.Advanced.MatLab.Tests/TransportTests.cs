@@ -35,7 +35,7 @@ namespace WelveTia.Advanced.MatLab.Tests
             Assert.True(header.IsData());
             Assert.True(header.IsLastDataUnit());
             Assert.False(header.IsConnectionConfirm());
-            Assert.Equal(new byte[] { 0x32, 1 }, header.V().ToArray());
+            Assert.Equal(new byte[] { 0x32, 1 }, header.GetUserData().ToArray());
         }
     }
 }

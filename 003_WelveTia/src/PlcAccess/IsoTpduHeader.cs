@@ -103,6 +103,6 @@ internal readonly partial struct IsoTpduHeader
 		=> data.Span[0] + 1;
 
 	/// <summary>Gets the user data that follows the header.</summary>
-	public ReadOnlyMemory<byte> V()
+	public ReadOnlyMemory<byte> GetUserData()
 		=> data.Slice(GetLengthIndicator());
 }

@@ -618,14 +618,14 @@ abstract internal class Rfc1006Transport : IDisposable
 			result = default(KindedValue);
 			return false;
 		}
-		ReadOnlyMemory < byte > memory = currentTpdu.Value.V();
+		ReadOnlyMemory < byte > memory = currentTpdu.Value.GetUserData();
 		ReadOnlySpan < byte > span = memory.Span.Slice(currentOffset);
 		ReadOnlySpan < byte > span2 = span.Slice(0, Math.Min(span.Length, buffer.Length));
 		span2.CopyTo(buffer);
 		currentOffset += span2.Length;
 		Boolean flag = false;
 		int offset = currentOffset;
-		memory = currentTpdu.Value.V();
+		memory = currentTpdu.Value.GetUserData();
 		if (offset == memory.Length)
 		{
 			flag = currentTpdu.Value.IsLastDataUnit();
@@ -689,7 +689,7 @@ abstract internal class Rfc1006Transport : IDisposable
 			result = default(KindedValue);
 			// An empty non-final unit carries nothing and is dropped; an empty final unit is kept
 			// so the reader still sees the end of the message.
-			if (frame.Value.V().Length == 0 && !frame.Value.IsLastDataUnit())
+			if (frame.Value.GetUserData().Length == 0 && !frame.Value.IsLastDataUnit())
 			{
 				ArrayPool < byte > .Shared.Return(data, true);
 				return false;
