@@ -1,6 +1,6 @@
 /*
  * The synchronous exchange adapter: each call runs the blocking Stream method and returns an
- * already completed ValueTask, so a core run with it completes before it returns and Q and
+ * already completed ValueTask, so a core run with it completes before it returns and TakeResult and
  * GetResult only take its result or rethrow its exception (as 002's StreamAdapter does for its
  * own transport).
  */
@@ -35,24 +35,24 @@ namespace PlcAccess
 			return default(ValueTask);
 		}
 
-		public static T Q<T>(ValueTask<T> task)
+		public static T TakeResult<T>(ValueTask<T> task)
 		{
 			return task.GetAwaiter().GetResult();
 		}
 
-		public static void Q(ValueTask task)
+		public static void TakeResult(ValueTask task)
 		{
 			task.GetAwaiter().GetResult();
 		}
 
 		public static T GetResult<T>(ValueTask<T> task)
 		{
-			return Q(task);
+			return TakeResult(task);
 		}
 
 		public static void GetResult(ValueTask task)
 		{
-			Q(task);
+			TakeResult(task);
 		}
 	}
 }

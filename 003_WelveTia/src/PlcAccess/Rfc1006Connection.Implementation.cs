@@ -214,7 +214,7 @@ abstract internal class Rfc1006Transport : IDisposable
 	{
 		Guard.Ignore(this);
 		BeginWrite();
-		ResponseConverter.Q(WriteFramesAsync < ResponseConverter > (default(ResponseConverter), frames, CancellationToken.None));
+		ResponseConverter.TakeResult(WriteFramesAsync < ResponseConverter > (default(ResponseConverter), frames, CancellationToken.None));
 	}
 
 	/// <summary>
@@ -332,7 +332,7 @@ abstract internal class Rfc1006Transport : IDisposable
 
 	private protected (IsoTpduHeader? Item1, byte [] Item2) ReadFrame()
 	{
-		return ResponseConverter.Q < (IsoTpduHeader? Item1, byte [] Item2) > (ReceiveFrameAsync < ResponseConverter > (default(ResponseConverter), CancellationToken.None));
+		return ResponseConverter.TakeResult < (IsoTpduHeader? Item1, byte [] Item2) > (ReceiveFrameAsync < ResponseConverter > (default(ResponseConverter), CancellationToken.None));
 	}
 
 	/// <summary>

@@ -675,9 +675,9 @@ namespace PlcAccess
             int localReference = options?.GetSessionId() ?? 1;
             BeginConnect(callingTsap, calledTsap, localReference, out int frameLength, out bool includeTpduSize);
             // Runs the shared core with the ResponseConverter adapter and no cancellation token,
-            // and hands the resulting ValueTask to ResponseConverter.Q to obtain the ByteBuffers
+            // and hands the resulting ValueTask to ResponseConverter.TakeResult to obtain the ByteBuffers
             // value.
-            return ResponseConverter.Q<ByteBuffers>(ConnectCoreAsync<ResponseConverter>(default(ResponseConverter), callingTsap, calledTsap, localReference, frameLength, includeTpduSize, CancellationToken.None));
+            return ResponseConverter.TakeResult<ByteBuffers>(ConnectCoreAsync<ResponseConverter>(default(ResponseConverter), callingTsap, calledTsap, localReference, frameLength, includeTpduSize, CancellationToken.None));
         }
 
         /// <summary>
