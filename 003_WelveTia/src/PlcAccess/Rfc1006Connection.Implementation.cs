@@ -49,7 +49,7 @@ abstract internal class Rfc1006Transport : IDisposable
 	private protected int? tpduSize;
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private protected bool isClosing;
+	private protected bool isConnecting;
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 	private protected bool isWriting;
@@ -453,7 +453,7 @@ abstract internal class Rfc1006Transport : IDisposable
 	}
 
 	/// <summary>
-	/// Checks, in order, that the transport is not disposed, not closing and has a size, and that
+	/// Checks, in order, that the transport is not disposed, not connecting and has a size, and that
 	/// no write is running, before it claims the slot. Reads use their own flag, so one read and
 	/// one write may overlap.
 	/// </summary>
@@ -462,7 +462,7 @@ abstract internal class Rfc1006Transport : IDisposable
 		lock (syncRoot)
 		{
 			ThrowIfDisposed();
-			if (isClosing)
+			if (isConnecting)
 			{
 				throw new InvalidOperationException(StringResources.GetString(-1445228746));
 			}
@@ -510,7 +510,7 @@ abstract internal class Rfc1006Transport : IDisposable
 		lock (syncRoot)
 		{
 			ThrowIfDisposed();
-			if (isClosing)
+			if (isConnecting)
 			{
 				throw new InvalidOperationException(StringResources.GetString(-1445228746));
 			}

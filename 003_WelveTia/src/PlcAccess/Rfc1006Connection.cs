@@ -2,7 +2,7 @@
  * Accepts one incoming connection: a read receives and checks the peer's CR TPDU, stores its
  * source reference, proposed size and selectors in _cr, and a later write sends the matching CC
  * TPDU and fixes the negotiated TPDU size. The order read-then-write is enforced under syncRoot
- * through the shared fields isClosing, _cr, tpduSize, pendingClose and isWriting, and each step is
+ * through the shared fields isConnecting, _cr, tpduSize, pendingClose and isWriting, and each step is
  * allowed once. The synchronous and asynchronous members share PerformReadAsync and
  * PerformWriteAsync and differ only in the adapter struct they pass and in waiting through
  * ResponseConverter.GetResult. A failed read closes the connection and blocks further reads.
@@ -240,9 +240,9 @@ namespace PlcAccess
             {
                 this.ThrowIfDisposed();
 
-                // isClosing is true only while a read runs (set below, cleared in
+                // isConnecting is true only while a read runs (set below, cleared in
                 // PerformReadAsync's finally), so this refuses a concurrent read.
-                if (this.isClosing)
+                if (this.isConnecting)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445231739));
                 }
@@ -268,7 +268,7 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445228809));
                 }
 
-                this.isClosing = true;
+                this.isConnecting = true;
 
                 this.TransitionState(ConnectionState2.Connecting);
             }
@@ -290,7 +290,7 @@ namespace PlcAccess
                 this.ThrowIfDisposed();
 
                 // Writing is refused while the CR is still being read.
-                if (this.isClosing)
+                if (this.isConnecting)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445228746));
                 }
@@ -457,7 +457,7 @@ namespace PlcAccess
                 // any failure sets pendingClose and the Closed state so every later read throws.
                 lock (this.syncRoot)
                 {
-                    this.isClosing = false;
+                    this.isConnecting = false;
 
                     if (!succeeded)
                     {
@@ -587,7 +587,7 @@ namespace PlcAccess
 
     /// <summary>
     /// Adds the client connect handshake to Rfc1006Transport. It uses the inherited syncRoot lock
-    /// and the isClosing, pendingClose and tpduSize fields as the connection's state, and only one
+    /// and the isConnecting, pendingClose and tpduSize fields as the connection's state, and only one
     /// handshake may run per instance.
     /// </summary>
     internal sealed class Rfc1006Connection2 : Rfc1006Transport
@@ -683,7 +683,7 @@ namespace PlcAccess
         /// <summary>
         /// Validates the arguments outside the lock, then under syncRoot claims the connection for
         /// one handshake. Once it returns, ConnectCoreAsync must run, because only its final block
-        /// clears isClosing and sets the end state.
+        /// clears isConnecting and sets the end state.
         /// </summary>
         private void BeginConnect(ReadOnlyMemory<byte>? callingTsap, ReadOnlyMemory<byte>? calledTsap, int localReference, out int frameLength, out bool includeTpduSize)
         {
@@ -693,7 +693,7 @@ namespace PlcAccess
             lock (syncRoot)
             {
                 ThrowIfDisposed();
-                if (isClosing)
+                if (isConnecting)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445231739));
                 }
@@ -712,9 +712,9 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445231678));
                 }
 
-                // isClosing marks a handshake in progress here; the earlier check rejects a
+                // isConnecting marks a handshake in progress here; the earlier check rejects a
                 // concurrent caller until the final block of ConnectCoreAsync resets it.
-                isClosing = true;
+                isConnecting = true;
                 TransitionState(ConnectionState2.Connecting);
             }
         }
@@ -935,7 +935,7 @@ namespace PlcAccess
                 bool connected = negotiatedTpduSize.HasValue;
                 lock (syncRoot)
                 {
-                    isClosing = false;
+                    isConnecting = false;
                     if (connected)
                     {
                         // Storing tpduSize records the agreed size, and any later BeginConnect
