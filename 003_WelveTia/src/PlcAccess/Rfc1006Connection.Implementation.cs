@@ -64,7 +64,7 @@ abstract internal class Rfc1006Transport : IDisposable
 	private protected ConnectionState2 state;
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-	private protected bool pendingClose;
+	private protected bool handshakeFailed;
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
 	private readonly bool leaveOpen;

@@ -2,7 +2,7 @@
  * Accepts one incoming connection: a read receives and checks the peer's CR TPDU, stores its
  * source reference, proposed size and selectors in _cr, and a later write sends the matching CC
  * TPDU and fixes the negotiated TPDU size. The order read-then-write is enforced under syncRoot
- * through the shared fields isConnecting, _cr, tpduSize, pendingClose and isWriting, and each step is
+ * through the shared fields isConnecting, _cr, tpduSize, handshakeFailed and isWriting, and each step is
  * allowed once. The synchronous and asynchronous members share PerformReadAsync and
  * PerformWriteAsync and differ only in the adapter struct they pass and in waiting through
  * ResponseConverter.GetResult. A failed read closes the connection and blocks further reads.
@@ -13,7 +13,7 @@
  * a disconnect into an exception. Connect and ReceiveFrameAsync both read the options and run
  * BeginConnect under the shared lock, which refuses a second attempt, a completed connection or a
  * prior failure. Both then run ConnectCoreAsync, whose final block stores the negotiated size or
- * sets pendingClose. BoundedValue, the source reference the CC answer sends, is a small mutable
+ * sets handshakeFailed. BoundedValue, the source reference the CC answer sends, is a small mutable
  * counter that starts at 1 and accepts only 0 through 65535 through its setter.
  */
 namespace PlcAccess
@@ -261,9 +261,9 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445228860));
                 }
 
-                // pendingClose is set by a failed read, so after a missing or malformed CR the
+                // handshakeFailed is set by a failed read, so after a missing or malformed CR the
                 // connection cannot be read again.
-                if (this.pendingClose)
+                if (this.handshakeFailed)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445228809));
                 }
@@ -454,14 +454,14 @@ namespace PlcAccess
             finally
             {
                 // Runs on success, failure and cancellation: the read flag is always cleared, and
-                // any failure sets pendingClose and the Closed state so every later read throws.
+                // any failure sets handshakeFailed and the Closed state so every later read throws.
                 lock (this.syncRoot)
                 {
                     this.isConnecting = false;
 
                     if (!succeeded)
                     {
-                        this.pendingClose = true;
+                        this.handshakeFailed = true;
                         this.TransitionState(ConnectionState2.Closed);
                     }
                 }
@@ -587,7 +587,7 @@ namespace PlcAccess
 
     /// <summary>
     /// Adds the client connect handshake to Rfc1006Transport. It uses the inherited syncRoot lock
-    /// and the isConnecting, pendingClose and tpduSize fields as the connection's state, and only one
+    /// and the isConnecting, handshakeFailed and tpduSize fields as the connection's state, and only one
     /// handshake may run per instance.
     /// </summary>
     internal sealed class Rfc1006Connection2 : Rfc1006Transport
@@ -705,9 +705,9 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445231711));
                 }
 
-                // pendingClose is set by a failed or rejected handshake, and after that this
+                // handshakeFailed is set by a failed or rejected handshake, and after that this
                 // instance refuses any further connect.
-                if (pendingClose)
+                if (handshakeFailed)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445231678));
                 }
@@ -944,9 +944,9 @@ namespace PlcAccess
                     }
                     else
                     {
-                        // After a failed or rejected handshake, pendingClose makes BeginConnect
+                        // After a failed or rejected handshake, handshakeFailed makes BeginConnect
                         // refuse every further attempt.
-                        pendingClose = true;
+                        handshakeFailed = true;
                     }
 
                     // The state is Connected on success, Rejected if the peer sent a disconnect,
