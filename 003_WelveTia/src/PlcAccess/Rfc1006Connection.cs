@@ -1,8 +1,8 @@
 /*
  * Accepts one incoming connection: a read receives and checks the peer's CR TPDU, stores its
- * source reference, proposed size and selectors in _cr, and a later write sends the matching CC
+ * source reference, proposed size and selectors in connectionRequest, and a later write sends the matching CC
  * TPDU and fixes the negotiated TPDU size. The order read-then-write is enforced under syncRoot
- * through the shared fields isConnecting, _cr, tpduSize, handshakeFailed and isWriting, and each step is
+ * through the shared fields isConnecting, connectionRequest, tpduSize, handshakeFailed and isWriting, and each step is
  * allowed once. The synchronous and asynchronous members share PerformReadAsync and
  * PerformWriteAsync and differ only in the adapter struct they pass and in waiting through
  * ResponseConverter.GetResult. A failed read closes the connection and blocks further reads.
@@ -37,7 +37,7 @@ namespace PlcAccess
         /// This field holds the values of a received CR TPDU.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private (int SourceReference, int MaxTpduSize, ReadOnlyMemory<byte>? CalledTSelector, ReadOnlyMemory<byte>? CallingTSelector)? _cr;
+        private (int SourceReference, int MaxTpduSize, ReadOnlyMemory<byte>? CalledTSelector, ReadOnlyMemory<byte>? CallingTSelector)? connectionRequest;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Rfc1006Connection" /> class.
@@ -254,9 +254,9 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445231711));
                 }
 
-                var _cr = this._cr;
+                var connectionRequest = this.connectionRequest;
                 // A stored CR means a read already succeeded; a connection accepts only one CR.
-                if (_cr.HasValue)
+                if (connectionRequest.HasValue)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445228860));
                 }
@@ -300,23 +300,23 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445231711));
                 }
 
-                var _cr = this._cr;
+                var connectionRequest = this.connectionRequest;
                 // Without a stored CR there is nothing to confirm, so writing before a successful
                 // read throws.
-                if (!_cr.HasValue)
+                if (!connectionRequest.HasValue)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445228720));
                 }
 
-                callingTSelector = this._cr.Value.CallingTSelector;
-                calledTSelector = this._cr.Value.CalledTSelector;
+                callingTSelector = this.connectionRequest.Value.CallingTSelector;
+                calledTSelector = this.connectionRequest.Value.CalledTSelector;
 
                 // bufferSize is the local size; selector limits and the 255-byte total were
                 // already checked with the same values during the read, but the block sizes and
                 // the source reference are checked only here.
-                ValidateRequest(this.bufferSize, this._cr.Value.MaxTpduSize, callingTSelector, calledTSelector, sourceReference, out encodingLength, out var tpduLength, out isProposeMaxTpduSizeOpt);
+                ValidateRequest(this.bufferSize, this.connectionRequest.Value.MaxTpduSize, callingTSelector, calledTSelector, sourceReference, out encodingLength, out var tpduLength, out isProposeMaxTpduSizeOpt);
 
-                destinationReference = this._cr.Value.SourceReference;
+                destinationReference = this.connectionRequest.Value.SourceReference;
                 // The negotiated size is stored before the CC is actually sent; it blocks later
                 // reads and writes and is the value PerformWriteAsync encodes as the size
                 // exponent.
@@ -389,7 +389,7 @@ namespace PlcAccess
                             case 0xC1:
                                 // ToArray copies the bytes, which is required because the receive
                                 // buffer is cleared and returned to the pool in the finally below
-                                // while the selectors live on in _cr and the returned message.
+                                // while the selectors live on in connectionRequest and the returned message.
                                 calledTSelector = data.ToArray();
                                 break;
                             case 0xC2:
@@ -432,7 +432,7 @@ namespace PlcAccess
 
                     // The tuple order SourceReference, MaxTpduSize, CalledTSelector,
                     // CallingTSelector matches the field's declaration.
-                    this._cr = (sourceReference, maxTpduSize, calledTSelector, callingTSelector);
+                    this.connectionRequest = (sourceReference, maxTpduSize, calledTSelector, callingTSelector);
                     succeeded = true;
 
                     return new ClientMessage(sourceReference, maxTpduSize, calledTSelector, callingTSelector);
