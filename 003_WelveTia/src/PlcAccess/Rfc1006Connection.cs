@@ -254,9 +254,8 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445231711));
                 }
 
-                var connectionRequest = this.connectionRequest;
                 // A stored CR means a read already succeeded; a connection accepts only one CR.
-                if (connectionRequest.HasValue)
+                if (this.connectionRequest.HasValue)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445228860));
                 }
@@ -300,10 +299,9 @@ namespace PlcAccess
                     throw new InvalidOperationException(StringResources.GetString(-1445231711));
                 }
 
-                var connectionRequest = this.connectionRequest;
                 // Without a stored CR there is nothing to confirm, so writing before a successful
                 // read throws.
-                if (!connectionRequest.HasValue)
+                if (!this.connectionRequest.HasValue)
                 {
                     throw new InvalidOperationException(StringResources.GetString(-1445228720));
                 }
