@@ -467,8 +467,7 @@ abstract internal class Rfc1006Transport : IDisposable
 				throw new InvalidOperationException(StringResources.GetString(-1445228746));
 			}
 
-			int? size = tpduSize;
-			if (!size.HasValue)
+			if (!tpduSize.HasValue)
 			{
 				throw new InvalidOperationException(StringResources.GetString(-1445230543));
 			}
@@ -515,8 +514,7 @@ abstract internal class Rfc1006Transport : IDisposable
 				throw new InvalidOperationException(StringResources.GetString(-1445228746));
 			}
 
-			int? size = tpduSize;
-			if (!size.HasValue)
+			if (!tpduSize.HasValue)
 			{
 				throw new InvalidOperationException(StringResources.GetString(-1445230543));
 			}
