@@ -21,7 +21,7 @@ namespace WelveTia.Advanced
         /// Shared relative type, created on first access.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private static PlcRealType TYPE;
+        private static PlcRealType relative;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private static object syncLock = new object();
@@ -36,11 +36,11 @@ namespace WelveTia.Advanced
                 // Every access takes the lock, so concurrent first calls create only one instance.
                 lock (syncLock)
                 {
-                    if (TYPE == null)
-                        TYPE = (PlcRealType)PlcType.Of(PlcTypeCode.Real, typeof(Single));
+                    if (relative == null)
+                        relative = (PlcRealType)PlcType.Of(PlcTypeCode.Real, typeof(Single));
                 }
 
-                return TYPE;
+                return relative;
             }
         }
 

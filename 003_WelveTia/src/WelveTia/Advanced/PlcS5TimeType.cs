@@ -27,7 +27,7 @@ namespace WelveTia.Advanced
         /// Shared relative type, created on first access.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private static PlcS5TimeType TYPE;
+        private static PlcS5TimeType relative;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private static object syncLock = new object();
@@ -42,11 +42,11 @@ namespace WelveTia.Advanced
                 // Every access takes the lock, so concurrent first calls create only one instance.
                 lock (syncLock)
                 {
-                    if (TYPE == null)
-                        TYPE = (PlcS5TimeType)PlcType.Of(PlcTypeCode.S5Time, typeof(TimeSpan));
+                    if (relative == null)
+                        relative = (PlcS5TimeType)PlcType.Of(PlcTypeCode.S5Time, typeof(TimeSpan));
                 }
 
-                return TYPE;
+                return relative;
             }
         }
 

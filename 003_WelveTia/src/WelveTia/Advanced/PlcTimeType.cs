@@ -12,7 +12,7 @@ namespace WelveTia.Advanced
 		/// types without an identity section.
 		/// </summary>
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private static PlcTimeType reltime;
+		private static PlcTimeType relative;
 
 		/// <summary>
 		/// Represents the maximum value for this type.
@@ -41,12 +41,12 @@ namespace WelveTia.Advanced
 				// The lock makes concurrent first calls build the instance only once. The field is
 				// never reset, so the read after the lock returns the same object every time.
 				lock (lockObj) {
-					if (reltime == null) {
-						reltime = (PlcTimeType) PlcType.Of(PlcTypeCode.Time, typeof(TimeSpan));
+					if (relative == null) {
+						relative = (PlcTimeType) PlcType.Of(PlcTypeCode.Time, typeof(TimeSpan));
 					}
 				}
 
-				return reltime;
+				return relative;
 			}
 		}
 
