@@ -1,19 +1,16 @@
 namespace WelveTia.Advanced
 {
     /// <summary>
-    /// Typed relocation; each overload returns the relocated item as T.
+    /// Untyped relocation to another operand, byte, bit or address.
     /// </summary>
-    public interface IPlcRelocatable<T> : IPlcRelocatable where T : IPlcRelocatable<T>
+    public interface IPlcRelocatable
     {
-        T Relocate( int operandNumber );
+        IPlcRelocatable Relocate( int operandNumber );
 
-        /// <summary>
-        /// Overloads add byte and bit offsets to the operand number.
-        /// </summary>
-        T Relocate( int operandNumber, int byteNumber );
+        IPlcRelocatable Relocate( int operandNumber, int byteNumber );
 
-        T Relocate( int operandNumber, int byteNumber, int bitNumber );
+        IPlcRelocatable Relocate( int operandNumber, int byteNumber, int bitNumber );
 
-        T Relocate( PlcAddress address );
+        IPlcRelocatable Relocate( PlcAddress address );
     }
 }
