@@ -15,7 +15,7 @@ internal static class ArgumentGuard
         {
             throw new ArgumentNullException(name);
         }
-        if (!Enum.IsDefined(value.GetType(), (object) value))
+        if (!Enum.IsDefined(value.GetType(), value))
         {
             int intValue = Enum.GetUnderlyingType(value.GetType()) == typeof(ulong)
                 ? unchecked((int) Convert.ToUInt64(value, CultureInfo.InvariantCulture))
