@@ -240,13 +240,13 @@ internal sealed class FrameStream : FramedStream
         // sequence number, which must equal the one sent, the peer's reference, and a byte that
         // must be zero.
         int offset = 2;
-        ushort echoedReference = BinaryPrimitives.ReadUInt16BigEndian(frame.dcu().Span.Slice(offset));
+        ushort echoedReference = BinaryPrimitives.ReadUInt16BigEndian(frame.HeaderBytes().Span.Slice(offset));
         offset += 2;
         if (echoedReference != sequenceNumber)
           throw new ProtocolIOException(ErrorCode.ProtocolViolation, StringTable.Get(1156716197), (Exception) null);
-        int remoteReference = BinaryPrimitives.ReadUInt16BigEndian(frame.dcu().Span.Slice(offset));
+        int remoteReference = BinaryPrimitives.ReadUInt16BigEndian(frame.HeaderBytes().Span.Slice(offset));
         offset += 2;
-        if (frame.dcu().Span[offset++] != (byte) 0)
+        if (frame.HeaderBytes().Span[offset++] != (byte) 0)
           throw new ProtocolIOException(ErrorCode.ProtocolViolation, StringTable.Get(1156716088), (Exception) null);
         // If the reply has no size field, the frame size stays at 65531; with BufferSize below
         // that, the range check after parsing then fails.
@@ -256,7 +256,7 @@ internal sealed class FrameStream : FramedStream
         // ToArray copies the values of fields 193 and 194, so the response does not refer to the
         // frame's payload memory. A repeated tag keeps its last value, and any tag other than the
         // three known ones is a violation.
-        FramedStream.ParseFrames(frame.dcu(), ref offset, (type, value) =>
+        FramedStream.ParseFrames(frame.HeaderBytes(), ref offset, (type, value) =>
         {
           if (type == 193)
           {

@@ -249,7 +249,7 @@ internal abstract partial class FramedStream : IDisposable {
 
 	/// <summary>
 	/// Accepts only a header with the 0x80 marker, which ProcessChunk treats as a close, and throws
-	/// for anything else. The byte at position 6 of dcu() is returned as function, and the elements
+	/// for anything else. The byte at position 6 of HeaderBytes() is returned as function, and the elements
 	/// after it are parsed by ParseFrames. data stays null unless holder.bmj sets Payload during
 	/// parsing.
 	/// </summary>
@@ -262,10 +262,10 @@ internal abstract partial class FramedStream : IDisposable {
 		}
 
 		int offset = 6;
-		ReadOnlySpan<byte> span = value.dcu().Span;
+		ReadOnlySpan<byte> span = value.HeaderBytes().Span;
 		byte item = span[offset++];
 		holder.Payload = null;
-		ParseFrames(value.dcu(), ref offset, holder.bmj);
+		ParseFrames(value.HeaderBytes(), ref offset, holder.bmj);
 		return (function: item, data: holder.Payload);
 	}
 
@@ -485,13 +485,13 @@ internal abstract partial class FramedStream : IDisposable {
 			return false;
 		}
 
-		ReadOnlyMemory<byte> payload = currentFrame.Value.dcv();
+		ReadOnlyMemory<byte> payload = currentFrame.Value.UserData();
 		ReadOnlySpan<byte> remaining = payload.Span.Slice(currentFrameOffset);
 		ReadOnlySpan<byte> chunk = remaining.Slice(0, Math.Min(remaining.Length, buffer.Length));
 		chunk.CopyTo(buffer);
 		currentFrameOffset += chunk.Length;
 		bool completed = false;
-		if (currentFrameOffset == currentFrame.Value.dcv().Length)
+		if (currentFrameOffset == currentFrame.Value.UserData().Length)
 		{
 			completed = currentFrame.Value.HasMaskBit();
 			currentFrame = null;
@@ -555,7 +555,7 @@ internal abstract partial class FramedStream : IDisposable {
 		if (header.Value.IsTypeF0Marker())
 		{
 			value = default(Allocation);
-			if (header.Value.dcv().Length == 0 && !header.Value.HasMaskBit())
+			if (header.Value.UserData().Length == 0 && !header.Value.HasMaskBit())
 			{
 				ArrayPool<byte>.Shared.Return(body, true);
 				return false;
