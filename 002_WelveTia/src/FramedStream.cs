@@ -167,7 +167,7 @@ internal abstract partial class FramedStream : IDisposable {
 	}
 
 	/// <summary>
-	/// Blocking twin of ReadAsync with the same loop. The header and body from bjh are handled the
+	/// Blocking twin of ReadAsync with the same loop. The header and body from ReadChunk are handled the
 	/// same way as in the async path.
 	/// </summary>
 	public Allocation Read(Span<byte> buffer)
@@ -183,7 +183,7 @@ internal abstract partial class FramedStream : IDisposable {
 					return result;
 				}
 
-				(FrameHeader?, byte[]) tuple = bjh();
+				(FrameHeader?, byte[]) tuple = ReadChunk();
 				FrameHeader? header = tuple.Item1;
 				byte[] body = tuple.Item2;
 				if (TryProcessChunk(header, body, out result))
@@ -250,7 +250,7 @@ internal abstract partial class FramedStream : IDisposable {
 	/// <summary>
 	/// Accepts only a header with the 0x80 marker, which ProcessChunk treats as a close, and throws
 	/// for anything else. The byte at position 6 of HeaderBytes() is returned as function, and the elements
-	/// after it are parsed by ParseFrames. data stays null unless holder.bmj sets Payload during
+	/// after it are parsed by ParseFrames. data stays null unless holder.KeepAdditionalInfo sets Payload during
 	/// parsing.
 	/// </summary>
 	private protected (byte function, byte[] data) UnpackChunk(FrameHeader value)
@@ -265,7 +265,7 @@ internal abstract partial class FramedStream : IDisposable {
 		ReadOnlySpan<byte> span = value.HeaderBytes().Span;
 		byte item = span[offset++];
 		holder.Payload = null;
-		ParseFrames(value.HeaderBytes(), ref offset, holder.bmj);
+		ParseFrames(value.HeaderBytes(), ref offset, holder.KeepAdditionalInfo);
 		return (function: item, data: holder.Payload);
 	}
 
@@ -1030,7 +1030,7 @@ internal abstract partial class FramedStream : IDisposable {
 	/// <summary>
 	/// Blocking twin of ReadChunkAsync: the same core, run with StreamAdapter.
 	/// </summary>
-	private (FrameHeader?, byte[]) bjh()
+	private (FrameHeader?, byte[]) ReadChunk()
 	{
 		return StreamAdapter.Wait(ReadChunkAsync(default(StreamAdapter), CancellationToken.None));
 	}
@@ -1040,7 +1040,7 @@ internal abstract partial class FramedStream : IDisposable {
 		/// <summary>
 		/// Keeps the value of the additional-information element (224) of a disconnect header.
 		/// </summary>
-		public void bmj(int type, ReadOnlyMemory<byte> value)
+		public void KeepAdditionalInfo(int type, ReadOnlyMemory<byte> value)
 		{
 			if (type == 224)
 			{
