@@ -12,12 +12,12 @@ internal sealed class ChannelOptions
 
     private Func<CancellationToken, ValueTask> initializer;
 
-    public bool dfs()
+    public bool LeaveOpen()
     {
         return this.leaveOpen;
     }
 
-    public Func<CancellationToken, ValueTask> dft()
+    public Func<CancellationToken, ValueTask> Initializer()
     {
         return this.initializer;
     }

@@ -305,8 +305,8 @@ internal partial class MessageSender : IDisposable
 			throw new InvalidOperationException(StringTable.aqh(1156715213));
 		}
 		_transport = transport;
-		_leaveOpen = options?.dfs() ?? false;
-		_initializer = options?.dft();
+		_leaveOpen = options?.LeaveOpen() ?? false;
+		_initializer = options?.Initializer();
 	}
 
 	internal MessageSender(FramedStream transport, Func<CancellationToken, ValueTask> connectCallback)
