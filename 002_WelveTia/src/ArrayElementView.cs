@@ -41,7 +41,7 @@ internal sealed class ArrayElementView : DataItemBase {
         return new ArrayElementView(GetLocation(), ((IPlcIndexable2<IPlcVariable>)(this.variable)).GetChild(address));
     }
     protected override void WriteRaw(DynamicRecord record, System.Object value) {
-        this.GetTarget().AttachConnection(value);
+        this.GetTarget().StoreValue(value);
     }
     private static PlcTag GetVariableType(IPlcVariable variable) {
         ArgumentGuard.ValidateNotNull(variable, "value", false);

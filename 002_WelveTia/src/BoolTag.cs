@@ -49,12 +49,12 @@ internal sealed class BoolTag : TypedVariable2<bool>
   }
 
   /// <summary>
-  /// Passes the read value to AttachConnection, then returns GetInitialValue. The cast through
+  /// Passes the read value to StoreValue, then returns GetInitialValue. The cast through
   /// object throws if Type is not a BooleanValue.
   /// </summary>
   protected override bool ReadFromDevice(PlcDeviceConnection connection)
   {
-    this.AttachConnection(connection.ReadBoolean((BooleanValue) (object) this.Type));
+    this.StoreValue(connection.ReadBoolean((BooleanValue) (object) this.Type));
     return this.GetInitialValue();
   }
 
@@ -64,12 +64,12 @@ internal sealed class BoolTag : TypedVariable2<bool>
   }
 
   /// <summary>
-  /// AttachConnection runs only after WriteBoolean returns, so a failed write does not record the
+  /// StoreValue runs only after WriteBoolean returns, so a failed write does not record the
   /// value.
   /// </summary>
   protected override void WriteToDevice(PlcDeviceConnection connection, bool value)
   {
     connection.WriteBoolean((BooleanValue) (object) this.Type, value);
-    this.AttachConnection(value);
+    this.StoreValue(value);
   }
 }

@@ -1,7 +1,7 @@
 /*
  * A variable holding one byte in PLC memory. Constructors given an address get their type from
  * ByteValueType.GetInstance, and values default to 0. ReadFromDevice reads through the connection
- * and passes the byte to AttachConnection. WriteToDevice writes first and calls AttachConnection
+ * and passes the byte to StoreValue. WriteToDevice writes first and calls StoreValue
  * only after the write returns.
  */
 #region Using directives
@@ -71,9 +71,9 @@ internal sealed class ByteTag : TypedVariable2<Byte> {
   #endregion //Constructor
 
   override protected Byte ReadFromDevice(PlcDeviceConnection conn) {
-    // The byte read is passed to AttachConnection, and the method then returns GetInitialValue
+    // The byte read is passed to StoreValue, and the method then returns GetInitialValue
     // rather than the read result directly.
-    AttachConnection(conn.ReadByte((ByteValueType)Type));
+    StoreValue(conn.ReadByte((ByteValueType)Type));
     return GetInitialValue();
   }
 
@@ -83,9 +83,9 @@ internal sealed class ByteTag : TypedVariable2<Byte> {
   }
 
   protected override void WriteToDevice(PlcDeviceConnection conn, Byte value) {
-    // Because the write comes first, a throwing WriteByte means AttachConnection is never called
+    // Because the write comes first, a throwing WriteByte means StoreValue is never called
     // with the new value.
     conn.WriteByte((ByteValueType)Type, value);
-    AttachConnection(value);
+    StoreValue(value);
   }
 }

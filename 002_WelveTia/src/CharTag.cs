@@ -66,12 +66,12 @@ internal sealed class CharTag : TypedVariable2<char>
   }
 
   /// <summary>
-  /// The value read is passed to AttachConnection, and GetInitialValue is returned afterwards. The
+  /// The value read is passed to StoreValue, and GetInitialValue is returned afterwards. The
   /// cast through object throws InvalidCastException if Type is not a CharDataType.
   /// </summary>
   protected override char ReadFromDevice(PlcDeviceConnection connection)
   {
-    this.AttachConnection(connection.ReadChar((CharDataType) (object) this.Type));
+    this.StoreValue(connection.ReadChar((CharDataType) (object) this.Type));
     return this.GetInitialValue();
   }
 
@@ -82,11 +82,11 @@ internal sealed class CharTag : TypedVariable2<char>
   }
 
   /// <summary>
-  /// The device write runs first, so if it throws, AttachConnection never sees the new value.
+  /// The device write runs first, so if it throws, StoreValue never sees the new value.
   /// </summary>
   protected override void WriteToDevice(PlcDeviceConnection connection, char value)
   {
     connection.WriteChar((CharDataType) (object) this.Type, value);
-    this.AttachConnection(value);
+    this.StoreValue(value);
   }
 }

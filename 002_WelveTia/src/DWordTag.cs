@@ -25,7 +25,7 @@ internal sealed class DWordTag : TypedVariable2<UInt32>
 
 	protected override UInt32 ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
 	{
-		AttachConnection(connection.ReadUInt32((DWordValueType)(object)Type));
+		StoreValue(connection.ReadUInt32((DWordValueType)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -37,6 +37,6 @@ internal sealed class DWordTag : TypedVariable2<UInt32>
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, UInt32 value)
 	{
 		connection.WriteUInt32((DWordValueType)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

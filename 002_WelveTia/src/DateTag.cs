@@ -1,8 +1,8 @@
 /// <summary>
 /// Holds a date tag whose value must stay between MinDate and MaxDate, which come from DateTagType.
-/// The constructors, AttachConnection and IsValidType all enforce that range. AttachConnection also
+/// The constructors, StoreValue and IsValidType all enforce that range. StoreValue also
 /// sets the time of day to midnight, so only the date is stored. Reads and writes both pass through
-/// AttachConnection, so a device value outside the range throws as well.
+/// StoreValue, so a device value outside the range throws as well.
 /// </summary>
 internal sealed class DateTag : TypedVariable2<System.DateTime> {
 	public DateTag(PlcValue2 address) : this(address, MinDate) {
@@ -49,14 +49,14 @@ internal sealed class DateTag : TypedVariable2<System.DateTime> {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override void AttachConnection(System.DateTime value) {
+	public override void StoreValue(System.DateTime value) {
 		ArgumentGuard.ValidateNotNull((object)value, StringTable.aqh(1156718909), false);
 		if (value < MinDate || value > MaxDate) {
 			throw new System.ArgumentOutOfRangeException(StringTable.aqh(1156722310));
 		}
 		// value.Date keeps the date and sets the time to midnight, so a value at 10:30 is stored
 		// at 00:00.
-		base.AttachConnection(value.Date);
+		base.StoreValue(value.Date);
 	}
 
 	public override bool IsValidType(object value) {
@@ -70,7 +70,7 @@ internal sealed class DateTag : TypedVariable2<System.DateTime> {
 	}
 
 	protected override System.DateTime ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection) {
-		AttachConnection(connection.ReadDate((DateTagType)(object)Type));
+		StoreValue(connection.ReadDate((DateTagType)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -79,9 +79,9 @@ internal sealed class DateTag : TypedVariable2<System.DateTime> {
 	}
 
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, System.DateTime value) {
-		// The value is stored only after the device write returns. AttachConnection then checks
+		// The value is stored only after the device write returns. StoreValue then checks
 		// the range and drops the time of day from the stored copy.
 		connection.WriteDate((DateTagType)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

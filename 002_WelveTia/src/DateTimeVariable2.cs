@@ -1,6 +1,6 @@
 /*
  * Date-and-time controller variable limited to MinValue through MaxValue from DateTimeTag2, with
- * that range checked in the constructors, in AttachConnection and in IsValidType. Constructors
+ * that range checked in the constructors, in StoreValue and in IsValidType. Constructors
  * default the value to MinValue. ToBytes and FromBytes convert between DateTime and an 8-byte
  * layout of BCD fields, and device reads and writes go through the connection's DateTime calls.
  */
@@ -51,14 +51,14 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 		return base.GetInitialValue();
 	}
 	[SpecialName]
-	public override void AttachConnection(DateTime value)
+	public override void StoreValue(DateTime value)
 	{
 		ArgumentGuard.ValidateNotNull(value, nameof(value), false);
 		if (value < MinValue || value > MaxValue)
 		{
 			throw new ArgumentOutOfRangeException(nameof(value));
 		}
-		base.AttachConnection(value);
+		base.StoreValue(value);
 	}
 	public static byte[] ToBytes(DateTime oValue)
 	{
@@ -141,7 +141,7 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 	}
 	protected override DateTime ReadFromDevice(Welrator.Advanced.PlcDeviceConnection oPlcConnection)
 	{
-		this.AttachConnection(oPlcConnection.ReadDateTime((DateTimeTag2)this.Type));
+		this.StoreValue(oPlcConnection.ReadDateTime((DateTimeTag2)this.Type));
 		return this.GetInitialValue();
 	}
 	protected override IPlcVariable CreateView(PlcAddress2 oAddress)
@@ -151,6 +151,6 @@ internal sealed class DateTimeVariable2 : TypedVariable2<DateTime>
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection oPlcConnection, DateTime oValue)
 	{
 		oPlcConnection.WriteDateTime((DateTimeTag2)this.Type, oValue);
-		this.AttachConnection(oValue);
+		this.StoreValue(oValue);
 	}
 }

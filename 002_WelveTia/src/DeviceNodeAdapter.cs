@@ -57,9 +57,9 @@ internal class DeviceNodeAdapter : ScopeNode {
     /// <param name="obj">设定值</param>
     [System.Runtime.CompilerServices.SpecialName]
     public override void SetValue( object obj ) {
-        // Assigning a value passes it to AttachConnection on the wrapped variable; the adapter
+        // Assigning a value passes it to StoreValue on the wrapped variable; the adapter
         // keeps no value of its own.
-        node.AttachConnection( obj );
+        node.StoreValue( obj );
     }
 
     /// <summary>

@@ -852,11 +852,11 @@ internal sealed class Int64Value : TypedVariable2<long>
     /// <summary>
     /// Casting through object makes the conversion of Type a run-time check, which throws
     /// InvalidCastException if Type is not a Int64DataType. The value read is handed to
-    /// AttachConnection, and the result is whatever GetInitialValue then returns.
+    /// StoreValue, and the result is whatever GetInitialValue then returns.
     /// </summary>
     protected override long ReadFromDevice(PlcDeviceConnection connection)
     {
-        AttachConnection(connection.ReadInt64((Int64DataType)(object)Type));
+        StoreValue(connection.ReadInt64((Int64DataType)(object)Type));
         return GetInitialValue();
     }
 
@@ -869,13 +869,13 @@ internal sealed class Int64Value : TypedVariable2<long>
     }
 
     /// <summary>
-    /// The device write comes first, so if WriteInt64 throws, AttachConnection is never called with
+    /// The device write comes first, so if WriteInt64 throws, StoreValue is never called with
     /// the new value.
     /// </summary>
     protected override void WriteToDevice(PlcDeviceConnection connection, long value)
     {
         connection.WriteInt64((Int64DataType)(object)Type, value);
-        AttachConnection(value);
+        StoreValue(value);
     }
 }
 

@@ -116,7 +116,7 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
     }
 
     [SpecialName]
-    public override void AttachConnection(System.DateTime value)
+    public override void StoreValue(System.DateTime value)
     {
         ArgumentGuard.ValidateNotNull(value, StringTable.Get(1156718909), false);
 
@@ -125,7 +125,7 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
         if (value < MinDate || value > MaxDate)
             throw new ArgumentOutOfRangeException(StringTable.Get(1156722286));
 
-        base.AttachConnection(value);
+        base.StoreValue(value);
     }
 
     public static byte[] EncodeBytes(DateTime date)
@@ -208,9 +208,9 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
 
     protected override System.DateTime ReadFromDevice(PlcDeviceConnection dc)
     {
-        // The value read from the device goes through AttachConnection, so an out-of-range read
+        // The value read from the device goes through StoreValue, so an out-of-range read
         // throws instead of being stored; the method then returns what GetInitialValue reports.
-        AttachConnection(dc.ReadDateTimeLong((DateTimeLongValue)Type));
+        StoreValue(dc.ReadDateTimeLong((DateTimeLongValue)Type));
         return GetInitialValue();
     }
 
@@ -226,6 +226,6 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
         // The device write happens before the local store, so a failed write leaves the local
         // value unchanged.
         dc.WriteDateTimeLong((DateTimeLongValue)Type, value);
-        AttachConnection(value);
+        StoreValue(value);
     }
 }

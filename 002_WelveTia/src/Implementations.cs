@@ -409,7 +409,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     {
     }
 
-    void IPlcVariable.AttachConnection(ErrorEventHandler value)
+    void IPlcVariable.RemoveChangedHandler(ErrorEventHandler value)
     {
     }
 
@@ -486,7 +486,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
         return null;
     }
 
-    void IPlcVariable.AttachConnection(object? value)
+    void IPlcVariable.StoreValue(object? value)
     {
     }
 
@@ -638,7 +638,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
     /// <summary>
     /// The connection and write methods only check their argument; no value is stored or sent.
     /// </summary>
-    void IPlcVariable.AttachConnection(IPlcDevice2 plugin)
+    void IPlcVariable.SetValueOn(IPlcDevice2 plugin)
     {
         ArgumentGuard.ValidateNotNull(plugin, StringTable.Get(1156720309), false);
     }
@@ -648,7 +648,7 @@ internal sealed class ArrayElement : IPlcVariable, INamed, ITyped, IHasStatus, I
         ArgumentGuard.ValidateNotNull(plugin, StringTable.Get(1156720309), false);
     }
 
-    void IPlcVariable.AttachConnection(PlcDeviceConnection dc)
+    void IPlcVariable.SetValueOnConnection(PlcDeviceConnection dc)
     {
         ArgumentGuard.ValidateNotNull(dc, StringTable.Get(1156722088), false);
     }

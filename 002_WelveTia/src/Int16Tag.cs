@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a 16-bit integer tag. Constructors set the value to 0 when none is given and build the
 /// Int16 data type from an address when no type is passed. A read stores the device value through
-/// AttachConnection and then returns the stored value. A write sends the value to the device first
+/// StoreValue and then returns the stored value. A write sends the value to the device first
 /// and stores it only after WriteInt16 returns, so a write that throws leaves the stored value
 /// unchanged.
 /// </summary>
@@ -31,7 +31,7 @@ internal sealed class Int16Tag : TypedVariable2<short> {
 	}
 
 	protected override short ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection) {
-		AttachConnection(connection.ReadInt16((Int16DataType)(object)Type));
+		StoreValue(connection.ReadInt16((Int16DataType)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -41,6 +41,6 @@ internal sealed class Int16Tag : TypedVariable2<short> {
 
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, short value) {
 		connection.WriteInt16((Int16DataType)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

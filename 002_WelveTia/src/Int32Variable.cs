@@ -64,9 +64,9 @@ internal sealed class Int32Variable : TypedVariable2<int>
 
 	protected override int ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
 	{
-		// The value read is handed to AttachConnection, and the method returns the value
+		// The value read is handed to StoreValue, and the method returns the value
 		// GetInitialValue gives afterwards.
-		AttachConnection(connection.ReadInt32((IntVariable)Type));
+		StoreValue(connection.ReadInt32((IntVariable)Type));
 		return GetInitialValue();
 	}
 
@@ -79,9 +79,9 @@ internal sealed class Int32Variable : TypedVariable2<int>
 
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, int value)
 	{
-		// The device write comes first, so AttachConnection is reached only if WriteInt32 does not
+		// The device write comes first, so StoreValue is reached only if WriteInt32 does not
 		// throw.
 		connection.WriteInt32((IntVariable)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

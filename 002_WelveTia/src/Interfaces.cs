@@ -53,11 +53,9 @@ internal interface IPlcObservable<T> : IPlcVariable, INamed, ITyped, IHasStatus,
 	new T GetInitialValue();
 
 	/// <summary>
-	/// AttachConnection is overloaded by argument type. IPlcVariable adds overloads for a handler,
-	/// a device, a connection and an object value, so the static type of the argument decides which
-	/// overload is called.
+	/// Stores the value locally; IPlcVariable has the object-typed form.
 	/// </summary>
-	void AttachConnection(T value);
+	void StoreValue(T value);
 
 	new T GetValue(IPlcDevice2 device);
 
@@ -76,7 +74,7 @@ internal interface IPlcVariable : INamed, ITyped, IHasStatus, IPlcIndexable2<IPl
 {
 	void AddChangedHandler(ErrorEventHandler handler);
 
-	void AttachConnection(ErrorEventHandler handler);
+	void RemoveChangedHandler(ErrorEventHandler handler);
 
 	object GetValue();
 
@@ -84,7 +82,7 @@ internal interface IPlcVariable : INamed, ITyped, IHasStatus, IPlcIndexable2<IPl
 
 	object GetInitialValue();
 
-	void AttachConnection(object value);
+	void StoreValue(object value);
 
 	object GetValue(IPlcDevice2 device);
 
@@ -94,11 +92,11 @@ internal interface IPlcVariable : INamed, ITyped, IHasStatus, IPlcIndexable2<IPl
 
 	bool IsValidType(object value);
 
-	void AttachConnection(IPlcDevice2 device);
+	void SetValueOn(IPlcDevice2 device);
 
 	void SetValueOn(IPlcDevice2 device, object value);
 
-	void AttachConnection(Welrator.Advanced.PlcDeviceConnection connection);
+	void SetValueOnConnection(Welrator.Advanced.PlcDeviceConnection connection);
 
 	void SetValueOnConnection(Welrator.Advanced.PlcDeviceConnection connection, object value);
 

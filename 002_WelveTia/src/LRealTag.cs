@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a double-precision real tag. Constructors set the value to 0 when none is given and build
 /// the RealValue type from an address when no type is passed. A read stores the value from
-/// ReadDouble through AttachConnection and then returns the stored value. A write calls WriteDouble
+/// ReadDouble through StoreValue and then returns the stored value. A write calls WriteDouble
 /// first and stores the value only after that call returns, so a write that throws leaves the
 /// stored value unchanged.
 /// </summary>
@@ -31,7 +31,7 @@ internal sealed class LRealTag : TypedVariable2<double> {
 	}
 
 	protected override double ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection) {
-		AttachConnection(connection.ReadDouble((RealValue)(object)Type));
+		StoreValue(connection.ReadDouble((RealValue)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -41,6 +41,6 @@ internal sealed class LRealTag : TypedVariable2<double> {
 
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, double value) {
 		connection.WriteDouble((RealValue)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

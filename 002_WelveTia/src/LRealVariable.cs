@@ -33,9 +33,9 @@ internal sealed class LRealVariable : TypedVariable2<double>
 	}
 	protected override double ReadFromDevice(Welrator.Advanced.PlcDeviceConnection oPlcConnection)
 	{
-		// Passes the value just read to AttachConnection and then returns GetInitialValue, so the
+		// Passes the value just read to StoreValue and then returns GetInitialValue, so the
 		// stored value and the returned value come from the same state.
-		this.AttachConnection(oPlcConnection.ReadLReal((RealDataType)this.Type));
+		this.StoreValue(oPlcConnection.ReadLReal((RealDataType)this.Type));
 		return this.GetInitialValue();
 	}
 	protected override IPlcVariable CreateView(PlcAddress2 oAddress)
@@ -47,6 +47,6 @@ internal sealed class LRealVariable : TypedVariable2<double>
 		oPlcConnection.WriteLReal((RealDataType)this.Type, oValue);
 		// The stored value changes only after WriteLReal has returned, so a write that throws
 		// leaves the previous value in place.
-		this.AttachConnection(oValue);
+		this.StoreValue(oValue);
 	}
 }

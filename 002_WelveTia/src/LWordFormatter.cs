@@ -29,7 +29,7 @@ internal sealed class LWordFormatter : TypedVariable2<UInt64>
 
 	protected override UInt64 ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
 	{
-		AttachConnection(connection.ReadUInt64((LWordType)(object)Type));
+		StoreValue(connection.ReadUInt64((LWordType)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -41,6 +41,6 @@ internal sealed class LWordFormatter : TypedVariable2<UInt64>
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, UInt64 value)
 	{
 		connection.WriteUInt64((LWordType)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

@@ -47,7 +47,7 @@ internal sealed class NativeS5Time : TypedVariable2<TimeSpan>
 
 	protected override TimeSpan ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
 	{
-		AttachConnection(connection.ReadS5Time((S5TimeType)(object)Type));
+		StoreValue(connection.ReadS5Time((S5TimeType)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -59,6 +59,6 @@ internal sealed class NativeS5Time : TypedVariable2<TimeSpan>
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, TimeSpan value)
 	{
 		connection.WriteS5Time((S5TimeType)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

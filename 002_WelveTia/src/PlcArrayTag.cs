@@ -25,7 +25,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 		// With no initial values, a zero-filled array of the type's length is attached.
 		if (@as.Length == 0)
 		{
-			base.AttachConnection(new T0[e.GetArrayLength()]);
+			base.StoreValue(new T0[e.GetArrayLength()]);
 		}
 	}
 
@@ -34,7 +34,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 	{
 		if (by.Length == 0)
 		{
-			base.AttachConnection(new T0[e.GetArrayLength()]);
+			base.StoreValue(new T0[e.GetArrayLength()]);
 		}
 	}
 
@@ -51,7 +51,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 	}
 
 	[SpecialName]
-	public sealed override void AttachConnection(T0[] e)
+	public sealed override void StoreValue(T0[] e)
 	{
 		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156718909), false);
 		// For a type of length 4, a 3-element array throws ArgumentException.
@@ -59,7 +59,7 @@ abstract class PlcArrayTag<T0, T1> : TypedVariable2<T0[]>, IPlcArrayList<T0, T1>
 		{
 			throw new ArgumentException();
 		}
-		base.AttachConnection(e);
+		base.StoreValue(e);
 	}
 
 	[IndexerName("Item")]

@@ -1,8 +1,8 @@
 /*
  * Holds a time-span value for one PLC address and keeps it within TimeValue.MinValue to
  * TimeValue.MaxValue. All constructors funnel into the two that call the base constructor, and
- * both reject a start value outside that range. AttachConnection applies the same check to later
- * values. Reads come through the connection's ReadTime and are stored via AttachConnection. Writes
+ * both reject a start value outside that range. StoreValue applies the same check to later
+ * values. Reads come through the connection's ReadTime and are stored via StoreValue. Writes
  * go to the device first and are stored afterwards.
  */
 using System;
@@ -11,7 +11,7 @@ using System.Diagnostics;
 internal sealed class PlcTime2 : TypedVariable2<TimeSpan>
 {
     /// <summary>
-    /// These bounds are shared by the constructors, AttachConnection and IsValidType, and every
+    /// These bounds are shared by the constructors, StoreValue and IsValidType, and every
     /// stored value must lie between them inclusive.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -69,7 +69,7 @@ internal sealed class PlcTime2 : TypedVariable2<TimeSpan>
         return base.GetInitialValue();
     }
 
-    public override void AttachConnection(TimeSpan value)
+    public override void StoreValue(TimeSpan value)
     {
         ArgumentGuard.ValidateNotNull(value, StringTable.GetString(1156718909), false);
 
@@ -80,7 +80,7 @@ internal sealed class PlcTime2 : TypedVariable2<TimeSpan>
             throw new ArgumentOutOfRangeException(StringTable.GetString(1156726347));
         }
 
-        base.AttachConnection(value);
+        base.StoreValue(value);
     }
 
     public override bool IsValidType(object value)
@@ -100,7 +100,7 @@ internal sealed class PlcTime2 : TypedVariable2<TimeSpan>
 
     protected override TimeSpan ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection)
     {
-        AttachConnection(connection.ReadTime((TimeValue)Type));
+        StoreValue(connection.ReadTime((TimeValue)Type));
         return GetInitialValue();
     }
 
@@ -112,9 +112,9 @@ internal sealed class PlcTime2 : TypedVariable2<TimeSpan>
 
     protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, TimeSpan value)
     {
-        // The device is written before AttachConnection runs, so if WriteTime throws, the local
+        // The device is written before StoreValue runs, so if WriteTime throws, the local
         // value stays as it was.
         connection.WriteTime((TimeValue)Type, value);
-        AttachConnection(value);
+        StoreValue(value);
     }
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Holds a single-precision real tag. Constructors set the value to 0 when none is given and build
 /// the RealValueType from an address when no type is passed. A read stores the value from ReadReal
-/// through AttachConnection and then returns the stored value. A write calls WriteReal first and
+/// through StoreValue and then returns the stored value. A write calls WriteReal first and
 /// stores the value only after that call returns, so a write that throws leaves the stored value
 /// unchanged.
 /// </summary>
@@ -31,7 +31,7 @@ internal sealed class RealTag : TypedVariable2<float> {
 	}
 
 	protected override float ReadFromDevice(Welrator.Advanced.PlcDeviceConnection connection) {
-		AttachConnection(connection.ReadReal((RealValueType)(object)Type));
+		StoreValue(connection.ReadReal((RealValueType)(object)Type));
 		return GetInitialValue();
 	}
 
@@ -41,6 +41,6 @@ internal sealed class RealTag : TypedVariable2<float> {
 
 	protected override void WriteToDevice(Welrator.Advanced.PlcDeviceConnection connection, float value) {
 		connection.WriteReal((RealValueType)(object)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

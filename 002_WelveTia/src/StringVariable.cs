@@ -1,6 +1,6 @@
 /*
  * Holds a PLC string variable and keeps its value within the string type's maximum length: the
- * constructors, AttachConnection and device reads all cut longer text to that length.
+ * constructors, StoreValue and device reads all cut longer text to that length.
  * Address-based constructors derive the maximum through ClampLength, create a string type at the
  * address, and then chain to the type-based constructors. Reads take a string from the connection
  * and store it, while writes send the value first and then store a trimmed copy. The value can
@@ -37,7 +37,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 			// the maximum length. For example, "ABCDEF" with a maximum of 4 keeps "ABCD".
 			if (value.Length > Type.GetArrayLength())
 			{
-				AttachConnection(value.Substring(0, Type.GetArrayLength()));
+				StoreValue(value.Substring(0, Type.GetArrayLength()));
 			}
 		}
 	}
@@ -69,7 +69,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 		{
 			if (value.Length > Type.GetArrayLength())
 			{
-				AttachConnection(value.Substring(0, Type.GetArrayLength()));
+				StoreValue(value.Substring(0, Type.GetArrayLength()));
 			}
 		}
 	}
@@ -95,7 +95,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 	}
 
 	[SpecialName]
-	public override void AttachConnection(string value)
+	public override void StoreValue(string value)
 	{
 		ArgumentGuard.ValidateNotNull(value, StringTable.Get(1156718909), false);
 		// Example: with a maximum of 3, "HELLO" is stored as "HEL"; a shorter value is stored
@@ -104,7 +104,7 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 		{
 			value = value.Substring(0, Type.GetArrayLength());
 		}
-		base.AttachConnection(value);
+		base.StoreValue(value);
 	}
 
 	[System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -178,9 +178,9 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 
 	protected override string ReadFromDevice(PlcDeviceConnection connection)
 	{
-		// The read goes through AttachConnection, so an over-long device string is cut to the
+		// The read goes through StoreValue, so an over-long device string is cut to the
 		// maximum before it is returned.
-		AttachConnection(connection.ReadString((StringValue)Type));
+		StoreValue(connection.ReadString((StringValue)Type));
 		return GetInitialValue();
 	}
 
@@ -194,6 +194,6 @@ internal sealed class StringVariable : TypedVariable2<string>, IEnumerable, IEnu
 		// The value is sent as passed, and only the stored copy is then trimmed to the maximum
 		// length.
 		connection.WriteString((StringValue)Type, value);
-		AttachConnection(value);
+		StoreValue(value);
 	}
 }

@@ -55,7 +55,7 @@ internal sealed class TimeOfDayValue : TypedVariable2<TimeSpan>
 		return base.GetInitialValue();
 	}
 
-	public override void AttachConnection(TimeSpan value)
+	public override void StoreValue(TimeSpan value)
 	{
 		ArgumentGuard.ValidateNotNull(value, StringTable.Get(1156718909), false);
 		// Both ends are inclusive, so MinValue and MaxValue themselves are accepted.
@@ -63,7 +63,7 @@ internal sealed class TimeOfDayValue : TypedVariable2<TimeSpan>
 		{
 			throw new ArgumentOutOfRangeException(StringTable.Get(1156726295));
 		}
-		base.AttachConnection(value);
+		base.StoreValue(value);
 	}
 
 	public override bool IsValidType(object value)
@@ -80,9 +80,9 @@ internal sealed class TimeOfDayValue : TypedVariable2<TimeSpan>
 
 	protected override TimeSpan ReadFromDevice(PlcDeviceConnection connection)
 	{
-		// The value read passes through AttachConnection, so an out-of-range value from the device
+		// The value read passes through StoreValue, so an out-of-range value from the device
 		// throws instead of being stored.
-		this.AttachConnection(connection.ReadTimeOfDay((TimeOfDayValueType)this.Type));
+		this.StoreValue(connection.ReadTimeOfDay((TimeOfDayValueType)this.Type));
 		return this.GetInitialValue();
 	}
 
@@ -96,7 +96,7 @@ internal sealed class TimeOfDayValue : TypedVariable2<TimeSpan>
 	{
 		// The device write happens first, so if it throws, the local value stays unchanged.
 		connection.WriteTimeOfDay((TimeOfDayValueType)this.Type, value);
-		this.AttachConnection(value);
+		this.StoreValue(value);
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]

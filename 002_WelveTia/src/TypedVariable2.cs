@@ -3,7 +3,7 @@
  * writes it through a device connection, and notifies a typed and an untyped set of listeners of
  * changes. Reads and writes go through ReadCore and WriteCore, which flag the operation and call
  * the overridable ReadFromDevice or WriteToDevice. Both then store the result through
- * AttachConnection(T), the single path that validates, stores and raises a change. Between
+ * StoreValue(T), the single path that validates, stores and raises a change. Between
  * BeginInit and EndInit, incoming values and change notifications are held as pending. The
  * outermost EndInit applies them. Child views for indexes or sub-addresses come from the
  * subclass's CreateView.
@@ -141,7 +141,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         this.untypedChanged += handler;
     }
 
-    void IPlcVariable.AttachConnection(ErrorEventHandler handler)
+    void IPlcVariable.RemoveChangedHandler(ErrorEventHandler handler)
     {
         this.untypedChanged -= handler;
     }
@@ -203,7 +203,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
     /// ignored, and a different one must be non-null and of the variable's CLR type before it is
     /// stored and a change is raised with the old value.
     /// </summary>
-    public virtual void AttachConnection(T newValue)
+    public virtual void StoreValue(T newValue)
     {
         T current = this.value;
         T pending = this.pendingValue;
@@ -230,10 +230,10 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         return this.GetInitialValue();
     }
 
-    void IPlcVariable.AttachConnection(object value)
+    void IPlcVariable.StoreValue(object value)
     {
         // A value that isn't a T fails at this cast, before any validation runs.
-        this.AttachConnection((T)value);
+        this.StoreValue((T)value);
     }
 
     internal bool IsReading()
@@ -400,7 +400,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         return this.GetChild(address);
     }
 
-    public void AttachConnection(IPlcDevice2 device)
+    public void SetValueOn(IPlcDevice2 device)
     {
         // Pushes the value from GetInitialValue, which by default is the local copy, to the
         // device.
@@ -418,7 +418,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         this.SetValueOn(device, (T)value);
     }
 
-    public void AttachConnection(PlcDeviceConnection connection)
+    public void SetValueOnConnection(PlcDeviceConnection connection)
     {
         this.WriteCore(connection, this.GetInitialValue());
     }
@@ -496,9 +496,9 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
     protected virtual T ReadFromDevice(PlcDeviceConnection connection)
     {
         ArgumentGuard.ValidateNotNull(connection, StringTable.Get(1156722088), false);
-        // The value read goes through AttachConnection(T), so it is validated and raises a change
+        // The value read goes through StoreValue(T), so it is validated and raises a change
         // when it differs from the local copy; the result is then taken from GetInitialValue.
-        this.AttachConnection(connection.ReadValue<T>((PlcValue2)this.type.Create()));
+        this.StoreValue(connection.ReadValue<T>((PlcValue2)this.type.Create()));
         return this.GetInitialValue();
     }
 
@@ -544,7 +544,7 @@ internal abstract class TypedVariable2<T> : IPlcObservable<T>, IPlcVariable, INa
         // returns, so a failed write leaves the local copy and the listeners untouched.
         this.ValidateValue(value);
         connection.WriteValue<T>((PlcValue2)this.type.Create(), value);
-        this.AttachConnection(value);
+        this.StoreValue(value);
     }
 
     private T ReadCore(PlcDeviceConnection connection)

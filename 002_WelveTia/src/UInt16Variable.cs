@@ -16,8 +16,8 @@ internal sealed class UInt16Variable : TypedVariable2<System.UInt16> {
     public UInt16Variable(PlcValue2 source, TrimmedName name, UInt16 value) : this(WordTag2.Create31(source), name, value) {}
     public UInt16Variable(WordTag2 type, TrimmedName name, UInt16 value) : base(((PlcTag)(type)), name, value) {}
     protected override System.UInt16 ReadFromDevice(global::Welrator.Advanced.PlcDeviceConnection connection) {
-        // The read value goes to AttachConnection before GetInitialValue is returned.
-        AttachConnection(connection.ReadUInt16(((WordTag2)(Type))));
+        // The read value goes to StoreValue before GetInitialValue is returned.
+        StoreValue(connection.ReadUInt16(((WordTag2)(Type))));
         return GetInitialValue();
     }
     protected override IPlcVariable CreateView(PlcAddress2 address) {
@@ -26,6 +26,6 @@ internal sealed class UInt16Variable : TypedVariable2<System.UInt16> {
     protected override void WriteToDevice(global::Welrator.Advanced.PlcDeviceConnection connection, System.UInt16 value) {
         connection.WriteUInt16(((WordTag2)(Type)), value);
         // This runs only after WriteUInt16 returns, so an exception from the write skips it.
-        AttachConnection(value);
+        StoreValue(value);
     }
 }

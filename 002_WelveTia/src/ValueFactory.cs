@@ -168,12 +168,12 @@ static class ValueFactory
 
     /// <summary>
     /// Builds the variable through Create, so the same exceptions apply, then passes defaultValue
-    /// to AttachConnection before returning the variable.
+    /// to StoreValue before returning the variable.
     /// </summary>
     public static IPlcVariable CreateWithValue(PlcTag jce, object defaultValue)
     {
         IPlcVariable jobVar = Create(jce);
-        jobVar.AttachConnection(defaultValue);
+        jobVar.StoreValue(defaultValue);
         return jobVar;
     }
 }

@@ -42,7 +42,7 @@ public abstract class PlcArray : PlcValue, IPlcArray
     public object Value
     {
         get => ToObjectArray(((IPlcVariable)_elements).GetInitialValue());
-        set => ((IPlcVariable)_elements).AttachConnection(ToRawValue(value));
+        set => ((IPlcVariable)_elements).StoreValue(ToRawValue(value));
     }
 
     internal IPlcElementList GetCore()
@@ -72,7 +72,7 @@ public abstract class PlcArray : PlcValue, IPlcArray
 
     /// <summary>
     /// Converts the value and writes it into the array that GetInitialValue returns, and no
-    /// AttachConnection call follows. An index outside that array throws from Array.SetValue.
+    /// StoreValue call follows. An index outside that array throws from Array.SetValue.
     /// </summary>
     public void SetValue(int index, object value)
     {

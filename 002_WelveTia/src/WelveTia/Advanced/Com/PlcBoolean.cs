@@ -1,6 +1,6 @@
 /*
  * Wraps a BoolTag for COM. Value works on the tag's own value through GetInitialValue and
- * AttachConnection. The UsingConnection and UsingDevice methods read or write through a connection
+ * StoreValue. The UsingConnection and UsingDevice methods read or write through a connection
  * or device. The string constructor converts the address to a PlcValue2 by explicit cast.
  */
 using System.ComponentModel;
@@ -33,7 +33,7 @@ public class PlcBoolean : PlcValue, IPlcBoolean
     public bool Value
     {
         get => _tag.GetInitialValue();
-        set => _tag.AttachConnection(value);
+        set => _tag.StoreValue(value);
     }
 
     public bool GetValueUsingConnection(PlcDeviceConnection connection)

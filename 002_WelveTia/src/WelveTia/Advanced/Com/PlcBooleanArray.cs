@@ -39,7 +39,7 @@ public class PlcBooleanArray : PlcArray, IPlcBooleanArray
         get => _view.GetInitialValue();
         // Uses the base ToRawValue, so arrays with any lower bound and values that convert to bool
         // are accepted, and a failed conversion raises the indexed ArgumentException.
-        set => _view.AttachConnection((bool[])ToRawValue(value));
+        set => _view.StoreValue((bool[])ToRawValue(value));
     }
 
     public new PlcBoolean GetElement(int index)

@@ -37,7 +37,7 @@ public class PlcByte : PlcValue, IPlcByte
 	public byte Value
 	{
 		get => byteTag.GetInitialValue();
-		set => byteTag.AttachConnection(value);
+		set => byteTag.StoreValue(value);
 	}
 	#endregion
 

@@ -36,7 +36,7 @@ public class PlcByteArray : PlcArray, IPlcByteArray
 		get => byteArray.GetInitialValue();
 		// The base ToRawValue converts the COM value first. The cast then accepts only a byte[] or
 		// null, and any other result throws InvalidCastException.
-		set => byteArray.AttachConnection((byte[]?)ToRawValue(value));
+		set => byteArray.StoreValue((byte[]?)ToRawValue(value));
 	}
 	#endregion
 

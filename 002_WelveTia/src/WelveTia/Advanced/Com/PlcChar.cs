@@ -33,7 +33,7 @@ public class PlcChar : PlcValue, IPlcChar
 	public string Value
 	{
 		get => ValueConverter.CharToString(charTag.GetInitialValue());
-		set => charTag.AttachConnection(ValueConverter.FirstChar(value));
+		set => charTag.StoreValue(ValueConverter.FirstChar(value));
 	}
 	#endregion
 

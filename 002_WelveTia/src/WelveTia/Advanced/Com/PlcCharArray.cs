@@ -36,7 +36,7 @@ public class PlcCharArray : PlcArray, IPlcCharArray
 	{
 		get => ValueConverter.CharsToStrings(charArray.GetInitialValue());
 		// ToRawValue's result must be a char[] or null, or the cast throws InvalidCastException.
-		set => charArray.AttachConnection((char[]?)ToRawValue(value));
+		set => charArray.StoreValue((char[]?)ToRawValue(value));
 	}
 	#endregion
 

@@ -38,7 +38,7 @@ public class PlcDate : PlcValue, IPlcDate
 	public DateTime Value
 	{
 		get => dateTag.GetInitialValue();
-		set => dateTag.AttachConnection(value);
+		set => dateTag.StoreValue(value);
 	}
 	#endregion
 

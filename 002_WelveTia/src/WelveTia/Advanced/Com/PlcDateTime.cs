@@ -38,9 +38,9 @@ public class PlcDateTime : PlcValue, IPlcDateTime
 	public DateTime Value
 	{
 		get => dateTimeVariable.GetInitialValue();
-		// The setter passes the DateTime to AttachConnection and the getter reads GetInitialValue;
+		// The setter passes the DateTime to StoreValue and the getter reads GetInitialValue;
 		// unlike the methods below, neither takes a connection or device.
-		set => dateTimeVariable.AttachConnection(value);
+		set => dateTimeVariable.StoreValue(value);
 	}
 	#endregion
 

@@ -54,7 +54,7 @@ namespace WelveTia.Advanced.Com
             get => wrapped.GetInitialValue();
             // ToRawValue runs first, so whatever a COM client assigns must come out of it as a
             // double[]; any other result makes the cast throw InvalidCastException.
-            set => wrapped.AttachConnection((double[])ToRawValue(value));
+            set => wrapped.StoreValue((double[])ToRawValue(value));
         }
 
         /// <inheritdoc />

@@ -47,7 +47,7 @@ namespace WelveTia.Advanced.Com
             // No connection or device is passed here; reading from a PLC goes through the
             // UsingConnection or UsingDevice getters.
             get => wrapped.GetInitialValue();
-            set => wrapped.AttachConnection(value);
+            set => wrapped.StoreValue(value);
         }
 
         /// <inheritdoc />

@@ -54,7 +54,7 @@ namespace WelveTia.Advanced.Com
             get => wrapped.GetInitialValue();
             // Whatever a COM client assigns must come out of ToRawValue as a short[]; otherwise
             // the cast throws InvalidCastException.
-            set => wrapped.AttachConnection((short[])ToRawValue(value));
+            set => wrapped.StoreValue((short[])ToRawValue(value));
         }
 
         /// <inheritdoc />

@@ -54,7 +54,7 @@ namespace WelveTia.Advanced.Com
             get => wrapped.GetInitialValue();
             // ToRawValue runs before the cast, so an assigned value that does not come out as an
             // int[] throws InvalidCastException.
-            set => wrapped.AttachConnection((int[])ToRawValue(value));
+            set => wrapped.StoreValue((int[])ToRawValue(value));
         }
 
         /// <inheritdoc />

@@ -54,7 +54,7 @@ namespace WelveTia.Advanced.Com
             get => wrapped.GetInitialValue();
             // An assigned value that does not come out of ToRawValue as a float[] makes the cast
             // throw InvalidCastException.
-            set => wrapped.AttachConnection((float[])ToRawValue(value));
+            set => wrapped.StoreValue((float[])ToRawValue(value));
         }
 
         /// <inheritdoc />

@@ -50,7 +50,7 @@ namespace WelveTia.Advanced.Com
             // The stored TimeSpan is converted back to a DateTime on each read, so the value
             // returned is a fresh conversion and not the stored object.
             get => ValueConverter.ToDateTime(wrapped.GetInitialValue());
-            set => wrapped.AttachConnection(ValueConverter.ToTimeSpan(value));
+            set => wrapped.StoreValue(ValueConverter.ToTimeSpan(value));
         }
 
         /// <inheritdoc />

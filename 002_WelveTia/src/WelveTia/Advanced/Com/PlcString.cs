@@ -50,7 +50,7 @@ namespace WelveTia.Advanced.Com
             // Takes no connection or device; reading from a PLC goes through
             // GetValueUsingConnection or GetValueUsingDevice.
             get => wrapped.GetInitialValue();
-            set => wrapped.AttachConnection(value);
+            set => wrapped.StoreValue(value);
         }
 
         /// <inheritdoc />

@@ -45,16 +45,16 @@ namespace WelveTia.Advanced.Com
         }
         public System.DateTime Value { 
             // No connection or device is involved. The TimeSpan from GetInitialValue is converted
-            // to DateTime, and the setter converts back before handing it to AttachConnection.
+            // to DateTime, and the setter converts back before handing it to StoreValue.
             get { return ValueConverter.ToDateTime(inner.GetInitialValue());}
-            set { inner.AttachConnection(ValueConverter.ToTimeSpan(value));} 
+            set { inner.StoreValue(ValueConverter.ToTimeSpan(value));} 
         }
         public int ValueInMilliseconds { 
             // The cast truncates toward zero, so a TimeSpan of 1.9 ms reads as 1. The setter
             // builds the TimeSpan from whole milliseconds, so this property and Value read and
             // write the same stored TimeSpan.
             get { return (int)inner.GetInitialValue().TotalMilliseconds ;}
-            set { inner.AttachConnection(TimeSpan.FromMilliseconds (value)) ;} 
+            set { inner.StoreValue(TimeSpan.FromMilliseconds (value)) ;} 
         }
         public System.DateTime GetValueUsingConnection(PlcDeviceConnection connection)
         {
@@ -148,7 +148,7 @@ namespace WelveTia.Advanced.Com
         }
         public System.DateTime Value { 
             get { return ValueConverter.AddEpoch(inner.GetInitialValue());}
-            set { inner.AttachConnection(ValueConverter.GetTimeOfDay(value));} 
+            set { inner.StoreValue(ValueConverter.GetTimeOfDay(value));} 
         }
         public System.DateTime GetValueUsingConnection(PlcDeviceConnection connection)
         {
@@ -515,7 +515,7 @@ namespace WelveTia.Advanced.Com
         }
         /// <summary>
         /// No connection or device is involved. The getter converts the result of GetInitialValue
-        /// with FromRawValue, and the setter converts with ToRawValue before AttachConnection, so
+        /// with FromRawValue, and the setter converts with ToRawValue before StoreValue, so
         /// subclass overrides decide both conversions.
         /// </summary>
         public object Value { 
@@ -523,7 +523,7 @@ namespace WelveTia.Advanced.Com
                 return FromRawValue(this.inner.GetInitialValue()); 
             }
             set {
-                this.inner.AttachConnection(ToRawValue(value)); 
+                this.inner.StoreValue(ToRawValue(value)); 
             }
         }
         
@@ -573,7 +573,7 @@ namespace WelveTia.Advanced.Com
         }
         /// <summary>
         /// When value is null nothing is converted, and only the connection is handed to
-        /// AttachConnection. Any other value is converted with ToRawValue before
+        /// SetValueOnConnection. Any other value is converted with ToRawValue before
         /// SetValueOnConnection is called, so a conversion error is thrown before the write call is
         /// made.
         /// </summary>
@@ -581,7 +581,7 @@ namespace WelveTia.Advanced.Com
         {
             if (value == null)
             {
-                this.inner.AttachConnection(connection.InnerConnection());
+                this.inner.SetValueOnConnection(connection.InnerConnection());
                 return;
             }
             this.inner.SetValueOnConnection(connection.InnerConnection(), ToRawValue(value));
@@ -594,7 +594,7 @@ namespace WelveTia.Advanced.Com
         {
             if (value == null)
             {
-                this.inner.AttachConnection((IPlcDevice2) device.GetWelratorDevice());
+                this.inner.SetValueOn((IPlcDevice2) device.GetWelratorDevice());
                 return;
             }
             this.inner.SetValueOn((IPlcDevice2) device.GetWelratorDevice(), ToRawValue(value));
