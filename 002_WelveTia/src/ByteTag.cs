@@ -22,11 +22,11 @@ internal sealed class ByteTag : TypedVariable2<Byte> {
   ///  Configures a new <see cref="ByteTag"/> instance with an address within
   ///  the specified location in PLC memory.
   /// </summary>
-  /// <param name="ua">
+  /// <param name="address">
   /// The structure that represents a start address of target.
   /// </param>
-  public ByteTag(PlcValue2 ua)
-      : this(ua, (Byte)0) {
+  public ByteTag(PlcValue2 address)
+      : this(address, (Byte)0) {
   }
 
   public ByteTag(ByteValueType type)
@@ -38,14 +38,14 @@ internal sealed class ByteTag : TypedVariable2<Byte> {
   ///  initial <see cref="System.Byte">unsigned 8-bit integer</see> within
   /// the specified location in PLC memory.
   /// </summary>
-  /// <param name="ua">
+  /// <param name="address">
   /// The structure that represents a start address of target.
   /// </param>
   /// <param name="initialValue">
   /// The initial <see cref="System.Byte">value</see> the allocated space will be set.
   /// </param>
-  public ByteTag(PlcValue2 ua, Byte initialValue)
-      : this(ByteValueType.GetInstance(ua), initialValue) {
+  public ByteTag(PlcValue2 address, Byte initialValue)
+      : this(ByteValueType.GetInstance(address), initialValue) {
   }
 
   public ByteTag(ByteValueType type, Byte initialValue)
@@ -53,16 +53,16 @@ internal sealed class ByteTag : TypedVariable2<Byte> {
   }
 
 
-  public ByteTag(PlcValue2 ua, TrimmedName name)
-      : this(ua, name, (Byte)0) {
+  public ByteTag(PlcValue2 address, TrimmedName name)
+      : this(address, name, (Byte)0) {
   }
 
   public ByteTag(ByteValueType type, TrimmedName name)
       : this(type, name, (Byte)0) {
   }
 
-  public ByteTag(PlcValue2 ua, TrimmedName name, Byte initialValue)
-      : this(ByteValueType.GetInstance(ua), name, initialValue) {
+  public ByteTag(PlcValue2 address, TrimmedName name, Byte initialValue)
+      : this(ByteValueType.GetInstance(address), name, initialValue) {
   }
 
   public ByteTag(ByteValueType type, TrimmedName name, Byte initialValue)
@@ -77,9 +77,9 @@ internal sealed class ByteTag : TypedVariable2<Byte> {
     return GetInitialValue();
   }
 
-  protected override IPlcVariable CreateView(PlcAddress2 ua) {
+  protected override IPlcVariable CreateView(PlcAddress2 address) {
     // A view at another address keeps this variable's name and its current initial value.
-    return new ByteTag((PlcValue2)ua, Name, GetInitialValue());
+    return new ByteTag((PlcValue2)address, Name, GetInitialValue());
   }
 
   protected override void WriteToDevice(PlcDeviceConnection conn, Byte value) {

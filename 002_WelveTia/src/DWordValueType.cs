@@ -42,12 +42,12 @@ internal sealed class DWordValueType : PlcValueType {
     return (UInt32)0;
   }
 
-  public static DWordValueType Create53(PlcValue2 ua) {
-    return (DWordValueType)PlcTag.Create(PlcDataType.DWord, typeof(UInt32), ua);
+  public static DWordValueType Create53(PlcValue2 address) {
+    return (DWordValueType)PlcTag.Create(PlcDataType.DWord, typeof(UInt32), address);
   }
 
-  public static DWordValueType Create52(PlcValue2 ua, TrimmedName name) {
-    return (DWordValueType)PlcTag.Create(PlcDataType.DWord, typeof(UInt32), ua, name);
+  public static DWordValueType Create52(PlcValue2 address, TrimmedName name) {
+    return (DWordValueType)PlcTag.Create(PlcDataType.DWord, typeof(UInt32), address, name);
   }
 
   public override ITyped GetTypeInfo() {

@@ -214,11 +214,11 @@ internal sealed class DateTimeVariable : TypedVariable2<System.DateTime>
         return GetInitialValue();
     }
 
-    protected override IPlcVariable CreateView(PlcAddress2 type)
+    protected override IPlcVariable CreateView(PlcAddress2 address)
     {
         // The view is a new variable whose parent is the given address cast to PlcValue2, with
         // this name and the current value, and its constructor applies the range check again.
-        return new DateTimeVariable((PlcValue2)type, Name, GetInitialValue());
+        return new DateTimeVariable((PlcValue2)address, Name, GetInitialValue());
     }
 
     protected override void WriteToDevice(PlcDeviceConnection dc, DateTime value)
