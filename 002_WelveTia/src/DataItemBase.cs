@@ -34,19 +34,19 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 
 	protected abstract void WriteRaw(DynamicRecord p0, object? p1);
 
-	protected DataItemBase(TrimmedName e, PlcTag @as, string? by = null)
+	protected DataItemBase(TrimmedName name, PlcTag type, string? text = null)
 	{
-		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156718983), false);
-		ArgumentGuard.ValidateNotNull(@as, StringTable.Get(1156722021), false);
-		location = e;
-		dataType = @as;
-		displayText = by;
+		ArgumentGuard.ValidateNotNull(name, StringTable.Get(1156718983), false);
+		ArgumentGuard.ValidateNotNull(type, StringTable.Get(1156722021), false);
+		location = name;
+		dataType = type;
+		displayText = text;
 		// New items start enabled and cached; the display text may stay null.
 		isEnabled = true;
 		isCached = true;
 	}
 
-	public void AddChangeHandler(ErrorEventHandler? e)
+	public void AddChangeHandler(ErrorEventHandler? handler)
 	{
 		// Lock-free update: combine with a snapshot and publish only if no other thread replaced
 		// the field in the meantime, otherwise retry with the newer value. Adding null leaves the
@@ -56,20 +56,20 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 		do
 		{
 			previous = current;
-			ErrorEventHandler combined = (ErrorEventHandler)Delegate.Combine(previous, e);
+			ErrorEventHandler combined = (ErrorEventHandler)Delegate.Combine(previous, handler);
 			current = Interlocked.CompareExchange(ref changeHandlers, combined, previous);
 		}
 		while (!ReferenceEquals(current, previous));
 	}
 
-	public void RemoveChangeHandler(ErrorEventHandler? e)
+	public void RemoveChangeHandler(ErrorEventHandler? handler)
 	{
 		ErrorEventHandler? current = changeHandlers;
 		ErrorEventHandler? previous;
 		do
 		{
 			previous = current;
-			ErrorEventHandler remaining = (ErrorEventHandler)Delegate.Remove(previous, e);
+			ErrorEventHandler remaining = (ErrorEventHandler)Delegate.Remove(previous, handler);
 			current = Interlocked.CompareExchange(ref changeHandlers, remaining, previous);
 		}
 		while (!ReferenceEquals(current, previous));
@@ -80,9 +80,9 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 		return isEnabled;
 	}
 
-	public virtual void SetEnabled(bool e)
+	public virtual void SetEnabled(bool enabled)
 	{
-		isEnabled = e;
+		isEnabled = enabled;
 	}
 
 	public virtual bool IsCached()
@@ -90,9 +90,9 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 		return isCached;
 	}
 
-	public virtual void SetCached(bool e)
+	public virtual void SetCached(bool cached)
 	{
-		isCached = e;
+		isCached = cached;
 	}
 
 	[SpecialName]
@@ -115,9 +115,9 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 		return value;
 	}
 
-	public virtual void SetValue(object? e)
+	public virtual void SetValue(object? newValue)
 	{
-		value = e;
+		value = newValue;
 	}
 
 	[SpecialName]
@@ -126,79 +126,79 @@ abstract class DataItemBase : IPlcNode, IPlcIndexable2<IPlcNode>, IPlcIndexable
 		return dataType;
 	}
 
-	public object? Read(DynamicRecord e)
+	public object? Read(DynamicRecord record)
 	{
-		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721951), false);
-		return ReadRaw(e);
+		ArgumentGuard.ValidateNotNull(record, StringTable.Get(1156721951), false);
+		return ReadRaw(record);
 	}
 
-	public bool CanAccess(DynamicRecord e)
+	public bool CanAccess(DynamicRecord record)
 	{
-		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721951), false);
-		return CheckAccess(e);
+		ArgumentGuard.ValidateNotNull(record, StringTable.Get(1156721951), false);
+		return CheckAccess(record);
 	}
 
-	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(int e)
+	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(int index)
 	{
 		// Lookups with one or two indices pad the missing ones with 0, so GetChild(3) becomes
 		// GetChild(3, 0, 0), which offsets an address created from the data type.
-		return ((IPlcIndexable2<IPlcNode>)this).GetChild(e, 0);
+		return ((IPlcIndexable2<IPlcNode>)this).GetChild(index, 0);
 	}
 
-	IPlcIndexable IPlcIndexable.GetChild(int e)
+	IPlcIndexable IPlcIndexable.GetChild(int index)
 	{
-		return ((IPlcIndexable2<IPlcNode>)this).GetChild(e);
+		return ((IPlcIndexable2<IPlcNode>)this).GetChild(index);
 	}
 
-	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(int e, int @as)
+	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(int index, int subIndex)
 	{
-		return ((IPlcIndexable2<IPlcNode>)this).GetChild(e, @as, 0);
+		return ((IPlcIndexable2<IPlcNode>)this).GetChild(index, subIndex, 0);
 	}
 
-	IPlcIndexable IPlcIndexable.GetChild(int e, int @as)
+	IPlcIndexable IPlcIndexable.GetChild(int index, int subIndex)
 	{
-		return ((IPlcIndexable2<IPlcNode>)this).GetChild(e, @as);
+		return ((IPlcIndexable2<IPlcNode>)this).GetChild(index, subIndex);
 	}
 
-	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(int e, int @as, int by)
+	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(int index, int subIndex, int bitIndex)
 	{
-		return Wrap(dataType.Create().Offset(e, @as, by));
+		return Wrap(dataType.Create().Offset(index, subIndex, bitIndex));
 	}
 
-	IPlcIndexable IPlcIndexable.GetChild(int e, int @as, int by)
+	IPlcIndexable IPlcIndexable.GetChild(int index, int subIndex, int bitIndex)
 	{
-		return ((IPlcIndexable2<IPlcNode>)this).GetChild(e, @as, by);
+		return ((IPlcIndexable2<IPlcNode>)this).GetChild(index, subIndex, bitIndex);
 	}
 
-	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(PlcAddress2 e)
+	IPlcNode IPlcIndexable2<IPlcNode>.GetChild(PlcAddress2 address)
 	{
-		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156720086), false);
+		ArgumentGuard.ValidateNotNull(address, StringTable.Get(1156720086), false);
 		// An address whose data type differs from this item's is rejected with ArgumentException
 		// before wrapping.
-		if (dataType.Create().GetDataType() != e.GetDataType())
+		if (dataType.Create().GetDataType() != address.GetDataType())
 		{
 			throw new ArgumentException(StringTable.Get(1156724597));
 		}
-		return Wrap(e);
+		return Wrap(address);
 	}
 
-	IPlcIndexable IPlcIndexable.GetChild(PlcAddress2 e)
+	IPlcIndexable IPlcIndexable.GetChild(PlcAddress2 address)
 	{
-		return ((IPlcIndexable2<IPlcNode>)this).GetChild(e);
+		return ((IPlcIndexable2<IPlcNode>)this).GetChild(address);
 	}
 
-	public void Write(DynamicRecord e, object? @as)
+	public void Write(DynamicRecord record, object? newValue)
 	{
-		ArgumentGuard.ValidateNotNull(e, StringTable.Get(1156721951), false);
+		ArgumentGuard.ValidateNotNull(record, StringTable.Get(1156721951), false);
 		// Reading first lets equal values stop early: writing 5 over 5 calls no WriteRaw and
 		// raises no events. On a change, the item's own handlers run before the record's
 		// RaiseMemberChanged.
-		object obj = ReadRaw(e);
-		if (!object.Equals(obj, @as))
+		object obj = ReadRaw(record);
+		if (!object.Equals(obj, newValue))
 		{
-			WriteRaw(e, @as);
-			OnValueChanged(new ObjectPair(obj, @as));
-			e.RaiseMemberChanged(this, obj, @as);
+			WriteRaw(record, newValue);
+			OnValueChanged(new ObjectPair(obj, newValue));
+			record.RaiseMemberChanged(this, obj, newValue);
 		}
 	}
 
