@@ -7,8 +7,8 @@ using System.Runtime.CompilerServices;
 
 sealed class DWordArray : VariableBase
 {
-	internal DWordArray(TagDescriptor e)
-		: base(e)
+	internal DWordArray(TagDescriptor descriptor)
+		: base(descriptor)
 	{
 	}
 
@@ -18,22 +18,22 @@ sealed class DWordArray : VariableBase
 		return new uint[GetArrayLength()];
 	}
 
-	public static DWordArray Create(int e)
+	public static DWordArray Create(int length)
 	{
-		ArgumentGuard.ValidateInRange(e, StringTable.Get(1156722560), 0, 65535);
-		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 65535);
+		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), length);
 	}
 
-	public static DWordArray Create25(PlcValue2 e, int @as)
+	public static DWordArray Create25(PlcValue2 address, int length)
 	{
-		ArgumentGuard.ValidateInRange(@as, StringTable.Get(1156722560), 0, 65535);
-		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e, @as);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 65535);
+		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), address, length);
 	}
 
-	public static DWordArray Create24(PlcValue2 e, TrimmedName @as, int by)
+	public static DWordArray Create24(PlcValue2 address, TrimmedName name, int length)
 	{
-		ArgumentGuard.ValidateInRange(by, StringTable.Get(1156722560), 0, 65535);
-		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), e, @as, by);
+		ArgumentGuard.ValidateInRange(length, StringTable.Get(1156722560), 0, 65535);
+		return (DWordArray)PlcTag.Create(PlcDataType.DWord, typeof(uint), address, name, length);
 	}
 
 	public override ITyped GetTypeInfo()
