@@ -19,14 +19,14 @@ internal sealed class SessionState
     /// <summary>
     /// The nullable fields start as null and the flag starts as false until set.
     /// </summary>
-    private static DateTime? __dt;
-    private static Int32? __et;
-    private static String __nom;
-    private static Boolean __rel;
+    private static DateTime? startTime;
+    private static Int32? limit;
+    private static String label;
+    private static Boolean enabled;
 
     public static DateTime? GetStartTime()
     {
-        return SessionState.__dt;
+        return SessionState.startTime;
     }
 
     /// <summary>
@@ -34,36 +34,36 @@ internal sealed class SessionState
     /// </summary>
     private static void SetStartTime(DateTime? value)
     {
-        SessionState.__dt = value;
+        SessionState.startTime = value;
     }
 
     public static Int32? GetLimit()
     {
-        return SessionState.__et;
+        return SessionState.limit;
     }
 
     private static void SetLimit(Int32? value)
     {
-        SessionState.__et = value;
+        SessionState.limit = value;
     }
 
     public static String GetLabel()
     {
-        return SessionState.__nom;
+        return SessionState.label;
     }
 
     private static void SetLabel(String value)
     {
-        SessionState.__nom = value;
+        SessionState.label = value;
     }
 
     public static Boolean GetEnabled()
     {
-        return SessionState.__rel;
+        return SessionState.enabled;
     }
 
     private static void SetEnabled(Boolean value)
     {
-        SessionState.__rel = value;
+        SessionState.enabled = value;
     }
 }
