@@ -6,35 +6,35 @@ namespace PlcAccess
     internal sealed class Triple<T0, T1, T2>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private readonly T0 _x;
+        private readonly T0 _first;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private readonly T1 _y;
+        private readonly T1 _second;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private readonly T2 _z;
+        private readonly T2 _third;
 
         [DebuggerHidden]
         public Triple(T0 first, T1 second, T2 third)
         {
-            _x = first;
-            _y = second;
-            _z = third;
+            _first = first;
+            _second = second;
+            _third = third;
         }
 
         public T0 First()
         {
-            return _x;
+            return _first;
         }
 
         public T1 Second()
         {
-            return _y;
+            return _second;
         }
 
         public T2 Third()
         {
-            return _z;
+            return _third;
         }
 
         [DebuggerHidden]
@@ -43,7 +43,7 @@ namespace PlcAccess
             Triple<T0, T1, T2> other = obj as Triple<T0, T1, T2>;
             if (this != other)
             {
-                return other != null && EqualityComparer<T0>.Default.Equals(_x, other._x) && EqualityComparer<T1>.Default.Equals(_y, other._y) && EqualityComparer<T2>.Default.Equals(_z, other._z);
+                return other != null && EqualityComparer<T0>.Default.Equals(_first, other._first) && EqualityComparer<T1>.Default.Equals(_second, other._second) && EqualityComparer<T2>.Default.Equals(_third, other._third);
             }
             return true;
         }
@@ -51,7 +51,7 @@ namespace PlcAccess
         [DebuggerHidden]
         public override int GetHashCode()
         {
-            return ((-1963049023 + EqualityComparer<T0>.Default.GetHashCode(_x)) * -1521134295 + EqualityComparer<T1>.Default.GetHashCode(_y)) * -1521134295 + EqualityComparer<T2>.Default.GetHashCode(_z);
+            return ((-1963049023 + EqualityComparer<T0>.Default.GetHashCode(_first)) * -1521134295 + EqualityComparer<T1>.Default.GetHashCode(_second)) * -1521134295 + EqualityComparer<T2>.Default.GetHashCode(_third);
         }
 
         [DebuggerHidden]
@@ -59,9 +59,9 @@ namespace PlcAccess
         {
             object[] values = new object[3]
             {
-                _x != null ? _x.ToString() : null,
-                _y != null ? _y.ToString() : null,
-                _z != null ? _z.ToString() : null,
+                _first != null ? _first.ToString() : null,
+                _second != null ? _second.ToString() : null,
+                _third != null ? _third.ToString() : null,
             };
             return string.Format(null, StringResources.GetString(-1445218930), values);
         }
