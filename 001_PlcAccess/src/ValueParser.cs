@@ -16,7 +16,7 @@ internal static class ValueParser
         {
             // IsDefined is case-sensitive and rejects numeric text, so such input falls back to
             // defaultValue even though Enum.Parse ignores case.
-            if (System.Enum.IsDefined(targetType, (object)text))
+            if (System.Enum.IsDefined(targetType, text))
             {
                 return (T)System.Enum.Parse(targetType, text, true);
             }
@@ -32,7 +32,7 @@ internal static class ValueParser
 
         // Other types go through ChangeType, which throws on text that will not convert. Null text
         // converts to null for reference types and throws for value types.
-        return (T)System.Convert.ChangeType((object)text, targetType, (System.IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
+        return (T)System.Convert.ChangeType(text, targetType, System.Globalization.CultureInfo.InvariantCulture);
     }
 }
 #nullable restore

@@ -21,8 +21,8 @@ namespace PlcAccess
 
         public Interval(T0 minValue, T0 maxValue)
         {
-            Guard2.EnsureNotNull((object)minValue, "minValue", false);
-            Guard2.EnsureNotNull((object)maxValue, "maxValue", false);
+            Guard2.EnsureNotNull(minValue, "minValue", false);
+            Guard2.EnsureNotNull(maxValue, "maxValue", false);
             // Equal bounds are rejected too, so [3, 3] cannot be built here even though Intersect
             // can return it.
             if (minValue.CompareTo(maxValue) >= 0)
@@ -46,11 +46,11 @@ namespace PlcAccess
 
         public readonly T0 End() => this.end;
 
-        public bool IsDefault() => object.Equals((object)this.Start(), (object)default(T0)) && object.Equals((object)this.End(), (object)default(T0));
+        public bool IsDefault() => object.Equals(this.Start(), default(T0)) && object.Equals(this.End(), default(T0));
 
         public readonly T0 Start() => this.start;
 
-        public static bool operator ==(Interval<T0> left, Interval<T0> right) => object.Equals((object)left.Start(), (object)right.Start()) && object.Equals((object)left.End(), (object)right.End());
+        public static bool operator ==(Interval<T0> left, Interval<T0> right) => object.Equals(left.Start(), right.Start()) && object.Equals(left.End(), right.End());
 
         public static bool operator !=(Interval<T0> left, Interval<T0> right) => !(left == right);
 
@@ -87,7 +87,7 @@ namespace PlcAccess
 
         public override bool Equals(object obj) => obj is Interval<T0> && this.Equals((Interval<T0>)obj);
 
-        public bool Equals(Interval<T0> other) => object.Equals((object)this.Start(), (object)other.Start()) && object.Equals((object)this.End(), (object)other.End());
+        public bool Equals(Interval<T0> other) => object.Equals(this.Start(), other.Start()) && object.Equals(this.End(), other.End());
 
         public override int GetHashCode()
         {
@@ -95,10 +95,10 @@ namespace PlcAccess
             // same hash, which equality still tells apart.
             int num = 0;
             T0 lower = this.Start();
-            if ((object)lower != null)
+            if (lower != null)
                 num ^= lower.GetHashCode();
             T0 upper = this.End();
-            if ((object)upper != null)
+            if (upper != null)
                 num ^= upper.GetHashCode();
             return num;
         }

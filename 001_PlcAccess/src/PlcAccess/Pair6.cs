@@ -44,7 +44,7 @@ namespace PlcAccess
             // Reference equality returns true at once. Otherwise obj must be a Pair6 with the same
             // type arguments, so a pair of other generic types never compares equal, even when it
             // holds equal values.
-            return (object)this == (object)tuple
+            return this == tuple
                 || ((tuple != null)
                     && (EqualityComparer<T0>.Default.Equals(this._first, tuple._first))
                     && (EqualityComparer<T1>.Default.Equals(this._second, tuple._second)));
@@ -64,8 +64,8 @@ namespace PlcAccess
         {
             return string.Format((IFormatProvider)null, StringResources.GetString(-1445219280), new object[2]
             {
-          (object) this._first != null ? ((object) this._first).ToString() : null,
-          (object) this._second != null ? ((object) this._second).ToString() : null
+          this._first != null ? this._first.ToString() : null,
+          this._second != null ? this._second.ToString() : null
             });
         }
     }
