@@ -51,9 +51,8 @@ namespace PlcAccess
 
 		public Stream GetStream()
 		{
-			object obj = this.syncRoot;
 			Stream result;
-			lock (obj)
+			lock (this.syncRoot)
 			{
 				result = this.stream;
 			}
@@ -63,8 +62,7 @@ namespace PlcAccess
 		public void SetStream(Stream value)
 		{
 			Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
-			object obj = this.syncRoot;
-			lock (obj)
+			lock (this.syncRoot)
 			{
 				if (this.streamTaken)
 				{
@@ -76,9 +74,8 @@ namespace PlcAccess
 
 		internal Stream TakeStream()
 		{
-			object obj = this.syncRoot;
 			Stream result;
-			lock (obj)
+			lock (this.syncRoot)
 			{
 				this.streamTaken = true;
 				result = this.stream;

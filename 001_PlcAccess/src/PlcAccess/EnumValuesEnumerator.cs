@@ -60,9 +60,8 @@ namespace PlcAccess
 		/// </summary>
 		public bool MoveNext()
 		{
-			EnumValuesEnumerator<T> enumerator = this;
 			int next = this.index + 1;
-			enumerator.index = next;
+			this.index = next;
 			if (next >= this.values.GetFieldList().Count)
 			{
 				return false;
