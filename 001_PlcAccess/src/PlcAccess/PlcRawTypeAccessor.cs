@@ -1,6 +1,6 @@
 /*
  * Thin static forwarders that give a raw type's code character, size and name through
- * RawTypeHelpers, with ToInt always passing true as the flag.
+ * RawTypeHelpers, with GetByteSize always passing true for inBytes.
  */
 using WelveTia.Advanced;
 
@@ -13,14 +13,14 @@ namespace PlcAccess
 			return RawTypeHelpers.GetTypeCode(type);
 		}
 
-		public static int ToInt(PlcRawType type)
+		public static int GetByteSize(PlcRawType type)
 		{
-			return PlcRawTypeAccessor.ToIntWithFlag(type, true);
+			return PlcRawTypeAccessor.GetSize(type, true);
 		}
 
-		public static int ToIntWithFlag(PlcRawType type, bool flag)
+		public static int GetSize(PlcRawType type, bool inBytes)
 		{
-			return RawTypeHelpers.GetSize(type, flag);
+			return RawTypeHelpers.GetSize(type, inBytes);
 		}
 
 		public static string ToText(PlcRawType type)
