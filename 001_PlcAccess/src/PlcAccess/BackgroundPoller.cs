@@ -34,9 +34,8 @@ namespace PlcAccess
 		}
 		public bool IsRunning()
 		{
-			object obj = this.syncRoot;
 			bool result;
-			lock (obj)
+			lock (this.syncRoot)
 			{
 				result = (this.runTask != null);
 			}
@@ -44,11 +43,9 @@ namespace PlcAccess
 		}
 		public void Start()
 		{
-			object obj = this.syncRoot;
-			lock (obj)
+			lock (this.syncRoot)
 			{
-				bool flag2 = this.runTask != null;
-				if (flag2)
+				if (this.runTask != null)
 				{
 					throw new InvalidOperationException(StringResources.GetString(-1445203668));
 				}
@@ -64,14 +61,12 @@ namespace PlcAccess
 		}
 		public Task StopAsync()
 		{
-			object obj = this.syncRoot;
 			Task result;
-			lock (obj)
+			lock (this.syncRoot)
 			{
 				// Repeated or concurrent stop calls share one stop task rather than stopping
 				// twice.
-				bool flag2 = this.stopTask != null;
-				if (flag2)
+				if (this.stopTask != null)
 				{
 					result = this.stopTask;
 				}
@@ -84,18 +79,15 @@ namespace PlcAccess
 		}
 		public void Signal()
 		{
-			object obj = this.syncRoot;
-			lock (obj)
+			lock (this.syncRoot)
 			{
-				bool flag2 = this.runTask == null;
-				if (flag2)
+				if (this.runTask == null)
 				{
 					throw new InvalidOperationException(StringResources.GetString(-1445203639));
 				}
 				// Releasing only when the count is zero keeps it at most one, so many signals
 				// before the loop wakes make a single wake-up.
-				bool flag3 = this.signal.CurrentCount == 0;
-				if (flag3)
+				if (this.signal.CurrentCount == 0)
 				{
 					this.signal.Release();
 				}
@@ -142,8 +134,7 @@ namespace PlcAccess
 		private async Task StopCoreAsync()
 		{
 			this.stopping = true;
-			bool flag2 = this.signal.CurrentCount == 0;
-			if (flag2)
+			if (this.signal.CurrentCount == 0)
 			{
 				this.signal.Release();
 			}
@@ -156,8 +147,7 @@ namespace PlcAccess
 				// The semaphore is disposed and the fields cleared even if the loop task faulted,
 				// so Start can be called again.
 				this.signal.Dispose();
-				object obj = this.syncRoot;
-				lock (obj)
+				lock (this.syncRoot)
 				{
 					this.signal = null;
 					this.runTask = null;
