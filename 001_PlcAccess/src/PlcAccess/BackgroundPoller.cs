@@ -95,10 +95,10 @@ namespace PlcAccess
 		}
 		public void Dispose()
 		{
-			this.Dispose4(true);
+			this.Dispose(true);
 			GC.SuppressFinalize(this);
 		}
-		protected void Dispose4(bool disposing)
+		protected void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
