@@ -101,25 +101,25 @@ namespace PlcAccess
 			Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
 			Guard2.EnsureExclusiveRange(blockSize, StringResources.GetString(-1445203720), 0, int.MaxValue);
 			// Blocks are aligned to the end of the string, so only the first block can be short,
-			// and it is padded on the left. Example: "123456" with blockSize 4 gives num = 2. The
+			// and it is padded on the left. Example: "123456" with blockSize 4 gives blockCount = 2. The
 			// first pass ends at 6 - 8 + 4 = 2 and yields "12", padded to "  12". The second ends
-			// at 6 and yields "3456", giving "  12 3456". An empty value gives num = 0 and an
+			// at 6 and yields "3456", giving "  12 3456". An empty value gives blockCount = 0 and an
 			// empty result.
-			int num = (int)Math.Ceiling((double)value.Length / (double)blockSize);
+			int blockCount = (int)Math.Ceiling((double)value.Length / (double)blockSize);
 			// The capacity allows for each block plus one separator.
-			StringBuilder stringBuilder = new StringBuilder(num * (blockSize + 1));
-			int num2 = 0;
-			for (int num3 = num; num3 > 0; num3--)
+			StringBuilder stringBuilder = new StringBuilder(blockCount * (blockSize + 1));
+			int start = 0;
+			for (int remaining = blockCount; remaining > 0; remaining--)
 			{
-				int num4 = value.Length - num3 * blockSize + blockSize;
+				int end = value.Length - remaining * blockSize + blockSize;
 				if (stringBuilder.Length != 0)
 				{
 					// The separator between blocks is always a space, whatever paddingChar is.
 					stringBuilder.Append(' ');
 				}
-				string block = value.Substring(num2, num4 - num2);
+				string block = value.Substring(start, end - start);
 				stringBuilder.Append(block.PadLeft(blockSize, paddingChar));
-				num2 = num4;
+				start = end;
 			}
 			return stringBuilder.ToString();
 		}
@@ -145,21 +145,21 @@ namespace PlcAccess
 		{
 			Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
 			Guard2.EnsureNotNull(encoding, StringResources.GetString(-1445203692), false);
-			byte[] array = null;
-			using (MD5 mD = MD5.Create())
+			byte[] hash = null;
+			using (MD5 md5 = MD5.Create())
 			{
 				// The digest depends on the encoding chosen, because the hash runs over the
 				// encoded bytes rather than the characters.
-				array = mD.ComputeHash(ToBytes(value, encoding));
+				hash = md5.ComputeHash(ToBytes(value, encoding));
 			}
-			string[] array2 = new string[array.Length];
-			for (int i = 0; i < array.Length; i++)
+			string[] parts = new string[hash.Length];
+			for (int i = 0; i < hash.Length; i++)
 			{
 				// Each digest byte is formatted on its own with the resource format string under
 				// invariant culture, and the pieces are then joined with no separator.
-				array2[i] = array[i].ToString(StringResources.GetString(-1445203675), CultureInfo.InvariantCulture);
+				parts[i] = hash[i].ToString(StringResources.GetString(-1445203675), CultureInfo.InvariantCulture);
 			}
-			return string.Concat(array2);
+			return string.Concat(parts);
 		}
 
 		public static string Sha1Hash(this string value)
@@ -171,17 +171,17 @@ namespace PlcAccess
 		{
 			Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
 			Guard2.EnsureNotNull(encoding, StringResources.GetString(-1445203692), false);
-			byte[] array = null;
-			using (SHA1 sHA = SHA1.Create())
+			byte[] hash = null;
+			using (SHA1 sha1 = SHA1.Create())
 			{
-				array = sHA.ComputeHash(ToBytes(value, encoding));
+				hash = sha1.ComputeHash(ToBytes(value, encoding));
 			}
-			string[] array2 = new string[array.Length];
-			for (int i = 0; i < array.Length; i++)
+			string[] parts = new string[hash.Length];
+			for (int i = 0; i < hash.Length; i++)
 			{
-				array2[i] = array[i].ToString(StringResources.GetString(-1445203675), CultureInfo.InvariantCulture);
+				parts[i] = hash[i].ToString(StringResources.GetString(-1445203675), CultureInfo.InvariantCulture);
 			}
-			return string.Concat(array2);
+			return string.Concat(parts);
 		}
 
 		public static string Sha256Hash(this string value)
@@ -193,17 +193,17 @@ namespace PlcAccess
 		{
 			Guard2.EnsureNotNull(value, StringResources.GetString(-1445218812), false);
 			Guard2.EnsureNotNull(encoding, StringResources.GetString(-1445203692), false);
-			byte[] array = null;
-			using (SHA256 sHA = SHA256.Create())
+			byte[] hash = null;
+			using (SHA256 sha256 = SHA256.Create())
 			{
-				array = sHA.ComputeHash(ToBytes(value, encoding));
+				hash = sha256.ComputeHash(ToBytes(value, encoding));
 			}
-			string[] array2 = new string[array.Length];
-			for (int i = 0; i < array.Length; i++)
+			string[] parts = new string[hash.Length];
+			for (int i = 0; i < hash.Length; i++)
 			{
-				array2[i] = array[i].ToString(StringResources.GetString(-1445203675), CultureInfo.InvariantCulture);
+				parts[i] = hash[i].ToString(StringResources.GetString(-1445203675), CultureInfo.InvariantCulture);
 			}
-			return string.Concat(array2);
+			return string.Concat(parts);
 		}
 
 		[DebuggerStepThrough]
