@@ -106,14 +106,14 @@ namespace PlcAccess
 
         public static IEnumerable<Attribute> GetAttributes(this ICustomAttributeProvider provider)
         {
-            return GetAttributeInherit(provider, false);
+            return GetAttributesInherit(provider, false);
         }
 
         /// <summary>
         /// Returns every attribute as a sequence. Cast converts the elements lazily, each as it is
         /// enumerated.
         /// </summary>
-        public static IEnumerable<Attribute> GetAttributeInherit(this ICustomAttributeProvider provider, bool inherit)
+        public static IEnumerable<Attribute> GetAttributesInherit(this ICustomAttributeProvider provider, bool inherit)
         {
             Guard2.EnsureNotNull(provider, StringResources.GetString(-1445202454), false);
             object[] array = Array.Empty<object>();
