@@ -235,68 +235,68 @@ namespace WelveTia.Advanced.MatLab
                 return value;
             }
 
-            var plcType = type.TypeCode;
+            var typeCode = type.TypeCode;
             var plcAddress = type.Address;
-            if (plcType == PlcTypeCode.Bool)
+            if (typeCode == PlcTypeCode.Bool)
             {
                 value = connection.ReadBoolean(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Byte)
+            else if (typeCode == PlcTypeCode.Byte)
             {
                 value = connection.ReadByte(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Char)
+            else if (typeCode == PlcTypeCode.Char)
             {
                 value = connection.ReadChar(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Int)
+            else if (typeCode == PlcTypeCode.Int)
             {
                 value = connection.ReadInt16(plcAddress);
             }
-            else if (plcType == PlcTypeCode.DInt)
+            else if (typeCode == PlcTypeCode.DInt)
             {
                 value = connection.ReadInt32(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Word)
+            else if (typeCode == PlcTypeCode.Word)
             {
                 value = connection.ReadUInt16(plcAddress);
             }
-            else if (plcType == PlcTypeCode.DWord)
+            else if (typeCode == PlcTypeCode.DWord)
             {
                 value = connection.ReadUInt32(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Real)
+            else if (typeCode == PlcTypeCode.Real)
             {
                 value = connection.ReadReal(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Double)
+            else if (typeCode == PlcTypeCode.Double)
             {
                 value = connection.ReadDouble(plcAddress);
             }
-            else if (plcType == PlcTypeCode.String)
+            else if (typeCode == PlcTypeCode.String)
             {
                 // Strings are read by the whole PlcStringType rather than the address, and go
                 // through SetInstanceValue, so the result is cut to the type's Length like any
                 // other assignment.
                 SetInstanceValue(connection.ReadString((PlcStringType)this.type));
             }
-            else if (plcType == PlcTypeCode.Time)
+            else if (typeCode == PlcTypeCode.Time)
             {
                 value = connection.ReadTime(plcAddress);
             }
-            else if (plcType == PlcTypeCode.TimeOfDay)
+            else if (typeCode == PlcTypeCode.TimeOfDay)
             {
                 value = connection.ReadTimeOfDay(plcAddress);
             }
-            else if (plcType == PlcTypeCode.S5Time)
+            else if (typeCode == PlcTypeCode.S5Time)
             {
                 value = connection.ReadS5Time(plcAddress);
             }
-            else if (plcType == PlcTypeCode.Date)
+            else if (typeCode == PlcTypeCode.Date)
             {
                 value = connection.ReadDate(plcAddress);
             }
-            else if (plcType == PlcTypeCode.DateTime)
+            else if (typeCode == PlcTypeCode.DateTime)
             {
                 value = connection.ReadDateTime (plcAddress);
             }
@@ -428,69 +428,69 @@ namespace WelveTia.Advanced.MatLab
                 return;
             }
 
-            var plcType = type.TypeCode;
+            var typeCode = type.TypeCode;
             var plcAddress = type.Address;
             // Scalars pass through Convert.To*, so an out-of-range number fails with
             // OverflowException before anything is written.
-            if (plcType == PlcTypeCode.Bool)
+            if (typeCode == PlcTypeCode.Bool)
             {
                 connection.WriteBoolean(plcAddress, Convert.ToBoolean(value));
             }
-            else if (plcType == PlcTypeCode.Byte)
+            else if (typeCode == PlcTypeCode.Byte)
             {
                 connection.WriteByte(plcAddress, Convert.ToByte(value));
             }
-            else if (plcType == PlcTypeCode.Char)
+            else if (typeCode == PlcTypeCode.Char)
             {
                 connection.WriteChar(plcAddress, Convert.ToChar(value));
             }
-            else if (plcType == PlcTypeCode.Int)
+            else if (typeCode == PlcTypeCode.Int)
             {
                 connection.WriteInt16(plcAddress, Convert.ToInt16(value));
             }
-            else if (plcType == PlcTypeCode.DInt)
+            else if (typeCode == PlcTypeCode.DInt)
             {
                 connection.WriteInt32(plcAddress, Convert.ToInt32(value));
             }
-            else if (plcType == PlcTypeCode.Word)
+            else if (typeCode == PlcTypeCode.Word)
             {
                 connection.WriteUInt16(plcAddress, Convert.ToUInt16(value));
             }
-            else if (plcType == PlcTypeCode.DWord)
+            else if (typeCode == PlcTypeCode.DWord)
             {
                 connection.WriteUInt32(plcAddress, Convert.ToUInt32(value));
             }
-            else if (plcType == PlcTypeCode.Real)
+            else if (typeCode == PlcTypeCode.Real)
             {
                 connection.WriteReal(plcAddress, Convert.ToSingle(value));
             }
-            else if (plcType == PlcTypeCode.Double)
+            else if (typeCode == PlcTypeCode.Double)
             {
                 connection.WriteDouble(plcAddress, Convert.ToDouble(value));
             }
-            else if (plcType == PlcTypeCode.String)
+            else if (typeCode == PlcTypeCode.String)
             {
                 connection.WriteString((PlcStringType)this.type, Convert.ToString(value));
             }
-            else if (plcType == PlcTypeCode.Time)
+            else if (typeCode == PlcTypeCode.Time)
             {
                 // The three time codes need a boxed TimeSpan; any other type throws
                 // InvalidCastException at the cast.
                 connection.WriteTime(plcAddress, (TimeSpan)value);
             }
-            else if (plcType == PlcTypeCode.TimeOfDay)
+            else if (typeCode == PlcTypeCode.TimeOfDay)
             {
                 connection.WriteTimeOfDay(plcAddress, (TimeSpan)value);
             }
-            else if (plcType == PlcTypeCode.S5Time)
+            else if (typeCode == PlcTypeCode.S5Time)
             {
                 connection.WriteS5Time(plcAddress, (TimeSpan)value);
             }
-            else if (plcType == PlcTypeCode.Date)
+            else if (typeCode == PlcTypeCode.Date)
             {
                 connection.WriteDate(plcAddress, Convert.ToDateTime(value));
             }
-            else if (plcType == PlcTypeCode.DateTime)
+            else if (typeCode == PlcTypeCode.DateTime)
             {
                 connection.WriteDateTime(plcAddress, Convert.ToDateTime(value));
             }
