@@ -175,14 +175,14 @@ namespace PlcAccess
 
 			if(value is Delegate del)
 			{
-				var m = del.Method.Name;
+				var name = del.Method.Name;
 				// Delegate method names that begin with '<' are shown as "(Inline)".
-				if(m[0] == '<')
+				if(name[0] == '<')
 				{
-					m = "(Inline)";
+					name = "(Inline)";
 				}
 
-				text = m;
+				text = name;
 			}
 
 			return text + " (" + type.Name + ")";
