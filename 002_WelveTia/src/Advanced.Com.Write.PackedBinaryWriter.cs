@@ -315,10 +315,12 @@ sealed class PackedBinaryWriter : BinaryWriter
             _bitOffset %= 8;
         }
         {
-            // ReadByte advances the stream by one byte. The Seek moves it back so that base.Write
-            // replaces the same byte instead of the next one.
+            // ReadByte advances the stream by one byte in stream mode and not at all in buffer
+            // mode, so the position is set back to where it was and base.Write replaces the same
+            // byte instead of the next or the previous one.
+            long position = this.BaseStream.Position;
             a = _reader.ReadByte();
-            this.BaseStream.Seek(-1, SeekOrigin.Current);
+            this.BaseStream.Position = position;
         }
 
         // The shift picks a bit from 0 to 7 within the byte. For example, a bit offset of 9 gives
