@@ -6,9 +6,9 @@ using System.Diagnostics;
 
 /// <summary>
 /// Writes typed values in the byte order produced by NetworkByteCodec. When the output is a
-/// MemoryStream, values are copied straight into its internal array; otherwise they go through the
-/// BinaryWriter base class. Every write except the single-bit paths resets _bitOffset to -1, which
-/// ends any run of consecutive bits.
+/// MemoryStream that is not empty, values are copied straight into its internal array; otherwise
+/// they go through the BinaryWriter base class. Every write except the single-bit paths resets
+/// _bitOffset to -1, which ends any run of consecutive bits.
 /// </summary>
 sealed class PackedBinaryWriter : BinaryWriter
 {
@@ -33,11 +33,13 @@ sealed class PackedBinaryWriter : BinaryWriter
         _bitOffset = -1;
         // GetBuffer returns the MemoryStream's own array, so buffer-path writes change the stream
         // contents directly. Those writes never grow the array or update Length, so an offset past
-        // the array's capacity throws IndexOutOfRangeException. A MemoryStream built over an array
-        // that is not publicly visible is written through the stream instead.
+        // the array's capacity throws IndexOutOfRangeException. An empty MemoryStream, and one
+        // built over an array that is not publicly visible, is written through the stream instead,
+        // which grows it.
         try
         {
-            _buffer = (output as MemoryStream)?.GetBuffer();
+            MemoryStream memory = output as MemoryStream;
+            _buffer = memory != null && memory.Length > 0 ? memory.GetBuffer() : null;
         }
         catch (UnauthorizedAccessException)
         {
@@ -317,9 +319,11 @@ sealed class PackedBinaryWriter : BinaryWriter
         {
             // ReadByte advances the stream by one byte in stream mode and not at all in buffer
             // mode, so the position is set back to where it was and base.Write replaces the same
-            // byte instead of the next or the previous one.
+            // byte instead of the next or the previous one. Past the end of the stream there is no
+            // byte yet, so the bits start from zero.
             long position = this.BaseStream.Position;
-            a = _reader.ReadByte();
+            if (position < this.BaseStream.Length)
+                a = _reader.ReadByte();
             this.BaseStream.Position = position;
         }
 

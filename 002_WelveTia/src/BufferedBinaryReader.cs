@@ -22,10 +22,12 @@ internal sealed class BufferedBinaryReader : BinaryReader
         _bitIndex = -1;
         MemoryStream memoryStream = stream as MemoryStream;
         // GetBuffer returns the whole internal array, which can be longer than the stream's data,
-        // so offsets are not limited to the stream length in buffer mode.
+        // so offsets are not limited to the stream length in buffer mode. An empty memory stream is
+        // read through the stream, as a writer on the same stream grows it into a new array.
         try
         {
-            _buffer = memoryStream != null ? memoryStream.GetBuffer() : null;
+            _buffer = memoryStream != null && memoryStream.Length > 0
+                ? memoryStream.GetBuffer() : null;
         }
         catch (UnauthorizedAccessException)
         {
