@@ -17,14 +17,19 @@ internal sealed class CallbackHandle : IDisposable
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	private HookType hookType;
 
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	private readonly NativeFunction hookProc;
+
 	private CallbackHandle(HookType hookType, HookCallback callback)
 	{
 		this.hookType = hookType;
 		this.callback = callback;
 		uint threadId = ConsoleHost.ConsoleNative.GetCurrentThreadId();
 		// Hook applies to the calling thread only; a zero module handle matches a thread-scoped
-		// hook.
-		hookHandle = HookInterop.NativeMethods.SetWindowsHookEx(this.hookType, OnHook, IntPtr.Zero, threadId);
+		// hook. The delegate is kept in a field so the garbage collector cannot collect it while
+		// native code still holds its pointer.
+		hookProc = OnHook;
+		hookHandle = HookInterop.NativeMethods.SetWindowsHookEx(this.hookType, hookProc, IntPtr.Zero, threadId);
 	}
 
 	~CallbackHandle()
