@@ -40,6 +40,22 @@ namespace WelveTia.Advanced.Tests
         }
 
         [Fact]
+        public void SignedAndUnsigned64BitEntriesCarryTheirOwnTypeCodes()
+        {
+            var read = new IPS7RdMulti();
+            Assert.Equal(0, read.Int64('D', 1, 0, 1, new long[1]));
+            Assert.Equal(S7DataTypes.IPS7_LINT, read.DataType);
+            Assert.Equal(0, read.UInt64('D', 1, 0, 1, new ulong[1]));
+            Assert.Equal(S7DataTypes.IPS7_ULINT, read.DataType);
+
+            var write = new IPS7WrMulti();
+            Assert.Equal(0, write.Int64('D', 1, 0, 1, new long[1]));
+            Assert.Equal(S7DataTypes.IPS7_LINT, write.request.DataType);
+            Assert.Equal(0, write.UInt64('D', 1, 0, 1, new ulong[1]));
+            Assert.Equal(S7DataTypes.IPS7_ULINT, write.request.DataType);
+        }
+
+        [Fact]
         public void WriteEntryKeepsTheValuesToSend()
         {
             var entry = new IPS7WrMulti();

@@ -133,7 +133,7 @@ namespace WelveTia
     }
     private void SetData64_(char DataArea, int DBNr, int Cnt, int Start, PCDataType PCDataType)
     {
-      SetDataInternal(DataArea, DBNr, Cnt, Start, 0, 11, PCDataType);
+      SetDataInternal(DataArea, DBNr, Cnt, Start, 0, 10, PCDataType);
     }
     private void SetData64F_(char DataArea, int DBNr, int Cnt, int Start, PCDataType PCDataType)
     {

@@ -53,7 +53,7 @@ namespace WelveTia
 
     #region Write Setup Overloads
     // The S7 type codes are those of IPS7RdMulti: 0 bit, 1 byte, 2 word, 3 int, 4 dword, 5 dint,
-    // 6 real, 9 string, 11 64-bit integer, 12 lreal.
+    // 6 real, 9 string, 10 64-bit integer, 11 unsigned 64-bit integer, 12 lreal.
     public int Bit(char DataArea, int DBNr, int Start, int StartBit, int Cnt, byte[] Buf)
     {
       return SetData(DataArea, DBNr, Cnt, Start, StartBit, 0, PCDataType.BYTE, Buf);
@@ -96,7 +96,7 @@ namespace WelveTia
 
     public int Int64(char DataArea, int DBNr, int Start, int Cnt, long[] Buf)
     {
-      return SetData(DataArea, DBNr, Cnt, Start, 0, 11, PCDataType.INT64, Buf);
+      return SetData(DataArea, DBNr, Cnt, Start, 0, 10, PCDataType.INT64, Buf);
     }
 
     public int UInt64(char DataArea, int DBNr, int Start, int Cnt, ulong[] Buf)
