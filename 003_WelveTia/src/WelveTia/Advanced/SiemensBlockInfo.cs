@@ -86,9 +86,9 @@ namespace WelveTia.Advanced
             // connection type.
             using (var conn = (SiemensDeviceConnection)Device.CreateConnection(true))
             {
-                conn.Open();
+                conn.Connect();
                 // The size is overwritten on every refresh, so a block that has vanished turns
-                // Exists back to false. If Open or the read throws, the previous value stays in
+                // Exists back to false. If Connect or the read throws, the previous value stays in
                 // place.
                 this.size = conn.GetBlockSize(this.Operand);
             }

@@ -189,10 +189,10 @@ namespace WelveTia.Advanced
         public override IPlcDeviceInfo GetInfo()
         {
             IPlcDeviceInfo result;
-            // The using block disposes the connection even when Open or GetDeviceInfo throws.
+            // The using block disposes the connection even when Connect or GetDeviceInfo throws.
             using (SiemensDeviceConnection welratorDeviceConnection = (SiemensDeviceConnection)this.CreateConnection(true))
             {
-                welratorDeviceConnection.Open();
+                welratorDeviceConnection.Connect();
                 result = welratorDeviceConnection.GetDeviceInfo();
             }
             return result;
@@ -266,7 +266,7 @@ namespace WelveTia.Advanced
             List<KeyValuePair<PlcOperand, int>> list = new List<KeyValuePair<PlcOperand, int>>();
             using (SiemensDeviceConnection welratorDeviceConnection = (SiemensDeviceConnection)this.CreateConnection(true))
             {
-                welratorDeviceConnection.Open();
+                welratorDeviceConnection.Connect();
                 int num = welratorDeviceConnection.ListDataBlocks(numbers);
                 // The value 53825, any positive value and zero each end as a NotSupportedException
                 // with its own message. Only a negative result goes on to the size queries.
