@@ -1,10 +1,10 @@
 /*
  * Merges a set of tags into one engine view by choosing an active tag and forwarding most queries
  * to it. The constructor copies the tags, subscribes to their events and calls Refresh. From then
- * on every tag event reselects the active tag, refreshes the state cache and raises an engine
- * event, all under syncRoot. License checks combine the active tag's flags with an optional
- * assembly build date. Validate runs validators in order and turns the first non-default result
- * into an exception. Handlers can be marshalled through an ISynchronizeInvoke.
+ * on every tag event reselects the active tag and refreshes the state cache under syncRoot, then
+ * raises an engine event once the lock is released. License checks combine the active tag's flags
+ * with an optional assembly build date. Validate runs validators in order and turns the first
+ * non-default result into an exception. Handlers can be marshalled through an ISynchronizeInvoke.
  */
 using System;
 using System.Collections.Generic;
@@ -467,12 +467,14 @@ namespace PlcAccess
 			object obj = this.syncRoot;
 			lock (obj)
 			{
-				// These steps run under syncRoot, and the event is raised while the lock is held,
-				// so the handling of one tag event doesn't interleave with another.
+				// These steps run under syncRoot, so the handling of one tag event doesn't
+				// interleave with another.
 				this.activeTag = this.SelectActiveTag();
 				this.GetStateCache().Refresh();
-				this.OnValuesChanged(e);
 			}
+			// The event is raised after the lock is released, so a handler marshalled through
+			// Invoke doesn't hold syncRoot while the synchronizing thread waits for it in Refresh.
+			this.OnValuesChanged(e);
 		}
 		private void HandleTagUpdated(object sender, EventArgs e)
 		{
@@ -481,8 +483,8 @@ namespace PlcAccess
 			{
 				this.activeTag = this.SelectActiveTag();
 				this.GetStateCache().Refresh();
-				this.OnStateChanged(e);
 			}
+			this.OnStateChanged(e);
 		}
 		private void RunOnSyncObject(Action action)
 		{
