@@ -276,8 +276,11 @@ internal sealed class PlcWriter : BinaryWriter
         {
             bitIndex = 0;
         }
+        // The reader advances the stream in stream mode only, so the position is set back to
+        // where it was and the byte read is the byte written.
+        long position = BaseStream.Position;
         data = this.reader.ReadByte();
-        BaseStream.Seek(-1, SeekOrigin.Current);
+        BaseStream.Position = position;
         int mask = 1, shift = (bitIndex++) % 8;
         if (value == true)
         {

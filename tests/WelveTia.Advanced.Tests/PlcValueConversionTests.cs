@@ -70,5 +70,17 @@ namespace WelveTia.Advanced.Tests
 
             Assert.Equal(new byte[] { 0x00, 0x08, 0x00 }, bytes);
         }
+
+        [Fact]
+        public void BitWrittenAtThePositionOfAVisibleBufferLandsInThatByte()
+        {
+            byte[] bytes = new byte[2];
+            var writer = new PlcWriter(new MemoryStream(bytes, 0, 2, true, true));
+            writer.BaseStream.Position = 1;
+
+            writer.Write(true);
+
+            Assert.Equal(new byte[] { 0x00, 0x01 }, bytes);
+        }
     }
 }
