@@ -257,15 +257,16 @@ namespace PlcAccess
 		public override void Write(bool value)
 		{
 			byte b = 0;
-			// With bitIndex at -1 (no run) the run starts at bit 0. The byte is taken with ReadByte
-			// and the stream is stepped back one byte, so the write-back below lands on the byte
-			// just read.
+			// With bitIndex at -1 (no run) the run starts at bit 0.
 			if (this.bitIndex == -1)
 			{
 				this.bitIndex = 0;
 			}
+			// The reader advances the stream in stream mode only, so the position is set back to
+			// where it was and the byte read is the byte written.
+			long position = base.BaseStream.Position;
 			b = this.reader.ReadByte();
-			base.BaseStream.Seek(-1L, System.IO.SeekOrigin.Current);
+			base.BaseStream.Position = position;
 			// The mask is built from the current index and bitIndex is advanced afterwards: from
 			// -1 the mask is bit 0, and from 3 it is bit 3.
 			int num2 = 1 << this.bitIndex % 8;
