@@ -107,8 +107,7 @@ internal class PcdBuffer
         ApplyFieldInfo(area, index, count, offset, 0, 6, kind);
     }
     /// <summary>
-    /// Uses the same mode 11 as ConfigureModeEleven. Only the kind passed by the caller tells
-    /// signed and unsigned 64-bit apart.
+    /// Uses mode 11, the unsigned 64-bit code; ConfigureModeEleven uses 10, the signed one.
     /// </summary>
     private void ConfigureUnsignedModeEleven(char area, int index, int count, int offset, ElementKind kind)
     {
@@ -116,7 +115,7 @@ internal class PcdBuffer
     }
     private void ConfigureModeEleven(char area, int index, int count, int offset, ElementKind kind)
     {
-        ApplyFieldInfo(area, index, count, offset, 0, 11, kind);
+        ApplyFieldInfo(area, index, count, offset, 0, 10, kind);
     }
     private void ConfigureModeTwelve(char area, int index, int count, int offset, ElementKind kind)
     {
@@ -1012,8 +1011,8 @@ internal class PcdBuffer
         return this.Status;
     }
     /// <summary>
-    /// 64-bit integers are stored with mode 11, not mode 1. Kind 8 is long and kind 9 is ulong,
-    /// both 8 bytes.
+    /// 64-bit integers are stored with mode 10 (long, kind 8) and mode 11 (ulong, kind 9), not
+    /// mode 1, both 8 bytes.
     /// </summary>
     public int BindAt(char area, int index, int offset, int count, ref long value)
     {
@@ -1040,7 +1039,7 @@ internal class PcdBuffer
         return this.Status;
     }
     /// <summary>
-    /// Despite the name, these float and double overloads set mode 11, while the int and uint
+    /// Despite the name, these float and double overloads set mode 10, while the int and uint
     /// BindAtModeSix overloads set mode 7. The name does not give the mode; the Configure helper it
     /// calls does.
     /// </summary>
