@@ -69,7 +69,7 @@ internal sealed partial class LicenseManager
 
 	/// <summary>
 	/// Guards the choice of _connection and every walk over _connections. The two event handlers
-	/// also raise their notifications while holding it, so subscriber code runs inside this lock.
+	/// raise their notifications after releasing it.
 	/// </summary>
 	private readonly object _lock;
 
@@ -722,10 +722,10 @@ internal sealed partial class LicenseManager
 		{
 			_connection = SelectCurrent();
 			GetLazy().Refresh();
-			// Raised while _lock is still held, so handlers run inside the lock and a marshalled
-			// handler makes this thread wait.
-			OnLicenseChanged(e);
 		}
+		// Raised after _lock is released, so a marshalled handler doesn't hold the lock while
+		// the synchronizing thread waits for it.
+		OnLicenseChanged(e);
 	}
 
 	/// <summary>
@@ -737,8 +737,8 @@ internal sealed partial class LicenseManager
 		{
 			_connection = SelectCurrent();
 			GetLazy().Refresh();
-			OnLicenseRefreshed(e);
 		}
+		OnLicenseRefreshed(e);
 	}
 
 	/// <summary>

@@ -539,10 +539,10 @@ internal sealed class LicenseContext
         {
             source = SelectSource();
             GetLazyRoot().Refresh();
-            // The event is raised while syncRoot is held, so handlers run under the lock,
-            // including during a synchronous Invoke on SyncTarget.
-            OnChanged(e);
         }
+        // The event is raised after syncRoot is released, so a handler marshalled through Invoke
+        // on SyncTarget doesn't hold the lock while that thread waits for it.
+        OnChanged(e);
     }
 
     private void OnRecordStateChanged(object sender, EventArgs e)
@@ -551,8 +551,8 @@ internal sealed class LicenseContext
         {
             source = SelectSource();
             GetLazyRoot().Refresh();
-            OnStateChanged(e);
         }
+        OnStateChanged(e);
     }
 
     private void InvokeSynchronized(Action action)
